@@ -1,0 +1,6 @@
+using Tools.DatesAndTimes;
+
+namespace Personaleinsatzplaner
+{
+    public delegate void ActionReportChangedEventHandler(object sender, ActionReportChangedEventArgs e); 
+}

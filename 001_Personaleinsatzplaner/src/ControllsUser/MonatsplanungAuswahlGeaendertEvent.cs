@@ -1,0 +1,6 @@
+using Personaleinsatzplaner.ControllsUser;
+
+namespace Personaleinsatzplaner.ControllsUser
+{
+    public delegate void MonatsplanungAuswahlGeaendertEvent(object sender, EventArtsMonatsplanungAuswahlFilter e);
+}

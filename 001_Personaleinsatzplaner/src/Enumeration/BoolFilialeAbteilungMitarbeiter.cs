@@ -1,0 +1,10 @@
+namespace Personaleinsatzplaner.Enumeration
+{
+    public enum BoolFilialeAbteilungMitarbeiter
+    {
+        Keine,
+        Filiale,
+        Abteilung,
+        Mitarbeiter
+    }
+}

@@ -1,0 +1,9 @@
+namespace Personaleinsatzplaner.Enumeration
+{
+    public enum BoolFilialeMitarbeiter
+    {
+        Keine,
+        Filiale,
+        Mitarbeiter
+    }
+}

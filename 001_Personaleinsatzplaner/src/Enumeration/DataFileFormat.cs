@@ -1,0 +1,8 @@
+namespace Personaleinsatzplaner.Enumeration
+{
+    public enum DataFileFormat
+    {
+        Xml,
+        Csv
+    }
+}

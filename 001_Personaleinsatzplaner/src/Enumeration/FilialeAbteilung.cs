@@ -1,0 +1,8 @@
+namespace Personaleinsatzplaner.Enumeration
+{
+    public enum FilialeAbteilung
+    {
+        Filiale,
+        Abteilung
+    }
+}

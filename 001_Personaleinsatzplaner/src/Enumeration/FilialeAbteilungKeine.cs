@@ -1,0 +1,9 @@
+namespace Personaleinsatzplaner.Enumeration
+{
+    public enum FilialeAbteilungKeine
+    {
+        Filiale,
+        Abteilung,
+        Keine
+    }
+}

@@ -1,0 +1,9 @@
+namespace Personaleinsatzplaner.Enumeration
+{
+    public enum FilialeAbteilungstypAbteilung
+    {
+        Filiale,
+        Abteilungstyp,
+        Abteilung
+    }
+}

@@ -1,0 +1,10 @@
+namespace Personaleinsatzplaner.Enumeration
+{
+    public enum KeineFilialeAbteilungstypAbteilung
+    {
+        Keine,
+        Filiale,
+        Abteilungstyp,
+        Abteilung
+    }
+}

@@ -1,0 +1,8 @@
+namespace Personaleinsatzplaner.Enumeration
+{
+    public enum SortByBezeichnungID
+    {
+        ID,
+        Bezeichnung
+    }
+}

@@ -1,0 +1,7 @@
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IDatenfeldAbteilung
+    {
+        BOAbteilung Abteilung { get; set; }
+    }
+}

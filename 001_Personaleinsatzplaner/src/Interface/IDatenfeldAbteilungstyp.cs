@@ -1,0 +1,7 @@
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IDatenfeldAbteilungstyp
+    {
+        BOAbteilungstyp AbteilungsTyp { get; set; }
+    }
+}

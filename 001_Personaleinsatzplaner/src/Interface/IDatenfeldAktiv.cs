@@ -1,0 +1,7 @@
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IDatenfeldAktiv
+    {
+        bool Aktiv { get; set; }
+    }
+}

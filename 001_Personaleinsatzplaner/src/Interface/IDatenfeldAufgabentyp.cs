@@ -1,0 +1,7 @@
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IDatenfeldAufgabentyp
+    {
+        BOAufgabentyp Aufgabe { get; set; }
+    }
+}

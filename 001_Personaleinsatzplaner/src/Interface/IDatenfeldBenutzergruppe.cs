@@ -1,0 +1,7 @@
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IDatenfeldBenutzerGruppe
+    {
+        BOBenutzertyp BenutzerGruppe { get; set; }
+    }
+}

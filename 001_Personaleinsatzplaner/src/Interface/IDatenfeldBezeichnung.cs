@@ -1,0 +1,7 @@
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IDatenfeldBezeichnung
+    {
+        string Bezeichnung { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IDatenfeldDatum
+    {
+        DateTime Datum { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IDatenfeldDatumZuerstVonMitarbeiterGesehen
+    {
+        DateTime? DatumGesehenMitarbeiter { get; set; }
+    }
+}

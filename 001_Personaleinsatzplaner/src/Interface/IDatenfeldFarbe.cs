@@ -1,0 +1,9 @@
+using System.Drawing;
+
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IDatenfeldFarbe
+    {
+        Color Farbe { get; set; }
+    }
+}

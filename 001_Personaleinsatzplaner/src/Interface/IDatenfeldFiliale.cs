@@ -1,0 +1,7 @@
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IDatenfeldFiliale
+    {
+        BOFiliale Filiale { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IDatenfeldMitarbeiter
+    {
+        BOMitarbeiter Mitarbeiter { get; set; }
+    }
+}

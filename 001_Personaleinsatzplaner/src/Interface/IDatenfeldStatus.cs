@@ -1,0 +1,7 @@
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IDatenfeldStatus
+    {
+        BOEinteilungStatus Status { get; set; }
+    }
+}

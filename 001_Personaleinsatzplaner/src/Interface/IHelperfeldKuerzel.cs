@@ -1,0 +1,7 @@
+namespace Personaleinsatzplaner.Interface
+{
+    public interface IHelperfeldKuerzel
+    {
+        string Kuerzel { get; }
+    }
+}

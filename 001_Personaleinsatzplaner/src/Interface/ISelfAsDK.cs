@@ -1,0 +1,9 @@
+using Tools;
+
+namespace Personaleinsatzplaner.Interface
+{
+    public interface ISelfAsDK
+    {
+        datenbankKlasse SelfAsDK { get; }
+    }
+}

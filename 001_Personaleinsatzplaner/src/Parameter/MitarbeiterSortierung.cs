@@ -1,0 +1,11 @@
+namespace Personaleinsatzplaner.Parameter
+{
+    public enum MitarbeiterSortierung
+    {
+        Id,
+        Bezeichnung,
+        Vorname,
+        Nachname
+    }
+
+}

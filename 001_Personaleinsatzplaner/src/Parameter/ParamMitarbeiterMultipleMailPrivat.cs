@@ -1,0 +1,13 @@
+using System.ComponentModel;
+using Tools.UITypeEditors;
+
+namespace Personaleinsatzplaner.Parameter
+{
+    public class ParamMitarbeiterMultipleMailPrivat : ParamMitarbeiterMultiple
+    {
+        [DisplayName("An private Mail")]
+        [Description("Standard: Nein = Firmen-Mail")]
+        [TypeConverter(typeof(BooleanconverterDE))]
+        public bool AnPrivateMail { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Tools.DatesAndTimes;
+
+namespace Personaleinsatzplaner.Presentation.Helper
+{
+    public enum WocheOderMonat
+    {
+        Woche,
+        Monat
+    }
+
+}
