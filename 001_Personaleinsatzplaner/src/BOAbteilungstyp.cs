@@ -90,7 +90,7 @@ namespace Personaleinsatzplaner
             // already given out in this list. For example, if the cache holds 1 and 2, Verwaltung
             // gets 3 and Verkauf gets 4.
             liste.Add(new BOAbteilungstyp() { Aktiv = true, Bezeichnung = "Verwaltung", ID = this.GetGetParentListe(datenZentrum).GetNextFreieIDInCache(1, new List<int>()) });
-            if (branche == Kundenbranche.Einzelhandel_Textilhandel)
+            if (branche == Kundenbranche.Einzelhandel_Mode)
             {
                 liste.Add(new BOAbteilungstyp() { Aktiv = true, Bezeichnung = "Verkauf", ID = this.GetGetParentListe(datenZentrum).GetNextFreieIDInCache(1, liste.Select(x => x.ID).ToList()) });
                 if (mehrereAbteilungenJeFiliale)

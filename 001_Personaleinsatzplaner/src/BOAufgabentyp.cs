@@ -117,7 +117,7 @@ namespace Personaleinsatzplaner
             });
 
             // "Kassenabschluss" is only added for food retail with several departments per branch.
-            if(branche== Personaleinsatzplaner.Enumeration.Kundenbranche.Lebensmittelhandel)
+            if(branche== Personaleinsatzplaner.Enumeration.Kundenbranche.Einzelhandel_Baecker)
             {
                 if (mehrereAbteilungenJeFiliale)
                 {

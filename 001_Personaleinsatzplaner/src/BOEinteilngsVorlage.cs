@@ -7,7 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Cliver;
-using Personaleinsatzplaner.Aktionen.ModifyAllocation;
+using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 using Personaleinsatzplaner.BO.Filter;
 using Personaleinsatzplaner.BOUIHelper;
 using Personaleinsatzplaner.Interface;

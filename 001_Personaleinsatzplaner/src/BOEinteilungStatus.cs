@@ -1316,7 +1316,7 @@ Anspruch auf Vergütung siehe Österreich: § 8 (1) AngG
 
             controllAbwesenheitenKalender kalendar = new controllAbwesenheitenKalender() {MyDatasource = Program.Stamm};
 
-            if (parameterMonatsplanOeffnen.Seitenwechsel == BoolFilialeMitarbeiter.Keiner)
+            if (parameterMonatsplanOeffnen.Seitenwechsel == BoolFilialeMitarbeiter.Keine)
             {
                 StringBuilder abwesenheitenInHtml = new StringBuilder();
                 if (parameterMonatsplanOeffnen.SeitenwechselJeMonat)

@@ -356,7 +356,7 @@ namespace Personaleinsatzplaner {
             // Numbers of 0 or below, including the -1 placeholder used while changing IDs, skip
             // the duplicate check.
             if (Sozialversicherungsnummer > 0) {
-                BOMitarbeiter selberSVnr = GetGetParentListe(datenZentrum).get(new FilterBySocialSecurityNumber<BOMitarbeiter>(Sozialversicherungsnummer)).Values.Where(x => x.ID != ID).FirstOrDefault();
+                BOMitarbeiter selberSVnr = datenZentrum.Mitarbeiter.get(new FilterBySocialSecurityNumber<BOMitarbeiter>(Sozialversicherungsnummer)).Values.Where(x => x.ID != ID).FirstOrDefault();
                 if (selberSVnr != null) {
                     returnvalue += $"{selberSVnr.ToStringUserReadable()} hat selbe Sozialversicherungsnummer\n";
                 }

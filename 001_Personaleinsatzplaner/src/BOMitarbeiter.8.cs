@@ -51,11 +51,11 @@ namespace Personaleinsatzplaner
                 // the day after the last plus/minus correction. This way the loaded entries cover
                 // both the weekly sales report and the whole period since the correction. The same
                 // bound is repeated in the next two calls.
-                IEnumerable<BOEinteilungMitarbeiterStunde> stunden = Program.Stamm.EinteilungMitarbeiterStunde.Get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterStunde>(_perDatum.AddDays(maxTage * -1) < PlusMinusKorrDatum ? _perDatum.AddDays(maxTage * -1) : PlusMinusKorrDatum.AddDays(1), _perDatum, this)).Values;
+                IEnumerable<BOEinteilungMitarbeiterStunde> stunden = Program.Stamm.EinteilungMitarbeiterStunde.get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterStunde>(_perDatum.AddDays(maxTage * -1) < PlusMinusKorrDatum ? _perDatum.AddDays(maxTage * -1) : PlusMinusKorrDatum.AddDays(1), _perDatum, this)).Values;
                 // The result is not used here. The call only fetches day assignments for the same
                 // period as the hour entries.
-                Program.Stamm.EinteilungMitarbeiterTag.Get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterTag>(_perDatum.AddDays(maxTage * -1) < PlusMinusKorrDatum ? _perDatum.AddDays(maxTage * -1) : PlusMinusKorrDatum.AddDays(1), _perDatum, this));
-                IEnumerable<BOMitarbeiterumsatz> mitarbeiterumsatz = Program.Stamm.Mitarbeiterumsaetze.Get(new FilterBetweenDateEmployee<BOMitarbeiterumsatz>(_perDatum.AddDays(maxTage * -1) < PlusMinusKorrDatum ? _perDatum.AddDays(maxTage * -1) : PlusMinusKorrDatum.AddDays(1), _perDatum, this)).Values;
+                Program.Stamm.EinteilungMitarbeiterTag.get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterTag>(_perDatum.AddDays(maxTage * -1) < PlusMinusKorrDatum ? _perDatum.AddDays(maxTage * -1) : PlusMinusKorrDatum.AddDays(1), _perDatum, this));
+                IEnumerable<BOMitarbeiterumsatz> mitarbeiterumsatz = Program.Stamm.Mitarbeiterumsaetze.get(new FilterBetweenDateEmployee<BOMitarbeiterumsatz>(_perDatum.AddDays(maxTage * -1) < PlusMinusKorrDatum ? _perDatum.AddDays(maxTage * -1) : PlusMinusKorrDatum.AddDays(1), _perDatum, this)).Values;
 
                 BONormalstunden ns = GetNormalStundenEintragFuerTag(_perDatum);
 
@@ -184,7 +184,7 @@ namespace Personaleinsatzplaner
                                 // Department figures run from 1 January up to the day before the
                                 // cut-off date. Month and year totals therefore cover values up to
                                 // the previous evening.
-                                IEnumerable<BOEinteilungAbteilung> einsAbtJahrRestl = Program.Stamm.EinteilungAbteilung.Get(new FilterBetweenDateDepartments<BOEinteilungAbteilung>(new DateTime(_perDatum.Year, 1, 1), _perDatum.AddDays(-1), abteilungenFiliale), true).Values;
+                                IEnumerable<BOEinteilungAbteilung> einsAbtJahrRestl = Program.Stamm.EinteilungAbteilung.get(new FilterBetweenDateDepartments<BOEinteilungAbteilung>(new DateTime(_perDatum.Year, 1, 1), _perDatum.AddDays(-1), abteilungenFiliale), true).Values;
                                 IEnumerable<BOEinteilungAbteilung> einsAbtMnNormal = einsAbtJahrRestl.Where(x => x.Datum.Month == _perDatum.Month);
                                 // This filter selects the cut-off date, but the loaded range ends
                                 // the day before it. So the figure shown as "Planumsatz" is always

@@ -15,7 +15,8 @@ using Personaleinsatzplaner.Presentation.Rep0rt;
 using Tools;
 using Tools.DataAnnotations;
 using Tools.Enums.Enums;
-using Utility = Personaleinsatzplaner.Communication.Utility;
+using ComponentModel = System.ComponentModel;
+using DataAnnotations = System.ComponentModel.DataAnnotations;
 
 namespace Personaleinsatzplaner;
 

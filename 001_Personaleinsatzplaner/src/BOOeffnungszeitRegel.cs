@@ -15,7 +15,7 @@ namespace Personaleinsatzplaner
     /// <summary>Öffnungzeitregeln definieren an welchen Wochentagen eine Filiale wann (start - stop) geöffnet ist</summary>
     [TypeConverter(typeof(DatenbankKlassenConverter<BOOeffnungszeitRegel>))]
     [Category("Wann")]
-    [BeiProgrammstartLadenAttribute]
+    [BeiProgrammstartLaden]
     public class BOOeffnungszeitRegel : datenbankKlasse_Stammdaten1, Interface.IDatenfeldBezeichnung, Interface.IStammdatenEintragPflicht
       , Interface.IMultipleWeekdays
     {

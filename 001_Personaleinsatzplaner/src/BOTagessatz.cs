@@ -14,6 +14,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Personaleinsatzplaner.Presentation.Helper.Controls;
 using System.Data.Entity.Validation;
 using System.Transactions;
+using Personaleinsatzplaner.Parameter;
 using static Personaleinsatzplaner.Aktionen.Aktion_SolrVertrag.DocumentTypes;
 using Personaleinsatzplaner.Presentation.Windows.Forms;
 

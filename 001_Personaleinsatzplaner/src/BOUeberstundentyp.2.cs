@@ -221,7 +221,7 @@ namespace Personaleinsatzplaner
                     StopZeit = 6,
                     Wochentag = "",
                     Bezeichnung = "Morgen",
-                    Bearbeitungsvermerk = (region.IsAT && branche == Kundenbranche.Handel) ? $"AT: Handel Kollektivvertrag siehe G. Überstunden 2.4." : "",
+                    Bearbeitungsvermerk = (region.IsAT && branche == Kundenbranche.Einzelhandel_Mode) ? $"AT: Handel Kollektivvertrag siehe G. Überstunden 2.4." : "",
                     Faktor = 2,
                     Status = null,
                     Beschaeftigungstyp = null,

@@ -1,6 +1,6 @@
 using Cliver;
 using Personaleinsatzplaner.Aktionen;
-using Personaleinsatzplaner.Aktionen.ModifyAllocation;
+using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 using Personaleinsatzplaner.Aktionen.Simple;
 using Personaleinsatzplaner.Berechnungen;
 using Personaleinsatzplaner.BusinessModell.Mapper;

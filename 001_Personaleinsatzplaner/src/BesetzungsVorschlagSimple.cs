@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BL;
-using Personaleinsatzplaner.Aktionen.ModifyAllocation;
+using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 using Personaleinsatzplaner.Berechnungen;
 using Personaleinsatzplaner.Berechnungen.BedarfsorientiertePlanung;
 using Personaleinsatzplaner.Berechnungen.Pause;
@@ -252,7 +252,7 @@ namespace Personaleinsatzplaner
 
 
                 var zeitmaschinen = mas.Where(m => !eLDatum[m].Any() && !aL[m].Any() && m.MinStundenJeTag <= zeitraumZuPlanen.Dauer &&
-                                                       (m.MaxStundenJeTag == 0 ? 24 : m.MaxStundenJeTag) >= dauerOhnePause[m] && kommeGerneLookup[m] != Praeferenz.Unerwuenscht &&
+                                                       (m.MaxStundenJeTag == 0 ? 24 : m.MaxStundenJeTag) >= dauerOhnePause[m] && kommeGerneLookup[m] != Praeferenz.Ungerne &&
                                                        (m.Beschaeftigungstyp.MaxStundenProMonat == 0 || m.Beschaeftigungstyp.MaxStundenProMonat >= arbeitsstundenImMonat[m] + dauerOhnePause[m]) &&
                                                        (m.Beschaeftigungstyp.MaxStundenProWoche == 0 || m.Beschaeftigungstyp.MaxStundenProWoche >= arbeitsstundenInDerWoche[m] + dauerOhnePause[m]) &&
                                                        (m.Beschaeftigungstyp.MaxStundenProTag == 0 || m.Beschaeftigungstyp.MaxStundenProTag >= dauerOhnePause[m]) &&
@@ -266,7 +266,7 @@ namespace Personaleinsatzplaner
                 Dictionary<BOMitarbeiter, bool> erfuelltMaxTageInFolge = zeitmaschinen.ToDictionary(x => x, x => string.IsNullOrEmpty(FreierTagNachArbeitstagSerie.Einspruch(x, datum, eLAuswertungGesamterZeitraumMaLookup[x])));
                 Dictionary<BOMitarbeiter, bool> erfuelltSaNachmittagInFolge = zeitmaschinen.ToDictionary(x => x, x => string.IsNullOrEmpty(NaechsterSamstagFreiWennSamstagsarbeitNach.Einspruch(x, datum, eLAuswertungGesamterZeitraumMaLookup[x])));
 
-                var mitarbeiterEinzuplanen = zeitmaschinen.OrderByDescending(x => kommeGerneLookup[x] >= Praeferenz.KommeGerne)
+                var mitarbeiterEinzuplanen = zeitmaschinen.OrderByDescending(x => kommeGerneLookup[x] >= Praeferenz.Gerne)
                     .ThenByDescending(x => stundenstand[x] < Program.ConfigServer.NormaleWochenstundenanzahl)
                     .ThenByDescending(x => x.ArbeitstageJeWocheMax > arbeitstageInDerWoche[x])
                     .ThenByDescending(x => erfuelltMaxTageInFolge[x])

@@ -79,7 +79,7 @@ namespace Personaleinsatzplaner
         /// <returns></returns>
         public static DateTime GetOtherYearCompareable(this DateTime dt, int years, VorjahrVergleich modus)
         {
-            if (modus == VorjahrVergleich.Gleiche_Wochentage)
+            if (modus == VorjahrVergleich.Wochentag)
             {
                 return Day.getComparableDate(dt, years);
             }

@@ -454,7 +454,7 @@ namespace Personaleinsatzplaner
             {
                 if (datums == null)
                 {
-                    datums = Personaleinsatzplaner.Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
+                    datums = Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
 
                 }
                 return datums;
@@ -490,7 +490,7 @@ namespace Personaleinsatzplaner
             {
                 if (datums == null)
                 {
-                    datums = Personaleinsatzplaner.Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
+                    datums = Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
 
                 }
                 return datums;
@@ -527,7 +527,7 @@ namespace Personaleinsatzplaner
             {
                 if (datums == null)
                 {
-                    datums = Personaleinsatzplaner.Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
+                    datums = Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
 
                 }
                 return datums;

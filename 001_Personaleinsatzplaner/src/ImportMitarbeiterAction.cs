@@ -68,7 +68,7 @@ namespace Personaleinsatzplaner
             foreach (var mitarbeiter in correctlyParsedRows.Select(x => x.Mitarbeiter))
             {
                 //Pflichtfelder überschreiben, wenn es nicht geht
-                if (mitarbeiter.AbteilungsRolle == RolleInnerhalbAbteilung.NichtAusgewaehlt)
+                if (mitarbeiter.AbteilungsRolle == RolleInnerhalbAbteilung.NichtFestgelegt)
                     mitarbeiter.AbteilungsRolle = RolleInnerhalbAbteilung.Mitarbeit;
 
                 if (string.IsNullOrEmpty(mitarbeiter.Bezeichnung))

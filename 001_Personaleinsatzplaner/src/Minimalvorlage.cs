@@ -10,7 +10,7 @@ using Personaleinsatzplaner.Interface;
 using Tools.Enums;
 using Personaleinsatzplaner.Parameter;
 using System.Windows.Forms;
-using Personaleinsatzplaner.Aktionen.ModifyAllocation;
+using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace Personaleinsatzplaner

@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using Cliver;
 using Newtonsoft.Json;
 using Tools.Time;
+using Personaleinsatzplaner.Berechnungen;
 using Tools;
 using Tools.Privileges;
 using System.ComponentModel.DataAnnotations;

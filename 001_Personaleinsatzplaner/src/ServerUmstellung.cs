@@ -1,4 +1,4 @@
-using AllUserSettings;
+using static Personaleinsatzplaner.AllUserSettings;
 using Cliver;
 using Cliver.BotDb;
 using System;

@@ -5,7 +5,7 @@ using Cliver;
 
 namespace Personaleinsatzplaner.Aktionen
 {
-    public class Aktion_Aufraeumen
+    public partial class Aktion_Aufraeumen
     {
         public static List<Inplausibilitaet> GetInaktiveMaMitArbeitsvereinbarung(IEnumerable<BOMitarbeiter> pMitarbeiter, bool nurEinfacheFaelle)
         {

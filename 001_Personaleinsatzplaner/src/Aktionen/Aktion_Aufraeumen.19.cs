@@ -5,7 +5,6 @@ using Personaleinsatzplaner.Enumerationen;
 using Personaleinsatzplaner.Exceptions;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Interface;
-using Personaleinsatzplaner.Tools;
 using Tools;
 using Tools.DatenbankZugriff;
 using Tools.Linq;

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Personaleinsatzplaner.Aktionen
 {
-    public class Aktion_Aufraeumen
+    public partial class Aktion_Aufraeumen
     {
         /// <summary>
         /// Collects employees who are not referenced anywhere and offers each one for deletion,

@@ -1,5 +1,4 @@
 using Personaleinsatzplaner.BO;
-using Personaleinsatzplaner.Tools;
 using Personaleinsatzplaner.Berechnungen;
 using Tools.Auth;
 using System;

@@ -11,7 +11,7 @@ using Message = Cliver.Message;
 
 namespace Personaleinsatzplaner.Aktionen
 {
-    public class Aktion_Aufraeumen
+    public partial class Aktion_Aufraeumen
     {
         public static List<Inplausibilitaet> GetAufenthaltstitelImpolausibilitaet( IEnumerable<BOMitarbeiter> mL )
         {

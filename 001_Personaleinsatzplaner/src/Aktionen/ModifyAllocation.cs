@@ -659,7 +659,7 @@ namespace Personaleinsatzplaner.Aktionen
                 // A block that spans noon is split there when the employee's preference differs
                 // between morning and afternoon and one side has no preference. Example: 9-15
                 // becomes 9-12 and 12-15. The appended half is visited later by the same loop.
-                if (hourParam != null && hourParam.HourStart < 12 && hourParam.HourStop > 12 && hourParam.Employee.GetKommeGerneGradAusWochentag(hourParam.DateStart.DayOfWeek, hourParam.HourStart) != hourParam.Employee.GetKommeGerneGradAusWochentag(hourParam.DateStart.DayOfWeek, hourParam.HourStop) && (hourParam.Employee.GetKommeGerneGradAusWochentag(hourParam.DateStart.DayOfWeek, hourParam.HourStart) == Praeferenz.KeineAngabe || hourParam.Employee.GetKommeGerneGradAusWochentag(hourParam.DateStart.DayOfWeek, hourParam.HourStop) == Praeferenz.KeineAngabe))
+                if (hourParam != null && hourParam.HourStart < 12 && hourParam.HourStop > 12 && hourParam.Employee.GetKommeGerneGradAusWochentag(hourParam.DateStart.DayOfWeek, hourParam.HourStart) != hourParam.Employee.GetKommeGerneGradAusWochentag(hourParam.DateStart.DayOfWeek, hourParam.HourStop) && (hourParam.Employee.GetKommeGerneGradAusWochentag(hourParam.DateStart.DayOfWeek, hourParam.HourStart) == Praeferenz.Standard || hourParam.Employee.GetKommeGerneGradAusWochentag(hourParam.DateStart.DayOfWeek, hourParam.HourStop) == Praeferenz.Standard))
                 {
                     //on 12:00 PM
                     ParamHour shiftHalf = hourParam.CreateCopy();

@@ -1,5 +1,5 @@
 using Cliver;
-using Personaleinsatzplaner.Berechnungen.BerechtigungsCheck;
+using static Personaleinsatzplaner.Berechnungen.BerechtigungsCheck;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using Personaleinsatzplaner.Presentation.Helper.Auswertungen.PersonalBedarfsPlan2;
+using static Personaleinsatzplaner.Presentation.Helper.Auswertungen.PersonalBedarfsPlan2;
 using Tools.IntExtension;
 
 namespace Personaleinsatzplaner.Berechnungen

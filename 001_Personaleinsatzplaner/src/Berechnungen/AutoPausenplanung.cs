@@ -1,4 +1,4 @@
-using Personaleinsatzplaner.Aktionen.ModifyAllocation;
+using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -244,7 +244,7 @@ namespace Personaleinsatzplaner.Berechnungen
             {
                 return String.Empty;
             }
-            else if (berechtigung == WoBerechtigung.KeineFiliale)
+            else if (berechtigung == WoBerechtigung.Nirgendwo)
             {
                 return "Sie haben derzeit für keine Filiale die Erlaubnis für die Aktion '" + Aktionsname + "'";
             }

@@ -1,5 +1,5 @@
 using Cliver;
-using Personaleinsatzplaner.Aktionen.ModifyAllocation;
+using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 using Personaleinsatzplaner.BusinessModell;
 using Personaleinsatzplaner.BusinessModell.Interfaces;
 using System;

@@ -1,4 +1,4 @@
-using Personaleinsatzplaner.Aktionen.ModifyAllocation;
+using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 using System.Linq;
 using Personaleinsatzplaner.BusinessModell.Interfaces;
 using System.Windows.Forms;

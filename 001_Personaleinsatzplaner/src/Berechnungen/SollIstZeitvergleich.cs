@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Personaleinsatzplaner.Aktionen.ModifyAllocation;
+using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 using ToolSammlung;
 using Personaleinsatzplaner.Aktionen.Import;
 using Personaleinsatzplaner.Aktionen.ModifyEvent;

@@ -4,7 +4,7 @@ using System;
 using Tools.Time;
 using System.Text;
 using Tools.Enums;
-using Personaleinsatzplaner.Aktionen.ModifyAllocation;
+using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 
 namespace Personaleinsatzplaner.Berechnungen
 {
@@ -431,7 +431,7 @@ namespace Personaleinsatzplaner.Berechnungen
         {
           switch (Regelset.NichtGeplant) // 
           {
-            case BOZeitstempelRegel.AngleichAktion.KeineAktion:
+            case BOZeitstempelRegel.AngleichAktion.NichtsTun:
               foreach (var item in istOhneSoll)
               {
                 ParamHour h = new ParamHour(item.DateStart, item.Employee, item.HourStart, item.HourStop)
@@ -454,7 +454,7 @@ namespace Personaleinsatzplaner.Berechnungen
         {
           switch (Regelset.NichtGekommen) // 
           {
-            case BOZeitstempelRegel.AngleichAktion.KeineAktion:
+            case BOZeitstempelRegel.AngleichAktion.NichtsTun:
               foreach (var item in SollZeit)
               {
                 ParamHour h = new ParamHour(item.Datum, item.Mitarbeiter, item.Startzeit, item.Stopzeit);
@@ -732,7 +732,7 @@ namespace Personaleinsatzplaner.Berechnungen
             {
               switch (Regelset.NichtGeplant)
               {
-                case BOZeitstempelRegel.AngleichAktion.KeineAktion:
+                case BOZeitstempelRegel.AngleichAktion.NichtsTun:
                   ParamHour h = new ParamHour(a.DateStart, a.Employee, a.HourStart, a.HourStop) {
                     Status = a.Employee.Standardstatus,
                     Department = GetTargetAbteilung(listSollTeile, a)
@@ -848,7 +848,7 @@ namespace Personaleinsatzplaner.Berechnungen
             {
               switch (Regelset.NichtGekommen)
               {
-                case BOZeitstempelRegel.AngleichAktion.KeineAktion:
+                case BOZeitstempelRegel.AngleichAktion.NichtsTun:
                   ParamHour h = new ParamHour(a.DateStart, a.Employee, a.HourStart, a.HourStop);
                   AutokorrekturAuftrag.Add(h);
                   sbBerechnungsLog.AppendLine("Regel 'Nicht anwesend':");

@@ -490,7 +490,7 @@ namespace Personaleinsatzplaner.Berechnungen
             // Fixed monthly hours only apply in hour-account mode, and only when one unbroken
             // fixed value covers the whole period. Otherwise they stay 0 and no monthly correction
             // is made.
-            NormalstundenMonatlich = (pMitarbeiter.Beschaeftigungstyp.AbrechnungsModus == AbrechnungsModus.Stundenkonto
+            NormalstundenMonatlich = (pMitarbeiter.Beschaeftigungstyp.AbrechnungsModus == AbrechnungsModus.Arbeitsvereinbarung
                     && IsDurchgehendGleicheFixeNormalstunden(pMitarbeiter, pStop))
                 ? pMitarbeiter.GetNormalStundenEintragFuerTag(pStop).MonatsStundenFix
                 : 0;
@@ -514,7 +514,7 @@ namespace Personaleinsatzplaner.Berechnungen
                 {
                     // Outside hour-account mode the cap is forced to 0, even when the agreements
                     // carry a value.
-                    MonatStundenVariabelMax = (pMitarbeiter.Beschaeftigungstyp.AbrechnungsModus == AbrechnungsModus.Stundenkonto)
+                    MonatStundenVariabelMax = (pMitarbeiter.Beschaeftigungstyp.AbrechnungsModus == AbrechnungsModus.Arbeitsvereinbarung)
                         ? ArbeitsvereinbarungenImZeitraum.First().VariabelBisMaxMonatStunden
                         : 0;
                 }
@@ -524,11 +524,11 @@ namespace Personaleinsatzplaner.Berechnungen
                 }
             }
             // nur im Stundenkonto-Modus wird ein Nicht-null-Wert ausgewertet
-            PauschaleMehrstundenMonatlich = (pMitarbeiter.Beschaeftigungstyp.AbrechnungsModus == AbrechnungsModus.Stundenkonto
+            PauschaleMehrstundenMonatlich = (pMitarbeiter.Beschaeftigungstyp.AbrechnungsModus == AbrechnungsModus.Arbeitsvereinbarung
                     && pMitarbeiter.GetNormalStundenEintragFuerTag(pStop) == pMitarbeiter.GetNormalStundenEintragFuerTag(pMitarbeiter.PlusMinusKorrDatum.AddDays(1)))
                 ? pMitarbeiter.GetNormalStundenEintragFuerTag(pStop).PauschalierteMehrUeberstunden
                 : 0;
-            PauschaleMinderstundenMonatlich = (pMitarbeiter.Beschaeftigungstyp.AbrechnungsModus == AbrechnungsModus.Stundenkonto
+            PauschaleMinderstundenMonatlich = (pMitarbeiter.Beschaeftigungstyp.AbrechnungsModus == AbrechnungsModus.Arbeitsvereinbarung
                     && pMitarbeiter.GetNormalStundenEintragFuerTag(pStop) == pMitarbeiter.GetNormalStundenEintragFuerTag(pMitarbeiter.PlusMinusKorrDatum.AddDays(1)))
                 ? pMitarbeiter.GetNormalStundenEintragFuerTag(pStop).PauschalierteMinderstunden
                 : 0;
@@ -561,7 +561,7 @@ namespace Personaleinsatzplaner.Berechnungen
             // Normal hours are deducted day by day only when no agreement in the period uses fixed
             // monthly hours or a variable cap. Those models correct through their own properties,
             // and they rely on Normalstunden being 0.
-            Normalstunden = (Mitarbeiter.Beschaeftigungstyp.AbrechnungsModus == AbrechnungsModus.Stundenkonto
+            Normalstunden = (Mitarbeiter.Beschaeftigungstyp.AbrechnungsModus == AbrechnungsModus.Arbeitsvereinbarung
                             && ArbeitsvereinbarungenImZeitraum.All(x => x.MonatsStundenFix == 0)
                             && ArbeitsvereinbarungenImZeitraum.All(x => x.VariabelBisMaxMonatStunden == 0))
                         ? Mitarbeiter.GetNormalStundenFuerZeitraum(start, stop, doProrata: false)

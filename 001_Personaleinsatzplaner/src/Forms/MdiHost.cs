@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using Personaleinsatzplaner.Toolsammlung;
 using System.ComponentModel;
 using System.Deployment.Application;
-using Importer;
+using static Personaleinsatzplaner.Importer;
 using Cliver;
 using System.Linq;
 using System.Text.RegularExpressions;

@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 using Personaleinsatzplaner;
 using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Presentation.Dialoge;
-using Personaleinsatzplaner.Tools.Time;
+using Tools.Time;
 using Tools;
 using Tools.UITypeEditors;
 

@@ -76,7 +76,7 @@ namespace Personaleinsatzplaner.SupportHelper
                             Bezeichnung = todo.Nachname + " " + todo.Vorname,
                             Geburtstag = todo.Geburtsdatum,
                             Eintrittinfirma = todo.Eintrittsdatum,
-                            AbteilungsRolle = todo.Beschaeftigungstyp == 7 ? RolleInnerhalbAbteilung.Abteilungsleitung : RolleInnerhalbAbteilung.AbteilungMitarbeiter,
+                            AbteilungsRolle = todo.Beschaeftigungstyp == 7 ? RolleInnerhalbAbteilung.Fuehrung : RolleInnerhalbAbteilung.Mitarbeit,
                             Aktiv = true,
                             Vorgesetzter = todo.PersonalNummer,
                             Beschaeftigungstyp = dz.Beschaeftigungstypen[todo.Beschaeftigungstyp],

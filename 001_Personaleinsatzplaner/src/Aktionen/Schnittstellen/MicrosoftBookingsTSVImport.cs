@@ -11,7 +11,6 @@ using Personaleinsatzplaner.BusinessModell;
 using Personaleinsatzplaner.BusinessModell.Mapper;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Presentation.Dialoge;
-using Personaleinsatzplaner.Tools;
 using Tools;
 using Tools.Database;
 using Tools.Enums;

@@ -5,6 +5,7 @@ using Tools;
 using System.Windows.Forms;
 using Tools.PropertyGrid;
 using Personaleinsatzplaner.Parameter;
+using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Aktionen.Schnittstellen.TagesProfilImport;
 
 namespace Personaleinsatzplaner.Aktionen.Schnittstellen

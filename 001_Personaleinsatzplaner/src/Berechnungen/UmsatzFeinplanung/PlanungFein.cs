@@ -1,5 +1,3 @@
-using BOOeffnungszeitRegel;
-using BOOeffnungszeitRegel.OeffnungszeitGrouper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

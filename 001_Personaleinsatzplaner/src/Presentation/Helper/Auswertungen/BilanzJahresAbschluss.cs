@@ -27,7 +27,7 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
 
             // Rows are sorted by name ("Bezeichnung"). The flag decides whether relief departments
             // ("Springerabteilungen") are included.
-            List<Jahresabschluss> _jsnlist = BilanzJahresabschluss.Calculate(_mas, _dt, _springer, SortByBezeichnungID.Bezeichnung);
+            List<Personaleinsatzplaner.Berechnungen.BilanzJahresabschluss> _jsnlist = BilanzJahresabschluss.Calculate(_mas, _dt, _springer, SortByBezeichnungID.Bezeichnung);
 
             // The data source name "DataSet1" must match the dataset name inside the RDLC, or the
             // report renders without data.

@@ -104,9 +104,9 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
         {
         }
 
-        public Personaleinsatzplaner.LanteNex.SpLa.PublicEnums.Berechtigungstypen GetBerechtigungstyp()
+        public Personaleinsatzplaner.Berechtigungstypen GetBerechtigungstyp()
         {
-            return Personaleinsatzplaner.LanteNex.SpLa.PublicEnums.Berechtigungstypen.AuswertungSehrSensibelEinsehen;
+            return Personaleinsatzplaner.Berechtigungstypen.AuswertungSehrSensibelEinsehen;
         }
 
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using static System.DateTime;
-using static Personaleinsatzplaner.LanteNex.SpLa.PublicEnums;
 
 namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
 {

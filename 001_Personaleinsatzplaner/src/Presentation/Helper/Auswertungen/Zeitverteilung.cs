@@ -183,7 +183,7 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
 			{
 
 				var dbQuelle2 = new List<StundenVerrechnetVerteilung>();
-				if (gruppierung == BoolFilialeAbteilungMitarbeiter.Alles)
+				if (gruppierung == BoolFilialeAbteilungMitarbeiter.Keine)
 				{
 					// Groups only by status name, so two statuses with the same name are summed
 					// together.
