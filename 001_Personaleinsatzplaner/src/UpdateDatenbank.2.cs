@@ -11,7 +11,7 @@ namespace Personaleinsatzplaner
 {
     public static partial class UpdateDatenbank
     {
-        private static Dictionary<int, string> Versionen { get; }
+        private static Dictionary<int, string> Versionen => versionen;
 
         /// <summary>
         /// Runs each pending migration step in ascending version order. Returns false at the first

@@ -109,6 +109,7 @@ namespace Personaleinsatzplaner
 
         public const int DATENBANKVERSION_AUSLIEFERUNG = 51;//2019.3.84 2019.3.84 Ev. AUftragEmpfänger => aufzustockenauftraege, +Kunden pk_id => int
         public const int DATENBANKVERSION_ERFORDERLICH = 380; //erforderliche.  wird vor start neu ermittelt. die Vorher angezeigte Fehlermeldung stimmt somit nicht wertirg, etzt > mindversion
+        public static int BenötigteDatenbankVersion => DATENBANKVERSION_ERFORDERLICH;
 
         public static string SuperAdminKuerzel = "sa";
 
