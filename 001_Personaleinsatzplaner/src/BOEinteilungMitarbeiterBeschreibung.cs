@@ -7,6 +7,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Drawing.Design;
 using Tools;
 using Tools.Database;
+using Tools.UITypeEditors;
 
 namespace Personaleinsatzplaner
 {

@@ -14,7 +14,6 @@ using Personaleinsatzplaner.Presentation.EllemexZeiterfassung;
 using Personaleinsatzplaner.Presentation.Rep0rt;
 using Tools;
 using Tools.DataAnnotations;
-using Tools.Enums.Enums;
 using Utility = Personaleinsatzplaner.Communication.Utility;
 
 namespace Personaleinsatzplaner;

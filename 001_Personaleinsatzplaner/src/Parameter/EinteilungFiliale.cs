@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using Tools;
 using TC = Tools.UITypeEditors;
 
 namespace Personaleinsatzplaner.Parameter

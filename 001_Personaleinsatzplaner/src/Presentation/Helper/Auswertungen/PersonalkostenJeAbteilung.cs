@@ -10,6 +10,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Windows.Forms;
 using Tools;
+using Enums = Tools.Enums;
 
 namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
 {
