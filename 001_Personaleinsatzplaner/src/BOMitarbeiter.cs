@@ -14,7 +14,6 @@ using Personaleinsatzplaner.Presentation.EllemexZeiterfassung;
 using Personaleinsatzplaner.Presentation.Rep0rt;
 using Tools;
 using Tools.DataAnnotations;
-using Tools.Enums.Enums;
 using ComponentModel = System.ComponentModel;
 using DataAnnotations = System.ComponentModel.DataAnnotations;
 
