@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Linq;
 using ToolSammlung;
 using Microsoft.VisualBasic;
-using Tools.Html.Templates;
+using static Tools.Html.Templates;
 
 namespace Personaleinsatzplaner.Presentation.Helper
 {
