@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using Personaleinsatzplaner.Helper;
 using Personaleinsatzplaner.Parameter;
 using System.Xml.Serialization;
-using Tools.SqlConnnStringBuilder;
+using static Tools.SqlConnnStringBuilder;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
