@@ -16,6 +16,7 @@ using Personaleinsatzplaner.Vorlagen;
 using Tools.Database;
 using Tools.Enums;
 using Tools.UITypeEditors;
+using Personaleinsatzplaner.Aktionen;
 
 namespace Personaleinsatzplaner
 {

@@ -12,6 +12,7 @@ using Personaleinsatzplaner.Parameter;
 using System.Windows.Forms;
 using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 using System.ComponentModel.DataAnnotations.Schema;
+using Personaleinsatzplaner.Aktionen;
 
 namespace Personaleinsatzplaner
 {

@@ -2,6 +2,7 @@ using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 using System.Linq;
 using Personaleinsatzplaner.BusinessModell.Interfaces;
 using System.Windows.Forms;
+using Personaleinsatzplaner.Aktionen;
 
 namespace Personaleinsatzplaner.Berechnungen {
     /// <summary>
