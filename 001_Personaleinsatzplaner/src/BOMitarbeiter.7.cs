@@ -15,7 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using static Personaleinsatzplaner.Application;
-using static Tools.Database;
+using Tools.Database;
 
 namespace Personaleinsatzplaner
 {

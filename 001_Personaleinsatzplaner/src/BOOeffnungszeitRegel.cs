@@ -39,13 +39,13 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                return Time.TimeOfYear.DatumToDayMonth(DatumStart);
+                return Tools.Time.TimeOfYear.DatumToDayMonth(DatumStart);
             }
             set
             {
                 // Reads a dd.MM string into a leap-year date. The getter formats the date back to
                 // day and month only.
-                DatumStart = Time.TimeOfYear.StringDatumOhneJahrToSchaltjahrDatum_Nullable(value);
+                DatumStart = Tools.Time.TimeOfYear.StringDatumOhneJahrToSchaltjahrDatum_Nullable(value);
             }
         }
 
@@ -57,11 +57,11 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                return Time.TimeOfYear.DatumToDayMonth(DatumStop);
+                return Tools.Time.TimeOfYear.DatumToDayMonth(DatumStop);
             }
             set
             {
-                DatumStop = Time.TimeOfYear.StringDatumOhneJahrToSchaltjahrDatum_Nullable(value);
+                DatumStop = Tools.Time.TimeOfYear.StringDatumOhneJahrToSchaltjahrDatum_Nullable(value);
             }
         }
 
@@ -391,7 +391,7 @@ namespace Personaleinsatzplaner
                     return new OGTagProxy(Get(_datum), Datasource);
                 }
             }
-            public Dictionary<DayOfWeek,OGTagProxy> this[Time.Week _woche]
+            public Dictionary<DayOfWeek,OGTagProxy> this[Tools.Time.Week _woche]
             {
                 get
                 {
@@ -430,7 +430,7 @@ namespace Personaleinsatzplaner
                 {
                     // The date span is compared without the year. All stored span dates are moved
                     // into the same year in isEigenschaftenKomplett.
-                    if (entry.Key == null || Time.TimeOfYear.IsDatumWithinIgnoreYear( _datum,entry.Key.Startdatum, entry.Key.Stopdatum))
+                    if (entry.Key == null || Tools.Time.TimeOfYear.IsDatumWithinIgnoreYear( _datum,entry.Key.Startdatum, entry.Key.Stopdatum))
                         return entry.Value;
                 }
 

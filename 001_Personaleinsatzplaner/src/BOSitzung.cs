@@ -177,7 +177,7 @@ namespace Personaleinsatzplaner
 
 
                 }
-                BODBVersion dbV = Program.Stamm.DBVersion.get(new Tools.Database.FilterByFirst<BODBVersion>(), true, true).Values.First();
+                BODBVersion dbV = Program.Stamm.DBVersion.get(new FilterByFirst<BODBVersion>(), true, true).Values.First();
                 // Any schema version other than 380, or an upgrade in progress, forces a 60 second
                 // countdown and then a restart; the flag is not reset on this path since the
                 // application restarts.

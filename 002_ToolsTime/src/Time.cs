@@ -112,6 +112,7 @@ namespace Tools.Time {
             }
         }
 
+        public Month Date => this; // like DateTime.Date: the month itself, without the day it was made from
         public int MonthOfYear {
             get {
                 return this.monthOfYear;
@@ -201,11 +202,11 @@ namespace Tools.Time {
 
             return this.monthOfYear.CompareTo(w.monthOfYear);
         }
-        public static bool IsExactlyOneWholeMonth(DateTime Start, DateTime Stop) {
-            // The month comes from Stop, and the comparisons include the time, so both values must
+        public static bool IsExactlyOneWholeMonth(DateTime startDate, DateTime stopDate) {
+            // The month comes from stopDate, and the comparisons include the time, so both values must
             // be midnight.
-            Month iTestMonth = new Month(Stop);
-            return Start == iTestMonth.StartOfMonth && Stop == iTestMonth.StopOfMonth;
+            Month iTestMonth = new Month(stopDate);
+            return startDate == iTestMonth.StartOfMonth && stopDate == iTestMonth.StopOfMonth;
         }
         public static List<Month> GetBeween(DateTime Start, DateTime Stop) {
             if (Start > Stop) {

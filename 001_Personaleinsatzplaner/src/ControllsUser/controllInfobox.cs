@@ -26,10 +26,10 @@ namespace Personaleinsatzplaner.ControllsUser
         }
         public void Set(DateTime d, BOFiliale f, bool _dbpessimistic)
         {
-            Time.Week woche = d.GetWeek();
+            Tools.Time.Week woche = d.GetWeek();
             DateTime firstofyear = new DateTime(year: d.Year, month: 1, day: 1);
-            DateTime dVorjahr = Time.Day.getComparableDate(d, -1);
-            DateTime dVorVorjahr = Time.Day.getComparableDate(d, -2);
+            DateTime dVorjahr = Tools.Time.Day.getComparableDate(d, -1);
+            DateTime dVorVorjahr = Tools.Time.Day.getComparableDate(d, -2);
             IEnumerable<BOAbteilung> abteilungen = Program.Stamm.Abteilungen.Values
                 .Where(x => x.Filiale == f);
             // A branch without departments cannot yield any department data, so the panel shows a
@@ -166,10 +166,10 @@ namespace Personaleinsatzplaner.ControllsUser
         public void Set(DateTime d, BOAbteilung pAbteilung, bool _dbpessimistic)
         {
             BOOeffnungszeitRegel.OeffnungszeitGrouper.OGTagProxy ogtp = pAbteilung.Filiale.OeffnungszeitenProxyNeu()[d];
-            Time.Week woche = d.GetWeek();
+            Tools.Time.Week woche = d.GetWeek();
             DateTime firstofyear = new DateTime(year: d.Year, month: 1, day: 1);
-            DateTime dVorjahr = Time.Day.getComparableDate(d, -1);
-            DateTime dVorVorjahr = Time.Day.getComparableDate(d, -2);
+            DateTime dVorjahr = Tools.Time.Day.getComparableDate(d, -1);
+            DateTime dVorVorjahr = Tools.Time.Day.getComparableDate(d, -2);
 
             /*Kommentar fürs Geschäft*/
             IEnumerable<BOEinteilungFiliale> eiflTagEtagV = Program.Stamm.EinteilungFiliale.SelectE<BOEinteilungFiliale>(new List<DateTime>() { d, dVorjahr, dVorVorjahr }, pAbteilung.Filiale, true, _dbpessimistic);
@@ -397,8 +397,8 @@ namespace Personaleinsatzplaner.ControllsUser
                 return;
             }
 
-            Time.Week woche = pDatum.GetWeek();
-            Time.Month monat = pDatum.GetMonth();
+            Tools.Time.Week woche = pDatum.GetWeek();
+            Tools.Time.Month monat = pDatum.GetMonth();
             // The range is widened to cover the month only when requested. A week crossing a month
             // border extends it on either side, so the neighbour-day lookups further down always
             // stay inside the loaded data.

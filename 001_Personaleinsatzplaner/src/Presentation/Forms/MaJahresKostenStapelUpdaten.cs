@@ -133,8 +133,8 @@ namespace Personaleinsatzplaner.Presentation.Forms
             List<BOMitarbeiter> preise_im_jahr_nicht_gesetzt = new List<BOMitarbeiter>();
             bL = new List<Berechner>();
 
-            var allEinsätze = Program.Stamm.EinteilungMitarbeiterStunde.get(new Tools.Database.FilterBetweenDate<BOEinteilungMitarbeiterStunde>(dStart, dStop), true, true).Values;
-            var allE = Program.Stamm.EinteilungMitarbeiterTag.get(new Tools.Database.FilterBetweenDate<BOEinteilungMitarbeiterTag>(dStart, dStop), true, true).Values;
+            var allEinsätze = Program.Stamm.EinteilungMitarbeiterStunde.get(new FilterBetweenDate<BOEinteilungMitarbeiterStunde>(dStart, dStop), true, true).Values;
+            var allE = Program.Stamm.EinteilungMitarbeiterTag.get(new FilterBetweenDate<BOEinteilungMitarbeiterTag>(dStart, dStop), true, true).Values;
 
             foreach (BOMitarbeiter m in Mitarbeiter.OrderBy(x => x.NachnameVorname))
             {
