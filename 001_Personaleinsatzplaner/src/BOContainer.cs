@@ -192,7 +192,7 @@ namespace Personaleinsatzplaner
             {
                 if (datums == null)
                 {
-                    datums = Day.getDatesBetweenDatesHashed(start, stop);
+                    datums = Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
                 }
                 return datums;
             }
@@ -239,7 +239,7 @@ namespace Personaleinsatzplaner
             {
                 if (datums == null)
                 {
-                    datums = Day.getDatesBetweenDatesHashed(start, stop);
+                    datums = Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
                 }
                 return datums;
             }
@@ -286,7 +286,7 @@ namespace Personaleinsatzplaner
             {
                 if (datums == null)
                 {
-                    datums = Day.getDatesBetweenDatesHashed(start, stop);
+                    datums = Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
                 }
                 return datums;
             }
@@ -366,7 +366,7 @@ namespace Personaleinsatzplaner
             {
                 if (datums == null)
                 {
-                    datums = Day.getDatesBetweenDatesHashed(start, stop);
+                    datums = Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
                 }
                 return datums;
             }

@@ -1926,7 +1926,7 @@ namespace Personaleinsatzplaner
 
         IEnumerable<KeyValuePair<DayOfWeek, decimal>> GetNormalstundenPerWochentagMitMontagBeginnend(bool nurTageMitNormalstunden)
         {
-            foreach (DayOfWeek tag in Day.DaysStartingWithMonday())
+            foreach (DayOfWeek tag in Tools.Time.Day.DaysStartingWithMonday())
             {
                 if (!nurTageMitNormalstunden || this[tag] > 0)
                 {
@@ -1967,7 +1967,7 @@ namespace Personaleinsatzplaner
                 {
                     IEnumerable<IGrouping<BOMitarbeiter, BOEinteilungMitarbeiterStunde>> ggEinteilungPerMitarbeiter =
                         Program.Stamm.EinteilungMitarbeiterStunde
-                            .get(new FilterBetweenDate<BOEinteilungMitarbeiterStunde>(Day.getComparableDate(DateTime.Now, -1),
+                            .get(new FilterBetweenDate<BOEinteilungMitarbeiterStunde>(Tools.Time.Day.getComparableDate(DateTime.Now, -1),
                                                                                       DateTime.Now.AddDays(-1)))
                             .Values
                             .ToList()
@@ -2052,7 +2052,7 @@ namespace Personaleinsatzplaner
                     //nach Tagen gruppieren
 
                     ILookup<DayOfWeek, BOEinteilungAbteilung> einteilungenAbteilungGrp = Program.Stamm.EinteilungAbteilung.get(new FilterBetweenDateDepartment<BOEinteilungAbteilung>(parameterNormalstundenverteilungVonbis.Startdatum, parameterNormalstundenverteilungVonbis.Stopdatum, abteilung.Key)).Values.ToLookup(x => x.Datum.DayOfWeek);
-                    ILookup<DayOfWeek, DateTime> datesUebergettertGruppiert = Day.getDatesBetweenDates(parameterNormalstundenverteilungVonbis.Startdatum, parameterNormalstundenverteilungVonbis.Stopdatum).ToLookup(x => x.DayOfWeek);
+                    ILookup<DayOfWeek, DateTime> datesUebergettertGruppiert = Tools.Time.Day.getDatesBetweenDates(parameterNormalstundenverteilungVonbis.Startdatum, parameterNormalstundenverteilungVonbis.Stopdatum).ToLookup(x => x.DayOfWeek);
 
                     foreach (DayOfWeek wochentag in Enum.GetValues(typeof (DayOfWeek)).OfType<DayOfWeek>().OrderBy(x => ((int) x + 6)%7))
                     {

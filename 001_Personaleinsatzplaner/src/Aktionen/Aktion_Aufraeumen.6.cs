@@ -90,7 +90,7 @@ namespace Personaleinsatzplaner.Aktionen
                 // Sunday. Adjacent days are grouped only while both are super days or holidays, so
                 // a holiday can bridge the block and extend it. A day that is neither starts a
                 // group of its own.
-                var bt = Day.getDatesBetweenDates(superAmSonnta.Datum.AddDays(-4), superAmSonnta.Datum.AddDays(3)).Select(x => new { Datum = x, Feiertag = feierTage.Contains(x), SuperStatus = superTage.Contains(x) }).GroupAdjacentBy((x, z) => (x.SuperStatus || x.Feiertag) && (z.SuperStatus || z.Feiertag));
+                var bt = Tools.Time.Day.getDatesBetweenDates(superAmSonnta.Datum.AddDays(-4), superAmSonnta.Datum.AddDays(3)).Select(x => new { Datum = x, Feiertag = feierTage.Contains(x), SuperStatus = superTage.Contains(x) }).GroupAdjacentBy((x, z) => (x.SuperStatus || x.Feiertag) && (z.SuperStatus || z.Feiertag));
                 
                 var minSuperTage = 3;
                 // Every group with fewer than three super days produces a warning. This includes

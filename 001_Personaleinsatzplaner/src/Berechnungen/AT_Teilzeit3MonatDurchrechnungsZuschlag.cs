@@ -90,7 +90,7 @@ namespace Personaleinsatzplaner.Berechnungen
                     Titel = string.Empty,
                     SumList = new List<ErgebnisZeile>(){GetSum(reportdata)}
                 }
-            }, true, hinweis, string.Empty, fitInScreen: false);
+            }, true, hinweis, string.Empty, false, false);
 
         }
 

@@ -18,7 +18,6 @@ namespace Tools
         public static Bitmap ResizeImage(Image bild, int breite, int hoehe, bool hoheQualitaet)
         {
             var ziel = new Bitmap(breite, hoehe);
-            ziel.SetResolution(bild.HorizontalResolution, bild.VerticalResolution);
             using (var g = Graphics.FromImage(ziel))
             {
                 g.InterpolationMode = hoheQualitaet ? InterpolationMode.HighQualityBicubic : InterpolationMode.Bilinear;

@@ -139,7 +139,7 @@ public class DateSpanTextBox : TextBox
                 {
                     // Picks that weekday in the current week. dt2 stays null, so the range is that
                     // single day.
-                    dt1 = DateTime.Now.GetWeek()[Day.convertGermanToDayOfWeek(txt, StringComparison.OrdinalIgnoreCase)];
+                    dt1 = DateTime.Now.GetWeek()[Tools.Time.Day.convertGermanToDayOfWeek(txt, StringComparison.OrdinalIgnoreCase)];
                 }
                 else if (txt.Length == 4 && txt.All(char.IsDigit) && txt.Substring(0, 2) == "20" && int.Parse(txt.Substring(2, 2)) > 12)
                 {

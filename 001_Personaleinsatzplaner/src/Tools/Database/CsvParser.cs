@@ -15,7 +15,7 @@ namespace Tools.Database
     /// </summary>
     public static class CsvParser
     {
-        public const string Provider = "Microsoft.ACE.OLEDB.12.0";
+        internal const string Provider = "Microsoft.ACE.OLEDB.12.0";
 
         /// <param name="abfrage">Abfrage im Jet-SQL, {0} steht für die Datei als Tabelle</param>
         /// <param name="alleZeilenPruefen">Spaltentypen aus allen Zeilen bestimmen (sonst aus den ersten 25)</param>

@@ -9,7 +9,7 @@ namespace Tools.Security
     {
         private static readonly object sperre = new object();
 
-        public static string LogDatei { get; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+        private static string LogDatei { get; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
             Assembly.GetEntryAssembly()?.GetName().Name ?? "Tools", "log.txt");
 
         public static void writeToLogfile(string text) => writeToLogfile(text, string.Empty);

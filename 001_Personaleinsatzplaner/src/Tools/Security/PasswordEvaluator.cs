@@ -5,7 +5,7 @@ namespace Tools.Security
     /// <summary>Prüft ein Passwort auf Mindestlänge und Vielfalt der Zeichen.</summary>
     public class PasswordEvaluator
     {
-        public const int MindestLaenge = 8;
+        private const int MindestLaenge = 8;
         private readonly string passwort;
 
         public PasswordEvaluator(string passwort)

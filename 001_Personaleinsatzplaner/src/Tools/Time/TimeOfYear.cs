@@ -5,7 +5,7 @@ namespace Tools.Time
     /// <summary>Tage im Jahr ohne Jahreszahl (z.B. "24.12"); gespeichert im Schaltjahr 2024, damit auch der 29.02 geht.</summary>
     public static class TimeOfYear
     {
-        public const int Schaltjahr = 2024;
+        private const int Schaltjahr = 2024;
 
         public static string DatumToDayMonth(DateTime datum) => datum.ToString("dd.MM");
 
