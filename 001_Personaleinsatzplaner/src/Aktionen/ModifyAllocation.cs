@@ -754,8 +754,8 @@ namespace Personaleinsatzplaner.Aktionen
                 var start = ModificationList.Min(p => p.DateStart);
                 var end = ModificationList.Max(p => p.DateStop);
                 var involvedMitarbeiters = ModificationList.Select(x => x.Employee).Distinct().ToList();
-                AllocationDays = Datasource.EinteilungMitarbeiterTag.get(new Stamm.Filters.FilterBetweenDateEmployees<BOEinteilungMitarbeiterTag>(start, end, involvedMitarbeiters), true, true).Values.ToList();
-                AllocationHours = Datasource.EinteilungMitarbeiterStunde.get(new Stamm.Filters.FilterBetweenDateEmployees<BOEinteilungMitarbeiterStunde>(start, end, involvedMitarbeiters), true, true).Values.ToList();
+                AllocationDays = Datasource.EinteilungMitarbeiterTag.get(new FilterBetweenDateEmployees<BOEinteilungMitarbeiterTag>(start, end, involvedMitarbeiters), true, true).Values.ToList();
+                AllocationHours = Datasource.EinteilungMitarbeiterStunde.get(new FilterBetweenDateEmployees<BOEinteilungMitarbeiterStunde>(start, end, involvedMitarbeiters), true, true).Values.ToList();
             }
         }
 

@@ -116,10 +116,10 @@ namespace Personaleinsatzplaner.Presentation.Reports
             var filterStart = Params.ShowJahrKummuliert ? startOfYear : Params.Startdatum;  // ggf. schon ab Jahresbeginn filtern
 
             // --- Umsatz-Werte ----
-            var Aes = Program.Stamm.EinteilungAbteilung.get(new Personaleinsatzplaner.BOContainerT.FilterBetweenDateDepartments<BOEinteilungAbteilung>(filterStart, Params.Stopdatum, Params.Abteilungen)).Values;
+            var Aes = Program.Stamm.EinteilungAbteilung.get(new FilterBetweenDateDepartments<BOEinteilungAbteilung>(filterStart, Params.Stopdatum, Params.Abteilungen)).Values;
             // The branch entries of the whole range are used only for the branch day comment in
             // the note column.
-            var Efs = Program.Stamm.EinteilungFiliale.get(new Personaleinsatzplaner.BOContainerT.FilterBetweenDate<BOEinteilungFiliale>(filterStart, Params.Stopdatum)).Values;
+            var Efs = Program.Stamm.EinteilungFiliale.get(new FilterBetweenDate<BOEinteilungFiliale>(filterStart, Params.Stopdatum)).Values;
 
             // These are days on which at least one selected department has achieved sales other
             // than zero. They decide which hours count for the ratios and where the intermediate
@@ -157,8 +157,8 @@ namespace Personaleinsatzplaner.Presentation.Reports
                 // comparison mode. For this reason it can start and end on other calendar dates
                 // than the current range. Prior-year data is not widened to 1 January; it only
                 // feeds the monthly prior-year row.
-                Aes_vorjahr = Personaleinsatzplaner.Program.Stamm.EinteilungAbteilung.get(new Personaleinsatzplaner.BOContainerT.FilterBetweenDateDepartments<BOEinteilungAbteilung>(Params.Startdatum.GetOtherYearCompareable(-1, Params.VorjahrVergleichsModus), Params.Stopdatum.GetOtherYearCompareable(-1, Params.VorjahrVergleichsModus), Params.Abteilungen)).Values;
-                var Efs_vorjahr = Personaleinsatzplaner.Program.Stamm.EinteilungFiliale.get(new Personaleinsatzplaner.BOContainerT.FilterBetweenDate<BOEinteilungFiliale>(Params.Startdatum.GetOtherYearCompareable(-1, Params.VorjahrVergleichsModus), Params.Stopdatum.GetOtherYearCompareable(-1, Params.VorjahrVergleichsModus))).Values;
+                Aes_vorjahr = Personaleinsatzplaner.Program.Stamm.EinteilungAbteilung.get(new FilterBetweenDateDepartments<BOEinteilungAbteilung>(Params.Startdatum.GetOtherYearCompareable(-1, Params.VorjahrVergleichsModus), Params.Stopdatum.GetOtherYearCompareable(-1, Params.VorjahrVergleichsModus), Params.Abteilungen)).Values;
+                var Efs_vorjahr = Personaleinsatzplaner.Program.Stamm.EinteilungFiliale.get(new FilterBetweenDate<BOEinteilungFiliale>(Params.Startdatum.GetOtherYearCompareable(-1, Params.VorjahrVergleichsModus), Params.Stopdatum.GetOtherYearCompareable(-1, Params.VorjahrVergleichsModus))).Values;
                 tageMitUmsaetzenVorjahr = Aes_vorjahr.Where(x => x.UmsatzErreicht != 0).Select(x => x.Datum).Distinct().ToArray();
 
                 Emsas_L_vorjahr = Program.Stamm.EinteilungMitarbeiterStunde.SelectE(Params.Startdatum.GetOtherYearCompareable(-1, Params.VorjahrVergleichsModus), Params.Stopdatum.GetOtherYearCompareable(-1, Params.VorjahrVergleichsModus), Params.Abteilungen, true, true).Where(x => x.Status.StundenWerdenAngerechnet && x.Status.Leistungszeit).ToList();
@@ -172,7 +172,7 @@ namespace Personaleinsatzplaner.Presentation.Reports
 
             // Holidays are loaded only for the displayed range, not from 1 January, since only the
             // daily notes use them.
-            var feiertage = Personaleinsatzplaner.Program.Stamm.Feiertage.get(new Personaleinsatzplaner.BOContainerT.FilterBetweenDate<BOFeiertag>(Params.Startdatum, Params.Stopdatum)).Values;
+            var feiertage = Personaleinsatzplaner.Program.Stamm.Feiertage.get(new FilterBetweenDate<BOFeiertag>(Params.Startdatum, Params.Stopdatum)).Values;
 
             // beginne mit HTML-Text
             var html = new StringBuilder();
