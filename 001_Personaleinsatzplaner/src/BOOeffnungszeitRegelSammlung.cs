@@ -1,5 +1,4 @@
 using Cliver;
-using Cliver.BotGui;
 using Personaleinsatzplaner.BusinessModell.Mapper;
 using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Parameter;

@@ -1,4 +1,3 @@
-using Cliver.BotDb;
 using System;
 using Tools;
 

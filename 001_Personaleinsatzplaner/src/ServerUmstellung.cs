@@ -1,6 +1,5 @@
 using AllUserSettings;
 using Cliver;
-using Cliver.BotDb;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;

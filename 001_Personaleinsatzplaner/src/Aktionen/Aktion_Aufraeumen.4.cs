@@ -1,6 +1,5 @@
 using Personaleinsatzplaner.Forms;
 using Cliver;
-using Cliver.Bll;
 using System.Collections.Generic;
 using System;
 using System.Linq;

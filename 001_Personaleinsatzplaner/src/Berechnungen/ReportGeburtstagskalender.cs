@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Cliver;
-using Cliver.PerfectCalendar;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Parameter;
 using Script;
