@@ -1,4 +1,5 @@
 using Cliver;
+using Message = Cliver.Message;
 using Personaleinsatzplaner.Berechnungen;
 using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Forms;

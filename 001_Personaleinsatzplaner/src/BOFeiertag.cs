@@ -1,4 +1,5 @@
 using Cliver;
+using Message = Cliver.Message;
 using Personaleinsatzplaner.Aktionen;
 using Personaleinsatzplaner.Berechnungen;
 using Personaleinsatzplaner.Daten.ConfigServer;

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Personaleinsatzplaner.Enumeration;
 using Cliver;
+using Message = Cliver.Message;
 using System.ComponentModel.DataAnnotations;
 using Personaleinsatzplaner.Presentation.Forms;
 using Personaleinsatzplaner.Presentation.Helper;

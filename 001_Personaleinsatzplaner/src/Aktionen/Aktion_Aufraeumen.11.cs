@@ -1,4 +1,5 @@
 using Cliver;
+using Message = Cliver.Message;
 using Tools;
 using Tools.Forms;
 using Tools.Net;

@@ -1,4 +1,5 @@
 using Cliver;
+using Message = Cliver.Message;
 using Personaleinsatzplaner.BusinessModell;
 using Personaleinsatzplaner.BusinessModell.Mapper;
 using System;

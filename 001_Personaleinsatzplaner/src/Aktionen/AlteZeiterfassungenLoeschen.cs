@@ -2,6 +2,7 @@ using Personaleinsatzplaner.BusinessModell;
 using System.Linq;
 using System.Collections.Generic;
 using Cliver;
+using Message = Cliver.Message;
 using System.Windows.Forms;
 using Personaleinsatzplaner.BusinessModell.Mapper;
 

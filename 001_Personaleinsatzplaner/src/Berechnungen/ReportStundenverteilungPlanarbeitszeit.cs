@@ -1,4 +1,5 @@
 using Cliver;
+using Message = Cliver.Message;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Personaleinsatzplaner.Enumeration;

@@ -1,4 +1,5 @@
 using Cliver;
+using Message = Cliver.Message;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

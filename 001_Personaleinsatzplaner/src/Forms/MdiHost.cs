@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.Deployment.Application;
 using Importer;
 using Cliver;
+using Message = Cliver.Message;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Tools.Security;

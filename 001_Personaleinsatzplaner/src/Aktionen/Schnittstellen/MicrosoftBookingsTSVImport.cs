@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Cliver;
+using Message = Cliver.Message;
 using Personaleinsatzplaner.BusinessModell;
 using Personaleinsatzplaner.BusinessModell.Mapper;
 using Personaleinsatzplaner.Forms;

@@ -1,4 +1,5 @@
 using Cliver;
+using Message = Cliver.Message;
 using Personaleinsatzplaner.Forms;
 using System;
 using System.Collections.Generic;

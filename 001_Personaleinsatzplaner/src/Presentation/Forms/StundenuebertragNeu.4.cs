@@ -1,4 +1,5 @@
 using Cliver;
+using Message = Cliver.Message;
 using Microsoft.Web.WebView2.Core;
 using Newtonsoft.Json;
 using Personaleinsatzplaner.Berechnungen;
