@@ -2,6 +2,7 @@
 // registry serves. Only the members the program calls, over plain WinForms dialogs.
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Cliver
@@ -101,7 +102,7 @@ namespace Cliver
             public AskForm(Icon icon, string message, string[] buttons, int defaultButton, Color[] colors)
             {
                 FormBorderStyle = FormBorderStyle.FixedDialog;
-                StartPosition = FormStartPosition.CenterParent;
+                StartPosition = FormStartPosition.CenterScreen;
                 MinimizeBox = MaximizeBox = ShowInTaskbar = false;
                 AutoSize = true;
                 AutoSizeMode = AutoSizeMode.GrowAndShrink;
@@ -122,7 +123,7 @@ namespace Cliver
                     Size = new Size(Math.Max(textSize.Width + 20, 300), Math.Min(textSize.Height + 10, 400)),
                     ScrollBars = textSize.Height + 10 > 400 ? ScrollBars.Vertical : ScrollBars.None,
                 };
-                var buttonPanel = new FlowLayoutPanel { AutoSize = true, WrapContents = true, MaximumSize = new Size(640, 0), Margin = new Padding(0, 10, 0, 0) };
+                var buttonPanel = new FlowLayoutPanel { AutoSize = true, WrapContents = false, Margin = new Padding(0, 10, 0, 0) };
                 for (int i = 0; i < buttons.Length; i++)
                 {
                     int index = i;
@@ -136,6 +137,14 @@ namespace Cliver
                         AcceptButton = button;
                         Shown += (s, e) => button.Focus();
                     }
+                }
+                // Side by side when they fit in 640 pixels, otherwise one below the other.
+                if (buttonPanel.Controls.Cast<Control>().Sum(b => b.GetPreferredSize(Size.Empty).Width + 6) > 640)
+                {
+                    buttonPanel.FlowDirection = FlowDirection.TopDown;
+                    int width = buttonPanel.Controls.Cast<Control>().Max(b => b.GetPreferredSize(Size.Empty).Width);
+                    foreach (Control b in buttonPanel.Controls)
+                        b.MinimumSize = new Size(width, 26);
                 }
                 layout.Controls.Add(picture, 0, 0);
                 layout.Controls.Add(text, 1, 0);

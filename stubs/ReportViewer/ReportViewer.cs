@@ -23,7 +23,7 @@ namespace Microsoft.Reporting.WinForms
         public void RefreshReport()
         {
             LocalReport.Pruefen();
-            Control view = Ansicht(LocalReport, false);
+            Control view = Ansicht(LocalReport);
             view.Dock = DockStyle.Fill;
             SuspendLayout();
             Controls.Clear();
@@ -31,28 +31,78 @@ namespace Microsoft.Reporting.WinForms
             ResumeLayout();
         }
 
-        /// <summary>The view with every row of every table shown, drawn into a bitmap.</summary>
+        /// <summary>
+        /// The same content as the view, drawn into a bitmap with every row of every table (up to
+        /// a height of 10000 pixels).
+        /// </summary>
         internal static Bitmap Abbild(LocalReport report)
         {
             report.Pruefen();
-            using (Control view = Ansicht(report, true))
+            const int rand = 10, maxHoehe = 10000;
+            Font font = SystemFonts.DefaultFont, bold = new Font(font, FontStyle.Bold), titel = new Font(font.FontFamily, 12, FontStyle.Bold);
+            // each block: a line of text or a table (header + rows)
+            var bloecke = new List<(string Text, Font Font, string[][] Tabelle)>
             {
-                view.Size = view.PreferredSize;
-                var bitmap = new Bitmap(Math.Max(view.Width, 100), Math.Max(view.Height, 100));
+                (report.DisplayName ?? report.ReportName, titel, null)
+            };
+            bloecke.AddRange(report.ParameterNames.Select(p => (p + ": " + report.ParameterValues[p], font, (string[][])null)));
+            foreach (var dataSet in report.DataSets)
+            {
+                List<object[]> rows = report.Zeilen(dataSet.Name, dataSet.Fields);
+                bloecke.Add(($"{dataSet.Name} ({rows.Count})", bold, null));
+                bloecke.Add((null, font, new[] { dataSet.Fields.Select(f => f.Name).ToArray() }
+                    .Concat(rows.Select(r => r.Select(v => string.Format("{0}", v)).ToArray())).ToArray()));
+            }
+            int zeile = font.Height + 4;
+            using (var leer = new Bitmap(1, 1))
+            using (var messen = Graphics.FromImage(leer))
+            {
+                int Breite(string text, Font f) => (int)Math.Ceiling(messen.MeasureString(text, f).Width);
+                var spalten = bloecke.Select(b => b.Tabelle == null ? null : Enumerable.Range(0, b.Tabelle[0].Length)
+                    .Select(i => Math.Min(300, b.Tabelle.Max(r => Breite(r[i], r == b.Tabelle[0] ? bold : font)) + 6)).ToArray()).ToList();
+                int breite = bloecke.Select((b, i) => b.Tabelle == null ? Breite(b.Text, b.Font) : spalten[i].Sum()).Max() + 2 * rand + 1;
+                int hoehe = Math.Min(maxHoehe, bloecke.Sum(b => b.Tabelle == null ? b.Font.Height + 4 : b.Tabelle.Length * zeile + 6) + 2 * rand);
+                var bitmap = new Bitmap(breite, hoehe);
                 using (Graphics g = Graphics.FromImage(bitmap))
+                {
                     g.Clear(Color.White);
-                view.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+                    int y = rand;
+                    for (int i = 0; i < bloecke.Count && y < hoehe; i++)
+                    {
+                        var b = bloecke[i];
+                        if (b.Tabelle == null)
+                        {
+                            g.DrawString(b.Text, b.Font, Brushes.Black, rand, y);
+                            y += b.Font.Height + 4;
+                            continue;
+                        }
+                        foreach (string[] r in b.Tabelle)
+                        {
+                            int x = rand;
+                            for (int c = 0; c < r.Length; c++)
+                            {
+                                var zelle = new Rectangle(x, y, spalten[i][c], zeile);
+                                g.DrawRectangle(Pens.Gray, zelle);
+                                g.DrawString(r[c], r == b.Tabelle[0] ? bold : font, Brushes.Black, new RectangleF(x + 3, y + 2, zelle.Width - 4, zelle.Height - 2));
+                                x += zelle.Width;
+                            }
+                            y += zeile;
+                            if (y >= hoehe) break;
+                        }
+                        y += 6;
+                    }
+                }
                 return bitmap;
             }
         }
 
         /// <summary>
-        /// Title, the parameters as "name: value" lines and one table per data set. With allRows
-        /// each table is as tall as its rows (for rendering), otherwise the tables share the height.
+        /// Title, the parameters as "name: value" lines and one table per data set; the tables share
+        /// the height.
         /// </summary>
-        static Control Ansicht(LocalReport report, bool allRows)
+        static Control Ansicht(LocalReport report)
         {
-            var layout = new TableLayoutPanel { ColumnCount = 1, BackColor = Color.White, AutoSize = allRows };
+            var layout = new TableLayoutPanel { ColumnCount = 1, BackColor = Color.White };
             layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             void Add(Control control, RowStyle style)
             {
@@ -80,14 +130,7 @@ namespace Microsoft.Reporting.WinForms
                     grid.Columns.Add(field.Name, field.Name);
                 foreach (object[] row in rows)
                     grid.Rows.Add(row);
-                if (allRows)
-                {
-                    grid.Dock = DockStyle.None;
-                    grid.ScrollBars = ScrollBars.None;
-                    grid.Size = new Size(Math.Max(grid.Columns.GetColumnsWidth(DataGridViewElementStates.Visible) + 3, 400),
-                        Math.Min(grid.ColumnHeadersHeight + grid.Rows.GetRowsHeight(DataGridViewElementStates.Visible) + 3, 10000));
-                }
-                Add(grid, allRows ? new RowStyle(SizeType.AutoSize) : new RowStyle(SizeType.Percent, 100f / report.DataSets.Count));
+                Add(grid, new RowStyle(SizeType.Percent, 100f / report.DataSets.Count));
             }
             return layout;
         }
