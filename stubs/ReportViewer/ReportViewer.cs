@@ -17,7 +17,13 @@ namespace Microsoft.Reporting.WinForms
         public void Reset()
         {
             LocalReport = new LocalReport();
-            Controls.Clear();
+            AnsichtEntfernen();
+        }
+
+        void AnsichtEntfernen()
+        {
+            foreach (Control control in Controls.Cast<Control>().ToList())
+                control.Dispose();
         }
 
         public void RefreshReport()
@@ -26,7 +32,7 @@ namespace Microsoft.Reporting.WinForms
             Control view = Ansicht(LocalReport);
             view.Dock = DockStyle.Fill;
             SuspendLayout();
-            Controls.Clear();
+            AnsichtEntfernen();
             Controls.Add(view);
             ResumeLayout();
         }
