@@ -67,11 +67,11 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
             // exactly, or the viewer shows no data.
             ReportViewerHelper.UpdateReportViewerSource(
                 _reportViewer,
-                reportDatasetName: "Pep",
+                "Pep",
                 report,
                 "Personaleinsatzplaner.Presentation.Reports.Vollzeitequivalente.rdlc",
                 new List<ReportParameter>(),
-                exportDateiNamePrefix: "Vollzeitaequivalente"
+                "Vollzeitaequivalente"
             );
         }
         public string GetBeschreibung()
