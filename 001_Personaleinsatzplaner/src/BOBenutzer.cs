@@ -17,7 +17,6 @@ using System.Windows.Forms;
 using Tools;
 using Tools.Database;
 using Tools.Enums;
-using Tools.Extension;
 using Tools.Security;
 using Tools.UITypeEditors;
 

@@ -1,16 +1,13 @@
 using Cliver;
 using Microsoft.VisualBasic;
 using Personaleinsatzplaner.Aktionen;
-using Personaleinsatzplaner.DatenbankZugriff;
 using Personaleinsatzplaner.Dialoge;
 using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Interface;
-using Personaleinsatzplaner.LogischeAuswertungen;
 using Personaleinsatzplaner.Parameter;
 using Personaleinsatzplaner.Presentation.Dialoge;
 using Personaleinsatzplaner.Presentation.Helper;
-using Personaleinsatzplaner.Presentation.Spinnerei.Fenster;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,4 +1,3 @@
-using MapperLibrary.Dbms.SqlServer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -6,7 +5,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using static System.Transactions.TransactionScopeOption;
-using Personaleinsatzplaner.DbSpecificQueryFormattings;
 
 namespace Personaleinsatzplaner
 {

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using ToolBoxCore;
-using ToolBoxCore.Sql;
 using Tools;
 using Tools.Time;
 

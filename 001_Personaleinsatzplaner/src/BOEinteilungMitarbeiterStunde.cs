@@ -6,7 +6,6 @@ using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Interface;
 using Personaleinsatzplaner.Presentation;
-using Personaleinsatzplaner.Presentation.Diagramm2D;
 using Personaleinsatzplaner.Presentation.Helper;
 using Personaleinsatzplaner.Properties;
 using System;
@@ -21,7 +20,6 @@ using System.Windows.Forms;
 using Tools;
 using Tools.Database;
 using Tools.UITypeEditors;
-using UnitTestProject.virtualclock;
 
 namespace Personaleinsatzplaner
 {

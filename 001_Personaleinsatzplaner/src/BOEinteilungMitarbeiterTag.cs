@@ -4,7 +4,6 @@ using System.ComponentModel;
 using ToolSammlung;
 using Tools.UITypeEditors;
 using Tools.Database;
-using Tools.Helper;
 using Personaleinsatzplaner.Forms;
 using System.Windows.Forms;
 using Personaleinsatzplaner.Berechnungen;

@@ -15,7 +15,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Personaleinsatzplaner.BusinessModell.Mapper;
-using Personaleinsatzplaner.BusinessModell.Datanadapters;
 using Tools.UITypeEditors;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.ComponentModel.DataAnnotations;

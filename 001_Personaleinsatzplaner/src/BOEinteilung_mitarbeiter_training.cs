@@ -6,9 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using System.Windows.Forms;
 
-using Personaleinsatzplaner.Data;
 using Personaleinsatzplaner.Interface;
-using Personaleinsatzplaner.Klassen;
 
 using Tools.Database;
 

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using ToolBoxCore;
-using ToolBoxCore.databaseTypes;
 
 namespace Personaleinsatzplaner
 {

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Personaleinsatzplaner.Parameter;
 using Tools;
-using Tools.DataTools;
 using Tools.Database;
 using Tools.UITypeEditors;
 

@@ -7,7 +7,6 @@ using System.ComponentModel.DataAnnotations;
 using Cliver;
 using Tools;
 using Tools.UITypeEditors;
-using WinformsTool;
 using System.Drawing.Design;
 
 namespace Personaleinsatzplaner

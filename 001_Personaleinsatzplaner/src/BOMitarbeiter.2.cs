@@ -2,7 +2,6 @@ using Cliver;
 using Personaleinsatzplaner.Berechnungen;
 using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Interface;
-using Personaleinsatzplaner.JsonBo;
 using Personaleinsatzplaner.Parameter;
 using Personaleinsatzplaner.Presentation.Helper;
 using System;

@@ -11,7 +11,6 @@ using Cliver;
 using Personaleinsatzplaner.Presentation.Helper;
 using Personaleinsatzplaner.Interface;
 using Personaleinsatzplaner.Properties;
-using Personaleinsatzplaner.Helper;
 using Message = Cliver.Message;
 
 namespace Personaleinsatzplaner

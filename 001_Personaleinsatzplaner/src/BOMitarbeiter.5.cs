@@ -5,8 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using Personaleinsatzplaner.BusinessModell.Mapper;
-using Personaleinsatzplaner.BusinessModell.ModellHelper;
-using Personaleinsatzplaner.Extensions;
 using Personaleinsatzplaner.Interface;
 
 using Tools;

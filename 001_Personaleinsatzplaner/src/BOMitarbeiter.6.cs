@@ -2,8 +2,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Personaleinsatzplaner.Berechnungen;
 using Personaleinsatzplaner.BusinessModell;
-using Personaleinsatzplaner.BusinessModell.Benutzerrechte;
-using Personaleinsatzplaner.BusinessModell.Linker;
 using Personaleinsatzplaner.BusinessModell.Mapper;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Interface;

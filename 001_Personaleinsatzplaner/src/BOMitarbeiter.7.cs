@@ -1,20 +1,12 @@
 using Cliver;
 using Personaleinsatzplaner.Aktionen;
 using Personaleinsatzplaner.BusinessModell.Mapper;
-using Personaleinsatzplaner.BusinessObjekte.SemantischeDaten;
-using Personaleinsatzplaner.BusinessObjekte.SemantischeDaten.Benutzer;
-using Personaleinsatzplaner.BusinessObjekte.Stammdaten;
-using Personaleinsatzplaner.BusinessObjekte.Zeitaufzeichnung.SemantischeDaten;
-using Personaleinsatzplaner.Dialoge.Abrechnung;
-using Personaleinsatzplaner.Dialoge.Einsatzplanung;
 using Personaleinsatzplaner.Interface;
 using Personaleinsatzplaner.Presentation.Helper;
-using Personaleinsatzplaner.Statistik.Produktivitaetsgraph;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using static Personaleinsatzplaner.Application;
 using Tools.Database;
 
 namespace Personaleinsatzplaner

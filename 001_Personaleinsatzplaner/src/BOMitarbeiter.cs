@@ -6,14 +6,10 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Linq;
-using Personaleinsatzplaner.Communication;
 using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Interface;
 using Personaleinsatzplaner.Presentation.Helper;
-using Personaleinsatzplaner.Presentation.EllemexZeiterfassung;
-using Personaleinsatzplaner.Presentation.Rep0rt;
 using Tools;
-using Tools.DataAnnotations;
 using ComponentModel = System.ComponentModel;
 using DataAnnotations = System.ComponentModel.DataAnnotations;
 

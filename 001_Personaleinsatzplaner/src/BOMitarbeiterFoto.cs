@@ -10,9 +10,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Drawing.Text;
 
-using Personaleinsatzplaner.Data;
 using Personaleinsatzplaner.Interface;
-using Personaleinsatzplaner.Klassen;
 using Personaleinsatzplaner.Parameter;
 
 using Tools.Database;

@@ -3,10 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Parameter;
-using Personaleinsatzplaner.Datenbank;
-using Personaleinsatzplaner.WinformsTools;
 
-using ToolsSammlung;
 using System.ComponentModel.DataAnnotations;
 using System.Drawing.Design;
 using Tools.UITypeEditors;

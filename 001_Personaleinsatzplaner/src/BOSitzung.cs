@@ -1,16 +1,10 @@
 using System;
 using System.Linq;
 using Tools.Database;
-using Tools.Data;
-using Personaleinsatzplaner.Schonzeiten;
-using Tools.Compare;
 using Tools.Security;
 using System.ComponentModel;
 using Newtonsoft.Json;
 using System.Transactions;
-using Tools.Entity;
-using Tools.Data.Logic;
-using Personaleinsatzplaner.Einstellungen;
 using System.Windows.Forms;
 
 namespace Personaleinsatzplaner

@@ -9,10 +9,8 @@ using Personaleinsatzplaner.Presentation.Forms;
 using Cliver;
 using System.Data.Entity;
 using Personaleinsatzplaner.Aktionen;
-using Personaleinsatzplaner.Presentation.Helper.Controls;
 using System.Data.Entity.Validation;
 using System.Transactions;
-using static Personaleinsatzplaner.Aktionen.Aktion_SolrVertrag.DocumentTypes;
 
 namespace Personaleinsatzplaner
 {

@@ -12,35 +12,8 @@ using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Interface;
 using Personaleinsatzplaner.Parameter;
 using Personaleinsatzplaner.Properties;
-using Personaleinsatzplaner.UI.FormHalterung;
-using Personaleinsatzplaner.UI.FormHalterung.Abstrakt;
 using Tools;
-using Tools.Arrays;
 using Tools.Database;
-using Tools.Database.GUIExtensions;
-using Tools.GUI;
-using Tools.GUI.CommonParameter;
-using Tools.GUI.DataObjectsExtension;
-using Tools.GUI.GUIForms;
-using Tools.GUI.GUIForms.SelectByList.FormHalterung;
-using Tools.GUI.GUIForms.SelectByList.FormHalterung.Abstrakt;
-using Tools.GUI.GUIForms.SelectByList.FormHalterung.DataObject;
-using Tools.GUI.UI.FormHalterung.Abstrakt;
-using Tools.GUI.UI.UIElemente;
-using Tools.SpeziellesFuerAnwendung;
-using Tools.SpeziellesFuerAnwendung.Datenbankwert;
-using Tools.Table;
-using Tools.Table.DataObject;
-using Tools.Table.FensterHalterung;
-using Tools.Table.FensterHalterung.Abstrakt;
-using Tools.Table.FormHalterung.Abstrakt;
-using Tools.Table.UI;
-using Tools.Table.UI.UIElement;
-using Tools.Table.UI.UIElementListe.SpaltenBreiteVerwalten;
-using Tools.UI.FormHalterung;
-using Tools.UI.FormHalterung.DataObject;
-using Tools.UI.FormHalterung.FormElement;
-using Tools.UI.UIElemente;
 
 
 namespace Personaleinsatzplaner

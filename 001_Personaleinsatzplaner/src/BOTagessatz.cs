@@ -12,12 +12,9 @@ using System.Linq;
 using Personaleinsatzplaner.Interface;
 using Personaleinsatzplaner.Aktionen;
 using System.ComponentModel.DataAnnotations.Schema;
-using Personaleinsatzplaner.Presentation.Helper.Controls;
 using System.Data.Entity.Validation;
 using System.Transactions;
 using Personaleinsatzplaner.Parameter;
-using static Personaleinsatzplaner.Aktionen.Aktion_SolrVertrag.DocumentTypes;
-using Personaleinsatzplaner.Presentation.Windows.Forms;
 
 namespace Personaleinsatzplaner
 {

@@ -5,9 +5,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Windows.Forms;
 
-using Personaleinsatzplaner.Data;
 using Personaleinsatzplaner.Interface;
-using Personaleinsatzplaner.Klassen;
 
 using Tools.UITypeEditors;
 

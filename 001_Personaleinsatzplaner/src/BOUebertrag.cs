@@ -13,7 +13,6 @@ using System.Xml.Serialization;
 using Tools;
 using Tools.Database;
 using Tools.UITypeEditors;
-using static Personaleinsatzplaner.Toolsammlung.DatesAndTimes;
 
 namespace Personaleinsatzplaner
 {

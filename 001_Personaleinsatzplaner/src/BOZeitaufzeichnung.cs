@@ -6,7 +6,6 @@ using Personaleinsatzplaner.Berechnungen;
 using Personaleinsatzplaner.BusinessModell.Mapper;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Interface;
-using Personaleinsatzplaner.Organisation;
 using Personaleinsatzplaner.Parameter;
 using System;
 using System.Collections.Generic;

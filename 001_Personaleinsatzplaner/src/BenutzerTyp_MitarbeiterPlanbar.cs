@@ -7,13 +7,11 @@ using Personaleinsatzplaner.Presentation.Helper;
 using System.Data.Entity;
 using Cliver;
 using System.Windows.Forms;
-using Personaleinsatzplaner.Presentation.Helper.Controls;
 using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Parameter;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Data.Entity.Validation;
 using System.Transactions;
-using static Personaleinsatzplaner.Aktionen.Aktion_SolrVertrag.DocumentTypes;
 
 namespace Personaleinsatzplaner
 {

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BL;
 using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 using Personaleinsatzplaner.Berechnungen;
 using Personaleinsatzplaner.Berechnungen.BedarfsorientiertePlanung;
 using Personaleinsatzplaner.Berechnungen.Pause;
-using Personaleinsatzplaner.Daten;
 using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Parameter;
 

@@ -5,8 +5,6 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using Tools;
-using Tools.ColorUtils;
-using Tools.DataTools;
 using Tools.Database;
 using Tools.UITypeEditors;
 

@@ -1,4 +1,3 @@
-using SystemVereinfacht;
 using Personaleinsatzplaner;
 using Personaleinsatzplaner.Interface;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using Personaleinsatzplaner.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tools.Extension;
 
 namespace Personaleinsatzplaner
 {

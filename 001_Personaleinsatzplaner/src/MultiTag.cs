@@ -1,5 +1,4 @@
 using Cliver;
-using Personaleinsatzplaner.gui.framework;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using Tools.Time;
 using Personaleinsatzplaner.Berechnungen;
 using Tools;
-using Tools.Privileges;
 using System.ComponentModel.DataAnnotations;
 
 namespace Personaleinsatzplaner

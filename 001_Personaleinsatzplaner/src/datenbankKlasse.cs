@@ -9,7 +9,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Windows.Forms;
 using Tools.Reflections;
-using static Personaleinsatzplaner.Forms.PropGridDatenklasse;
 
 namespace Personaleinsatzplaner
 {

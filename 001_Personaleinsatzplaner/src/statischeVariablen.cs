@@ -1,4 +1,3 @@
-using SystemVereinfacht;
 using System;
 using System.Drawing;
 

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Personaleinsatzplaner.Interface;
-using ToolSammlung.Log;
 
 namespace Personaleinsatzplaner.Aktionen
 {

@@ -1,13 +1,10 @@
 using Cliver;
 using Message = Cliver.Message;
 using Tools;
-using Tools.Forms;
-using Tools.Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Personaleinsatzplaner.BusinessObjects;
 using Tools.Database;
 using System.Data.SqlClient;
 using Personaleinsatzplaner.Forms;
@@ -15,7 +12,6 @@ using Personaleinsatzplaner.Parameter;
 using static Personaleinsatzplaner.BusinessObjects.BO
     .CalculationDataUpdateViaICSV1Parser;
 using DayOfWeek = Personaleinsatzplaner.BusinessObjects.BOFiliale.DayOfWeek;
-using static Personaleinsatzplaner.BusinessObjects.BOEinteilungAbteilungWunsch;
 
 namespace Personaleinsatzplaner.Aktionen
 {

@@ -1,15 +1,7 @@
-using Krankmeldungszeiten;
 using Personaleinsatzplaner.Berechnungen;
-using Personaleinsatzplaner.Classes;
-using Personaleinsatzplaner.Enumerationen;
-using Personaleinsatzplaner.Exceptions;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Interface;
 using Tools;
-using Tools.DatenbankZugriff;
-using Tools.Linq;
-using Tools.Sonstiges;
-using Tools.TimeTools;
 
 
 namespace Personaleinsatzplaner.Aktionen

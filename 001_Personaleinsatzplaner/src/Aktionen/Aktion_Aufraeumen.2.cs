@@ -3,9 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ToolSammlung;
-using ToolSammlung.Controls.Ext;
-using ToolSammlung.Errors;
-using ToolSammlung.Exceptions;
 
 namespace Personaleinsatzplaner.Aktionen
 {

@@ -1,6 +1,5 @@
 using Microsoft.Reporting.WinForms;
 using Personaleinsatzplaner.Aktionen;
-using Personaleinsatzplaner.DataSetter;
 using Personaleinsatzplaner.Forms;
 using System;
 using System.Collections.Generic;

@@ -1,13 +1,10 @@
-using Personaleinsatzplaner.BO;
 using Personaleinsatzplaner.Berechnungen;
-using Tools.Auth;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Tools.Time;
 using Personaleinsatzplaner.Parameter;
-using static Personaleinsatzplaner.DataAccessLayer.PersonaleinsatzplanerServerDB;
 using System.Runtime.Remoting.Activation;
 using System.Transactions;
 using System.Security;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Personaleinsatzplaner;
 using Personaleinsatzplaner.Berechnungen;
-using Personaleinsatzplaner.Dialogs;
 using Personaleinsatzplaner.Forms;
 using ToolSammlung;
 using Tools.Time;

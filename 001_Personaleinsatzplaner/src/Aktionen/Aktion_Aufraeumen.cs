@@ -5,12 +5,7 @@ using Cliver;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Tools.DatabaseLayer;
-using Tools.Log;
 using System.Data;
-using Tools.Security.Cryptor;
-using Tools.Backup;
-using Tools.Resources;
 using Newtonsoft.Json;
 
 namespace Personaleinsatzplaner.Aktionen

@@ -3,7 +3,6 @@ using Personaleinsatzplaner.Berechnungen;
 using Personaleinsatzplaner.BusinessModell;
 using Personaleinsatzplaner.BusinessModell.Mapper;
 using Personaleinsatzplaner.Forms;
-using Personaleinsatzplaner.Nuetzlichkeiten;
 using Personaleinsatzplaner.Presentation.Forms;
 using System;
 using System.Collections.Generic;

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Tools;
-using Tools.DatenbankZugriff;
-using Tools.Custom;
 using Tools.Time;
-using Tools.TimeTools;
 
 namespace Personaleinsatzplaner.Aktionen
 {

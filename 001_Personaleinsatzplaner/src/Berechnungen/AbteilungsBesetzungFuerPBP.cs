@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using static Personaleinsatzplaner.Presentation.Helper.Auswertungen.PersonalBedarfsPlan2;
-using Tools.IntExtension;
 
 namespace Personaleinsatzplaner.Berechnungen
 {

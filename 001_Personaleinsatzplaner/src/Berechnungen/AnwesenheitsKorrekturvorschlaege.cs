@@ -1,5 +1,4 @@
 using Personaleinsatzplaner;
-using Personaleinsatzplaner.Base;
 using Personaleinsatzplaner.Parameter;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
-using Personaleinsatzplaner.Klassen;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Windows.Forms;
-using static Personaleinsatzplaner.Konstanten;
 
 
 namespace Personaleinsatzplaner.Berechnungen

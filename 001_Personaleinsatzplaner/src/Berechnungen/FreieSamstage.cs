@@ -1,5 +1,4 @@
 using Personaleinsatzplaner.BusinessModell.Mapper;
-using Personaleinsatzplaner.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;

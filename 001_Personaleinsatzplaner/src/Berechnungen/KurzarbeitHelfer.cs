@@ -11,7 +11,6 @@ using System.Linq;
 using System.Text;
 using Tools;
 using Tools.Html;
-using Tools.Indications;
 using Tools.Time;
 
 namespace Personaleinsatzplaner.Berechnungen

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tools.Extensions;
 using static Personaleinsatzplaner.BOAbteilung.BesetzungsprofilGrouper;
-using static Personaleinsatzplaner.BOKunde.BestellungsartUmsatzGrouper;
 using static Personaleinsatzplaner.BOOeffnungszeitRegel.OeffnungszeitGrouper;
 
 namespace Personaleinsatzplaner.Berechnungen

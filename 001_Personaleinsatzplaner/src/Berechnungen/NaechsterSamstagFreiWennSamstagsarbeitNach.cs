@@ -1,6 +1,5 @@
 using Personaleinsatzplaner;
 using Personaleinsatzplaner.BusinessModell.Mapper;
-using Personaleinsatzplaner.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,9 +1,7 @@
-using Personaleinsatzplaner.Presentation.Converter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tools;
-using Personaleinsatzplaner.Presentation.Subforms;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel;
 

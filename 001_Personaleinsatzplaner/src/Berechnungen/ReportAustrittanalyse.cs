@@ -1,4 +1,3 @@
-using Personaleinsatzplaner.Berechnungen.Helper;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Presentation.Dialoge;
 using Personaleinsatzplaner.Toolsammlung;

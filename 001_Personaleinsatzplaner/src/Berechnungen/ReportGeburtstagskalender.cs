@@ -5,7 +5,6 @@ using System.Text;
 using Cliver;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Parameter;
-using Script;
 using Tools.Html;
 
 namespace Personaleinsatzplaner.Berechnungen

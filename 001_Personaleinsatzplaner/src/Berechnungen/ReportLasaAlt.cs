@@ -1,4 +1,3 @@
-using Personaleinsatzplaner.DB;
 using System;
 using System.Collections.Generic;
 using System.Linq;

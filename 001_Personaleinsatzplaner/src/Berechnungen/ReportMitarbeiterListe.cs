@@ -12,7 +12,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Tools;
 using Tools.Database;
-using Tools.Enumerations;
 using Tools.UITypeEditors;
 
 namespace Personaleinsatzplaner.Berechnungen

@@ -1,4 +1,3 @@
-using Personaleinsatzplaner.DB;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Parameter;
 using System.Linq;

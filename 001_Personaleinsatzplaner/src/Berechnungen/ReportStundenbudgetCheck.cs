@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Tools;
-using Tools.Extensions;
 using Tools.Html;
 using Tools.Time;
 

@@ -4,8 +4,6 @@ using System.Data;
 using System.Linq;
 using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 using ToolSammlung;
-using Personaleinsatzplaner.Aktionen.Import;
-using Personaleinsatzplaner.Aktionen.ModifyEvent;
 using Newtonsoft.Json;
 
 namespace Personaleinsatzplaner.Berechnungen

@@ -4,7 +4,6 @@ using Personaleinsatzplaner.BusinessModell.Mapper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tools.Times;
 
 namespace Personaleinsatzplaner.Berechnungen
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Personaleinsatzplaner.Page;
 using Personaleinsatzplaner.Enumeration;
-using Personaleinsatzplaner.ExtensionMethods;
 using Personaleinsatzplaner.Presentation.Forms;
 using Tools.Enums;
 using Tools.Time;

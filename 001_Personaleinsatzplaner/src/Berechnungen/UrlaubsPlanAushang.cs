@@ -9,9 +9,6 @@ using System.Windows.Forms;
 using Tools.Time;
 using Tools.Html;
 using Personaleinsatzplaner.Berechnungen;
-using Personaleinsatzplaner.Einteilung_Plan;
-using Personaleinsatzplaner.DataModel;
-using Personaleinsatzplaner.Staerken_und_Schwaechen;
 
 namespace Personaleinsatzplaner.Berechnungen
 {

@@ -3,16 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using Personaleinsatzplaner.Convert;
 using Personaleinsatzplaner.Properties;
 using Tools;
 using Tools.Database;
-using Tools.DataExtensions;
-using Tools.DatenWörter;
-using Tools.DateTimeExtensions;
-using Tools.Decimals;
-using Tools.EventLogging;
-using Tools.Forms.Datagrid;
 using Tools.Html;
 
 namespace Personaleinsatzplaner.Berechnungen

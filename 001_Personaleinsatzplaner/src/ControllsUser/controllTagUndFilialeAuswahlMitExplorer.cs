@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Linq;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Personaleinsatzplaner.BusinessLogic;
-using Personaleinsatzplaner.BusinessLogic.DataProcessing;
 using Tools;
 using Personaleinsatzplaner.Presentation.Controls;
 using Personaleinsatzplaner.Presentation;

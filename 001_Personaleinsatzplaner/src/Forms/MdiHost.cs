@@ -25,7 +25,6 @@ using Personaleinsatzplaner.Aktionen.Installationshilfen;
 using Personaleinsatzplaner.Druckvorlagen;
 using Personaleinsatzplaner.BusinessModell.Updater;
 using Tools;
-using Personaleinsatzplaner.Presentation.Mainforms;
 using Personaleinsatzplaner.Presentation.Reports;
 
 namespace Personaleinsatzplaner.Forms

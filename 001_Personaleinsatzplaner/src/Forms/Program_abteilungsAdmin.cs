@@ -1,7 +1,5 @@
 using System.Windows.Forms;
 using Personaleinsatzplaner.Forms;
-using Personaleinsatzplaner.Files;
-using Personaleinsatzplaner.Webpages;
 
 namespace Personaleinsatzplaner.Forms
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Personaleinsatzplaner.Presentation;
-using ToolSammlung.Collections;
 
 namespace Personaleinsatzplaner.Forms {
     [Zugriffsberechtigung(Berechtigungstypen.StammdatenEinsehen)]

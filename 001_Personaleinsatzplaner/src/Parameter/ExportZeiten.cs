@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.ComponentModel;
-using OfficeTool;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;

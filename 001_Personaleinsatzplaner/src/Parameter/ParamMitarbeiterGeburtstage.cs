@@ -1,5 +1,4 @@
 using static System.FormattableString;
-using PersonaleinsatzplanerRTF.Properties;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Tools;

@@ -1,4 +1,3 @@
-using PersonaleinsatzplanerRTF.Properties;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Tools;

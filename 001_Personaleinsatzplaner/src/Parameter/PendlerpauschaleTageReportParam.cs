@@ -1,4 +1,3 @@
-using COMTool;
 using Personaleinsatzplaner.Presentation.Dialoge;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Text;
 using Tools;
 using Tools.UITypeEditors;
-using Personaleinsatzplaner.WSPAP;
 using System.Drawing.Design;
 using Personaleinsatzplaner.Presentation.Dialoge;
 

@@ -3,7 +3,6 @@ using System.Text;
 using Personaleinsatzplaner.Forms;
 using Tools;
 using Tools.UITypeEditors;
-using Personaleinsatzplaner.WSPAP;
 using System.Drawing.Design;
 using Personaleinsatzplaner.Presentation.Dialoge;
 

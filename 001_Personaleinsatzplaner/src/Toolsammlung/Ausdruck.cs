@@ -2,9 +2,7 @@ using System;
 using System.Net.Mail;
 using System.Windows.Forms;
 using Tools;
-using Tools.Exceptions;
 using Tools.Html;
-using Tools.Logging;
 using Tools.Mail;
 
 namespace Personaleinsatzplaner.Toolsammlung

@@ -3,13 +3,9 @@ using System.Linq;
 using System.Net.Mail;
 using System.Windows.Forms;
 using Tools;
-using Tools.Database.Objects_Interfaces;
-using Tools.Database.Tables_Views_Logic;
 using Tools.Mail;
-using Tools.Thread;
 using System.Data.SqlClient;
 using System.Text;
-using Tools.Exceptions;
 
 namespace Personaleinsatzplaner.Toolsammlung
 {

@@ -4,8 +4,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Windows.Forms;
 using Personaleinsatzplaner.Forms;
-using Tools.Logging;
-using Tools.Logging.HintergrundJobs;
 
 namespace Personaleinsatzplaner.Toolsammlung
 {

@@ -6,8 +6,6 @@ using System.Deployment.Application;
 using System.IO;
 using System.Linq;
 using Tools.Lists;
-using Tools.Properties;
-using Tools.StringConverts;
 using Tools.Security;
 using System.Security.Cryptography;
 

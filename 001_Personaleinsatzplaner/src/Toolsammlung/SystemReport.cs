@@ -4,10 +4,7 @@ using System.Net;
 using System.Text;
 using System.Windows.Forms;
 using Tools;
-using Tools.Exceptions.ExceptionReport;
-using Tools.Logging;
 using Tools.Network;
-using Tools.SystemInformation;
 
 namespace Personaleinsatzplaner.Toolsammlung
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Tools.PropertyGrid;
 using Personaleinsatzplaner.Forms;
 using System.Windows.Forms;
 using Personaleinsatzplaner.Parameter;

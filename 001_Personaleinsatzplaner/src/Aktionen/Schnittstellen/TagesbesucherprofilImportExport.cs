@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Tools;
 using System.Windows.Forms;
-using Tools.PropertyGrid;
 using Personaleinsatzplaner.Parameter;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Aktionen.Schnittstellen.TagesProfilImport;

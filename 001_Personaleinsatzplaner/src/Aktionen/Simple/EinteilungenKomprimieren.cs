@@ -6,7 +6,6 @@ using Personaleinsatzplaner.BusinessModell;
 using Personaleinsatzplaner.BusinessModell.Mapper;
 using System.Transactions;
 using Cliver;
-using Personaleinsatzplaner.Aktionen.CustomSQL.BackgroundHelpers;
 using System.Runtime.InteropServices.ComTypes;
 
 namespace Personaleinsatzplaner.Aktionen.Simple

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Cliver;
 using Personaleinsatzplaner.Dialoge;
-using Personaleinsatzplaner.Actions;
 using Personaleinsatzplaner.BusinessModell;
 using Personaleinsatzplaner.Parameter;
 using Personaleinsatzplaner.Forms;

@@ -4,12 +4,10 @@ using System.Linq;
 using Cliver;
 using Personaleinsatzplaner.Dialoge;
 using System.Windows.Forms;
-using Personaleinsatzplaner.Actions;
 using Personaleinsatzplaner.BusinessModell;
 using Personaleinsatzplaner.Parameter;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.BusinessModell.Mapper;
-using Personaleinsatzplaner.Aktionen.CustomSQL.BackgroundHelpers;
 
 namespace Personaleinsatzplaner.Aktionen.Simple
 {

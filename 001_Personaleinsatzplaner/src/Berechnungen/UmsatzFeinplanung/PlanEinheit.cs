@@ -1,5 +1,3 @@
-using Personaleinsatzplaner.Berechnungen.Schichtplan.Klassen;
-using Personaleinsatzplaner.Berechnungen.ZeitenFeinplanung;
 using System;
 using Tools.Time;
 

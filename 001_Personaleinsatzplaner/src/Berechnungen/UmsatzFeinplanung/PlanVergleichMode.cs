@@ -1,4 +1,3 @@
-using Personaleinsatzplaner.Berechnungen.Schichtplan.Klassen;
 using System;
 using Tools.Time;
 

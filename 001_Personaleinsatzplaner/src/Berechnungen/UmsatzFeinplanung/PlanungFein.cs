@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tools.Linq;
 using Tools.Time;
 
 namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung

@@ -1,5 +1,3 @@
-using Personaleinsatzplaner.AbstractForms;
-using Personaleinsatzplaner.parameter;
 using System;
 
 namespace Personaleinsatzplaner.BusinessModell.DTOs

@@ -1,7 +1,5 @@
 using Personaleinsatzplaner.Berechnungen;
-using Personaleinsatzplaner.BusinessModell.Enumeration;
 using Personaleinsatzplaner.Enumeration;
-using Personaleinsatzplaner.Modelle;
 using System;
 using System.Collections.Generic;
 using System.IO;

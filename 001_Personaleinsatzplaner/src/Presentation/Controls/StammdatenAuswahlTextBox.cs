@@ -7,8 +7,6 @@ using System.Windows.Forms;
 
 using Personaleinsatzplaner.Toolsammlung;
 using Tools.Lists;
-using Personaleinsatzplaner.BusinessLogic.Models;
-using Tools.Datatypes;
 
 namespace Personaleinsatzplaner.Presentation.Controls
 {

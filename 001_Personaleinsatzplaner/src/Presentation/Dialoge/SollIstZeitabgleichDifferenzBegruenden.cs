@@ -8,21 +8,12 @@ using System.Linq;
 using Newtonsoft.Json;
 using System.Xml.Serialization;
 using System.Data.SqlClient;
-using Tools.DatenbankZugriff;
-using Tools.SystemEreignisse;
-using Tools.Forms;
-using Services.DTOs;
-using Personaleinsatzplaner.Models;
-using Personaleinsatzplaner.ExportService;
 using Personaleinsatzplaner.ControllsUser;
-using Personaleinsatzplaner.ControllsUsers;
 using Tools;
-using Tools.Wpf.ProgresbarFrm;
 using BOAbsenzauftragAlsFlag = System.Int16;
 using BOMaSchichten = System.Int32;
 using BOSchichtID = System.Int32;
 using BOSpezialAnforderungAlsFlag = System.Int32;
-using Tools.Exceptions;
 using Tools.Database;
 
 namespace Personaleinsatzplaner.Presentation.Dialoge

@@ -3,7 +3,6 @@ using Message = Cliver.Message;
 using Microsoft.Web.WebView2.Core;
 using Newtonsoft.Json;
 using Personaleinsatzplaner.Berechnungen;
-using Personaleinsatzplaner.BOsFixeAnzeigeliste;
 using Personaleinsatzplaner.Toolsammlung.WebViewPrinter;
 using System;
 using System.Collections.Generic;

@@ -5,10 +5,7 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using ADO.MainAdo;
-using Forms;
 using Personaleinsatzplaner.Berechnungen;
-using Tools.Benutzermanagement;
 using Tools.Time;
 using Tools.Database;
 

@@ -1,4 +1,3 @@
-using Tools.DatesAndTimes;
 
 namespace Personaleinsatzplaner.Presentation.Helper
 {

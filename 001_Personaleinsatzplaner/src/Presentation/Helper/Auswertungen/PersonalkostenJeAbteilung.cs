@@ -1,6 +1,5 @@
 using Cliver;
 using Microsoft.Reporting.WinForms;
-using Personaleinsatzplaner.Presentation.Container;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,5 +1,4 @@
 using Microsoft.Reporting.WinForms;
-using Personaleinsatzplaner.Datenbank;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Presentation;
 using Personaleinsatzplaner.Presentation.Forms;
@@ -16,8 +15,6 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using Personaleinsatzplaner.Enumeration;
 using Newtonsoft.Json;
-using Tools.SqlHelper;
-using static Personaleinsatzplaner.Presentation.Reports.XML.BOFilialenVergleich;
 
 namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
 {

@@ -1,7 +1,6 @@
 using Microsoft.Reporting.WinForms;
 using Newtonsoft.Json;
 using Personaleinsatzplaner.Berechnungen;
-using Personaleinsatzplaner.DatenAustausch;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Tools;
-using Tools.TypeEditors.StunpenTimeSpanTypeConverter;
 
 namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
 {

@@ -1,5 +1,4 @@
 using Microsoft.Reporting.WinForms;
-using Presentation.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
