@@ -17,7 +17,6 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
 using Tools.UITypeEditors;
-using BOsToCheck = System.Collections.Generic.List<Personaleinsatzplaner.UndoRedo.BOToCheck>;
 
 namespace Personaleinsatzplaner
 {

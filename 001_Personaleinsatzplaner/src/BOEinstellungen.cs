@@ -377,7 +377,7 @@ namespace Personaleinsatzplaner
             "Stunden dürfen nicht angerechnet werden. " +
             "Siehe: Andere Verteilung des arbeitsfreien Samstages laut Kollektivvertrag Handel §VI C 2.5.")]
         [NotMapped]
-        [TypeConverter(typeof(DatenbankTools.Helper.DatenbankKlassenConverterNullable<BOEinteilungStatus>))]
+        [TypeConverter(typeof(DatenbankKlassenConverterNullable<BOEinteilungStatus>))]
         public BOEinteilungStatus? StatusSuperWochenende
         {
             get

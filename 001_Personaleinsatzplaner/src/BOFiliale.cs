@@ -529,7 +529,7 @@ namespace Personaleinsatzplaner
             // Every reassignment below and the final delete share this scope, which covers this
             // branch and the target. It is completed only when the last step is reached, so an
             // exception partway leaves it uncompleted.
-            using var t = new Personaleinsatzplaner.BusinessModell.Mapper.TransactionScopeWithFinalEvent(Program.Stamm, Personaleinsatzplaner.BusinessModell.Mapper.DatenbankAustausch.GetTimeoutTimeSpan(3600), new List<BOFiliale>() { this, _target })
+            using var t = new Personaleinsatzplaner.BusinessModell.Mapper.TransactionScopeWithFinalEvent(Program.Stamm, Personaleinsatzplaner.DatenbankAustausch.GetTimeoutTimeSpan(3600), new List<BOFiliale>() { this, _target })
             {
                 CriticalChange = true,
             };

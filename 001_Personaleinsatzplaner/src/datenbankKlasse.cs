@@ -9,6 +9,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Windows.Forms;
 using Tools.Reflections;
+using Tools;
 
 namespace Personaleinsatzplaner
 {

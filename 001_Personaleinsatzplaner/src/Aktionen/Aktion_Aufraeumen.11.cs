@@ -9,9 +9,6 @@ using Tools.Database;
 using System.Data.SqlClient;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Parameter;
-using static Personaleinsatzplaner.BusinessObjects.BO
-    .CalculationDataUpdateViaICSV1Parser;
-using DayOfWeek = Personaleinsatzplaner.BusinessObjects.BOFiliale.DayOfWeek;
 
 namespace Personaleinsatzplaner.Aktionen
 {

@@ -156,7 +156,7 @@ namespace Personaleinsatzplaner.Aktionen
 
             // A non-empty answer means the user cancelled or permission was refused, and nothing
             // has been changed at that point.
-            if (!string.IsNullOrEmpty(Check.ContinueAfterAskUser(true, mc, Program.BenutzerAktuell)))
+            if (!string.IsNullOrEmpty(ContinueAfterAskUser(true, mc, Program.BenutzerAktuell)))
                 return;
 
             // l1 and l3 are the swapped positions, carrying the department and status of the

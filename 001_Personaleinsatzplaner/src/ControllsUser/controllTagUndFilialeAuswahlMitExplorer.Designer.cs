@@ -32,7 +32,7 @@ namespace Personaleinsatzplaner.ControllsUser
         {
             this.components = new System.ComponentModel.Container();
             this.textBoxAuswahl2 = new Personaleinsatzplaner.Presentation.Controls.StammdatenAuswahlTextBox();
-            this.comboBoxPlanAnsichtModus = new Personaleinsatzplaner.ControllsUser.ComboBoxErweitertPlanAnsichtModus();
+            this.comboBoxPlanAnsichtModus = new Personaleinsatzplaner.ComboBoxErweitertPlanAnsichtModus();
             this.tableLayoutPanel5 = new System.Windows.Forms.TableLayoutPanel();
             this.tableLayoutPanel6 = new System.Windows.Forms.TableLayoutPanel();
             this.buttonAuswahl = new System.Windows.Forms.Button();

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using statischeVariablen = Personaleinsatzplaner.Einstellungen.GlobaleTexte.Texte;
 using Personaleinsatzplaner.Presentation.Controls;
 using Personaleinsatzplaner.Presentation.Helper;
 using Personaleinsatzplaner.Aktionen.Installationshilfen;

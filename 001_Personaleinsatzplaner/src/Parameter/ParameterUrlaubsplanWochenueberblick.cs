@@ -51,7 +51,7 @@ namespace Personaleinsatzplaner.Parameter
 
         public string isValid()
         {
-            string res = this.ValidatePropertiesByAnnotations();
+            string res = datenbankKlasse.ValidatePropertiesByAnnotations(this);
             if (!this.Abwesenheitswahrscheinlichkeit.IsBetweenII(0, 100))
 
                 res += "Abwesenheitswahrscheinlichkeit muss zwischen 0 und 100 liegen\n";

@@ -6,7 +6,6 @@ using Personaleinsatzplaner.Dialoge;
 using Personaleinsatzplaner.BusinessModell;
 using Personaleinsatzplaner.Parameter;
 using Personaleinsatzplaner.Forms;
-using BOMitarbeiter = Personaleinsatzplaner.BusinessModell.BOMitarbeiter;
 
 namespace Personaleinsatzplaner.Aktionen.Simple
 {
