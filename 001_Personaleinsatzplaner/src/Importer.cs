@@ -13,6 +13,7 @@ using System.Data.OleDb;
 using System.Globalization;
 using System.Diagnostics;
 using Tools.Database;
+using Personaleinsatzplaner.BusinessModell;
 
 namespace Personaleinsatzplaner
 {
@@ -399,7 +400,7 @@ namespace Personaleinsatzplaner
                     else if (fName.StartsWith(praefixFashion2000Monatsimport) || fName.StartsWith("importumsatzmitarbeiter"))
                     {
                         fi.MoveTo(Path.Combine(ProcessingFolder.FullName, fName));
-                        return new Fashion2000(fi.FullName, datasource, erwarteterMonat: null, reportMultipleDataSources: reportMultipleDataSources);
+                        return new Fashion2000(fi.FullName, datasource, pOneDayOnly: null, pDeleteOld: reportMultipleDataSources);
                     }
                     else if (fName.StartsWith(praefixFashion2000Tagesimport))
                     {
@@ -411,7 +412,7 @@ namespace Personaleinsatzplaner
                             // skipped.
                             DateTime expectedMonth = DateTime.ParseExact(fName.Split('_')[1], "yyyyMMdd", CultureInfo.CurrentCulture.DateTimeFormat);
                             fi.MoveTo(Path.Combine(ProcessingFolder.FullName, fName));
-                            return new Fashion2000(fi.FullName, datasource, erwarteterMonat: expectedMonth, reportMultipleDataSources: reportMultipleDataSources);
+                            return new Fashion2000(fi.FullName, datasource, pOneDayOnly: expectedMonth, pDeleteOld: reportMultipleDataSources);
                         }
                         catch (FormatException) { }
                     }
