@@ -146,7 +146,7 @@ namespace Personaleinsatzplaner
 					filiale.Farbe=System.Drawing.Color.White;
 				}
 				_=pZeit.Ticks;
-				filiale.isEigenschaftenKomplett(pEigenschaftenSetzen: false,Program.Stamm);
+				filiale.isEigenschaftenKomplett(false,Program.Stamm);
 			}
 			// Updates and inserts share one transaction; without Complete, neither list is
 			// written.

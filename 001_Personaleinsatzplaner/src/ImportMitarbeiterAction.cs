@@ -244,7 +244,7 @@ namespace Personaleinsatzplaner
                     Aktiv = filByImportFilId.Aktiv,
                     Filiale = filByImportFilId,
                     AbteilungsTyp = abtTyp,
-                    ID = ((abtByImportAbtId == null && abtId > 0) ? abtId : Program.Stamm.Abteilungen.GetNextFreieIDInCache(1)),
+                    ID = ((abtByImportAbtId == null && abtId > 0) ? abtId : Program.Stamm.Abteilungen.GetNextFreieIDInCache(1, Enumerable.Empty<int>())),
                 };
                 ImportReport.Add($"Es wurde für die Filiale {filByImportFilId.Bezeichnung} keine passende Abteilung mit ID {abtId} oder Bezeichnung {abtBez} gefunden. Es wird eine neue Abteilung angelegt.", 50, LogType.Warning);
 
