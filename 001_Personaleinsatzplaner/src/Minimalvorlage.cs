@@ -374,7 +374,7 @@ namespace Personaleinsatzplaner
             {
                 // Duplicates by employee, branch, date and task are merged first. This matters
                 // because several shifts of one employee on one day can each carry the same task.
-                taskstoAdd = taskstoAdd.GroupBy(x => new bm<BOMitarbeiter, BOFiliale, DateTime, BOAufgabentyp>(x.Mitarbeiter, x.Filiale, x.Datum, x.Aufgabe)).Select(x => x.First()).ToList();
+                taskstoAdd = taskstoAdd.GroupBy(x => (x.Mitarbeiter, x.Filiale, x.Datum, x.Aufgabe)).Select(x => x.First()).ToList();
                 // After grouping, the list cannot be empty, since it was not empty before. So Min
                 // and Max below never run on an empty sequence.
                 if (taskstoAdd.Count() > 0)

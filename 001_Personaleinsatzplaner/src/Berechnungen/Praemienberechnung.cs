@@ -24,11 +24,11 @@ namespace Personaleinsatzplaner.Berechnungen
                 // Months are collected from all three lists, so a month with only an assignment or
                 // only a sale still gets a row; the order is chronological, e.g. 2023-12 before
                 // 2024-01.
-                List<bd<int, int>> months = eL.Select(x => x.Datum).Concat(aL.Select(x => x.Datum)).Concat(uL.Select(x => x.Datum)).Select(x => new bd<int, int>(x.Year, x.Month)).Distinct().OrderBy(x => x.Year).ThenBy(x => x.Month).ToList();
+                List<(int Year, int Month)> months = eL.Select(x => x.Datum).Concat(aL.Select(x => x.Datum)).Concat(uL.Select(x => x.Datum)).Select(x => (x.Year, x.Month)).Distinct().OrderBy(x => x.Year).ThenBy(x => x.Month).ToList();
                 List<PraemienberechnungElement> praemien = new List<PraemienberechnungElement>();
                 // Every listed employee gets one element per month, even with no data in that
                 // month, which gives zeros.
-                foreach (bd<int, int> month in months)
+                foreach (var month in months)
                     praemien.AddRange(mL.Select(x => new PraemienberechnungElement() { Mitarbeiter = x, Jahr = month.Year, Monat = month.Month, UmsatzIst = uLLU[x].Where(y => y.Datum.Year == month.Year && y.Datum.Month == month.Month).Sum(y => y.Umsatz), UmsatzSoll = eLLU[x].Where(y => y.Datum.Year == month.Year && y.Datum.Month == month.Month).Sum(y => y.UmsatzFuerPraemie) + aLLU[x].Where(y => y.Datum.Year == month.Year && y.Datum.Month == month.Month).Sum(y => y.UmsatzFuerPraemie), Teile = uLLU[x].Where(y => y.Datum.Year == month.Year && y.Datum.Month == month.Month).Sum(y => y.Teile), Bons = uLLU[x].Where(y => y.Datum.Year == month.Year && y.Datum.Month == month.Month).Sum(y => y.Bons) }));
                 return praemien;
             }

@@ -182,9 +182,9 @@ namespace Personaleinsatzplaner.Berechnungen
                     var SummeDauerJeStatusKuerzelFromEinteilungStunden = EinteilungMitarbeiterStundeLvlDate_SortedByTime.GroupBy(
                         x => x.Status.TastenKuerzel
                     ).Select(
-                        x => new bk<char,decimal>(
-                            x.Key.ToLower().First()
-                            ,x.Sum(
+                        x => (
+                            key: x.Key.ToLower().First()
+                            ,val: x.Sum(
                                 y => y.StundenDauer
                             )
                         )
@@ -194,9 +194,9 @@ namespace Personaleinsatzplaner.Berechnungen
                     var SummeDauerJeStatusKuerzelFromEinteilungTag = new List<BOEinteilungMitarbeiterTag>{ EinteilungMitarbeiterTagLvlDate }.Where(
                         x => x != null
                     ).Select(
-                        x => new bk<char, decimal>(
-                            x.Status.TastenKuerzel.ToLower().First()
-                            ,x.GetStundenDauer()
+                        x => (
+                            key: x.Status.TastenKuerzel.ToLower().First()
+                            ,val: x.GetStundenDauer()
                         )
                     );
                     // Grouping before ToLookup leaves one total per character. Looking up a

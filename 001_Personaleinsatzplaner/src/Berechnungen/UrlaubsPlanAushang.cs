@@ -167,11 +167,11 @@ namespace Personaleinsatzplaner.Berechnungen
 
             // Weeks are ranked by their summed free capacity, largest first. Weeks with no
             // FreieUrlKalk rows are absent from every list and end up white.
-            List<bi<Week, decimal>> priorList = ergebnis.Select(x => new bi<Week, decimal>(x.Key, x.Sum(y => y.Ergebnis))).OrderByDescending(x => x.FreiKum).ToList();
+            List<(Week Woche, decimal FreiKum)> priorList = ergebnis.Select(x => (Woche: x.Key, FreiKum: x.Sum(y => y.Ergebnis))).OrderByDescending(x => x.FreiKum).ToList();
             // Weeks at or below the green threshold are left for the orange and red split. All
             // other weeks count as green candidates.
-            List<bi<Week, decimal>> restList = priorList.Where(x => x.FreiKum <= minExklFuerGruen).ToList();
-            IEnumerable<bi<Week, decimal>> mittlereWochen = priorList.Except(restList);
+            List<(Week Woche, decimal FreiKum)> restList = priorList.Where(x => x.FreiKum <= minExklFuerGruen).ToList();
+            IEnumerable<(Week Woche, decimal FreiKum)> mittlereWochen = priorList.Except(restList);
             // The 11 highest-ranked green candidates get dark green and the remaining candidates
             // light green. This order depends on the descending sort.
             List<Week> topx = mittlereWochen.Take(11).Select(x => x.Woche).ToList<Week>();

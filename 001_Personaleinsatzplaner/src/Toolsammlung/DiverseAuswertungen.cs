@@ -48,7 +48,7 @@ namespace Personaleinsatzplaner.Toolsammlung
             // hours earn 8 and exactly 4 hours earn 4, because the comparison is strictly greater
             // than.
             var mitDutyHours = eins_filterByMA.Where(x => x.Status.Leistungszeit).GroupBy(x => x.Mitarbeiter).OrderBy(x => x.Key).ToDictionary(x => x.Key, x => x.Sum(y => y.StundenDauer))
-                                    .ToDictionary(x => x.Key, x => new cf<decimal,decimal>(x.Value, x.Value > parameter.Stundengrenze ? parameter.ZuschlagDarueber : parameter.ZuschlagDarunter));
+                                    .ToDictionary(x => x.Key, x => (Stundendauer: x.Value, Zuschlag: x.Value > parameter.Stundengrenze ? parameter.ZuschlagDarueber : parameter.ZuschlagDarunter));
             foreach(var dutyHours in mitDutyHours)
             {
 	            var ausgleich = $"{dutyHours.Key.Bezeichnung};{dutyHours.Value.Stundendauer:###0.00};+{dutyHours.Value.Zuschlag};{erfuellteAusgleiche[dutyHours.Key].Sum(x => x.StundenAngerechnet):###0.00}";

@@ -177,7 +177,7 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen
                 // One training assignment is made per employee, day and service, even when the
                 // file holds several time slots for them; each slot still becomes its own hour
                 // entry below.
-                foreach (var ia in akv.Value.GroupBy(x => new al<DateTime,string>(x.DateTime.Date , x.Service)))
+                foreach (var ia in akv.Value.GroupBy(x => (x.DateTime.Date, x.Service)))
                 {
                     MicrosoftBookingsRecord first = ia.First();
                     // New trainings go into toAddTraining, so later rows with the same service
@@ -241,7 +241,7 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen
             // All collections written in the scope are registered so the transaction can raise its
             // final event for them; the hour entries run through ModifyAllocation afterwards,
             // outside this scope.
-            using (TransactionScopeWithFinalEvent ts = new TransactionScopeWithFinalEvent(datenZentrum: datenZentrum, affectedList: new System.Collections.IEnumerable[] { toAddTraining , altTrainingsTage , toAddTrainingsEinteilung, altSchulungsEinteilungen }))
+            using (TransactionScopeWithFinalEvent ts = new TransactionScopeWithFinalEvent(datenZentrum, new System.Collections.IEnumerable[] { toAddTraining , altTrainingsTage , toAddTrainingsEinteilung, altSchulungsEinteilungen }))
             {
                 datenZentrum.Training.AddRangeInklInDBNeuAnlegen(toAddTraining);
 

@@ -249,7 +249,7 @@ namespace Personaleinsatzplaner.Presentation.Controls
             // dropped as soon as any of their month groups holds more than one entry.
             var eg = Program.Stamm.EinteilungMitarbeiterStunde
                 .SelectE(dayramge, ma, true, true).Where(x => x.Stopzeit > 13 && x.Status.Leistungszeit).ToList()
-                .GroupBy(x => new br<BOMitarbeiter, Tools.Time.Month>(x.Mitarbeiter, x.Datum.GetMonth())).GroupBy(x => x.Key.Mitarbeiter)
+                .GroupBy(x => (x.Mitarbeiter, Monat: x.Datum.GetMonth())).GroupBy(x => x.Key.Mitarbeiter)
                 .Where(x => x.Any(y => y.Count() > 1)).Select(x => x.Key).ToList();
 
             var r = ma.Except(eg).ToList();

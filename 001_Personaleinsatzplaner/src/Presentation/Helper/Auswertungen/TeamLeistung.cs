@@ -384,7 +384,7 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
             decimal mieMoGesamtStdVW = vwMoStunden.Sum(x => x.StundenDauer) + vwMoTage.Sum(x => x.StundenDauer);
             decimal mieMoAnzGesamtUmsatz = moUmsaetze.Sum(x => x.Umsatz);
 
-            List<Tools.ap<DateTime, BOFiliale>> tageMitVkStunden = vkMoStunden.Select(x => new Tools.ap<DateTime, BOFiliale>(x.Datum, x.Abteilung.Filiale)).Distinct().ToList();
+            var tageMitVkStunden = vkMoStunden.Select(x => new { x.Datum, x.Abteilung.Filiale }).Distinct().ToList();
             // Last-year euros per hour only count revenue on days where the same branch booked
             // sales hours. Without that filter, closed or unstaffed days would inflate the ratio.
             // The lookup is a linear scan per revenue row, so cost grows with revenue rows times

@@ -48,7 +48,7 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
             var etL = Program.Stamm.EinteilungMitarbeiterTag.get(new FilterByDatesStatusse<BOEinteilungMitarbeiterTag>(schulungen, stati)).Values;
 
             // Gruppe nach Mitarbeiter-Training
-            var l = mtL.GroupBy(x => new bx<BOTraining, BOMitarbeiter>(x.Training, x.Mitarbeiter));
+            var l = mtL.GroupBy(x => (x.Training, x.Mitarbeiter));
 
             List<TrainingKosten> r = new List<TrainingKosten>();
 
