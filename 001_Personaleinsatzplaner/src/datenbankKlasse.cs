@@ -32,6 +32,12 @@ namespace Personaleinsatzplaner
         public abstract string TabellenName { get; }
 
         /// <summary>
+        /// True, wenn die Zuordnung zu Mitarbeiter oder Abteilung fehlt (etwa weil der Datensatz auf einen nicht mehr vorhandenen verweist).
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public bool ZuordnungsfehlerGibtEs => (this is IDatenfeldMitarbeiter m && m.Mitarbeiter == null) || (this is IDatenfeldAbteilung a && a.Abteilung == null);
+
+        /// <summary>
         /// Shared across all subclasses and never reset, so each instance in the process gets a
         /// distinct number; GetHashCode relies on it for objects that still have ID -1.
         /// </summary>

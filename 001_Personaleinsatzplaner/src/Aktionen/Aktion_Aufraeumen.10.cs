@@ -24,7 +24,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
     // Keeps only profiles that have no valid units at all. The lookup returns an empty sequence
     // for a profile with no units, so nothing throws.
     var lst=lstchk.Where(x=>toCheckSubs[x].Count()==0).ToList();
-    var verwendet=stamm.Abteilungen.Values.SelectMany(x=>new[]{x.Besetzungsprofil}).Distinct();
+    var verwendet=stamm.Abteilungen.Values.SelectMany(x=>x.GetBesetzungsprofile()).Distinct();
     // Profiles with no units that no department uses are deleted from the database here. The check
     // therefore changes data and has to run before the later profile checks read
     // Besetzungsprofile.
@@ -34,9 +34,9 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
         stamm.Besetzungsprofile.RemoveRangeInklInDBLoeschen(zuLoeschen);
     }
     
-    // Employees are grouped by external payroll ID. A group of three gives a single finding that
+    // Employees are grouped by payroll ID (LohnId; employees without one are skipped). A group of three gives a single finding that
     // names only the first and the last employee.
-    foreach (var grp in Program.Stamm.Mitarbeiter.Values.Where(x=>x.ZuordnungsfehlerGibtEs==false).GroupBy(x=>x.LONummerExtern).Where(x=>x.Count()>1)){
+    foreach (var grp in Program.Stamm.Mitarbeiter.Values.Where(x=>x.ZuordnungsfehlerGibtEs==false).GroupBy(x=>x.LohnId).Where(x=>!string.IsNullOrEmpty(x.Key) && x.Count()>1)){
         var maFirst=grp.First();
         returnVal.Add(new Inplausibilitaet(){Abteilung=maFirst.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=maFirst, Gruppe="Fehlerhafte Stammdaten",Kritisch=true,Wert=(decimal)0,
                     Detail=$"{maFirst} hat selbe Lohnverrechnung-ID wie {grp.Last()}",
@@ -136,7 +136,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
 
     // nsl only supplies an example employee and value for the message. If no valid Normalstunden
     // record exists for today, this check is skipped entirely.
-    var nsl=Program.Stamm.Normalstunden.Values.Where(x=>x.ZuordnungsfehlerGibtEs==false).FirstOrDefault(x => x.IsValidDatum(DateTime.Now.Date));
+    var nsl=Program.Stamm.Normalstunden.Values.Where(x=>x.ZuordnungsfehlerGibtEs==false).FirstOrDefault(x => DateTime.Now.Date.IsBetweenII(x.DatumStart, x.DatumStop));
     if(nsl!=null){
             // NormalStundenAktuell must be non-null for every active employee with a standard
             // status and hours, otherwise this throws.
@@ -181,7 +181,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
 
         // Only agreements of selected employees are checked, and all of them, not just the current
         // one. The finding is dated at the agreement's start.
-        foreach(var nsl2 in Program.Stamm.Normalstunden.Values.Where(x=>mLAusgewaehlt.Contains(x.Mitarbeiter) && x.IsMonatsstundenWieWochenstunden()==true)){
+        foreach(var nsl2 in Program.Stamm.Normalstunden.Values.Where(x=>mLAusgewaehlt.Contains(x.Mitarbeiter) && x.isMonatsStundenFixDubiosWStd==true)){
             returnVal.Add(new Inplausibilitaet(){Abteilung=nsl2.Mitarbeiter.Abteilung, Datum=nsl2.DatumStart, Mitarbeiter=nsl2.Mitarbeiter, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=nsl2.MonatsStundenFix,
                     Detail=$"Mitarbeiter '{nsl2.Mitarbeiter}' hat per {nsl2.DatumStart:d} auf Monatsebene und auf Wochenebene die selbe Stundenanzahl hinterlegt ({nsl2.MonatsStundenFix} Std.).",
                     Tipp="In Stammdaten bei Arbeitsvereinbarung die fixen Monatstunden prüfen.", Autokorrektur= () => {
@@ -193,7 +193,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
         {
             // Only the first department using the inactive profile is reported, even if several
             // use it.
-            var abtMitInaktivemBesetzungsprofil = Program.Stamm.Abteilungen.Values.FirstOrDefault(x => x.Besetzungsprofil == bp);
+            var abtMitInaktivemBesetzungsprofil = Program.Stamm.Abteilungen.Values.FirstOrDefault(x => x.GetBesetzungsprofile().Contains(bp));
             if (abtMitInaktivemBesetzungsprofil != null)
             {
                 returnVal.Add(new Inplausibilitaet() { Abteilung = abtMitInaktivemBesetzungsprofil, Datum = DateTime.Now.Date, Mitarbeiter = null, Gruppe = "Fehlerhafte Stammdaten", Kritisch = false, Wert = (decimal)0,
@@ -248,7 +248,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
 
             // Both start and stop are included, so start == stop checks one day.
             for(var dtx=start;dtx<=stop;dtx=dtx.AddDays(1)){
-                foreach (var sk in minBespr[dtx].Verlauf.Where(x => x.MindestbesetzungUeberschreitung < 0)) {
+                foreach (var sk in minBespr[dtx].Verlauf.Where(x => x.CheckMindestbesetzungZuKlein)) {
                     // Wert is the shortfall of the profile entry. For example, Minimalbesetzung 3
                     // and Mindestbesetzung 1 give 2.
                     returnVal.Add(new Inplausibilitaet()

@@ -186,8 +186,8 @@ namespace Personaleinsatzplaner.Aktionen
                             // The one-click correction writes the recalculated pieces again as a
                             // separate command. Pieces that already have a stored ID are also put
                             // on the delete list.
-                            var cmd = new ModifyAllocation(ee.NeuBerechnet.Select(x => (ModifyAllocation.Param)ModifyAllocation.ParamHour.createFromEinteilungStunde(x)), Program.Stamm) { MsgToGiveWarnings = true, MsgToConfirmDeleteDay = true };
-                            cmd.AllocationsToDelete.AddRange(ee.NeuBerechnet.Where(x => x.IstGespeichert_AnhandID()));
+                            var cmd = new ModifyAllocation(ee.NeuBerechnet.Select(x => (ModifyAllocation.Param)ModifyAllocation.ParamHour.createFromEinteilungStunde(x)).ToList(), Program.Stamm) { MsgToGiveWarnings = true, MsgToConfirmDeleteDay = true };
+                            cmd.AllocationsToDelete.AddRange(ee.NeuBerechnet.Where(x => x.ID >= 0));
                             cmd.ausfuehren();
                         }),
                     });
@@ -237,11 +237,10 @@ namespace Personaleinsatzplaner.Aktionen
                             Tipp = "Sollte nur passieren nachdem Sie nachträglich Stundenzuschlagsregeln verändert haben. Wenden Sie Sich anderfalls bitte an Ihren Ellemex-Support.",
                             Autokorrektur = new Action(() =>
                             {
-                                // The correction builds a day entry from the day-rate result's
-                                // entry, passes that same entry as the copy-or-move source, and
-                                // lists it for deletion as well.
-                                var cmd = new ModifyAllocation((ModifyAllocation.Param)ModifyAllocation.ParamDay.createFromEinteilungAny(ee.NeuBerechnet.Einteilung), (ModifyAllocation.ParamCopyOrMove)ee.NeuBerechnet.Einteilung, Program.Stamm) { MsgToGiveWarnings = true, MsgToConfirmDeleteDay = true };
-                                cmd.AllocationsToDelete.Add(ee.NeuBerechnet.Einteilung);
+                                // The correction plans a day entry with the hour entry's day and
+                                // status and lists the hour entry for deletion as well.
+                                var cmd = new ModifyAllocation(new ModifyAllocation.ParamDay(ee.Einteilung.Datum, ee.Einteilung.Mitarbeiter) { Status = ee.Einteilung.Status, Confirmed = ee.Einteilung.Bestaetigt }, Program.Stamm) { MsgToGiveWarnings = true, MsgToConfirmDeleteDay = true };
+                                cmd.AllocationsToDelete.Add(ee.Einteilung);
                                 cmd.ausfuehren();
                             }),
                         });

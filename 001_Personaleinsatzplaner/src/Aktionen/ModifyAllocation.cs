@@ -507,6 +507,8 @@ namespace Personaleinsatzplaner.Aktionen
 
         public List<BOEinteilungMitarbeiterStunde> AllocationHours { get; set; }
         public List<BOEinteilungMitarbeiterTag> AllocationDays { get; set; }
+        /// <summary>Tages- oder Stundeneinteilungen, die zusätzlich zu den Konflikten gelöscht werden.</summary>
+        public List<datenbankKlasse> AllocationsToDelete { get; } = new List<datenbankKlasse>();
 
         public int CountDeletedAllocationDays() { return deletedAllocationDays.Count; }
         public int CountDeletedAllocationHours() { return deletedAllocationHours.Count; }
@@ -812,6 +814,9 @@ namespace Personaleinsatzplaner.Aktionen
                         deletedAllocationDays_sammler.AddRange(hourModification.GetConflictingAllocationDays(AllocationDays, hourModification.Status != null || x.conflicting.Count() != 0));
                     }
                 }
+
+                deletedAllocationHours_sammler.AddRange(AllocationsToDelete.OfType<BOEinteilungMitarbeiterStunde>());
+                deletedAllocationDays_sammler.AddRange(AllocationsToDelete.OfType<BOEinteilungMitarbeiterTag>());
 
                 // Changes without status only delete; they create nothing.
                 foreach (var item in ModificationList.Where(x => x.Status != null))
