@@ -9,7 +9,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Windows.Forms;
 using Tools.Reflections;
-using static Personaleinsatzplaner.Forms.PropGridDatenklasse;
+using Tools;
 
 namespace Personaleinsatzplaner
 {
@@ -30,6 +30,12 @@ namespace Personaleinsatzplaner
         /// </summary>
         [System.ComponentModel.Browsable(false)]
         public abstract string TabellenName { get; }
+
+        /// <summary>
+        /// True, wenn die Zuordnung zu Mitarbeiter oder Abteilung fehlt (etwa weil der Datensatz auf einen nicht mehr vorhandenen verweist).
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public bool ZuordnungsfehlerGibtEs => (this is IDatenfeldMitarbeiter m && m.Mitarbeiter == null) || (this is IDatenfeldAbteilung a && a.Abteilung == null);
 
         /// <summary>
         /// Shared across all subclasses and never reset, so each instance in the process gets a

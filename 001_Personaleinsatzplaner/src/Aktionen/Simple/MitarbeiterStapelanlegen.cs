@@ -3,11 +3,9 @@ using System.Linq;
 using System.Windows.Forms;
 using Cliver;
 using Personaleinsatzplaner.Dialoge;
-using Personaleinsatzplaner.Actions;
 using Personaleinsatzplaner.BusinessModell;
 using Personaleinsatzplaner.Parameter;
 using Personaleinsatzplaner.Forms;
-using BOMitarbeiter = Personaleinsatzplaner.BusinessModell.BOMitarbeiter;
 
 namespace Personaleinsatzplaner.Aktionen.Simple
 {
