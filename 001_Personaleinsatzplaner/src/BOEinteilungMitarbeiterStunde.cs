@@ -6,6 +6,7 @@ using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Interface;
 using Personaleinsatzplaner.Presentation;
+using View = Personaleinsatzplaner.Presentation.View;
 using Personaleinsatzplaner.Presentation.Diagramm2D;
 using Personaleinsatzplaner.Presentation.Helper;
 using Personaleinsatzplaner.Properties;

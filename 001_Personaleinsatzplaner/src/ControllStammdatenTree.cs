@@ -2,6 +2,7 @@ using Personaleinsatzplaner.BusinessModell;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Interface;
 using Personaleinsatzplaner.Presentation;
+using View = Personaleinsatzplaner.Presentation.View;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -10,6 +10,13 @@ namespace Personaleinsatzplaner
     public class HtmlPrinter
     {
         /// <summary>
+        /// Defaults: no wait time, no UTF-8 flag, portrait orientation; tryFindPage is accepted but
+        /// not stored, like the browser and preview arguments.
+        /// </summary>
+        public HtmlPrinter(string pHtml, WebBrowser pBrowser, bool pShowPreview, bool tryFindPage = false) :
+            this(pHtml, pBrowser, pShowPreview, 0)
+        { }
+        /// <summary>
         /// Defaults: no UTF-8 flag, portrait orientation.
         /// </summary>
         public HtmlPrinter(string pHtml, WebBrowser pBrowser, bool pShowPreview, int pWaitForJavaScriptMsSecondes) :

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Personaleinsatzplaner.Presentation;
+using View = Personaleinsatzplaner.Presentation.View;
 
 namespace Personaleinsatzplaner
 {

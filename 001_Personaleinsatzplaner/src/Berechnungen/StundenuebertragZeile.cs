@@ -709,7 +709,7 @@ namespace Personaleinsatzplaner.Berechnungen
                                 ueberstde.Einteilung.Datum,
                                 ueberstde.Einteilung.Startzeit.ToTimeStringRoundedHHmm(), 
                                 ueberstde.Einteilung.Stopzeit.ToTimeStringRoundedHHmm(),
-                                ueberstde.UeberstundenTyp.ToFriendlyString(asShort: false)));
+                                ueberstde.UeberstundenTyp.ToFriendlyString(ShowUeberstundePraefix: true)));
                         }
                     }
             }

@@ -19,9 +19,9 @@ namespace Personaleinsatzplaner.Forms
             toolStripBeschreibung.Visible = true;
         }
 
-        public static object ShowDialog(object o, string Ueberschrift, string Beschreibung)
+        public static object ShowDialog(object o, string title, string expectManualBitteEinstellungenTreffenUndOKDrücken = "Bitte Einstellungen treffen und OK drücken")
         {
-            return ShowDialog(o, Ueberschrift, Beschreibung, true);
+            return ShowDialog(o, title, expectManualBitteEinstellungenTreffenUndOKDrücken, true);
         }
 
         /// <summary>

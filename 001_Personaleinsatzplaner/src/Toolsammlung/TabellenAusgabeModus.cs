@@ -15,6 +15,12 @@ namespace Personaleinsatzplaner.Toolsammlung
         /// Shown as "CSV-Datei" instead of the member name.
         /// </summary>
         [EnumConstantDisplayName("CSV-Datei")]
-        CSV
+        CSV,
+
+        /// <summary>
+        /// HTML page opened in the browser, like Druckvorschau.
+        /// </summary>
+        [EnumConstantDisplayName("HTML5 (Browser)")]
+        Html5
     }
 }

@@ -1,0 +1,25 @@
+using System;
+using System.Deployment.Application;
+using System.Windows.Forms;
+
+namespace Personaleinsatzplaner.Forms
+{
+    /// <summary>
+    /// Info-Fenster: Programmversion, Datenbank, angemeldeter Benutzer und System.
+    /// </summary>
+    public static class AboutPersonaleinsatzplaner
+    {
+        public static void anzeigen()
+        {
+            string version = ApplicationDeployment.IsNetworkDeployed
+                ? ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString()
+                : typeof(AboutPersonaleinsatzplaner).Assembly.GetName().Version.ToString();
+            MessageBox.Show(Program.Hauptfenster,
+                $"{Application.ProductName}\n\nVersion: {version}\n" +
+                $"Datenbank: {Program.Stamm?.DBName}\n" +
+                $"Angemeldet: {Program.BenutzerAktuell?.Mitarbeiter?.VornameNachname}\n" +
+                $"System: {Environment.OSVersion}, .NET {Environment.Version}, {(Environment.Is64BitProcess ? 64 : 32)} Bit",
+                "Info", MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+    }
+}
