@@ -70,33 +70,13 @@ namespace Personaleinsatzplaner.Toolsammlung.WebViewPrinter
 
                 using (var doc = new PrintDocument { DocumentName = Text })
                 using (var dialog = new PrintDialog { Document = doc, UseEXDialog = true })
+                using (var font = new Font(FontFamily.GenericSansSerif, 9))
+                using (var format = new StringFormat(StringFormat.GenericTypographic))
                 {
                     doc.DefaultPageSettings.Landscape = orientation == CoreWebView2PrintOrientation.Landscape;
-                    if (dialog.ShowDialog(this) != DialogResult.OK)
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
                     {
-                        return;
-                    }
-
-                    string text = HtmlZuText(html);
-                    int pos = 0;
-                    using (var font = new Font(FontFamily.GenericSansSerif, 9))
-                    {
-                        doc.PrintPage += (s, e) =>
-                        {
-                            // Each page takes what fits into the margins, but never reaches past a
-                            // page break.
-                            int umbruch = text.IndexOf('\f', pos);
-                            string seite = umbruch >= 0 ? text.Substring(pos, umbruch - pos) : text.Substring(pos);
-                            e.Graphics.MeasureString(seite, font, e.MarginBounds.Size, StringFormat.GenericTypographic, out int zeichen, out _);
-                            zeichen = Math.Max(zeichen, Math.Min(1, seite.Length));
-                            e.Graphics.DrawString(seite.Substring(0, zeichen), font, Brushes.Black, e.MarginBounds, StringFormat.GenericTypographic);
-                            pos += zeichen;
-                            if (umbruch == pos)
-                            {
-                                pos++;
-                            }
-                            e.HasMorePages = pos < text.Length;
-                        };
+                        TextSeitenweiseDrucken(doc, HtmlZuText(html), font, format);
                         doc.Print();
                     }
                 }
@@ -105,6 +85,31 @@ namespace Personaleinsatzplaner.Toolsammlung.WebViewPrinter
             {
                 MessageBox.Show("Drucken nicht möglich: " + ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Each page takes the whole lines that fit into the margins, but never reaches past a
+        /// form feed; tabs separate table cells.
+        /// </summary>
+        private static void TextSeitenweiseDrucken(PrintDocument doc, string text, Font font, StringFormat format)
+        {
+            format.FormatFlags |= StringFormatFlags.LineLimit;
+            format.SetTabStops(0, new float[] { 120 });
+            int pos = 0;
+            doc.PrintPage += (s, e) =>
+            {
+                int umbruch = text.IndexOf('\f', pos);
+                string seite = umbruch >= 0 ? text.Substring(pos, umbruch - pos) : text.Substring(pos);
+                e.Graphics.MeasureString(seite, font, e.MarginBounds.Size, format, out int zeichen, out _);
+                zeichen = Math.Max(zeichen, Math.Min(1, seite.Length));
+                e.Graphics.DrawString(seite.Substring(0, zeichen), font, Brushes.Black, e.MarginBounds, format);
+                pos += zeichen;
+                if (umbruch == pos)
+                {
+                    pos++;
+                }
+                e.HasMorePages = pos < text.Length;
+            };
         }
 
         /// <summary>
