@@ -8,6 +8,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Data;
 using System.Drawing;
 using Cliver;
+using Personaleinsatzplaner.ControllsUser;
 using Personaleinsatzplaner.Presentation.Helper;
 using Personaleinsatzplaner.Interface;
 using Personaleinsatzplaner.Properties;

@@ -3,6 +3,7 @@
 using Cliver;
 using Personaleinsatzplaner.Aktionen;
 using Personaleinsatzplaner.BusinessModell.Mapper;
+using Personaleinsatzplaner.ControllsUser;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Parameter;
 using Personaleinsatzplaner.Properties;

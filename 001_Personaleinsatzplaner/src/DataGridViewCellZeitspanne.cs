@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using Personaleinsatzplaner.UserControls;
+using Personaleinsatzplaner.ControllsUser;
 using Tools.Html;
 
 namespace Personaleinsatzplaner

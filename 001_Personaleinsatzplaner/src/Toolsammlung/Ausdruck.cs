@@ -1,6 +1,7 @@
 using System;
 using System.Net.Mail;
 using System.Windows.Forms;
+using Personaleinsatzplaner.ControllsUser;
 using Tools;
 using Tools.Exceptions;
 using Tools.Html;
