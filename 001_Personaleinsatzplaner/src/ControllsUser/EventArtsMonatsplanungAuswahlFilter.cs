@@ -18,7 +18,7 @@ namespace Personaleinsatzplaner.ControllsUser
             {
                 throw new ArgumentNullException("Parameter für Filter dürfen nicht null sein (ausser AnsichtModus wenn bereits vorher mal festgelegt)");
             }
-            DatumStart = pAnsichtModus.GetStopAufgerundet(pStart);
+            DatumStart = pAnsichtModus.GetStartAbgerundet(pStart);
             DatumStop = pAnsichtModus.GetStopAufgerundet(pStop);
             Filialen = pFilialen;
             Abteilungen = pAbteilungen;
