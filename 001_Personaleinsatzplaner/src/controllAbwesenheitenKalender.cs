@@ -314,7 +314,7 @@ namespace Personaleinsatzplaner
             if (summenSpalten.Count == 0) return;
             DateTime von = periode.Start < AngezeigteStartzeit ? AngezeigteStartzeit : periode.Start;
             DateTime bis = periode.Stop > AngezeigteStopzeit ? AngezeigteStopzeit : periode.Stop;
-            var tageImZeitraum = Tools.Time.Day.getDatesBetweenDates(von, bis).ToList();
+            var tageImZeitraum = Enumerable.Range(0, (bis - von).Days + 1).Select(i => von.AddDays(i)).ToList();
             var stunden = tageImZeitraum.SelectMany(d => stundenJeTag[(m, d)]).ToList();
             var tage = tageImZeitraum.SelectMany(d => tageJeTag[(m, d)]).ToList();
             foreach (var c in summenSpalten)

@@ -345,6 +345,11 @@ namespace Personaleinsatzplaner.ControllsUser
             }
 
             grid.Rows.AddRange(zeilen.ToArray());
+            foreach (DataGridViewRow row in grid.Rows)
+            {
+                if (row.Tag is ScheduleTreeNodeEmployee n)
+                    ZeitzellenFuellen(row, n);
+            }
             grid.ResumeLayout();
             Zeichne_SpaltenbreiteAnpassen();
             if (ersteZeile > 0 && ersteZeile < grid.Rows.Count)
@@ -444,6 +449,26 @@ namespace Personaleinsatzplaner.ControllsUser
             if (einst.ShowMitarbeiterToolTip)
                 label.ToolTipText = n.Employee.ToStringUserReadable();
 
+            row.Cells[ColumnBerechnung.Index].Value = Berechnung(n);
+            row.Cells[ColumnNormalstunden.Index].Value = n.WorkingAgreemntHoursLvlDate;
+            row.Cells[ColumnStundenwert.Index].Value = n.StundenAngerechnetLvlDate;
+            row.Cells[ColumnPlusMinus.Index].Value = n.StundenPlusMinusLvlDate;
+            row.Cells[ColumnUeberstundenzuschlag.Index].Value = n.UeberstundenzuschlaegeLvlDate;
+            row.Cells[ColumnUrlaub.Index].Value = UrlaubVerbraucht(n);
+            row.Cells[ColumnUmsatz.Index].Value = n.UmsatzErreichtLvlDepartment;
+            row.Cells[ColumnSchulungen.Index].Value = Begrenzen(string.Join(", ", n.EinteilungMitarbeiterTrainingLvlDate.Select(x => x.Training?.Bezeichnung)), einst.MaxZeichenSchulungenZelle);
+            row.Cells[ColumnKommentar.Index].Value = Begrenzen(n.EinteilungMitarbeiterBeschreibungLvlDate?.Beschreibung, einst.MaxZeichenProZelle);
+            row.Cells[ColumnAufgaben.Index].Value = string.Join(" ", n.EinteilungMitarbeiterAufgabeLvlDate.Select(x => x.Aufgabe.Kuerzel));
+            return row;
+        }
+
+        /// <summary>
+        /// Colours, texts and marks of the time cells. Runs once the row is in the grid, because
+        /// the colour bars are placed by the cell's column.
+        /// </summary>
+        private void ZeitzellenFuellen(DataGridViewRow row, ScheduleTreeNodeEmployee n)
+        {
+            var einst = Einstellungen;
             BOEinteilungMitarbeiterTag tag = n.EinteilungMitarbeiterTagLvlDate;
             if (tag != null)
             {
@@ -502,18 +527,6 @@ namespace Personaleinsatzplaner.ControllsUser
                 if (row.Cells[spalte.Index].Tag is MultiTag mt)
                     row.Cells[spalte.Index].ToolTipText = string.Join("\n", mt.GetAllEditable().Select(x => x.ToStringUserReadable()).Concat(mt.Zeitstempel.Select(x => x.ToStringUserReadable())));
             }
-
-            row.Cells[ColumnBerechnung.Index].Value = Berechnung(n);
-            row.Cells[ColumnNormalstunden.Index].Value = n.WorkingAgreemntHoursLvlDate;
-            row.Cells[ColumnStundenwert.Index].Value = n.StundenAngerechnetLvlDate;
-            row.Cells[ColumnPlusMinus.Index].Value = n.StundenPlusMinusLvlDate;
-            row.Cells[ColumnUeberstundenzuschlag.Index].Value = n.UeberstundenzuschlaegeLvlDate;
-            row.Cells[ColumnUrlaub.Index].Value = UrlaubVerbraucht(n);
-            row.Cells[ColumnUmsatz.Index].Value = n.UmsatzErreichtLvlDepartment;
-            row.Cells[ColumnSchulungen.Index].Value = Begrenzen(string.Join(", ", n.EinteilungMitarbeiterTrainingLvlDate.Select(x => x.Training?.Bezeichnung)), einst.MaxZeichenSchulungenZelle);
-            row.Cells[ColumnKommentar.Index].Value = Begrenzen(n.EinteilungMitarbeiterBeschreibungLvlDate?.Beschreibung, einst.MaxZeichenProZelle);
-            row.Cells[ColumnAufgaben.Index].Value = string.Join(" ", n.EinteilungMitarbeiterAufgabeLvlDate.Select(x => x.Aufgabe.Kuerzel));
-            return row;
         }
 
         /// <summary>Attendance as dashed frame lines, clock stamps as vertical marks.</summary>
