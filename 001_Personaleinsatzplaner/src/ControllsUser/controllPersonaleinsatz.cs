@@ -795,7 +795,7 @@ namespace Personaleinsatzplaner.ControllsUser
         /// <summary>A letter allocates the active status with that shortcut.</summary>
         private void grid_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (!char.IsLetterOrDigit(e.KeyChar) || filter == null) return;
+            if (!char.IsLetterOrDigit(e.KeyChar) || filter == null || Einstellungen.Schreibschutz) return;
             BOEinteilungStatus status = BOEinteilungStatus.GetAktivenStatus(e.KeyChar.ToString(), false, false);
             if (status != null)
             {

@@ -31,7 +31,7 @@ namespace Personaleinsatzplaner.Forms
             comboBoxModus.Items.AddRange(new object[] { PlanVergleichMode.DayOfWeek, PlanVergleichMode.DayOfYear });
             comboBoxModus.DisplayMember = nameof(PlanVergleichMode.Name);
             comboBoxModus.SelectedIndex = 0;
-            comboBoxVerteilung.DataSource = Enum.GetValues(typeof(Verteilbereich)).Cast<Verteilbereich>().Where(x => x != Verteilbereich.NichtFestgelegt && x != Verteilbereich.Keiner).ToList();
+            comboBoxVerteilung.Items.AddRange(Enum.GetValues(typeof(Verteilbereich)).Cast<Verteilbereich>().Where(x => x != Verteilbereich.NichtFestgelegt && x != Verteilbereich.Keiner).Cast<object>().ToArray());
             comboBoxVerteilung.SelectedItem = Verteilbereich.Monat;
             numericUpDownJahr.Value = DateTime.Now.Year + 1;
             if (Program.DesignMode) return;

@@ -26,7 +26,7 @@ namespace Personaleinsatzplaner.Forms
             listViewTeilnehmer.Columns.Add("Mitarbeiter", 200);
             listViewTeilnehmer.Columns.Add("Filiale", 120);
             Controls.Add(listViewTeilnehmer);
-            Controls.SetChildIndex(propertyGrid1, 0);
+            Controls.SetChildIndex(listViewTeilnehmer, 1);
             Height += listViewTeilnehmer.Height;
         }
 
