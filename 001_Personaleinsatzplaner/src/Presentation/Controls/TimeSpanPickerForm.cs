@@ -25,7 +25,6 @@ public class TimeSpanPickerForm : Form
         this.DialogResult = DialogResult.None;
         this.mc.MaxSelectionCount = Math.Max(this.mc.MaxSelectionCount, (stop.Date - start.Date).Days + 1);
         this.mc.SetSelectionRange(start.Date, stop.Date);
-        this.mc.SetDate(start.Date);
         Show();
     }
 
