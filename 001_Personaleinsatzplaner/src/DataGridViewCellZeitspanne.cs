@@ -4,6 +4,10 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
+<<<<<<< HEAD
+=======
+using Personaleinsatzplaner.ControllsUser;
+>>>>>>> plan
 using Tools.Html;
 
 namespace Personaleinsatzplaner
