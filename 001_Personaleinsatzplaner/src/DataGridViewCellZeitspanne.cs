@@ -4,10 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-<<<<<<< HEAD
-=======
 using Personaleinsatzplaner.ControllsUser;
->>>>>>> plan
 using Tools.Html;
 
 namespace Personaleinsatzplaner
