@@ -82,6 +82,12 @@ namespace Personaleinsatzplaner
                 connSecurer.Encrypt = true;
             }
 
+            // Monos SqlClient bricht jeden TransactionScope ab, in den eine Verbindung eingetragen ist.
+            if (IstMono)
+            {
+                connSecurer.Enlist = false;
+            }
+
             return connSecurer;
         }
 
@@ -155,11 +161,28 @@ namespace Personaleinsatzplaner
         }
 
 
+        internal static bool IstMono => Type.GetType("Mono.Runtime") != null;
+
+        /// <summary>
+        /// CommonApplicationData ist unter Windows ProgramData, für alle Benutzer beschreibbar. Unter
+        /// Linux ist es /usr/share und nur für root beschreibbar; dort gilt der Ordner des Benutzers
+        /// (ApplicationData, ~/.config).
+        /// </summary>
+        private static string GetFolderPath(Environment.SpecialFolder pSepcial)
+        {
+            if (pSepcial == Environment.SpecialFolder.CommonApplicationData && Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                pSepcial = Environment.SpecialFolder.ApplicationData;
+            }
+
+            return Environment.GetFolderPath(pSepcial);
+        }
+
         private static string GetCompanyFolder(Environment.SpecialFolder pSepcial)
         {
-            var pathAlt2018 = Path.Combine(Environment.GetFolderPath(pSepcial), statischeVariablen.PROGRAMM_HERSTELLER_ALT2018);
+            var pathAlt2018 = Path.Combine(GetFolderPath(pSepcial), statischeVariablen.PROGRAMM_HERSTELLER_ALT2018);
             var pathAlt2018ProgName = Path.Combine(pathAlt2018, statischeVariablen.PROGRAMM_NAME);
-            var pathNeu = Path.Combine(Environment.GetFolderPath(pSepcial), statischeVariablen.PROGRAMM_HERSTELLER);
+            var pathNeu = Path.Combine(GetFolderPath(pSepcial), statischeVariablen.PROGRAMM_HERSTELLER);
             var pathNeuProgName = Path.Combine(pathNeu, statischeVariablen.PROGRAMM_NAME);
             if (Directory.Exists(pathNeuProgName))
             {

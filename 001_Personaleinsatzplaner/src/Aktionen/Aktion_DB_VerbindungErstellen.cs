@@ -1,3 +1,4 @@
+using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Parameter;
 using System;
 using System.ComponentModel;
@@ -439,7 +440,7 @@ namespace Personaleinsatzplaner.Aktionen
                 return "Server=.; Integrated Security=True; Encrypt=False";
             }
 
-            return "Server=db.planer-host.example; Integrated Security=False; Encrypt=True; TrustServerCertificate=False";
+            return "Server=db.planer-host.example; Integrated Security=False; Encrypt=True; TrustServerCertificate=False" + (AllUserSettings.IstMono ? "; Enlist=False" : string.Empty);
         }
 
         private static bool IsCurrentComputerAEllemexHost()

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Serialization;
+using Personaleinsatzplaner.Forms;
 
 namespace Personaleinsatzplaner.Berechnungen
 {

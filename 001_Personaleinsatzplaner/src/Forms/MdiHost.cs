@@ -24,7 +24,6 @@ using Personaleinsatzplaner.Aktionen.Installationshilfen;
 using Personaleinsatzplaner.Druckvorlagen;
 using Personaleinsatzplaner.BusinessModell.Updater;
 using Tools;
-using Personaleinsatzplaner.Presentation.Mainforms;
 using Personaleinsatzplaner.Presentation.Reports;
 
 namespace Personaleinsatzplaner.Forms
@@ -67,7 +66,7 @@ namespace Personaleinsatzplaner.Forms
             // them disabled.
             menuStrip.Enabled = false;
 
-            Aktionen.Aktion_DB_VerbindungErstellen verbindungErstellen = new Aktionen.Aktion_DB_VerbindungErstellen(silent: true);
+            Aktionen.Aktion_DB_VerbindungErstellen verbindungErstellen = new Aktionen.Aktion_DB_VerbindungErstellen(_allowMessageBoxen: true);
             verbindungErstellen.ausfuehren();
             if (verbindungErstellen.Fehler != null)
             {
@@ -114,6 +113,7 @@ namespace Personaleinsatzplaner.Forms
                         Program.BenutzerAktuell = Program.Stamm.Benutzer.Values.Single(x => x.IsPersonalverwalter);
                     }
                     menuStrip.Enabled = true;
+                    Program.SitzungAktuell = BOSitzung.aktuelleSitzungGenerierenUndKontaktHalten();
                     // BenutzerAktuell is assigned here only in run-once mode. If it is still null,
                     // the ?. yields the caption "Benutzer &wechseln ()". Mitarbeiter itself is not
                     // null-guarded.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text;
+using Personaleinsatzplaner.Forms;
 using Tools;
 using Tools.UITypeEditors;
 using Personaleinsatzplaner.WSPAP;

@@ -10,6 +10,7 @@ using Tools.Properties;
 using Tools.StringConverts;
 using Tools.Security;
 using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 
 namespace Personaleinsatzplaner.Toolsammlung
 {
@@ -39,6 +40,7 @@ namespace Personaleinsatzplaner.Toolsammlung
         private static string StartModulString = "modul=";
         public static readonly string StartModulZeiterfassungString = "zeiterfassung";
         public static readonly string Start32BitVersionString = "32bit";
+        public static readonly string AutomatischeAnmeldungDeaktiviertString = "automatischeanmeldungdeaktiviert";
         public static readonly string StartModulZeiterfassungAuswertungDeaktivierenString = "ohneauswertung";
         public static readonly string StartModulZeiterfassungAuswertungUmsatzDeaktivierenString = "ohneumsatzauswertung";
         public const string DummyUrlWennKeineWebinstallation = "http://HierSolltePfadangabeStehenFuer_Personaleinsatzplaner.application";
@@ -61,6 +63,7 @@ namespace Personaleinsatzplaner.Toolsammlung
         public HashSet<TimeSpan> ImportSchleifeUhrzeiten = new HashSet<TimeSpan>();
 
         public bool NachErfolgreicherAnmeldungbeenden { get; set; }
+        public bool AutomatischeAnmeldungDeaktiviert { get; set; }
         public string Password { get; set; }
         public string User { get; set; }
         public string StartModul { get; set; }
@@ -179,8 +182,9 @@ namespace Personaleinsatzplaner.Toolsammlung
         /// </summary>
         private void einlesenEinzeln(string ss)
         {
-            // Values are lower-cased before being stored, so user names, view modes and paths
-            // arrive in lower case. Only the password is read from the original argument.
+            // Values are lower-cased before being stored, so user names and view modes arrive in
+            // lower case. Only the password and the settings path are read from the original
+            // argument.
             var s = ss.ToLower().Trim();
             if (s.EndsWith("/"))
                 s = s.Remove(s.Length - 1);
@@ -195,8 +199,12 @@ namespace Personaleinsatzplaner.Toolsammlung
             {
                 if (new FileInfo(s).Name.StartsWith(statischeVariablen.einstellungenKeyString.ToLower()))
                 {
-                    EinstellungenPfad = s;
+                    EinstellungenPfad = Regex.Replace(Regex.Replace(ss.Trim().TrimEnd('/'), "%5c", @"\", RegexOptions.IgnoreCase), "%3a", ":", RegexOptions.IgnoreCase);
                 }
+            }
+            else if (s.Equals(AutomatischeAnmeldungDeaktiviertString))
+            {
+                AutomatischeAnmeldungDeaktiviert = true;
             }
             else if (s.Equals(ReparaturString))
             {
