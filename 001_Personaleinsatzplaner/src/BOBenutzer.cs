@@ -1,4 +1,5 @@
 using Cliver;
+using Message = Cliver.Message;
 using Personaleinsatzplaner.Berechnungen;
 using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Forms;
@@ -16,7 +17,6 @@ using System.Windows.Forms;
 using Tools;
 using Tools.Database;
 using Tools.Enums;
-using Tools.Extension;
 using Tools.Security;
 using Tools.UITypeEditors;
 

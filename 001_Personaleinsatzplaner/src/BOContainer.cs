@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using ToolBoxCore;
-using ToolBoxCore.Sql;
 using Tools;
 using Tools.Time;
 
@@ -192,7 +190,7 @@ namespace Personaleinsatzplaner
             {
                 if (datums == null)
                 {
-                    datums = Day.getDatesBetweenDatesHashed(start, stop);
+                    datums = Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
                 }
                 return datums;
             }
@@ -239,7 +237,7 @@ namespace Personaleinsatzplaner
             {
                 if (datums == null)
                 {
-                    datums = Day.getDatesBetweenDatesHashed(start, stop);
+                    datums = Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
                 }
                 return datums;
             }
@@ -286,7 +284,7 @@ namespace Personaleinsatzplaner
             {
                 if (datums == null)
                 {
-                    datums = Day.getDatesBetweenDatesHashed(start, stop);
+                    datums = Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
                 }
                 return datums;
             }
@@ -366,7 +364,7 @@ namespace Personaleinsatzplaner
             {
                 if (datums == null)
                 {
-                    datums = Day.getDatesBetweenDatesHashed(start, stop);
+                    datums = Tools.Time.Day.getDatesBetweenDatesHashed(start, stop);
                 }
                 return datums;
             }

@@ -5,18 +5,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using Personaleinsatzplaner.Helper;
 using Personaleinsatzplaner.Parameter;
 using System.Xml.Serialization;
-using Tools.SqlConnnStringBuilder;
+using static Tools.SqlConnnStringBuilder;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Personaleinsatzplaner.Presentation.Helper;
 using System.Drawing.Design;
-using SMTP;
 using Tools.Html;
-using DatenbankTools.Helper;
 using static Tools.Html.Templates;
 using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Interface;
@@ -380,7 +377,7 @@ namespace Personaleinsatzplaner
             "Stunden dürfen nicht angerechnet werden. " +
             "Siehe: Andere Verteilung des arbeitsfreien Samstages laut Kollektivvertrag Handel §VI C 2.5.")]
         [NotMapped]
-        [TypeConverter(typeof(DatenbankTools.Helper.DatenbankKlassenConverterNullable<BOEinteilungStatus>))]
+        [TypeConverter(typeof(DatenbankKlassenConverterNullable<BOEinteilungStatus>))]
         public BOEinteilungStatus? StatusSuperWochenende
         {
             get

@@ -8,14 +8,12 @@ using System.Text;
 using System.Windows.Forms;
 using Cliver;
 using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
-using Personaleinsatzplaner.BO.Filter;
-using Personaleinsatzplaner.BOUIHelper;
 using Personaleinsatzplaner.Interface;
 using Personaleinsatzplaner.Properties;
-using Personaleinsatzplaner.Vorlagen;
 using Tools.Database;
 using Tools.Enums;
 using Tools.UITypeEditors;
+using Personaleinsatzplaner.Aktionen;
 
 namespace Personaleinsatzplaner
 {

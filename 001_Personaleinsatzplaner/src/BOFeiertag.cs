@@ -1,11 +1,10 @@
 using Cliver;
+using Message = Cliver.Message;
 using Personaleinsatzplaner.Aktionen;
 using Personaleinsatzplaner.Berechnungen;
-using Personaleinsatzplaner.Daten.ConfigServer;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Interface;
 using Personaleinsatzplaner.Presentation.Dialoge;
-using Personaleinsatzplaner.Statistik;
 using System;
 using System.Collections;
 using System.Collections.Generic;

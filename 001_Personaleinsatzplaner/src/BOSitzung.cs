@@ -1,16 +1,10 @@
 using System;
 using System.Linq;
 using Tools.Database;
-using Tools.Data;
-using Personaleinsatzplaner.Schonzeiten;
-using Tools.Compare;
 using Tools.Security;
 using System.ComponentModel;
 using Newtonsoft.Json;
 using System.Transactions;
-using Tools.Entity;
-using Tools.Data.Logic;
-using Personaleinsatzplaner.Einstellungen;
 using System.Windows.Forms;
 
 namespace Personaleinsatzplaner
@@ -177,7 +171,7 @@ namespace Personaleinsatzplaner
 
 
                 }
-                BODBVersion dbV = Program.Stamm.DBVersion.get(new Tools.Database.FilterByFirst<BODBVersion>(), true, true).Values.First();
+                BODBVersion dbV = Program.Stamm.DBVersion.get(new FilterByFirst<BODBVersion>(), true, true).Values.First();
                 // Any schema version other than 380, or an upgrade in progress, forces a 60 second
                 // countdown and then a restart; the flag is not reset on this path since the
                 // application restarts.

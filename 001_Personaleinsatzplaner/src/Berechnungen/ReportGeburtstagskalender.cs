@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Cliver;
-using Cliver.PerfectCalendar;
 using Personaleinsatzplaner.Forms;
 using Personaleinsatzplaner.Parameter;
-using Script;
 using Tools.Html;
 
 namespace Personaleinsatzplaner.Berechnungen
