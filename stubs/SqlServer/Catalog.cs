@@ -112,7 +112,8 @@ sealed class Ddl
         else if (t[i].Is("FOREIGN") || t[i].Is("REFERENCES"))
         {
             k.Kind = "FK";
-            if (t[i].Is("FOREIGN")) { i += 2; k.Cols = NameList(t, ref i); } else k.Cols = new() { col.Name };
+            if (t[i].Is("FOREIGN")) i += 2;
+            k.Cols = t[i].IsOp("(") ? NameList(t, ref i) : new() { col.Name };
             if (!t[i].Is("REFERENCES")) throw new SqlError(102, $"Incorrect syntax near '{t[i].T}'.");
             i++; while (i + 1 < t.Count && t[i + 1].IsOp(".")) i += 2;
             k.RefTable = t[i++].T;
@@ -220,8 +221,8 @@ sealed class Ddl
     public void AlterTable(List<Tok> t)
     {
         int i = 2; var old = Existing(t, ref i); var tb = Catalog.Clone(old);
-        bool check = true, validate = false; var nullNew = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-        if (t[i].Is("WITH")) { check = t[i + 1].Is("CHECK"); i += 2; }
+        bool? withCheck = null; bool validate = false; var nullNew = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        if (t[i].Is("WITH")) { withCheck = t[i + 1].Is("CHECK"); i += 2; }
         if (t[i].Is("ADD"))
         {
             i++;
@@ -232,7 +233,7 @@ sealed class Ddl
                 {
                     string name = null; if (t[i].Is("CONSTRAINT")) { name = t[i + 1].T; i += 2; }
                     var k = ReadConstraint(t, ref i, name, tb, null);
-                    if (k != null) { CheckNew(tb, k); k.Enabled = true; tb.Cons.Add(k); validate |= check && k.Kind == "FK"; }
+                    if (k != null) { CheckNew(tb, k); k.Enabled = true; tb.Cons.Add(k); validate |= withCheck != false && k.Kind == "FK"; }
                 }
                 else
                 {
@@ -296,7 +297,7 @@ sealed class Ddl
             { changed |= k.Enabled != on; k.Enabled = on; }
             if (!t[i].Is("ALL") && !tb.Cons.Any(k => Eq(k.Name, t[i].T))) throw new SqlError(4917, $"Constraint '{t[i].T}' does not exist.");
             if (!changed) return;
-            validate = on && check && false;
+            validate = on && withCheck == true;
         }
         else throw new SqlError(102, $"Incorrect syntax near '{t[i].T}'.");
         Apply(tb, old, validate, nullNew);
@@ -312,7 +313,9 @@ sealed class Ddl
         var cols = NameList(t, ref i);
         foreach (var c in cols) if (tb.Col(c) == null) throw new SqlError(1911, $"Column name '{c}' does not exist in the target table or view.");
         tb.Indexes.Add(new Index { Name = name, Unique = unique, Cols = cols });
-        Apply(tb, old, false);
+        try { Apply(tb, old, false); }
+        catch (SqlError e) when (e.Number == 2627)
+        { throw new SqlError(1505, $"The CREATE UNIQUE INDEX statement terminated because a duplicate key was found for the object name 'dbo.{tb.Name}' and the index name '{name}'."); }
     }
 
     public void Drop(List<Tok> t)

@@ -209,6 +209,7 @@ sealed class Session
         }
         if (After("no such table:") is string t1) return new SqlError(208, $"Invalid object name '{t1.Split('.').Last()}'.");
         if (After("no such column:") is string c1) return new SqlError(207, $"Invalid column name '{c1.Split('.').Last()}'.");
+        if (After("ambiguous column name:") is string a1) return new SqlError(209, $"Ambiguous column name '{a1}'.");
         if (After("no such function:") is string f1) return new SqlError(195, $"'{f1}' is not a recognized built-in function name.");
         if (msg.Contains("syntax error")) { var n = System.Text.RegularExpressions.Regex.Match(msg, "near \"(.*)\""); return new SqlError(102, $"Incorrect syntax near '{(n.Success ? n.Groups[1].Value : "")}'."); }
         return new SqlError(50000, "SQLite: " + msg);
@@ -531,7 +532,7 @@ sealed class Session
                 }
                 else
                 {
-                    oc.Type = hint ?? Infer(rows, i);
+                    oc.Type = hint ?? Infer(rows, i, raw.sqlite3_column_decltype(st, i).utf8_to_string());
                     if (tr.Named != null && tr.Named.Count == cn && !tr.Named[i]) oc.Name = "";
                 }
                 cols.Add(oc);
@@ -546,9 +547,10 @@ sealed class Session
         }
     }
 
-    static SqlType Infer(List<object[]> rows, int i)
+    static SqlType Infer(List<object[]> rows, int i, string decl)
     {
         var v = rows.Select(r => r[i]).Where(x => x != null).ToList();
+        if (v.Count == 0 && decl != null && decl.Contains("TEXT", StringComparison.OrdinalIgnoreCase)) return new SqlType("nvarchar", 4000);
         if (v.Count == 0 || v.All(x => x is long l && l is >= int.MinValue and <= int.MaxValue)) return new SqlType("int");
         if (v.All(x => x is long)) return new SqlType("bigint");
         if (v.All(x => x is long or double)) return new SqlType("float");

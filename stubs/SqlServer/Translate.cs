@@ -94,7 +94,7 @@ sealed class Translator
                     case "APP_NAME": val = S.App; break;
                     case "HAS_PERMS_BY_NAME": case "IS_SRVROLEMEMBER": case "IS_MEMBER": case "IS_ROLEMEMBER": val = 1L; break; // logins and rights are not modelled
                     case "SERVERPROPERTY": val = Server.Property(args().FirstOrDefault()); break;
-                    case "OBJECT_ID": { var tb = C.Find(StripName(args().FirstOrDefault())); val = tb == null ? null : (long)(uint)tb.Name.ToUpperInvariant().GetHashCode() % 1_000_000_000; break; }
+                    case "OBJECT_ID": { var tb = C.Find(StripName(args().FirstOrDefault())); val = tb == null ? null : Server.ObjectId(tb.Name); break; }
                     case "COL_LENGTH":
                         { var a = args(); var col = a.Count == 2 ? C.Find(StripName(a[0]))?.Col(a[1]) : null; val = col == null ? null : (long)ColLength(col.Type); break; }
                     case "CAST":
