@@ -29,17 +29,17 @@ namespace Personaleinsatzplaner  {
         /// Programm vergibt ("ID ändern"), haben keine IDENTITY.
         /// </summary>
         private const string Version380 = @"
-ALTER TABLE [tbl_stamm2_einstellungen] DROP CONSTRAINT [DF_tbl_einstellungen_OutlookKalenderOrdner], [DF_tbl_einstellungen_Domainname], [DF_tbl_einstellungen_Computernamen], [DF_tbl_stamm2_einstellungen_AutoLogin], [DF_tbl_stamm2_einstellungen_OutlookKallenderBetreffPraefix], [DF_tbl_stamm2_einstellungen_OutlookLaufendSynchronisieren], [DF_tbl_stamm2_einstellungen_MitarbeiterStundenlohnZuVollkostenFaktor], [DF_tbl_stamm2_einstellungen_PausenwarnungAbStunden], [DF_tbl_stamm2_einstellungen_BilderOrdnerMitarbeiter], [DF_tbl_stamm2_einstellungen_StandardSpracheID], [DF_tbl_stamm2_einstellungen_Sprache], [CK_tbl_stamm2_einstellungen_1]
+ALTER TABLE [tbl_stamm2_einstellungen] DROP CONSTRAINT [DF_tbl_einstellungen_OutlookKalenderOrdner], CONSTRAINT [DF_tbl_einstellungen_Domainname], CONSTRAINT [DF_tbl_einstellungen_Computernamen], CONSTRAINT [DF_tbl_stamm2_einstellungen_AutoLogin], CONSTRAINT [DF_tbl_stamm2_einstellungen_OutlookKallenderBetreffPraefix], CONSTRAINT [DF_tbl_stamm2_einstellungen_OutlookLaufendSynchronisieren], CONSTRAINT [DF_tbl_stamm2_einstellungen_MitarbeiterStundenlohnZuVollkostenFaktor], CONSTRAINT [DF_tbl_stamm2_einstellungen_PausenwarnungAbStunden], CONSTRAINT [DF_tbl_stamm2_einstellungen_BilderOrdnerMitarbeiter], CONSTRAINT [DF_tbl_stamm2_einstellungen_StandardSpracheID], CONSTRAINT [DF_tbl_stamm2_einstellungen_Sprache], CONSTRAINT [CK_tbl_stamm2_einstellungen_1]
 GO
-ALTER TABLE [tbl_einteilung_filiale_datum] DROP CONSTRAINT [FK_tbl_tageinfiliale_tbl_mitarbeiter], [DF_tbl_einteilungTagFiliale_WetterTemperatur]
+ALTER TABLE [tbl_einteilung_filiale_datum] DROP CONSTRAINT [FK_tbl_tageinfiliale_tbl_mitarbeiter], CONSTRAINT [DF_tbl_einteilungTagFiliale_WetterTemperatur]
 GO
 ALTER TABLE [tbl_stamm_filiale] DROP CONSTRAINT [CK_StartStop]
 GO
-ALTER TABLE [tbl_stamm_mitarbeiter] DROP CONSTRAINT [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_mitarbeiter], [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_wiegernetyp], [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_wiegernetyp1], [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_wiegernetyp2], [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_wiegernetyp3], [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_wiegernetyp4], [FK_tbl_mitarbeiter_tbl_gruppen], [DF_tbl_mitarbeiter_kommegerneammontag], [DF_tbl_mitarbeiter_kommegerneamdienstag], [DF_tbl_mitarbeiter_kommegerneammittwoch], [DF_tbl_mitarbeiter_kommegerneamdonnerstag], [DF_tbl_mitarbeiter_kommegerneamfreitag], [DF_tbl_mitarbeiter_kommegerneamsamstag], [DF_tbl_stamm1_mitarbeiter_DomainUsername]
+ALTER TABLE [tbl_stamm_mitarbeiter] DROP CONSTRAINT [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_mitarbeiter], CONSTRAINT [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_wiegernetyp], CONSTRAINT [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_wiegernetyp1], CONSTRAINT [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_wiegernetyp2], CONSTRAINT [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_wiegernetyp3], CONSTRAINT [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_wiegernetyp4], CONSTRAINT [FK_tbl_mitarbeiter_tbl_gruppen], CONSTRAINT [DF_tbl_mitarbeiter_kommegerneammontag], CONSTRAINT [DF_tbl_mitarbeiter_kommegerneamdienstag], CONSTRAINT [DF_tbl_mitarbeiter_kommegerneammittwoch], CONSTRAINT [DF_tbl_mitarbeiter_kommegerneamdonnerstag], CONSTRAINT [DF_tbl_mitarbeiter_kommegerneamfreitag], CONSTRAINT [DF_tbl_mitarbeiter_kommegerneamsamstag], CONSTRAINT [DF_tbl_stamm1_mitarbeiter_DomainUsername]
 GO
 ALTER TABLE [tbl_einteilung_mitarbeiter_datum] DROP CONSTRAINT [DF_tbl_einteilungAbwesenheit_OutlookTerminID]
 GO
-ALTER TABLE [tbl_stamm_status] DROP CONSTRAINT [DF_tbl_stamm1_status_BeiOutlookSyncBeruecksichtigen], [FK_tbl_status_tbl_status]
+ALTER TABLE [tbl_stamm_status] DROP CONSTRAINT [DF_tbl_stamm1_status_BeiOutlookSyncBeruecksichtigen], CONSTRAINT [FK_tbl_status_tbl_status]
 GO
 ALTER TABLE [tbl_stamm_normalstunden_lohn] DROP CONSTRAINT [CK_nslKontrollWochenstunden]
 GO
@@ -48,6 +48,12 @@ GO
 ALTER TABLE [tbl_stamm_mitarbeiter] ALTER COLUMN [Vorgesetzter] int NULL
 GO
 ALTER TABLE [tbl_stamm_mitarbeiter] ADD CONSTRAINT [FK_tbl_stamm1_mitarbeiter_tbl_stamm1_mitarbeiter1] FOREIGN KEY ([Vorgesetzter]) REFERENCES [tbl_stamm_mitarbeiter] ([ID])
+GO
+ALTER TABLE [tbl_stamm_abteilung] DROP CONSTRAINT [DF_tbl_stamm1_abteilungen_Minimalbesetzung]
+GO
+ALTER TABLE [tbl_stamm_abteilung] ALTER COLUMN [Minimalbesetzung] int NOT NULL
+GO
+ALTER TABLE [tbl_stamm_abteilung] ADD CONSTRAINT [DF_tbl_stamm1_abteilungen_Minimalbesetzung] DEFAULT (0) FOR [Minimalbesetzung]
 GO
 ALTER TABLE [tbl_einteilung_mitarbeiter_stunde] DROP CONSTRAINT [FK_tbl_einteilung_tbl_stamm1_ueberstundentyp]
 GO
@@ -317,9 +323,9 @@ ALTER TABLE [tbl_stamm2_einstellungen] ADD
     [MobilerEinsatzplanAktiviert] bit NOT NULL DEFAULT (0),
     [ArbeitsVereinbarungErweitert] bit NOT NULL DEFAULT (0)
 GO
-ALTER TABLE [tbl_stamm2_einstellungen] DROP COLUMN [OutlookKalenderOrdner], [Domainname], [Computernamen], [AutoLogin], [OutlookKallenderBetreffPraefix], [OutlookLaufendSynchronisieren], [MitarbeiterStundenlohnZuVollkostenFaktor], [PausenwarnungAbStunden], [BilderOrdnerMitarbeiter], [StandardSpracheID], [Sprache]
+ALTER TABLE [tbl_stamm2_einstellungen] DROP COLUMN [OutlookKalenderOrdner], COLUMN [Domainname], COLUMN [Computernamen], COLUMN [AutoLogin], COLUMN [OutlookKallenderBetreffPraefix], COLUMN [OutlookLaufendSynchronisieren], COLUMN [MitarbeiterStundenlohnZuVollkostenFaktor], COLUMN [PausenwarnungAbStunden], COLUMN [BilderOrdnerMitarbeiter], COLUMN [StandardSpracheID], COLUMN [Sprache]
 GO
-ALTER TABLE [tbl_einteilung_filiale_datum] DROP COLUMN [Mitarbeiter], [UmsatzErwartet], [WetterTemperatur]
+ALTER TABLE [tbl_einteilung_filiale_datum] DROP COLUMN [Mitarbeiter], COLUMN [UmsatzErwartet], COLUMN [WetterTemperatur]
 GO
 CREATE TABLE [tbl_einteilung_abteilung_datum] (
     [ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
@@ -391,7 +397,7 @@ ALTER TABLE [tbl_stamm_filiale] ADD
     [LocationRadiusMeter] int NOT NULL DEFAULT (0),
     [ICalKey] nvarchar(max) NULL
 GO
-ALTER TABLE [tbl_stamm_filiale] DROP COLUMN [OeffnungszeitMontagVormittagStart], [OeffnungszeitMontagVormittagStop], [OeffnungszeitMontagNachmittagStart], [OeffnungszeitMontagNachmittagStop], [OeffnungszeitDienstagVormittagStart], [OeffnungszeitDienstagVormittagStop], [OeffnungszeitDienstagNachmittagStart], [OeffnungszeitDienstagNachmittagStop], [OeffnungszeitMittwochVormittagStart], [OeffnungszeitMittwochVormittagStop], [OeffnungszeitMittwochNachmittagStart], [OeffnungszeitMittwochNachmittagStop], [OeffnungszeitDonnerstagVormittagStart], [OeffnungszeitDonnerstagVormittagStop], [OeffnungszeitDonnerstagNachmittagStart], [OeffnungszeitDonnerstagNachmittagStop], [OeffnungszeitFreitagVormittagStart], [OeffnungszeitFreitagVormittagStop], [OeffnungszeitFreitagNachmittagStart], [OeffnungszeitFreitagNachmittagStop], [OeffnungszeitSamstagVormittagStart], [OeffnungszeitSamstagVormittagStop], [OeffnungszeitSamstagNachmittagStart], [OeffnungszeitSamstagNachmittagStop]
+ALTER TABLE [tbl_stamm_filiale] DROP COLUMN [OeffnungszeitMontagVormittagStart], COLUMN [OeffnungszeitMontagVormittagStop], COLUMN [OeffnungszeitMontagNachmittagStart], COLUMN [OeffnungszeitMontagNachmittagStop], COLUMN [OeffnungszeitDienstagVormittagStart], COLUMN [OeffnungszeitDienstagVormittagStop], COLUMN [OeffnungszeitDienstagNachmittagStart], COLUMN [OeffnungszeitDienstagNachmittagStop], COLUMN [OeffnungszeitMittwochVormittagStart], COLUMN [OeffnungszeitMittwochVormittagStop], COLUMN [OeffnungszeitMittwochNachmittagStart], COLUMN [OeffnungszeitMittwochNachmittagStop], COLUMN [OeffnungszeitDonnerstagVormittagStart], COLUMN [OeffnungszeitDonnerstagVormittagStop], COLUMN [OeffnungszeitDonnerstagNachmittagStart], COLUMN [OeffnungszeitDonnerstagNachmittagStop], COLUMN [OeffnungszeitFreitagVormittagStart], COLUMN [OeffnungszeitFreitagVormittagStop], COLUMN [OeffnungszeitFreitagNachmittagStart], COLUMN [OeffnungszeitFreitagNachmittagStop], COLUMN [OeffnungszeitSamstagVormittagStart], COLUMN [OeffnungszeitSamstagVormittagStop], COLUMN [OeffnungszeitSamstagNachmittagStart], COLUMN [OeffnungszeitSamstagNachmittagStop]
 GO
 ALTER TABLE [tbl_stamm_mitarbeiter] ADD
     [wiegerne11] int NOT NULL DEFAULT (0),
@@ -435,7 +441,7 @@ ALTER TABLE [tbl_stamm_mitarbeiter] ADD
     [TageHintereinanderMax] int NOT NULL DEFAULT (0),
     [MinStundenJeTag] int NOT NULL DEFAULT (0)
 GO
-ALTER TABLE [tbl_stamm_mitarbeiter] DROP COLUMN [KommegerneamMontag], [KommegerneamDienstag], [KommegerneamMittwoch], [KommegerneamDonnerstag], [KommegerneamFreitag], [KommegerneamSamstag], [Passwort], [BenutzerGruppe], [VordienstzeitAnrechenbar], [DomainUsername]
+ALTER TABLE [tbl_stamm_mitarbeiter] DROP COLUMN [KommegerneamMontag], COLUMN [KommegerneamDienstag], COLUMN [KommegerneamMittwoch], COLUMN [KommegerneamDonnerstag], COLUMN [KommegerneamFreitag], COLUMN [KommegerneamSamstag], COLUMN [Passwort], COLUMN [BenutzerGruppe], COLUMN [VordienstzeitAnrechenbar], COLUMN [DomainUsername]
 GO
 ALTER TABLE [tbl_einteilung_mitarbeiter_umsatz] ADD
     [Abteilung] int NULL
