@@ -67,7 +67,7 @@ namespace Personaleinsatzplaner.Forms
             // them disabled.
             menuStrip.Enabled = false;
 
-            Aktionen.Aktion_DB_VerbindungErstellen verbindungErstellen = new Aktionen.Aktion_DB_VerbindungErstellen(silent: true);
+            Aktionen.Aktion_DB_VerbindungErstellen verbindungErstellen = new Aktionen.Aktion_DB_VerbindungErstellen(_allowMessageBoxen: true);
             verbindungErstellen.ausfuehren();
             if (verbindungErstellen.Fehler != null)
             {
@@ -114,6 +114,7 @@ namespace Personaleinsatzplaner.Forms
                         Program.BenutzerAktuell = Program.Stamm.Benutzer.Values.Single(x => x.IsPersonalverwalter);
                     }
                     menuStrip.Enabled = true;
+                    Program.SitzungAktuell = BOSitzung.aktuelleSitzungGenerierenUndKontaktHalten();
                     // BenutzerAktuell is assigned here only in run-once mode. If it is still null,
                     // the ?. yields the caption "Benutzer &wechseln ()". Mitarbeiter itself is not
                     // null-guarded.
