@@ -5,7 +5,8 @@
 // BEGIN/COMMIT/ROLLBACK/SAVE TRAN, CREATE/DROP DATABASE, BACKUP/RESTORE DATABASE (file copies via
 // SQLite's backup API), the DDL in Catalog.cs, TRUNCATE, PRINT, EXEC sp_rename. Logins, users,
 // roles, GRANT and the other EXEC sp_* calls the program sends are accepted and do nothing:
-// the stand-in checks no passwords and no rights.
+// the stand-in checks no passwords and no rights. An attention (cancel) is answered when the
+// running statement has finished: SQLite statements are not interrupted.
 using System.Text;
 using Microsoft.Data.Sqlite;
 using SQLitePCL;
@@ -466,7 +467,6 @@ sealed class Session
             }
             Store.Invalidate(name);
         }
-        w.Message(true, backup ? 4035 : 4035, 0, $"Processed database '{name}' {(backup ? "to" : "from")} '{path}'.");
         w.Message(true, 3014, 0, $"{(backup ? "BACKUP" : "RESTORE")} DATABASE successfully processed.");
     }
 

@@ -6,6 +6,11 @@
 // and the session-bound functions (scope_identity(), @@IDENTITY, DB_NAME() ...) become literals.
 // Not supported (answered with an error): variables/DECLARE, IF/WHILE blocks, temp tables, OUTPUT,
 // MERGE, stored procedures, DATEADD/DATEDIFF and other functions SQLite does not know.
+// Stored forms: dates as text 'yyyy-MM-dd HH:mm:ss.fff' (datetime rounded to 1/300 s, smalldatetime
+// to the minute), decimals as SQLite REAL (exact to about 15 significant digits), bit as 0/1.
+// Sessions start with language Deutsch / DATEFORMAT dmy, like a server whose default language is
+// German ('1.6.2009' is 1 June); 'yyyy-mm-dd' is always read as year-month-day (SQL Server reads it
+// as year-day-month for datetime under dmy; the stand-in does not copy that).
 using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -136,7 +141,6 @@ static class Sql
             if (t.IsOp("(")) depth++; else if (t.IsOp(")")) depth--;
             if (t.IsOp(";") && depth == 0) { Flush(); continue; }
             if (depth == 0 && t.K == K.Word && Starters.Contains(t.T) && cur.Count > 0 && StartsNew(cur, t)) Flush();
-            if (cur.Count == 0 && (t.Is("CREATE") || t.Is("ALTER"))) { } // decided at the next word
             cur.Add(t);
             if (cur.Count == 2 && (cur[0].Is("CREATE") || cur[0].Is("ALTER")) && (t.Is("FUNCTION") || t.Is("PROCEDURE") || t.Is("PROC") || t.Is("TRIGGER") || t.Is("VIEW")))
                 rest = true; // the module body runs to the end of the batch

@@ -22,7 +22,7 @@ sealed class Translator
 
     public Translator(Session s, Catalog c, bool ddlExpr = false) { S = s; C = c; ddl = ddlExpr; }
 
-    static readonly HashSet<string> Hints = new(StringComparer.OrdinalIgnoreCase) {
+    static readonly HashSet<string> TableHints = new(StringComparer.OrdinalIgnoreCase) {
         "NOLOCK","ROWLOCK","UPDLOCK","HOLDLOCK","READPAST","TABLOCK","TABLOCKX","PAGLOCK","NOWAIT","READUNCOMMITTED","READCOMMITTED","SERIALIZABLE","REPEATABLEREAD","XLOCK","INDEX" };
     static readonly HashSet<string> SysViews = new(StringComparer.OrdinalIgnoreCase) {
         "sys_databases","sys_tables","sys_columns","sys_objects","INFORMATION_SCHEMA_TABLES","INFORMATION_SCHEMA_COLUMNS" };
@@ -59,7 +59,7 @@ sealed class Translator
                     tr?.SysTables.Add(n); o.Add(new Tok(K.Name, n)); i += 2; continue;
                 }
             }
-            if (x.Is("WITH") && nx != null && nx.IsOp("(") && i + 2 < to && Hints.Contains(t[i + 2].T)) { i = Sql.Close(t, i + 1); continue; }
+            if (x.Is("WITH") && nx != null && nx.IsOp("(") && i + 2 < to && TableHints.Contains(t[i + 2].T)) { i = Sql.Close(t, i + 1); continue; }
             if (x.K == K.SysVar)
             {
                 switch (x.U)
