@@ -10,10 +10,11 @@
 // Connection string for the program (Mono): Data Source=localhost,PORT;Initial Catalog=NAME;
 //   User ID=any;Password=any;Encrypt=True;TrustServerCertificate=False;Enlist=False
 // (Enlist=False: Mono's SqlClient fails every enlisted TransactionScope; logins are not checked.)
-// The first start makes DATAFOLDER/localhost.pfx and localhost.pem (self-signed, CN=localhost) and,
-// where Mono's cert-sync is installed, trusts the certificate for Mono with `cert-sync --user`
-// (run it by hand for another user: `cert-sync --user DATAFOLDER/localhost.pem`). The host name in
-// the connection string must then be "localhost". The master database (master.db) is made at start;
+// The first start makes ~/.local/share/SqlServerStandIn/localhost.pfx and localhost.pem (self-signed,
+// CN=localhost, one per user for all instances); whenever Mono's user store lacks it, the start runs
+// `cert-sync --user` on it (which replaces that user list). By hand, for another user:
+// `cert-sync --user ~/.local/share/SqlServerStandIn/localhost.pem`. The host name in the connection
+// string must be "localhost" for the check to pass. The master database (master.db) is made at start;
 // CREATE DATABASE makes NAME.db. Windows paths in BACKUP/RESTORE map to DATAFOLDER/disk/<drive>/...
 using System.Diagnostics;
 using System.Globalization;
@@ -53,11 +54,15 @@ static class Server
         return Path.Combine(Store.Folder, m.Success ? "disk" : "backup", rest.Replace('\\', '/'));
     }
 
+    /// <summary>One certificate per user for all instances (cert-sync replaces Mono's whole user list,
+    /// so instances with different certificates would evict each other).</summary>
     static X509Certificate2 Certificate()
     {
-        string pfx = Path.Combine(Store.Folder, "localhost.pfx"), pem = Path.Combine(Store.Folder, "localhost.pem");
+        string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "SqlServerStandIn");
+        string pfx = Path.Combine(dir, "localhost.pfx"), pem = Path.Combine(dir, "localhost.pem");
         if (!File.Exists(pfx))
         {
+            Directory.CreateDirectory(dir);
             using var rsa = RSA.Create(2048);
             var req = new CertificateRequest("CN=localhost", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
             var san = new SubjectAlternativeNameBuilder(); san.AddDnsName("localhost"); san.AddIpAddress(IPAddress.Loopback);
@@ -68,14 +73,20 @@ static class Server
             using var c = req.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(10));
             File.WriteAllBytes(pfx, c.Export(X509ContentType.Pfx));
             File.WriteAllText(pem, c.ExportCertificatePem() + "\n");
+        }
+        var cert = X509CertificateLoader.LoadPkcs12FromFile(pfx, null);
+        // Mono's BTLS store (what its SqlClient checks) keeps PEM files; sync only when ours is missing.
+        string trust = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config/.mono/new-certs/Trust");
+        string body = string.Concat(File.ReadAllLines(pem).Where(l => !l.StartsWith("-----")));
+        // a second run is needed when another CN=localhost certificate held the same store file
+        for (int run = 0; run < 2 && !(Directory.Exists(trust) && Directory.EnumerateFiles(trust).Any(f => string.Concat(File.ReadAllLines(f).Where(l => !l.StartsWith("-----"))).Contains(body))); run++)
             try
             {
                 using var p = Process.Start(new ProcessStartInfo("cert-sync", $"--user \"{pem}\"") { RedirectStandardOutput = true, RedirectStandardError = true });
                 p.WaitForExit(); Console.WriteLine($"cert-sync --user {pem}: exit {p.ExitCode}");
             }
-            catch (System.ComponentModel.Win32Exception) { Console.WriteLine($"cert-sync not found; trust {pem} by hand for Mono"); }
-        }
-        return X509CertificateLoader.LoadPkcs12FromFile(pfx, null);
+            catch (System.ComponentModel.Win32Exception) { Console.WriteLine($"cert-sync not found; trust {pem} by hand for Mono"); break; }
+        return cert;
     }
 
     static void Main(string[] args)
