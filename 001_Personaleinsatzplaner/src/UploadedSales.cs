@@ -64,7 +64,7 @@ namespace Personaleinsatzplaner
         // Despite its name this is the newest receipt date; stored sales must exist for it before
         // anything is deleted.
         DateTime importDatumMin = umsatzImportCache.Max(x => x.BonDatum);
-        if (DataSource.Mitarbeiterumsaetze.SelectE(importDatumMin, clone: true).Any())
+        if (DataSource.Mitarbeiterumsaetze.SelectE(importDatumMin, pPessimisticMode: true).Any())
         {
           // Today's rows are kept, and deletion goes day by day so progress can be reported per
           // date.

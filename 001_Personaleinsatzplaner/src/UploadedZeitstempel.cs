@@ -64,7 +64,7 @@ namespace Personaleinsatzplaner
         // Despite the name, this is the latest stamp date; deletion needs stored stamps to exist
         // for that day.
         DateTime importDatumMin = zeitstempelImportCache.Max(x => x.DatumUhrzeit.Date);
-        if (DataSource.Zeitstempel.SelectE(importDatumMin, clone: true).Any())
+        if (DataSource.Zeitstempel.SelectE(importDatumMin, pPessimisticMode: true).Any())
         {
           // Rows from today are kept even after a clean run, so a later upload on the same day
           // still finds them.

@@ -105,9 +105,9 @@ namespace Personaleinsatzplaner.Aktionen
                 DateTime min = anrechnungDatumStart.Min();
                 DateTime max = anrechnungDatumStop.Max();
 
-                // Day assignments are loaded with credit calculation enabled, because the balance
-                // and averaging checks depend on credited values over the full window.
-                var eTage = BOContainerTExtensions.SelectE(Program.Stamm.EinteilungMitarbeiterTag, min, max, parameter.Mitarbeiter, new_mit_anrechnung_bestimmen: true, only_anrechnung_zaehlt: true).ToList();
+                // Day assignments are read like the hour entries below: fresh from the database,
+                // without change events, over the full window.
+                var eTage = BOContainerTExtensions.SelectE(Program.Stamm.EinteilungMitarbeiterTag, min, max, parameter.Mitarbeiter, true, true).ToList();
                 var eStunden = eLDbCacheBefuellen(parameter.Mitarbeiter, min, max);
 
                 #endregion

@@ -70,13 +70,13 @@ namespace Personaleinsatzplaner.SupportHelper
                     var dz = new DatenZentrum(kd.VerbindungszeichenFolgeEllemexEntschluesselt);
                     // The parent collections are loaded before the departments, presumably so
                     // their references resolve.
-                    _ = dz.Firmen.SelectE(alle: true);
-                    _ = dz.Regionen.SelectE(alle: true);
-                    _ = dz.OeffnungszeitRegelSammlungen.SelectE(alle: true);
-                    _ = dz.Besetzungsprofile.SelectE(alle: true);
-                    _ = dz.Filialen.SelectE(alle: true);
-                    _ = dz.Abteilungstypen.SelectE(alle: true);
-                    var onlinbuchbareAbteilungen = dz.Abteilungen.SelectE(alle: true).Where(x => x.TermineOnlineBuchbar).ToList();
+                    _ = dz.Firmen.SelectE();
+                    _ = dz.Regionen.SelectE();
+                    _ = dz.OeffnungszeitRegelSammlungen.SelectE();
+                    _ = dz.Besetzungsprofile.SelectE();
+                    _ = dz.Filialen.SelectE();
+                    _ = dz.Abteilungstypen.SelectE();
+                    var onlinbuchbareAbteilungen = dz.Abteilungen.SelectE().Where(x => x.TermineOnlineBuchbar).ToList();
 
                     if (onlinbuchbareAbteilungen.Count > 0)
                         sb.AppendLine(sqlConn.InitialCatalog);
@@ -122,7 +122,7 @@ namespace Personaleinsatzplaner.SupportHelper
                 try
                 {
                     var dz = new DatenZentrum(kd.VerbindungszeichenFolgeEllemexEntschluesselt);
-                    _ = dz.Einstellungen.SelectE(alle: true);
+                    _ = dz.Einstellungen.SelectE();
 
                     // Throws into the catch when the database has no settings row.
                     if (dz.Einstellungen.ErstesElement.UrlaubInStunden)
@@ -180,19 +180,19 @@ namespace Personaleinsatzplaner.SupportHelper
                     // Every referenced collection is loaded before the employees so their
                     // references resolve.
                     var dz = new DatenZentrum(kd.VerbindungszeichenFolgeEllemexEntschluesselt);
-                    _ = dz.Firmen.SelectE(alle: true);
-                    _ = dz.Regionen.SelectE(alle: true);
-                    _ = dz.OeffnungszeitRegelSammlungen.SelectE(alle: true);
-                    _ = dz.Filialen.SelectE(alle: true);
-                    _ = dz.Abteilungstypen.SelectE(alle: true);
-                    _ = dz.Besetzungsprofile.SelectE(alle: true);
-                    _ = dz.Abteilungen.SelectE(alle: true);
-                    _ = dz.Beschaeftigungstypen.SelectE(alle: true);
-                    _ = dz.Benutzergruppen.SelectE(alle: true);
-                    _ = dz.Statustypen.SelectE(alle: true);
-                    _ = dz.Statusse.SelectE(alle: true);
-                    _ = dz.ZeitstempelRegelungen.SelectE(alle: true);
-                    _ = dz.Mitarbeiter.SelectE(alle: true);
+                    _ = dz.Firmen.SelectE();
+                    _ = dz.Regionen.SelectE();
+                    _ = dz.OeffnungszeitRegelSammlungen.SelectE();
+                    _ = dz.Filialen.SelectE();
+                    _ = dz.Abteilungstypen.SelectE();
+                    _ = dz.Besetzungsprofile.SelectE();
+                    _ = dz.Abteilungen.SelectE();
+                    _ = dz.Beschaeftigungstypen.SelectE();
+                    _ = dz.Benutzergruppen.SelectE();
+                    _ = dz.Statustypen.SelectE();
+                    _ = dz.Statusse.SelectE();
+                    _ = dz.ZeitstempelRegelungen.SelectE();
+                    _ = dz.Mitarbeiter.SelectE();
 
                     var inplausib = Aktion_Aufraeumen.FixBezeichnungSonderzeichen(dz.Mitarbeiter.Values.ToList());
 
@@ -233,7 +233,7 @@ namespace Personaleinsatzplaner.SupportHelper
                 {
                     ServerUmstellung.TestConnection(kd.VerbindungszeichenFolgeEllemexEntschluesselt);
                     var dz = new DatenZentrum(kd.VerbindungszeichenFolgeEllemexEntschluesselt);
-                    var zeitstempelRegelungen = dz.ZeitstempelRegelungen.SelectE(alle: true);
+                    var zeitstempelRegelungen = dz.ZeitstempelRegelungen.SelectE();
 
                     if (zeitstempelRegelungen.Where(x => x.EinstempelnVorOffnungszeitMinuten > 0 || x.EinstempelnVorGeplantemTagstartMinuten > 0).Count() > 0)
                         sb.AppendLine(sqlConn.InitialCatalog);
