@@ -30,6 +30,7 @@ namespace Personaleinsatzplaner
             }
             return nextID;
         }
+        public int GetNextFreieIDInCache(int start = 1) => GetNextFreieIDInCache(start, Enumerable.Empty<int>());
 
         private T beispielElement = null;
 
@@ -222,7 +223,7 @@ namespace Personaleinsatzplaner
             List<datenbankKlasse> alle = this.Values.Cast<datenbankKlasse>().ToList();
             this.daten.Clear();
             if (!pNoEvents)
-                Parent.RaiseEvent(alle, removed: false, dataChanged: false);
+                Parent.RaiseEvent(alle, false, false);
         }
 
         /// <summary>
@@ -299,7 +300,7 @@ namespace Personaleinsatzplaner
         public Dictionary<int, T> get(FilterBy<T> pWhere, bool pNoEvents) { return get(pWhere, pNoEvents: pNoEvents, pPessimisticMode: false); }
         public Dictionary<int, T> get(FilterBy<T> pWhere, bool pNoEvents, bool pPessimisticMode)
         {
-            return pWhere.get(pNoEvents:pNoEvents, pPessimisticMode:pPessimisticMode, container:this);
+            return pWhere.get(pNoEvents, pPessimisticMode, this);
         }
         #endregion
 
@@ -384,7 +385,7 @@ namespace Personaleinsatzplaner
         private void Add(T _neu)
         {
             this.AddLeise(_neu);
-            Parent.RaiseEvent(new List<datenbankKlasse> { _neu }, removed: true, dataChanged: false);
+            Parent.RaiseEvent(new List<datenbankKlasse> { _neu }, true, false);
         }
         #endregion
         #region remove
@@ -415,14 +416,14 @@ namespace Personaleinsatzplaner
         private void Remove(T _zuLoeschen)
         {
             this.RemoveLeise(_zuLoeschen.ID);
-            Parent.RaiseEvent(new List<datenbankKlasse> { _zuLoeschen }, removed: true, dataChanged: true);
+            Parent.RaiseEvent(new List<datenbankKlasse> { _zuLoeschen }, true, true);
 
         }
 
         private void RemoveRange(List<T> _alt)
         {
             this.RemoveRangeLeise(_alt);
-            Parent.RaiseEvent(_alt.Cast<datenbankKlasse>().ToList(), removed: true, dataChanged: true);
+            Parent.RaiseEvent(_alt.Cast<datenbankKlasse>().ToList(), true, true);
 
         }
         #endregion
@@ -565,7 +566,7 @@ namespace Personaleinsatzplaner
                 loggerScope.CheckAfterComplete();
             }
 
-            Parent.RaiseEvent(_neu.Cast<datenbankKlasse>().ToList(), removed: true, dataChanged: false);
+            Parent.RaiseEvent(_neu.Cast<datenbankKlasse>().ToList(), true, false);
         }
         /// <summary>
         /// Aktualisiert ein Element der Datenbank (SQL) und dem Cache unter Berücksichtigung der Geschwindigkeit hinzu
@@ -599,7 +600,7 @@ namespace Personaleinsatzplaner
 
             _upzudaten.DatenbankStatus = Tools.Database.BOStatus.clean;
 
-            Parent.RaiseEvent(items: new List<datenbankKlasse>() { _upzudaten }, removed: true, dataChanged: _idChange);
+            Parent.RaiseEvent(new List<datenbankKlasse>() { _upzudaten }, true, _idChange);
 
         }
 
@@ -664,7 +665,7 @@ namespace Personaleinsatzplaner
             }
             _upzudaten.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.clean);
 
-            Parent.RaiseEvent(_upzudaten.Cast<datenbankKlasse>().ToList(), removed: true, dataChanged: false);
+            Parent.RaiseEvent(_upzudaten.Cast<datenbankKlasse>().ToList(), true, false);
 
         }
         #region remove
@@ -864,7 +865,7 @@ namespace Personaleinsatzplaner
             if (!pNoEvents)
             {
                 if (newItems.Count > 0 || changedItems.Count > 0 || removedItems.Count > 0) //if any filter delivers no results generating an empty event will powerconflict i
-                    Parent.RaiseEvent(newItems.Concat(changedItems).Concat(removedItems).ToList(), removed: false, dataChanged: false); //EventHandler auslösen
+                    Parent.RaiseEvent(newItems.Concat(changedItems).Concat(removedItems).ToList(), false, false); //EventHandler auslösen
             }
 
             return retVal; 

@@ -287,8 +287,8 @@ namespace Personaleinsatzplaner
                     return false;
                 }
                 //Doppelprüfung
-                var alleHamma = Program.Stamm.EinteilungMitarbeiterStunde.get(new FilterByDatesEmployees<BOEinteilungMitarbeiterStunde>(gruppen.Select(x => x.Key.DateStart).Distinct(), gruppen.Select(x => x.Key.Employee).Distinct(), true, false)).Values;
-                var alleHammaTagE = Program.Stamm.EinteilungMitarbeiterTag.get(new FilterByDatesEmployees<BOEinteilungMitarbeiterTag>(gruppen.Select(x => x.Key.DateStart).Distinct(), gruppen.Select(x => x.Key.Employee).Distinct(), true, false)).Values;
+                var alleHamma = Program.Stamm.EinteilungMitarbeiterStunde.get(new FilterByDatesEmployees<BOEinteilungMitarbeiterStunde>(gruppen.Select(x => x.Key.DateStart).Distinct(), gruppen.Select(x => x.Key.Employee).Distinct()), true, false).Values;
+                var alleHammaTagE = Program.Stamm.EinteilungMitarbeiterTag.get(new FilterByDatesEmployees<BOEinteilungMitarbeiterTag>(gruppen.Select(x => x.Key.DateStart).Distinct(), gruppen.Select(x => x.Key.Employee).Distinct()), true, false).Values;
                 var schonEingetragen = alleHamma.Where(x => gruppen.Any(y => y.Key.DateStart == x.Datum && y.Key.Employee == x.Mitarbeiter));
                 var tagesEintraege = alleHammaTagE.Where(x => gruppen.Any(y => y.Key.DateStart == x.Datum && y.Key.Employee == x.Mitarbeiter));
                 string warnmsg = string.Join("\n", schonEingetragen.Select(x => x.ToStringUserReadable()).Concat(tagesEintraege.Select(x => x.ToStringUserReadable())).ToArray());

@@ -54,7 +54,7 @@ namespace Personaleinsatzplaner
                 PraemieBerechnen = true,
                 SamstageHintereinanderMax = 0,
                 ArbeitstageJeWocheMax = 6,
-                Region = datenZentrum.Regionen.SelectEFirst(true, true),
+                Region = datenZentrum.Regionen.SelectEFirst(true, true, false),
                 SuperLangeWochenendeStartMonat = -1,
                 Firma = datenZentrum.Firmen.ErstesElement,
                 AbteilungsRolle = RolleInnerhalbAbteilung.Fuehrung,
@@ -111,7 +111,7 @@ namespace Personaleinsatzplaner
         #endregion
 
         #region wieGerneAmTagX
-        public Enumeration.Praeferenz GetKommeGerneGradFuerSchicht(DayOfWeek _wochentag, StundeStartStop schichtZeit, decimal oeffnungszeitStart, bool beliebtPraeferiertAusgeben)
+        public Enumeration.Praeferenz GetKommeGerneGradFuerSchicht(DayOfWeek _wochentag, StundeStartStop schichtZeit, decimal oeffnungszeitStart, bool beliebtPraeferiertAusgeben = false)
         {
             decimal oeffnungszeitTeil = new decimal(12);
 
@@ -384,7 +384,7 @@ namespace Personaleinsatzplaner
         {
             string message = string.Empty;
 
-            var einteilungMaStunde = Program.Stamm.EinteilungMitarbeiterStunde.get(new FilterBetweenDate<BOEinteilungMitarbeiterStunde>(_start, _stop), dbEinlesen: _dbEinlesen).Values.ToList();
+            var einteilungMaStunde = Program.Stamm.EinteilungMitarbeiterStunde.get(new FilterBetweenDate<BOEinteilungMitarbeiterStunde>(_start, _stop), false, _dbEinlesen).Values.ToList();
 
             var maZusatzabteilung = new List<BOMitarbeiterZusatzabteilung>();
             foreach (var maStunde in einteilungMaStunde.GroupBy(x => x.Mitarbeiter))
@@ -482,7 +482,7 @@ namespace Personaleinsatzplaner
         /// <param name="stop"></param>
         /// <param name="MonatsFixstundenWennVorhandenBevorzugen"></param>
         /// <returns></returns>
-        public decimal GetNormalStundenFuerZeitraum(DateTime start, DateTime stop, bool MonatsFixstundenWennVorhandenBevorzugen)
+        public decimal GetNormalStundenFuerZeitraum(DateTime start, DateTime stop, bool MonatsFixstundenWennVorhandenBevorzugen = false)
         {
             // With the flag set, fixed monthly hours are used in preference where the entry has
             // them.
@@ -531,18 +531,18 @@ namespace Personaleinsatzplaner
             {
                 // When going back, the ranges start the day after _datum, so the hours of _datum
                 // itself stay in the balance.
-                var aL = Program.Stamm.EinteilungMitarbeiterTag.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterTag>(_datum.AddDays(1), PlusMinusKorrDatum, this), dbEinlesen: _vonDBNeuEinlesen).Values.ToList();
-                var eL = Program.Stamm.EinteilungMitarbeiterStunde.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterStunde>(_datum.AddDays(1), PlusMinusKorrDatum, this), dbEinlesen: _vonDBNeuEinlesen).Values.ToList();
-                var uL = Program.Stamm.UebertragKorrekturen.@get(new FilterBetweenDateEmployee<BOUebertragKorrektur>(_datum.AddDays(1), PlusMinusKorrDatum, this), dbEinlesen: _vonDBNeuEinlesen).Values.ToList();
+                var aL = Program.Stamm.EinteilungMitarbeiterTag.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterTag>(_datum.AddDays(1), PlusMinusKorrDatum, this), false, _vonDBNeuEinlesen).Values.ToList();
+                var eL = Program.Stamm.EinteilungMitarbeiterStunde.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterStunde>(_datum.AddDays(1), PlusMinusKorrDatum, this), false, _vonDBNeuEinlesen).Values.ToList();
+                var uL = Program.Stamm.UebertragKorrekturen.@get(new FilterBetweenDateEmployee<BOUebertragKorrektur>(_datum.AddDays(1), PlusMinusKorrDatum, this), false, _vonDBNeuEinlesen).Values.ToList();
                 korrekturStunden = GetPlusMinusStunden2(_datum, aL, eL, uL);
             }
             else if (_datum > PlusMinusKorrDatum)
             {
                 // When going forward, the ranges start the day after the correction date, because
                 // the stored correction already covers that day.
-                var aL = Program.Stamm.EinteilungMitarbeiterTag.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterTag>(PlusMinusKorrDatum.AddDays(1), _datum, this), dbEinlesen: _vonDBNeuEinlesen).Values.ToList();
-                var eL = Program.Stamm.EinteilungMitarbeiterStunde.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterStunde>(PlusMinusKorrDatum.AddDays(1), _datum, this), dbEinlesen: _vonDBNeuEinlesen).Values.ToList();
-                var uL = Program.Stamm.UebertragKorrekturen.@get(new FilterBetweenDateEmployee<BOUebertragKorrektur>(PlusMinusKorrDatum.AddDays(1), _datum, this), dbEinlesen: _vonDBNeuEinlesen).Values.ToList();
+                var aL = Program.Stamm.EinteilungMitarbeiterTag.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterTag>(PlusMinusKorrDatum.AddDays(1), _datum, this), false, _vonDBNeuEinlesen).Values.ToList();
+                var eL = Program.Stamm.EinteilungMitarbeiterStunde.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterStunde>(PlusMinusKorrDatum.AddDays(1), _datum, this), false, _vonDBNeuEinlesen).Values.ToList();
+                var uL = Program.Stamm.UebertragKorrekturen.@get(new FilterBetweenDateEmployee<BOUebertragKorrektur>(PlusMinusKorrDatum.AddDays(1), _datum, this), false, _vonDBNeuEinlesen).Values.ToList();
                 korrekturStunden = GetPlusMinusStunden2(_datum, aL, eL, uL);
             }
             else

@@ -362,7 +362,7 @@ namespace Personaleinsatzplaner
             {
                 foreach (var container in DatenPoolListe.Values)
                 {
-                    container.Clear();
+                    container.Clear(false);
                 }
             }
 
@@ -406,7 +406,7 @@ namespace Personaleinsatzplaner
                     continue;
                 }
 
-                container.CacheAll();
+                container.CacheAll(true);
 			}
 
 

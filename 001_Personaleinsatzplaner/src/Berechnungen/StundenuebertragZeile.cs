@@ -26,8 +26,8 @@ namespace Personaleinsatzplaner.Berechnungen
                 // Each property that reads it does a fresh lookup.
                 return Program.Stamm.UebertragKorrekturen.get(
                     new FilterByDateEmployee<BOUebertragKorrektur>(stop, Mitarbeiter), 
-                    throwExceptionOnMissing: true, 
-                    cachingEnabled: false).Values.FirstOrDefault();
+                    true, 
+                    true).Values.FirstOrDefault();
             }
         }
         public DateTime LetzterUebertrag { get; private set; }
@@ -544,14 +544,14 @@ namespace Personaleinsatzplaner.Berechnungen
                 // not credit the same leave twice.
                 KorrekturUrlaubNeuanspruch = pMitarbeiter.UrlaubsanspruchBis >= pStop
                         ? 0
-                        : UrlaubsanspruchStunden.getUrlaubAnspruchNeuEntstehung(pMitarbeiter.UrlaubsanspruchBis.AddDays(1), pStop, pMitarbeiter, skipAustrittskalk: true);
+                        : UrlaubsanspruchStunden.getUrlaubAnspruchNeuEntstehung(pMitarbeiter.UrlaubsanspruchBis.AddDays(1), pStop, pMitarbeiter, true);
                 UrlaubVerbraucht = UrlaubsanspruchStunden.getUrlaubStundenVerbraucht(tagesEinteilungen, stundenEinteilungen);//Urlaub-Stunden, die während dem Zeitraum genommen wurden
             }
             else
             {
                 KorrekturUrlaubNeuanspruchTage = pMitarbeiter.UrlaubsanspruchBis >= pStop
                         ? 0
-                        : UrlaubsanspruchTage.getUrlaubAnspruchTageNeuEntstehung(pMitarbeiter.UrlaubsanspruchBis.AddDays(1), pStop, pMitarbeiter, skipAustrittskalk: true);
+                        : UrlaubsanspruchTage.getUrlaubAnspruchTageNeuEntstehung(pMitarbeiter.UrlaubsanspruchBis.AddDays(1), pStop, pMitarbeiter, true);
                 UrlaubTageZuletzt = pMitarbeiter.PlusMinusUrlaubKorrekturTage;
                 UrlaubTageVerbraucht = UrlaubsanspruchTage.getUrlaubsTageVerbraucht(tagesEinteilungen, stundenEinteilungen);//Urlaub-Tage, die während dem Zeitraum genommen wurden
             }
@@ -562,7 +562,7 @@ namespace Personaleinsatzplaner.Berechnungen
             Normalstunden = (Mitarbeiter.Beschaeftigungstyp.AbrechnungsModus == AbrechnungsModus.Arbeitsvereinbarung
                             && ArbeitsvereinbarungenImZeitraum.All(x => x.MonatsStundenFix == 0)
                             && ArbeitsvereinbarungenImZeitraum.All(x => x.VariabelBisMaxMonatStunden == 0))
-                        ? Mitarbeiter.GetNormalStundenFuerZeitraum(start, stop, doProrata: false)
+                        ? Mitarbeiter.GetNormalStundenFuerZeitraum(start, stop, false)
                         : 0; //Achtung: wird nur für Stundenkonto-Mitarbeiter/Stundenberechnung verwendet
             // The entitlement end moves on to the next leave stop only once the period has passed
             // it. An exit date before the new end cuts it back to the exit date.

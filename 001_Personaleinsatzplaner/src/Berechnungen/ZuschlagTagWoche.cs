@@ -34,7 +34,7 @@ namespace Personaleinsatzplaner.Berechnungen
             var StopWeek = StopDay.GetWeek();
             // Loading runs to the end of StopDay's week, not to StopDay itself, so weekly totals
             // are complete. Changes are limited to StopDay only later, in VeraenderteEinteilungen.
-            var eRel = Program.Stamm.EinteilungMitarbeiterStunde.get(new FilterBetweenDateEmployees<BOEinteilungMitarbeiterStunde>(Start.StartOfWeek, StopWeek.StopOfWeek, Mitarbeiter), forceUpdateForRead:foreceDbUpdate).Values.ToList().Where(x => x.Status.StundenWerdenAngerechnet).ToLookup(x => x.Mitarbeiter);
+            var eRel = Program.Stamm.EinteilungMitarbeiterStunde.get(new FilterBetweenDateEmployees<BOEinteilungMitarbeiterStunde>(Start.StartOfWeek, StopWeek.StopOfWeek, Mitarbeiter), false, foreceDbUpdate).Values.ToList().Where(x => x.Status.StundenWerdenAngerechnet).ToLookup(x => x.Mitarbeiter);
 
             foreach (var m in Mitarbeiter)
             {

@@ -37,7 +37,7 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen
             Fotobreite = 40,
             Fotohoehe = 60,
             Stichtag = DateTime.Now.Date,
-            Mitarbeiter = Program.Stamm.Mitarbeiter.get<BOMitarbeiter>(new FilterByActive<BOMitarbeiter>(true)).Values.ToList(),
+            Mitarbeiter = Program.Stamm.Mitarbeiter.get(new FilterByActive<BOMitarbeiter>(true)).Values.ToList(),
             Gruppierung = Enumeration.BoolFilialeAbteilungMitarbeiter.Keine
         };
 

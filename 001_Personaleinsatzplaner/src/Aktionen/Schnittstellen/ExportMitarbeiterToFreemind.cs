@@ -37,7 +37,7 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen
                     Fotobreite = 20,
                     Fotohoehe = 30,
                     Stichtag = DateTime.Now.Date,
-                    Mitarbeiter = pDatasource.Mitarbeiter.get<BOMitarbeiter>(new FilterByActive<BOMitarbeiter>(true)).Values.ToList(),
+                    Mitarbeiter = pDatasource.Mitarbeiter.get(new FilterByActive<BOMitarbeiter>(true)).Values.ToList(),
                     Gruppierung = Enumeration.BoolFilialeAbteilungMitarbeiter.Keine
                 };
                 object tmp = AktionParameters.ShowDialog(parameter, "Orgranigramm erzeugen", "Einstellungen für Orgranigrammerzeugung");

@@ -18,9 +18,8 @@ namespace Personaleinsatzplaner.Aktionen.Simple
          if (_start > _stop)
             throw new ArgumentException("Ungültige Parameter - start muss kleiner gleich stop sein");
          
-         // Both release-date filters are ignored, so released and unreleased entries are
-         // compressed alike.
-         return Ausfuehren(Program.Stamm.EinteilungMitarbeiterStunde.get(new FilterBetweenDate<BOEinteilungMitarbeiterStunde>(_start, _stop), ignoreReleasedDate:true, ignoreNotReleasedDate:true).Values.ToList());
+         // Read fresh from the database, without change events.
+         return Ausfuehren(Program.Stamm.EinteilungMitarbeiterStunde.get(new FilterBetweenDate<BOEinteilungMitarbeiterStunde>(_start, _stop), true, true).Values.ToList());
       }
       public static EinteilungenKomprimieren Ausfuehren(List<BOEinteilungMitarbeiterStunde> pZuKomprimieren)
       {

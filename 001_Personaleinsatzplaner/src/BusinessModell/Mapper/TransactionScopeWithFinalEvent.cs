@@ -97,7 +97,7 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
             this.datenzentrum.EventsUnterdruecken = this.tmpEventEnab;
             // Raised even when Complete was never called, so listeners also hear about a
             // rolled-back change.
-            if (this.finalEvent) this.datenzentrum.RaiseEvent(changes.ToList(), isLoad: true, criticalChange: this.CriticalChange);
+            if (this.finalEvent) this.datenzentrum.RaiseEvent(changes.ToList(), true, this.CriticalChange);
         }
     }
 }
