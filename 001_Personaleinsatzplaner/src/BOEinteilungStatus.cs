@@ -1121,14 +1121,14 @@ Anspruch auf Vergütung siehe Österreich: § 8 (1) AngG
         {
             parameterEinsatzplanOeffnen.Statusse = new List<BOEinteilungStatus> { this };
 
-            if (AktionParameters.ShowDialog(parameterEinsatzplanOeffnen, title: "Einteilungen anzeigen", expectManualBitteEinstellungenTreffenUndOKDrücken: "Einteilungen dieses Status anzeigen für folgenden Zeitraum") == null)
+            if (AktionParameters.ShowDialog(parameterEinsatzplanOeffnen, "Einteilungen anzeigen", "Einteilungen dieses Status anzeigen für folgenden Zeitraum") == null)
             {
                 return;
             }
 
             // Reduced to one row per date and employee, however many hour entries that day has.
-            List<DatumMitarbeiter> moEreignisse = Program.Stamm.EinteilungMitarbeiterStunde.SelectE(parameterEinsatzplanOeffnen.Startdatum, parameterEinsatzplanOeffnen.Stopdatum, parameterEinsatzplanOeffnen.Mitarbeiter, parameterEinsatzplanOeffnen.Statusse, onlyAktiv: true, orStatussesNichtDeaktiviertSind: true).GroupBy(x => new { x.Datum, x.Mitarbeiter }).Select(x => x.First()).Select(x => new DatumMitarbeiter { Mitarbeiter = x.Mitarbeiter, Datum = x.Datum }).ToList();
-            List<DatumMitarbeiter> tagEreignisse = Program.Stamm.EinteilungMitarbeiterTag.SelectE(parameterEinsatzplanOeffnen.Startdatum, parameterEinsatzplanOeffnen.Stopdatum, parameterEinsatzplanOeffnen.Mitarbeiter, parameterEinsatzplanOeffnen.Statusse, onlyAktiv: true, orStatussesNichtDeaktiviertSind: true).GroupBy(x => new { x.Datum, x.Mitarbeiter }).Select(x => x.First()).Select(x => new DatumMitarbeiter { Mitarbeiter = x.Mitarbeiter, Datum = x.Datum }).ToList();
+            List<DatumMitarbeiter> moEreignisse = Program.Stamm.EinteilungMitarbeiterStunde.SelectE(parameterEinsatzplanOeffnen.Startdatum, parameterEinsatzplanOeffnen.Stopdatum, parameterEinsatzplanOeffnen.Mitarbeiter, parameterEinsatzplanOeffnen.Statusse, true, true).GroupBy(x => new { x.Datum, x.Mitarbeiter }).Select(x => x.First()).Select(x => new DatumMitarbeiter { Mitarbeiter = x.Mitarbeiter, Datum = x.Datum }).ToList();
+            List<DatumMitarbeiter> tagEreignisse = Program.Stamm.EinteilungMitarbeiterTag.SelectE(parameterEinsatzplanOeffnen.Startdatum, parameterEinsatzplanOeffnen.Stopdatum, parameterEinsatzplanOeffnen.Mitarbeiter, parameterEinsatzplanOeffnen.Statusse, true, true).GroupBy(x => new { x.Datum, x.Mitarbeiter }).Select(x => x.First()).Select(x => new DatumMitarbeiter { Mitarbeiter = x.Mitarbeiter, Datum = x.Datum }).ToList();
 
             // ges counts distinct employee-days over both kinds, so a day with hour and day
             // entries counts once.
@@ -1242,7 +1242,7 @@ Anspruch auf Vergütung siehe Österreich: § 8 (1) AngG
 
             parameterMonatsplanOeffnen.Statusse = new List<BOEinteilungStatus> { this };
 
-            if (AktionParameters.ShowDialog(parameterMonatsplanOeffnen, title: "Einteilungen anzeigen", expectManualBitteEinstellungenTreffenUndOKDrücken: "Einteilungen dieses Status anzeigen für folgenden Zeitraum") == null)
+            if (AktionParameters.ShowDialog(parameterMonatsplanOeffnen, "Einteilungen anzeigen", "Einteilungen dieses Status anzeigen für folgenden Zeitraum") == null)
                 return;
 
             DateTime startDate = parameterMonatsplanOeffnen.Startdatum;
@@ -1250,8 +1250,8 @@ Anspruch auf Vergütung siehe Österreich: § 8 (1) AngG
             HashSet<BOMitarbeiter> relevantMitarbeiter = parameterMonatsplanOeffnen.Mitarbeiter.ToHashSet();
             
 
-            List<DatumMitarbeiter> moEreignisse = Program.Stamm.EinteilungMitarbeiterStunde.SelectE(parameterMonatsplanOeffnen.Startdatum, parameterMonatsplanOeffnen.Stopdatum, parameterMonatsplanOeffnen.Mitarbeiter, parameterMonatsplanOeffnen.Statusse, onlyAktiv: true, orStatussesNichtDeaktiviertSind: true).GroupBy(x => new { x.Datum, x.Mitarbeiter }).Select(x => x.First()).Select(x => new DatumMitarbeiter { Mitarbeiter = x.Mitarbeiter, Datum = x.Datum }).ToList();
-            List<DatumMitarbeiter> tagEreignisse = Program.Stamm.EinteilungMitarbeiterTag.SelectE(parameterMonatsplanOeffnen.Startdatum, parameterMonatsplanOeffnen.Stopdatum, parameterMonatsplanOeffnen.Mitarbeiter, parameterMonatsplanOeffnen.Statusse, onlyAktiv: true, orStatussesNichtDeaktiviertSind: true).GroupBy(x => new { x.Datum, x.Mitarbeiter }).Select(x => x.First()).Select(x => new DatumMitarbeiter { Mitarbeiter = x.Mitarbeiter, Datum = x.Datum }).ToList();
+            List<DatumMitarbeiter> moEreignisse = Program.Stamm.EinteilungMitarbeiterStunde.SelectE(parameterMonatsplanOeffnen.Startdatum, parameterMonatsplanOeffnen.Stopdatum, parameterMonatsplanOeffnen.Mitarbeiter, parameterMonatsplanOeffnen.Statusse, true, true).GroupBy(x => new { x.Datum, x.Mitarbeiter }).Select(x => x.First()).Select(x => new DatumMitarbeiter { Mitarbeiter = x.Mitarbeiter, Datum = x.Datum }).ToList();
+            List<DatumMitarbeiter> tagEreignisse = Program.Stamm.EinteilungMitarbeiterTag.SelectE(parameterMonatsplanOeffnen.Startdatum, parameterMonatsplanOeffnen.Stopdatum, parameterMonatsplanOeffnen.Mitarbeiter, parameterMonatsplanOeffnen.Statusse, true, true).GroupBy(x => new { x.Datum, x.Mitarbeiter }).Select(x => x.First()).Select(x => new DatumMitarbeiter { Mitarbeiter = x.Mitarbeiter, Datum = x.Datum }).ToList();
 
             // Groups are per employee and month, so the 1000 limit below counts employee-months,
             // not entries.
@@ -1414,7 +1414,7 @@ Anspruch auf Vergütung siehe Österreich: § 8 (1) AngG
         {
             ParameterStatus parameterStatus = new ParameterStatus();
 
-            if (AktionParameters.ShowDialog(parameterStatus, title: "Status zusammenführen", expectManualBitteEinstellungenTreffenUndOKDrücken: "Geben Sie den Zielstatus an. Achtung, nach der Zusammenführung bleibt nur der Zielstatus übrig, der andere wird gelöscht!") is null)
+            if (AktionParameters.ShowDialog(parameterStatus, "Status zusammenführen", "Geben Sie den Zielstatus an. Achtung, nach der Zusammenführung bleibt nur der Zielstatus übrig, der andere wird gelöscht!") is null)
                 return;
 
             // Merging a status into itself would delete it, so it is refused.

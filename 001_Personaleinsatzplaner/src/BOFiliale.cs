@@ -347,9 +347,9 @@ namespace Personaleinsatzplaner
                 Mail = !String.IsNullOrEmpty(mailInfo.AntwortMail) ? mailInfo.AntwortMail : "Beispiel@Filiale.Domain",
                 ID = datenZentrum.Filialen.GetNextFreieIDInCache(1),
                 Minimalbesetzung = 1,
-                OeffnungszeitenRegelSet = datenZentrum.OeffnungszeitRegelSammlungen.SelectEFirst(isNotNull: true),
-                Region = datenZentrum.Regionen.SelectEFirst(isNotNull: true),
-                Firma = datenZentrum.Firmen.SelectEFirst(isNotNull: true),
+                OeffnungszeitenRegelSet = datenZentrum.OeffnungszeitRegelSammlungen.SelectEFirst(pAktiv: true),
+                Region = datenZentrum.Regionen.SelectEFirst(pAktiv: true),
+                Firma = datenZentrum.Firmen.SelectEFirst(pAktiv: true),
             };
 
             datenZentrum.Filialen.AddRangeInklInDBNeuAnlegen(new List<BOFiliale>()
@@ -692,7 +692,7 @@ namespace Personaleinsatzplaner
         /// Uncached, unlike the ...CachedMax1Minute properties, so it sees department changes at
         /// once.
         /// </summary>
-        internal List<BOAbteilung> GetSubAbteilungen(bool NurAktive)
+        internal List<BOAbteilung> GetSubAbteilungen(bool NurAktive = false)
         {
             return Program.Stamm.Abteilungen.Values.Where(x => x.Filiale == this && (!NurAktive || x.Aktiv)).ToList();
         }

@@ -360,7 +360,7 @@ namespace Personaleinsatzplaner
         /// <summary>
         /// Sucht die in der Auswahl vorkommenden Unterstellten.
         /// </summary>
-        public static List<BOMitarbeiter> GetUnterstellte(BOMitarbeiter ma, List<BOMitarbeiter> auswahl, bool StopAtInklEinsatzplanerlevel)
+        public static List<BOMitarbeiter> GetUnterstellte(BOMitarbeiter ma, List<BOMitarbeiter> auswahl, bool StopAtInklEinsatzplanerlevel = false)
         {
             return getUnterstellte(ma, auswahl, new List<BOMitarbeiter> { }, StopAtInklEinsatzplanerlevel);
         }
@@ -490,7 +490,7 @@ namespace Personaleinsatzplaner
             // The agreement stays open-ended up to the highest supported date and starts where the
             // balance period ends.
             BONormalstunden br = new BONormalstunden { Mitarbeiter = m, DatumStart = m.PlusMinusKorrDatum.AddDays(1), DatumStop = statischeVariablen.SUPPORTED_DATETIME_MAX };
-            BONormalstunden br_ = br.GUINeuMitRueckgabewert() as BONormalstunden;
+            BONormalstunden br_ = br.GUINeuMitRueckgabewert(null, null) as BONormalstunden;
             if (br_ != null)
             {
                 // The user may move the start date in the dialog; holiday status is only applied

@@ -287,7 +287,7 @@ namespace Personaleinsatzplaner
 
         internal override bool isManualyInsertable => false;
 
-        public static void DeleteAnmeldung(DateTime _datum, BOMitarbeiter _mitarbeiter, decimal _startZeit, decimal _stopZeit, bool pForce)
+        public static void DeleteAnmeldung(DateTime _datum, BOMitarbeiter _mitarbeiter, decimal _startZeit, decimal _stopZeit, bool pForce = false)
         {
             CreateOrDeleteAnmeldung(_datum, _mitarbeiter, _startZeit, _stopZeit, null, pForce);
         }
@@ -297,7 +297,7 @@ namespace Personaleinsatzplaner
         /// a span of that branch. With a null branch the range is only cut out of the existing
         /// spans. Returns an empty string on success and the permission error text otherwise.
         /// </summary>
-        public static string CreateOrDeleteAnmeldung(DateTime _datum, BOMitarbeiter _mitarbeiter, decimal _startZeit, decimal _stopZeit, BOFiliale _fil, bool pForce)
+        public static string CreateOrDeleteAnmeldung(DateTime _datum, BOMitarbeiter _mitarbeiter, decimal _startZeit, decimal _stopZeit, BOFiliale _fil, bool pForce = false)
         {
             // The checks match the Range attributes and the two-digit rule of
             // isEigenschaftenKomplett, so no invalid span reaches the database from here. The

@@ -46,7 +46,7 @@ namespace Personaleinsatzplaner
             //Bug/Desing: Wenn für eine Abteilung mehrere UmsatzFaktoren existieren, dann wird hier jeder aufgelistet, das hat keine Relevanz beim 2 Abteilungsmodel, beim 4 Abteilungsmodel ist die ABtielung Zusatzhilfe ohne aber eher elegant
             bool isUmsatz = abteilung.UmsatzFilialeAnteilFaktor > 0;
 
-            tagesverlaufAnalyse = new TagesverlaufAnalyse(pAnwesenheiten, abteilung, datum, ea, isUmsatz, 0.25m, 0, 24);
+            tagesverlaufAnalyse = new TagesverlaufAnalyse(pAnwesenheiten, abteilung, datum, ea, true, 0.25m, 0, 24, isUmsatz);
 
             mindestbesetzungFehlend = tagesverlaufAnalyse.bt.GetUnterbesetzteZeiten();   //Gibt keine Standardzeiten wie 9-12 sondern testet genau den Zeitabschnitt
             umsatzNichtSchaffbar = tagesverlaufAnalyse.GetUnterbesetzteZeiten();          //Gibt keine Standardzeiten wie 9-12 sondern testet genau den Zeitabschnitt

@@ -12,7 +12,7 @@ namespace Personaleinsatzplaner
         /// <summary>
         /// Defaults: no UTF-8 flag, portrait orientation.
         /// </summary>
-        public HtmlPrinter(string pHtml, WebBrowser pBrowser, bool pShowPreview, int pWaitForJavaScriptMsSecondes) :
+        public HtmlPrinter(string pHtml, WebBrowser pBrowser, bool pShowPreview, int pWaitForJavaScriptMsSecondes = 0) :
             this(pHtml, pBrowser, pShowPreview, pWaitForJavaScriptMsSecondes, false)
         { }
         public HtmlPrinter(string pHtml, WebBrowser pBrowser, bool pShowPreview, int pWaitForJavaScriptMsSecondes, bool putf8) :

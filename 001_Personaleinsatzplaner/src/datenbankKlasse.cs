@@ -525,7 +525,7 @@ namespace Personaleinsatzplaner
                 BOFiliale f = filiale?.Filiale ?? abteilung?.Abteilung.Filiale;
 
                 // Returns an empty string when allowed, otherwise the objection text.
-                return new BerechtigungsCheck(m, d: d, status: status?.Status, filiale: f, locked: false).isBerechtigtEinwand();
+                return new BerechtigungsCheck(m, d, status?.Status, f, false).isBerechtigtEinwand();
             }
             else
                 return Program.BenutzerAktuell.IsBerechtigt(Berechtigungstypen.StammdatenAendern) ? "" : Berechtigungstypen.StammdatenAendern.GetFullErrorMessage("Löschen von " + GetGetParentListe(Program.Stamm).ContainerName);
@@ -656,7 +656,7 @@ namespace Personaleinsatzplaner
                 // it throws if the employee or the department is null.
                 BOFiliale f = filiale?.Filiale ?? abteilung?.Abteilung.Filiale ?? datenfeldMitarbeiter.Mitarbeiter.Abteilung.Filiale;
 
-                return new BerechtigungsCheck(m, d: d, status: status?.Status, filiale: f, locked: false).isBerechtigtEinwand();
+                return new BerechtigungsCheck(m, d, status?.Status, f, false).isBerechtigtEinwand();
             }else if(this is BOUebertrag ||
                 this is BOUebertragKorrektur)
             {

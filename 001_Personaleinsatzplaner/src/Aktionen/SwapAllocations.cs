@@ -1,4 +1,5 @@
 using Cliver;
+using Personaleinsatzplaner.Berechnungen;
 using static Personaleinsatzplaner.Berechnungen.BerechtigungsCheck;
 using System;
 using System.Collections.Generic;
@@ -65,17 +66,17 @@ namespace Personaleinsatzplaner.Aktionen
             // unset, and ausfuehren rejects the parameters right after this call.
             if (maTausch && mL.Count == 2 && DateEmp1 == DateEmp2)
             { // selbst Parameter
-                eL = Program.Stamm.EinteilungMitarbeiterStunde.SelectE(DateEmp1, mL, sortDate: true, sortMitarbeiter: true).ToList();
-                aL = Program.Stamm.EinteilungMitarbeiterTag.SelectE(DateEmp1, mL, sortDate: true, sortMitarbeiter: true).ToList();
-                auL = Program.Stamm.EinteilungMitarbeiterAufgabe.SelectE(DateEmp1, mL, sortDate: true, sortMitarbeiter: true).ToList();
+                eL = Program.Stamm.EinteilungMitarbeiterStunde.SelectE(DateEmp1, mL, true, true).ToList();
+                aL = Program.Stamm.EinteilungMitarbeiterTag.SelectE(DateEmp1, mL, true, true).ToList();
+                auL = Program.Stamm.EinteilungMitarbeiterAufgabe.SelectE(DateEmp1, mL, true, true).ToList();
             }
             else if (tagTausch && mL.Count == 1 && DateEmp1 != DateEmp2)
             { // selbst Parameter
                 var dL = new List<DateTime> { DateEmp1, DateEmp2 };
 
-                eL = Program.Stamm.EinteilungMitarbeiterStunde.SelectE(dL, mL, sortDate: true, sortMitarbeiter: true).ToList();
-                aL = Program.Stamm.EinteilungMitarbeiterTag.SelectE(dL, mL, sortDate: true, sortMitarbeiter: true).ToList();
-                auL = Program.Stamm.EinteilungMitarbeiterAufgabe.SelectE(dL, mL, sortDate: true, sortMitarbeiter: true).ToList();
+                eL = Program.Stamm.EinteilungMitarbeiterStunde.SelectE(dL, mL, true, true).ToList();
+                aL = Program.Stamm.EinteilungMitarbeiterTag.SelectE(dL, mL, true, true).ToList();
+                auL = Program.Stamm.EinteilungMitarbeiterAufgabe.SelectE(dL, mL, true, true).ToList();
             }
         }
 
@@ -104,30 +105,30 @@ namespace Personaleinsatzplaner.Aktionen
         {
             MultiCheck mc = new MultiCheck();
             // Employee1-Anwesenheiten zu ihren alten Daten!
-            mc.AddRange(eL.SelectMany(e => new Check(employee: e.Mitarbeiter, pDate: e.Datum, status: e.Status, filiale: e.Abteilung.Filiale, registerChecks: true).PositivChecks));
-            mc.AddRange(aL.SelectMany(e => new Check(employee: e.Mitarbeiter, pDate: e.Datum, status: e.Status, filiale: e.Mitarbeiter.Abteilung.Filiale, registerChecks: true).PositivChecks));
+            mc.AddRange(eL.SelectMany(e => new BerechtigungsCheck(mitarbeiter: e.Mitarbeiter, datum: e.Datum, status: e.Status, filiale: e.Abteilung.Filiale, checkObAktuellAktiv: true).PositivChecks));
+            mc.AddRange(aL.SelectMany(e => new BerechtigungsCheck(mitarbeiter: e.Mitarbeiter, datum: e.Datum, status: e.Status, filiale: e.Mitarbeiter.Abteilung.Filiale, checkObAktuellAktiv: true).PositivChecks));
             // Task allocations carry no status, so they are checked per branch only.
-            mc.AddRange(auL.SelectMany(e => new Check(employee: e.Mitarbeiter, pDate: e.Datum, status: null, filiale: e.Filiale, registerChecks: true).PositivChecks));
+            mc.AddRange(auL.SelectMany(e => new BerechtigungsCheck(mitarbeiter: e.Mitarbeiter, datum: e.Datum, status: null, filiale: e.Filiale, checkObAktuellAktiv: true).PositivChecks));
 
             // Employee2-Anwesenheiten zu ihren neuen Daten!
-            mc.AddRange(eL.SelectMany(e => new Check(
-                employee: e.Mitarbeiter == Employee1 ? Employee2 : Employee1,
-                pDate: e.Datum == DateEmp1 ? DateEmp2 : DateEmp1,
+            mc.AddRange(eL.SelectMany(e => new BerechtigungsCheck(
+                mitarbeiter: e.Mitarbeiter == Employee1 ? Employee2 : Employee1,
+                datum: e.Datum == DateEmp1 ? DateEmp2 : DateEmp1,
                 status: e.Status,
                 filiale: e.Abteilung.Filiale,
-                registerChecks: true).PositivChecks));
-            mc.AddRange(aL.SelectMany(e => new Check(
-                employee: e.Mitarbeiter == Employee1 ? Employee2 : Employee1,
-                pDate: e.Datum == DateEmp1 ? DateEmp2 : DateEmp1,
+                checkObAktuellAktiv: true).PositivChecks));
+            mc.AddRange(aL.SelectMany(e => new BerechtigungsCheck(
+                mitarbeiter: e.Mitarbeiter == Employee1 ? Employee2 : Employee1,
+                datum: e.Datum == DateEmp1 ? DateEmp2 : DateEmp1,
                 status: e.Status,
                 filiale: e.Mitarbeiter.Abteilung.Filiale,
-                registerChecks: true).PositivChecks));
-            mc.AddRange(auL.SelectMany(e => new Check(
-                employee: e.Mitarbeiter == Employee1 ? Employee2 : Employee1,
-                pDate: e.Datum == DateEmp1 ? DateEmp2 : DateEmp1,
+                checkObAktuellAktiv: true).PositivChecks));
+            mc.AddRange(auL.SelectMany(e => new BerechtigungsCheck(
+                mitarbeiter: e.Mitarbeiter == Employee1 ? Employee2 : Employee1,
+                datum: e.Datum == DateEmp1 ? DateEmp2 : DateEmp1,
                 status: null,
                 filiale: e.Filiale,
-                registerChecks: true).PositivChecks));
+                checkObAktuellAktiv: true).PositivChecks));
 
             return mc;
         }

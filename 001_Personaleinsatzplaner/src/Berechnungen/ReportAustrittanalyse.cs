@@ -191,12 +191,12 @@ namespace Personaleinsatzplaner.Berechnungen
                         SumList = new List<Zeile>() { summeszeile }
                     };
 
-                    // customSortList and isItemControlled are passed on to the report helper. The
-                    // title carries the entry-date range.
+                    // Landscape, uniform and empty columns left out; the title carries the
+                    // entry-date range.
                     TableReportHelper<Zeile>.GUIAskUser(new List<TableReportWriter<Zeile>.TRWDataSet>() { set }
-                    , useTable: true, notiz, $"{reportName} {parameter.Startdatum:d}-{parameter.Stopdatum:d}"
-                       , isItemControlled: true
-                       , customSortList: true);
+                    , true, notiz, $"{reportName} {parameter.Startdatum:d}-{parameter.Stopdatum:d}"
+                       , true
+                       , true);
                 }
                 catch (Exception e)
                 {

@@ -100,7 +100,7 @@ namespace Personaleinsatzplaner.Berechnungen
 
         public UrlaubsTageRechner(DatenZentrum pDatasource,
             DateTime pStichtag,
-            IEnumerable<BOMitarbeiter> pMitarbeiter, Boolean pForceDB) :
+            IEnumerable<BOMitarbeiter> pMitarbeiter, Boolean pForceDB = false) :
             this(pDatasource, new List<DateTime>() { pStichtag }, pMitarbeiter, pForceDB)
         {
         }

@@ -81,7 +81,7 @@ namespace Personaleinsatzplaner.Berechnungen
             : this(pDatasource, new List<DateTime>() { pStichtag }, new List<BOMitarbeiter>() { pMitarbeiter }, pForceDB)
         { }
 
-        public UrlaubsStundenRechner(DatenZentrum pDatasource, DateTime pStichtag, IEnumerable<BOMitarbeiter> pMitarbeiter, bool pForceDB)
+        public UrlaubsStundenRechner(DatenZentrum pDatasource, DateTime pStichtag, IEnumerable<BOMitarbeiter> pMitarbeiter, bool pForceDB = false)
             : this(pDatasource, new List<DateTime>() { pStichtag }, pMitarbeiter, pForceDB)
         { }
 

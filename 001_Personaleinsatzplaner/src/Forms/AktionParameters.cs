@@ -20,7 +20,7 @@ namespace Personaleinsatzplaner.Forms
             toolStripBeschreibung.Visible = true;
         }
 
-        public static object ShowDialog(object o, string Ueberschrift, string Beschreibung)
+        public static object ShowDialog(object o, string Ueberschrift, string Beschreibung = "")
         {
             return ShowDialog(o, Ueberschrift, Beschreibung, true);
         }

@@ -67,7 +67,7 @@ namespace Personaleinsatzplaner.Forms
             // them disabled.
             menuStrip.Enabled = false;
 
-            Aktionen.Aktion_DB_VerbindungErstellen verbindungErstellen = new Aktionen.Aktion_DB_VerbindungErstellen(silent: true);
+            Aktionen.Aktion_DB_VerbindungErstellen verbindungErstellen = new Aktionen.Aktion_DB_VerbindungErstellen(true);
             verbindungErstellen.ausfuehren();
             if (verbindungErstellen.Fehler != null)
             {
@@ -812,7 +812,7 @@ namespace Personaleinsatzplaner.Forms
             new HtmlPrinter(Program.ConfigServer.FormularUrlaubsantrag
                , Program.Hauptfenster.webBrowser1
                , true
-               , tryFindPage: true).run();
+               , 0).run();
 
         }
 

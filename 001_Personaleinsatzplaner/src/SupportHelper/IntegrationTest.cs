@@ -40,9 +40,9 @@ namespace Personaleinsatzplaner.SupportHelper
             using (var tscope = new TransactionScopeWithFinalEvent(dz, BesetzungsprofileTest1, BesetzungsprofileTest2, BesetzungsprofileEinheitAnlegedt))
             {
                 // The profiles are inserted before the unit that references Test1.
-                _ = dz.Besetzungsprofile.AddInklInDBNeuAnlegen(BesetzungsprofileTest1);
-                _ = dz.Besetzungsprofile.AddInklInDBNeuAnlegen(BesetzungsprofileTest2);
-                _ = dz.Besetzungsprofileinheiten.AddInklInDBNeuAnlegen(BesetzungsprofileEinheitAnlegedt);
+                dz.Besetzungsprofile.AddInklInDBNeuAnlegen(BesetzungsprofileTest1);
+                dz.Besetzungsprofile.AddInklInDBNeuAnlegen(BesetzungsprofileTest2);
+                dz.Besetzungsprofileinheiten.AddInklInDBNeuAnlegen(BesetzungsprofileEinheitAnlegedt);
                 tscope.Complete();
             }
         }

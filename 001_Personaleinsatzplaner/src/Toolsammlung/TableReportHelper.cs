@@ -32,7 +32,7 @@ namespace Personaleinsatzplaner.Toolsammlung
         public static void Generate(List<TableReportWriter<T>.TRWDataSet> data, bool landscape,
             string description, string title, bool einheitlicheSpaltenEinsparen, bool leereSpaltenEinsparen, TabellenAusgabeModus modus)
         {
-            if (modus == TabellenAusgabeModus.Html5)
+            if (modus == TabellenAusgabeModus.Druckvorschau)
             {
                 ToHtml(data, landscape, description, title, einheitlicheSpaltenEinsparen, leereSpaltenEinsparen);
             }

@@ -517,7 +517,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             this.cacheSumme = -1;
         }
 
-        public Dictionary<Week, decimal> getWochenSummen(int pObjectId, decimal pKorrekturFaktor)
+        public Dictionary<Week, decimal> getWochenSummen(int pObjectId, decimal pKorrekturFaktor = 1)
         {
             // The factor is applied to each week's sum; weeks are those the object has entries in,
             // so partial weeks at the range edges hold fewer days.

@@ -80,8 +80,8 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         ID = 2,
                         Mail = "EllemexTest_Lustighausen@pepitest.example",
                         Minimalbesetzung = 1,
-                        OeffnungszeitenRegelSet = datenZentrum.OeffnungszeitRegelSammlungen.SelectEFirst(allowNull: true),
-                        Region = datenZentrum.Regionen.SelectEFirst(allowNull: true)
+                        OeffnungszeitenRegelSet = datenZentrum.OeffnungszeitRegelSammlungen.SelectEFirst(pAktiv: true),
+                        Region = datenZentrum.Regionen.SelectEFirst(pAktiv: true)
                     };
                     filialeEdelberg = new BOFiliale
                     {
@@ -93,8 +93,8 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         ID = 3,
                         Mail = "EllemexTest_Edelberg@pepitest.example",
                         Minimalbesetzung = 3,
-                        OeffnungszeitenRegelSet = datenZentrum.OeffnungszeitRegelSammlungen.SelectEFirst(allowNull: true),
-                        Region = datenZentrum.Regionen.SelectEFirst(allowNull: true)
+                        OeffnungszeitenRegelSet = datenZentrum.OeffnungszeitRegelSammlungen.SelectEFirst(pAktiv: true),
+                        Region = datenZentrum.Regionen.SelectEFirst(pAktiv: true)
                     };
                     // Every weekday gets its own call to getStandardBesetzungsprofil rather than
                     // one shared variable.
@@ -231,10 +231,10 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         Bezeichnung = "Petra Müller",
                         Email = "EllemexTest_PetraMueller@pepitest.example",
                         EmailPrivat = "EllemexTest_PetraMueller@pepitest.example",
-                        IstStundenleistung = 195m,
+                        IstStundenleistung = 195,
                         wiegerne11 = Praeferenz.WenigGerne,
                         wiegerne12 = Praeferenz.WenigGerne,
-                        MaxStundenJeTag = 24m,
+                        MaxStundenJeTag = 24,
                         Nachname = "Müller"
                     };
                     // Start of the previous month, then minus one day, which is the last day of
@@ -252,13 +252,13 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     mitarbeiterPetra.Aufgabengebietbeschreibung = string.Empty;
                     mitarbeiterPetra.Bearbeitungsvermerk = string.Empty;
                     mitarbeiterPetra.Geburtstag = new DateTime(1980, 4, 5);
-                    mitarbeiterPetra.MinStundenJeTag = 4m;
-                    mitarbeiterPetra.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(allowNull: true);
+                    mitarbeiterPetra.MinStundenJeTag = 4;
+                    mitarbeiterPetra.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(pAktiv: true);
                     mitarbeiterPetra.Sozialversicherungsnummer = -1L;
                     mitarbeiterPetra.PraemieBerechnen = true;
                     mitarbeiterPetra.SamstageHintereinanderMax = 0;
                     mitarbeiterPetra.ArbeitstageJeWocheMax = 6;
-                    mitarbeiterPetra.Region = datenZentrum.Regionen.SelectEFirst(allowNull: true);
+                    mitarbeiterPetra.Region = datenZentrum.Regionen.SelectEFirst(pAktiv: true);
                     mitarbeiterPetra.Firma = datenZentrum.Firmen.ErstesElement;
                     mitarbeiterPetra.SuperLangeWochenendeStartMonat = -1;
                     heute = DateTime.Now;
@@ -285,8 +285,8 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         Bezeichnung = "Monika Huber",
                         Email = "EllemexTest_MonikaHuber@pepitest.example",
                         EmailPrivat = "EllemexTest_MonikaHuber@pepitest.example",
-                        IstStundenleistung = 185m,
-                        MaxStundenJeTag = 24m,
+                        IstStundenleistung = 185,
+                        MaxStundenJeTag = 24,
                         Nachname = "Huber"
                     };
                     // Same date as computed for the first employee: start of the previous month
@@ -302,13 +302,13 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     mitarbeiterMonika.Aufgabengebietbeschreibung = string.Empty;
                     mitarbeiterMonika.Bearbeitungsvermerk = string.Empty;
                     mitarbeiterMonika.Geburtstag = new DateTime(1981, 6, 1);
-                    mitarbeiterMonika.MinStundenJeTag = 3m;
-                    mitarbeiterMonika.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(allowNull: true);
+                    mitarbeiterMonika.MinStundenJeTag = 3;
+                    mitarbeiterMonika.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(pAktiv: true);
                     mitarbeiterMonika.Sozialversicherungsnummer = -1L;
                     mitarbeiterMonika.PraemieBerechnen = true;
                     mitarbeiterMonika.SamstageHintereinanderMax = 0;
                     mitarbeiterMonika.ArbeitstageJeWocheMax = 6;
-                    mitarbeiterMonika.Region = datenZentrum.Regionen.SelectEFirst(allowNull: true);
+                    mitarbeiterMonika.Region = datenZentrum.Regionen.SelectEFirst(pAktiv: true);
                     mitarbeiterMonika.Firma = datenZentrum.Firmen.ErstesElement;
                     mitarbeiterMonika.SuperLangeWochenendeStartMonat = -1;
                     heute = DateTime.Now;
@@ -332,8 +332,8 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         Bezeichnung = "Doris Mayr",
                         Email = "EllemexTest_DorisMayr@pepitest.example",
                         EmailPrivat = "EllemexTest_DorisMayr@pepitest.example",
-                        IstStundenleistung = 205m,
-                        MaxStundenJeTag = 24m,
+                        IstStundenleistung = 205,
+                        MaxStundenJeTag = 24,
                         Nachname = "Mayr"
                     };
                     monatsbeginn = DateTimeExtensions.GetMonth(DateTime.Now).StartOfMonth;
@@ -348,13 +348,13 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     mitarbeiterDoris.Aufgabengebietbeschreibung = string.Empty;
                     mitarbeiterDoris.Bearbeitungsvermerk = string.Empty;
                     mitarbeiterDoris.Geburtstag = new DateTime(1981, 6, 19);
-                    mitarbeiterDoris.MinStundenJeTag = 4m;
-                    mitarbeiterDoris.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(allowNull: true);
+                    mitarbeiterDoris.MinStundenJeTag = 4;
+                    mitarbeiterDoris.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(pAktiv: true);
                     mitarbeiterDoris.Sozialversicherungsnummer = -1L;
                     mitarbeiterDoris.PraemieBerechnen = true;
                     mitarbeiterDoris.SamstageHintereinanderMax = 0;
                     mitarbeiterDoris.ArbeitstageJeWocheMax = 6;
-                    mitarbeiterDoris.Region = datenZentrum.Regionen.SelectEFirst(allowNull: true);
+                    mitarbeiterDoris.Region = datenZentrum.Regionen.SelectEFirst(pAktiv: true);
                     mitarbeiterDoris.Firma = datenZentrum.Firmen.ErstesElement;
                     mitarbeiterDoris.SuperLangeWochenendeStartMonat = -1;
                     heute = DateTime.Now;
@@ -378,8 +378,8 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         Bezeichnung = "Julia Lehner",
                         Email = "EllemexTest_JuliaLehner@pepitest.example",
                         EmailPrivat = "EllemexTest_JuliaLehner@pepitest.example",
-                        IstStundenleistung = 173m,
-                        MaxStundenJeTag = 24m,
+                        IstStundenleistung = 173,
+                        MaxStundenJeTag = 24,
                         Nachname = "Lehner"
                     };
                     monatsbeginn = DateTimeExtensions.GetMonth(DateTime.Now).StartOfMonth;
@@ -394,13 +394,13 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     mitarbeiterJulia.Aufgabengebietbeschreibung = string.Empty;
                     mitarbeiterJulia.Bearbeitungsvermerk = string.Empty;
                     mitarbeiterJulia.Geburtstag = new DateTime(1991, 12, 2);
-                    mitarbeiterJulia.MinStundenJeTag = 4m;
-                    mitarbeiterJulia.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(allowNull: true);
+                    mitarbeiterJulia.MinStundenJeTag = 4;
+                    mitarbeiterJulia.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(pAktiv: true);
                     mitarbeiterJulia.Sozialversicherungsnummer = -1L;
                     mitarbeiterJulia.PraemieBerechnen = true;
                     mitarbeiterJulia.SamstageHintereinanderMax = 0;
                     mitarbeiterJulia.ArbeitstageJeWocheMax = 6;
-                    mitarbeiterJulia.Region = datenZentrum.Regionen.SelectEFirst(allowNull: true);
+                    mitarbeiterJulia.Region = datenZentrum.Regionen.SelectEFirst(pAktiv: true);
                     mitarbeiterJulia.Firma = datenZentrum.Firmen.ErstesElement;
                     mitarbeiterJulia.SuperLangeWochenendeStartMonat = -1;
                     heute = DateTime.Now;
@@ -424,8 +424,8 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         Bezeichnung = "Gabriele Fuchs",
                         Email = "EllemexTest_GabrieleFuchs@pepitest.example",
                         EmailPrivat = "EllemexTest_GabrieleFuchs@pepitest.example",
-                        IstStundenleistung = 204m,
-                        MaxStundenJeTag = 24m,
+                        IstStundenleistung = 204,
+                        MaxStundenJeTag = 24,
                         Nachname = "Fuchs"
                     };
                     // Here only the start of the current month is used. One day less gives the
@@ -443,13 +443,13 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     mitarbeiterGabriele.Aufgabengebietbeschreibung = string.Empty;
                     mitarbeiterGabriele.Bearbeitungsvermerk = string.Empty;
                     mitarbeiterGabriele.Geburtstag = new DateTime(1971, 2, 8);
-                    mitarbeiterGabriele.MinStundenJeTag = 4m;
-                    mitarbeiterGabriele.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(allowNull: true);
+                    mitarbeiterGabriele.MinStundenJeTag = 4;
+                    mitarbeiterGabriele.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(pAktiv: true);
                     mitarbeiterGabriele.Sozialversicherungsnummer = -1L;
                     mitarbeiterGabriele.PraemieBerechnen = true;
                     mitarbeiterGabriele.SamstageHintereinanderMax = 0;
                     mitarbeiterGabriele.ArbeitstageJeWocheMax = 6;
-                    mitarbeiterGabriele.Region = datenZentrum.Regionen.SelectEFirst(allowNull: true);
+                    mitarbeiterGabriele.Region = datenZentrum.Regionen.SelectEFirst(pAktiv: true);
                     mitarbeiterGabriele.Firma = datenZentrum.Firmen.ErstesElement;
                     mitarbeiterGabriele.SuperLangeWochenendeStartMonat = -1;
                     heute = DateTime.Now;
@@ -465,8 +465,8 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         Bezeichnung = "Getraud Eder",
                         Email = "EllemexTest_GertraudEder@pepitest.example",
                         EmailPrivat = "EllemexTest_GertraudEder@pepitest.example",
-                        IstStundenleistung = 213m,
-                        MaxStundenJeTag = 24m,
+                        IstStundenleistung = 213,
+                        MaxStundenJeTag = 24,
                         Nachname = "Eder"
                     };
                     monatsbeginn = DateTimeExtensions.GetMonth(DateTime.Now).StartOfMonth;
@@ -480,13 +480,13 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     mitarbeiterGertraud.Aufgabengebietbeschreibung = string.Empty;
                     mitarbeiterGertraud.Bearbeitungsvermerk = string.Empty;
                     mitarbeiterGertraud.Geburtstag = new DateTime(1970, 6, 22);
-                    mitarbeiterGertraud.MinStundenJeTag = 4m;
-                    mitarbeiterGertraud.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(allowNull: true);
+                    mitarbeiterGertraud.MinStundenJeTag = 4;
+                    mitarbeiterGertraud.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(pAktiv: true);
                     mitarbeiterGertraud.Sozialversicherungsnummer = -1L;
                     mitarbeiterGertraud.PraemieBerechnen = true;
                     mitarbeiterGertraud.SamstageHintereinanderMax = 0;
                     mitarbeiterGertraud.ArbeitstageJeWocheMax = 6;
-                    mitarbeiterGertraud.Region = datenZentrum.Regionen.SelectEFirst(allowNull: true);
+                    mitarbeiterGertraud.Region = datenZentrum.Regionen.SelectEFirst(pAktiv: true);
                     mitarbeiterGertraud.Firma = datenZentrum.Firmen.ErstesElement;
                     mitarbeiterGertraud.SuperLangeWochenendeStartMonat = -1;
                     heute = DateTime.Now;
@@ -502,8 +502,8 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         Bezeichnung = "Gerlinde Baumler",
                         Email = "EllemexTest_GerlindeBaumler@pepitest.example",
                         EmailPrivat = "EllemexTest_GerlindeBaumler@pepitest.example",
-                        IstStundenleistung = 209m,
-                        MaxStundenJeTag = 24m,
+                        IstStundenleistung = 209,
+                        MaxStundenJeTag = 24,
                         Nachname = "Baumler"
                     };
                     monatsbeginn = DateTimeExtensions.GetMonth(DateTime.Now).StartOfMonth;
@@ -517,13 +517,13 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     mitarbeiterGerlinde.Aufgabengebietbeschreibung = string.Empty;
                     mitarbeiterGerlinde.Bearbeitungsvermerk = string.Empty;
                     mitarbeiterGerlinde.Geburtstag = new DateTime(1972, 10, 29);
-                    mitarbeiterGerlinde.MinStundenJeTag = 3m;
-                    mitarbeiterGerlinde.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(allowNull: true);
+                    mitarbeiterGerlinde.MinStundenJeTag = 3;
+                    mitarbeiterGerlinde.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(pAktiv: true);
                     mitarbeiterGerlinde.Sozialversicherungsnummer = -1L;
                     mitarbeiterGerlinde.PraemieBerechnen = true;
                     mitarbeiterGerlinde.SamstageHintereinanderMax = 0;
                     mitarbeiterGerlinde.ArbeitstageJeWocheMax = 6;
-                    mitarbeiterGerlinde.Region = datenZentrum.Regionen.SelectEFirst(allowNull: true);
+                    mitarbeiterGerlinde.Region = datenZentrum.Regionen.SelectEFirst(pAktiv: true);
                     mitarbeiterGerlinde.Firma = datenZentrum.Firmen.ErstesElement;
                     mitarbeiterGerlinde.SuperLangeWochenendeStartMonat = -1;
                     heute = DateTime.Now;
@@ -539,8 +539,8 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         Bezeichnung = "Manuel Felber",
                         Email = "EllemexTest_ManuelFelber@pepitest.example",
                         EmailPrivat = "EllemexTest_ManuelFelber@pepitest.example",
-                        IstStundenleistung = 193m,
-                        MaxStundenJeTag = 24m,
+                        IstStundenleistung = 193,
+                        MaxStundenJeTag = 24,
                         Nachname = "Felber"
                     };
                     monatsbeginn = DateTimeExtensions.GetMonth(DateTime.Now).StartOfMonth;
@@ -554,13 +554,13 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     mitarbeiterManuel.Aufgabengebietbeschreibung = string.Empty;
                     mitarbeiterManuel.Bearbeitungsvermerk = string.Empty;
                     mitarbeiterManuel.Geburtstag = new DateTime(1988, 1, 31);
-                    mitarbeiterManuel.MinStundenJeTag = 4m;
-                    mitarbeiterManuel.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(allowNull: true);
+                    mitarbeiterManuel.MinStundenJeTag = 4;
+                    mitarbeiterManuel.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(pAktiv: true);
                     mitarbeiterManuel.Sozialversicherungsnummer = -1L;
                     mitarbeiterManuel.PraemieBerechnen = true;
                     mitarbeiterManuel.SamstageHintereinanderMax = 0;
                     mitarbeiterManuel.ArbeitstageJeWocheMax = 6;
-                    mitarbeiterManuel.Region = datenZentrum.Regionen.SelectEFirst(allowNull: true);
+                    mitarbeiterManuel.Region = datenZentrum.Regionen.SelectEFirst(pAktiv: true);
                     mitarbeiterManuel.Firma = datenZentrum.Firmen.ErstesElement;
                     mitarbeiterManuel.SuperLangeWochenendeStartMonat = -1;
                     heute = DateTime.Now;
@@ -576,8 +576,8 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         Bezeichnung = "Silvia Schmid",
                         Email = "EllemexTest_SilviaSchmid@pepitest.example",
                         EmailPrivat = "EllemexTest_SilviaSchmid@pepitest.example",
-                        IstStundenleistung = 0m,
-                        MaxStundenJeTag = 24m,
+                        IstStundenleistung = 0,
+                        MaxStundenJeTag = 24,
                         Nachname = "Schmid"
                     };
                     monatsbeginn = DateTimeExtensions.GetMonth(DateTime.Now).StartOfMonth;
@@ -592,13 +592,13 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     mitarbeiterSilvia.Aufgabengebietbeschreibung = string.Empty;
                     mitarbeiterSilvia.Bearbeitungsvermerk = string.Empty;
                     mitarbeiterSilvia.Geburtstag = new DateTime(1984, 9, 13);
-                    mitarbeiterSilvia.MinStundenJeTag = 4m;
-                    mitarbeiterSilvia.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(allowNull: true);
+                    mitarbeiterSilvia.MinStundenJeTag = 4;
+                    mitarbeiterSilvia.ZeitstempelRegelung = datenZentrum.ZeitstempelRegelungen.SelectEFirst(pAktiv: true);
                     mitarbeiterSilvia.Sozialversicherungsnummer = -1L;
                     mitarbeiterSilvia.PraemieBerechnen = true;
                     mitarbeiterSilvia.SamstageHintereinanderMax = 0;
                     mitarbeiterSilvia.ArbeitstageJeWocheMax = 6;
-                    mitarbeiterSilvia.Region = datenZentrum.Regionen.SelectEFirst(allowNull: true);
+                    mitarbeiterSilvia.Region = datenZentrum.Regionen.SelectEFirst(pAktiv: true);
                     mitarbeiterSilvia.Firma = datenZentrum.Firmen.ErstesElement;
                     mitarbeiterSilvia.SuperLangeWochenendeStartMonat = -1;
                     heute = DateTime.Now;
@@ -610,7 +610,7 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     {
                         Abteilung = reinigungLustighausen,
                         Mitarbeiter = silvia,
-                        AnteilProzent = 20m
+                        AnteilProzent = 20
                     };
                     // The daily normal hours add up to the weekly check value: 3.33 × 4 + 3.34 × 2
                     // = 20.00.
@@ -1077,22 +1077,22 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     {
                         FotoEingabe = ImageDownloader.DownloadImage("https://www.pepitest.example/Content/Images/Personen/Person1.jpeg"),
                         Mitarbeiter = petra
-                    }.Speichern(inTransaction: true);
+                    }.Speichern(true);
                     new BOMitarbeiterFoto
                     {
                         FotoEingabe = ImageDownloader.DownloadImage("https://www.pepitest.example/Content/Images/Personen/Person2.jpeg"),
                         Mitarbeiter = monika
-                    }.Speichern(inTransaction: true);
+                    }.Speichern(true);
                     new BOMitarbeiterFoto
                     {
                         FotoEingabe = ImageDownloader.DownloadImage("https://www.pepitest.example/Content/Images/Personen/Person3.jpeg"),
                         Mitarbeiter = doris
-                    }.Speichern(inTransaction: true);
+                    }.Speichern(true);
                     new BOMitarbeiterFoto
                     {
                         FotoEingabe = ImageDownloader.DownloadImage("https://www.pepitest.example/Content/Images/Personen/Person4.jpeg"),
                         Mitarbeiter = julia
-                    }.Speichern(inTransaction: true);
+                    }.Speichern(true);
                 }
                 else
                 {
@@ -1143,7 +1143,7 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     // the folder already exists.
                     Directory.CreateDirectory(Program.ConfigServer.NetzwerkpfadDatenarchivierung);
                     Program.ConfigServer.DatenbankStatus = Tools.Database.BOStatus.Changed;
-                    Program.ConfigServer.Speichern(inTransaction: true);
+                    Program.ConfigServer.Speichern(true);
                 }
                 // Holidays from today onwards are applied to active employees whose working-hours
                 // record is active today. They are booked with the first status marked as a
@@ -1297,7 +1297,7 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     }
                 }
                 // All collected actual sales are handed over in one call after the loop.
-                new ImportUmsatzPersistance(datenZentrum, umsatzListe, onlyAnzeigen: true, exkludiereAdmin: false).Update();
+                new ImportUmsatzPersistance(datenZentrum, umsatzListe, true, false).Update();
             }
             else
             {

@@ -297,7 +297,7 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
         public void StammbaumFuerParameterKonfigurieren(ControllStammdatenTree controllStammdatenTree1)
         {
             // Only department roots are shown, so the selection handed back contains departments.
-            controllStammdatenTree1.SetVisibleRoots(false, false, Abteilung: true, true, false, false, false);
+            controllStammdatenTree1.SetVisibleRoots(false, false, true, true, false, false, false);
         }
 
         public void StammbaumLautParameterSelektieren(ControllStammdatenTree controllStammdatenTree1)

@@ -520,7 +520,7 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
         /// </summary>
         private ParameterTeamleistung parameterTeamleistung = new ParameterTeamleistung()
         {
-            Filialen = BOFilialeMitverwaltung.getZuVerwaltendeFilialenInklSelf(Program.BenutzerAktuell.Mitarbeiter.ParentFiliale).ToList(),
+            Filialen = BOFilialeMitverwaltung.getZuVerwaltendeFilialenInklSelf(Program.BenutzerAktuell.Mitarbeiter.ParentFiliale, true, true).ToList(),
             KostenZeigen = Program.BenutzerAktuell.BenutzerGruppe.AuswertungSehrSensibelEinsehen
         };
 
