@@ -453,7 +453,7 @@ namespace Personaleinsatzplaner
             {
                 // A rule with several weekdays goes into the list of each of those weekdays. For
                 // example, a Monday to Friday rule appears in five lists.
-                var l2 = l.SelectMany(x => x.WochentagDows.Select(y => new WochentagTagesprofil<DayOfWeek, BOOeffnungszeitRegel>(y, x)));
+                var l2 = l.SelectMany(x => x.WochentagDows.Select(y => new { Wochentag = y, Tagesprofil = x }));
 
                 WochentagDows = new NullableReverseSortedDictionary<DayOfWeek, List<BOOeffnungszeitRegel>>(l2.GroupBy(x => x.Wochentag).Select(x => new KeyValuePair<DayOfWeek, List<BOOeffnungszeitRegel>>(x.Key, x.Select(y => y.Tagesprofil).ToList())));
             }

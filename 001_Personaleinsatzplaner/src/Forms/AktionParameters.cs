@@ -20,9 +20,9 @@ namespace Personaleinsatzplaner.Forms
             toolStripBeschreibung.Visible = true;
         }
 
-        public static object ShowDialog(object o, string title, string expectManualBitteEinstellungenTreffenUndOKDrücken = "Bitte Einstellungen treffen und OK drücken")
+        public static object ShowDialog(object o, string Ueberschrift, string Beschreibung = "")
         {
-            return ShowDialog(o, title, expectManualBitteEinstellungenTreffenUndOKDrücken, true);
+            return ShowDialog(o, Ueberschrift, Beschreibung, true);
         }
 
         /// <summary>

@@ -70,8 +70,9 @@ namespace Personaleinsatzplaner.Presentation.Forms
             // grid has been filled.
             if (pAnsicht.Einstellungen.DruckLegendeEinteilungstatus)
             {
-                // Black-and-white views invert the colours and render the legend as a list.
-                t += LegendeGenerator<BOEinteilungStatus>.GetLegendeAsHtml(cp.GetGezeichneteEinteilungStati(), convertHexColors2bwbmpFilenames: true, invertColors: cp.AnsichtModus.Einstellungen.ShowSchwarzWeiss, showAsList: cp.AnsichtModus.Einstellungen.ShowSchwarzWeiss == false);
+                // Black-and-white views show the legend on one line with abbreviations; colour views
+                // as a table with coloured cells.
+                t += LegendeGenerator<BOEinteilungStatus>.GetLegendeAsHtml(cp.GetGezeichneteEinteilungStati(), einzeiler: cp.AnsichtModus.Einstellungen.ShowSchwarzWeiss, kuerzel: true, farbe: cp.AnsichtModus.Einstellungen.ShowSchwarzWeiss == false);
             }
 
 
