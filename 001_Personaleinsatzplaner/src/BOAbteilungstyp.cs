@@ -7,7 +7,6 @@ using Tools.UITypeEditors;
 using System.Data;
 using Tools;
 using System.Windows.Forms;
-using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using Personaleinsatzplaner.BusinessModell.Mapper;
 using Personaleinsatzplaner.Parameter;
