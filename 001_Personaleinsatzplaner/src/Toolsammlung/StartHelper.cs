@@ -99,7 +99,14 @@ namespace Personaleinsatzplaner.Toolsammlung
 
         internal static void InitHtmlPrinter(WebBrowser webBrowser1)
         {
-            webBrowser1.ShowPrintPreviewDialog();
+            try
+            {
+                webBrowser1.ShowPrintPreviewDialog();
+            }
+            catch (NotImplementedException)
+            {
+                // Mono's WebBrowser has no print preview; the print window shows the pages there.
+            }
         }
 
         internal static void reparatur()

@@ -10,7 +10,7 @@ namespace Tools.Database
     {
         /// <summary>Mit der Datenbank gleich (Standardwert): geladen oder gespeichert und unverändert.</summary>
         saved = 0,
-        clean = saved, loading = saved, Existiert_bereits_in_Datenbank_gleich = saved, Unchanged = saved,
+        clean = saved, loading = saved, Unchanged = saved,
         Unveraendert = saved, Unverändert = saved, UnverändertExitent = saved, Aktuell = saved, Aktiv = saved,
         aktiv = saved, Bestätigt = saved, Gültig = saved, OK = saved, GespeichertOriginal = saved,
         GespeichertProtokolliert = saved, ValuesReadFromDatabase = saved,
@@ -22,6 +22,8 @@ namespace Tools.Database
         /// <summary>Temporäres Objekt (Vorlage/Beispiel), kann nicht gespeichert werden.</summary>
         ganzNeu = 2,
         virtual_ = ganzNeu, Dummy = ganzNeu, Erstellt = ganzNeu, NeuNichtGespeichert = ganzNeu,
+        // Mapping marks a record so while it reads or writes its columns, like a freshly created one.
+        Existiert_bereits_in_Datenbank_gleich = ganzNeu,
         NeuAberNichtInDBGespeichert = ganzNeu, WirdNeuAngelegt = ganzNeu, StandardWerteZumAnpassen = ganzNeu,
         NichtInStatischenContainerEnthalten = ganzNeu,
 
