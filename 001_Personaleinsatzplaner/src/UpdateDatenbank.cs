@@ -26,7 +26,9 @@ namespace Personaleinsatzplaner  {
         /// Spalten, die die BO-Klassen abbilden (Spaltenname = Eigenschaftsname). Fremdschlüssel sind
         /// int-Spalten, Enums als int (Praeferenz, RolleInnerhalbAbteilung, AbrechnungsModus,
         /// WoBerechtigung) oder als Name, Farben als Name, Bilder als varbinary. Tabellen, deren ID das
-        /// Programm vergibt ("ID ändern"), haben keine IDENTITY.
+        /// Programm vergibt ("ID ändern"), haben keine IDENTITY. Die Regionen der Enum Regionen (Kürzel mit
+        /// '-' statt '_', inaktiv, nur "Nicht Festgelegt" aktiv) legt das Skript an: der erste Start fragt
+        /// nach der Region, bevor Standardwerte entstehen.
         /// </summary>
         private const string Version380 = @"
 ALTER TABLE [tbl_stamm2_einstellungen] DROP CONSTRAINT [DF_tbl_einstellungen_OutlookKalenderOrdner], CONSTRAINT [DF_tbl_einstellungen_Domainname], CONSTRAINT [DF_tbl_einstellungen_Computernamen], CONSTRAINT [DF_tbl_stamm2_einstellungen_AutoLogin], CONSTRAINT [DF_tbl_stamm2_einstellungen_OutlookKallenderBetreffPraefix], CONSTRAINT [DF_tbl_stamm2_einstellungen_OutlookLaufendSynchronisieren], CONSTRAINT [DF_tbl_stamm2_einstellungen_MitarbeiterStundenlohnZuVollkostenFaktor], CONSTRAINT [DF_tbl_stamm2_einstellungen_PausenwarnungAbStunden], CONSTRAINT [DF_tbl_stamm2_einstellungen_BilderOrdnerMitarbeiter], CONSTRAINT [DF_tbl_stamm2_einstellungen_StandardSpracheID], CONSTRAINT [DF_tbl_stamm2_einstellungen_Sprache], CONSTRAINT [CK_tbl_stamm2_einstellungen_1]
@@ -149,6 +151,20 @@ CREATE TABLE [tbl_stamm_region] (
     [Bezeichnung] nvarchar(50) NULL,
     [Kuerzel] nvarchar(6) NULL,
     [Aktiv] bit NOT NULL)
+GO
+INSERT INTO [tbl_stamm_region] ([Bezeichnung], [Kuerzel], [Aktiv]) VALUES
+    (N'Burgenland', N'AT-1', 0), (N'Kärnten', N'AT-2', 0), (N'Niederösterreich', N'AT-3', 0), (N'Oberösterreich', N'AT-4', 0), (N'Salzburg', N'AT-5', 0),
+    (N'Steiermark', N'AT-6', 0), (N'Tirol', N'AT-7', 0), (N'Vorarlberg', N'AT-8', 0), (N'Wien', N'AT-9', 0),
+    (N'Baden-Württemberg', N'DE-BW', 0), (N'Bayern ohne Mariä Himmelfahrt', N'DE-BY0', 0), (N'Bayern mit Mariä Himmelfahrt', N'DE-BY1', 0), (N'Bayern Augsburg', N'DE-BY2', 0),
+    (N'Berlin', N'DE-BE', 0), (N'Brandenburg', N'DE-BB', 0), (N'Bremen', N'DE-HB', 0), (N'Hamburg', N'DE-HH', 0), (N'Hessen', N'DE-HE', 0),
+    (N'Mecklenburg-Vorpommern', N'DE-MV', 0), (N'Niedersachsen', N'DE-NI', 0), (N'Nordrhein-Westfalen', N'DE-NW', 0), (N'Rheinland-Pfalz', N'DE-RP', 0),
+    (N'Saarland', N'DE-SL', 0), (N'Sachsen ohne Fronleichnam', N'DE-SN0', 0), (N'Sachsen mit Fronleichnam', N'DE-SN1', 0), (N'Sachsen-Anhalt', N'DE-ST', 0),
+    (N'Schleswig-Holstein', N'DE-SH', 0), (N'Thüringen ohne Fronleichnam', N'DE-TH0', 0), (N'Thüringen mit Fronleichnam', N'DE-TH1', 0),
+    (N'Aargau', N'CH-AG', 0), (N'Appenzell Ausserrhoden', N'CH-AR', 0), (N'Appenzell Innerrhoden', N'CH-AI', 0), (N'Basel-Landschaft', N'CH-BL', 0),
+    (N'Basel-Stadt', N'CH-BS', 0), (N'Bern', N'CH-BE', 0), (N'Freiburg', N'CH-FR', 0), (N'Genf', N'CH-GE', 0), (N'Glarus', N'CH-GL', 0), (N'Graubünden', N'CH-GR', 0),
+    (N'Jura', N'CH-JU', 0), (N'Luzern', N'CH-LU', 0), (N'Neuenburg', N'CH-NE', 0), (N'Nidwalden', N'CH-NW', 0), (N'Obwalden', N'CH-OW', 0), (N'Schaffhausen', N'CH-SH', 0),
+    (N'Schwyz', N'CH-SZ', 0), (N'Solothurn', N'CH-SO', 0), (N'St. Gallen', N'CH-SG', 0), (N'Tessin', N'CH-TI', 0), (N'Thurgau', N'CH-TG', 0), (N'Uri', N'CH-UR', 0),
+    (N'Waadt', N'CH-VD', 0), (N'Wallis', N'CH-VS', 0), (N'Zug', N'CH-ZG', 0), (N'Zürich', N'CH-ZH', 0), (N'Nicht Festgelegt', N'NF', 1)
 GO
 ALTER TABLE [tbl_stamm_abteilung] ADD
     [Mail] nvarchar(max) NULL,
