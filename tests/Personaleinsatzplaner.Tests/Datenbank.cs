@@ -92,11 +92,11 @@ namespace Personaleinsatzplaner.Tests
             Program.StartParameter.EinstellungenPfad = einstellungen;
 
             // The first-start defaults as DatenZentrum.GUIErstelleFehlendeStandardwerte makes them,
-            // without its questions: retail (fashion), one department per branch, no mail account.
+            // without its questions: retail (fashion), one department per branch, no mail account, the region
+            // "Nicht Festgelegt" of the schema's region list.
             DatenZentrum dz = Program.Stamm;
             Program.ConfigServer = new BOEinstellungen();
-            new BORegion().GUIErstelleStandardwerte(Kundenbranche.Einzelhandel_Mode, null, false, dz, new SMTPMailZugangsdaten());
-            BORegion region = dz.Regionen.Values.First();
+            BORegion region = dz.Regionen.get(new FilterByAll<BORegion>()).Values.First(x => x.IsNotSet);
             foreach (var container in dz.DatenPoolListe.Values)
                 if (container.BeispielElementAsDK is IStammdatenEintragPflicht pflicht && container.CountCache() == 0)
                     pflicht.GUIErstelleStandardwerte(Kundenbranche.Einzelhandel_Mode, region, false, dz, new SMTPMailZugangsdaten());
