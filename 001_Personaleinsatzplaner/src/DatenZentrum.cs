@@ -256,6 +256,9 @@ namespace Personaleinsatzplaner
 		{
 			Logger.writeToLogfile("Standards erstellen wenn nötig");
 			BORegion region = BORegion.GUIStandardRegionWechseln(true);
+			// The default creators need the region; a cancelled question ends here like the dialogs below.
+			if (region == null)
+				return;
 			FeiertageAnlegen.FeiertageImport();
 
 			Branchentyp branchenParameter = new Branchentyp();
