@@ -58,7 +58,15 @@ namespace Personaleinsatzplaner
             Application.SetCompatibleTextRenderingDefault(false);
             StartParameter.einlesen(args);
             Hauptfenster = new MdiHost();
-            Application.Run(Hauptfenster);
+            try
+            {
+                Application.Run(Hauptfenster);
+            }
+            catch (ObjectDisposedException) when (Hauptfenster.IsDisposed)
+            {
+                // Mono: Application.Exit in MdiHost_Load (no connection, sign-in cancelled, ...) has
+                // disposed the window before Run shows it; the program ends as intended.
+            }
         }
     }
 }
