@@ -38,7 +38,7 @@ namespace Personaleinsatzplaner.Tests
                 Assert.DoesNotContain("Catalog", File.ReadAllText(pfad));
 
                 var start = new Toolsammlung.StartParams();
-                start.einlesen(new[] { pfad, "user=1" });
+                start.einlesen(new[] { pfad });
                 Assert.Equal(pfad, start.EinstellungenPfad);
                 string gelesen = AllUserSettings.Konfigdatei.Oeffnen(start.EinstellungenPfad).VerbindungszeichenFolgeEllemexEntschluesselt;
                 Assert.Equal(Datenbank.ConnectionString, gelesen);
