@@ -31,9 +31,11 @@ namespace Tools.Mail
         public string Text { get; set; }
 
         [Category("Mail"), DisplayName("Text ist HTML")]
+        [TypeConverter(typeof(Tools.UITypeEditors.BooleanconverterDE))]
         public bool IsBodyHtml { get; set; }
 
         [Category("Mail"), DisplayName("Text zusätzlich als Anhang")]
+        [TypeConverter(typeof(Tools.UITypeEditors.BooleanconverterDE))]
         public bool BodyZusaetzlichAlsAnhang { get; set; }
 
         [Browsable(false)]
