@@ -153,6 +153,7 @@ static class Sql
     {
         var first = cur[0]; var prev = cur[^1];
         if (prev.Is("ON") || prev.Is("FOR") || prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT") || prev.IsOp("(")) return false;
+        if (t.Is("ROLLBACK") && prev.Is("WITH")) return false; // ALTER DATABASE ... WITH ROLLBACK IMMEDIATE
         if (t.Is("IF") && prev.K == K.Word && prev.U is "TABLE" or "VIEW" or "INDEX" or "COLUMN" or "CONSTRAINT" or "DATABASE" or "PROCEDURE" or "PROC" or "FUNCTION" or "TRIGGER") return false;
         if (first.Is("ALTER") && !cur.Skip(1).Any(x => x.Is("ADD") || x.Is("DROP") || x.Is("ALTER") || x.Is("SET") || x.Is("CHECK") || x.Is("NOCHECK"))) return false;
         if (t.Is("SET") && (first.Is("ALTER") || (first.Is("UPDATE") && !cur.Any(x => x.Is("SET"))))) return false;

@@ -44,17 +44,23 @@ namespace Tools.Database
             string db = master.InitialCatalog;
             master.InitialCatalog = "master";
             SqlConnection.ClearAllPools();
+            // ALTER DATABASE takes only a name, no variable: the name goes in as a quoted identifier.
+            string name = "[" + db.Replace("]", "]]") + "]";
             using (var conn = new SqlConnection(master.ConnectionString))
             {
                 conn.Open();
-                var cmd = new SqlCommand(
-                    "EXEC('ALTER DATABASE ' + QUOTENAME(@db) + ' SET SINGLE_USER WITH ROLLBACK IMMEDIATE');\n" +
-                    "BEGIN TRY RESTORE DATABASE @db FROM DISK = @pfad WITH REPLACE END TRY\n" +
-                    "BEGIN CATCH EXEC('ALTER DATABASE ' + QUOTENAME(@db) + ' SET MULTI_USER'); THROW; END CATCH\n" +
-                    "EXEC('ALTER DATABASE ' + QUOTENAME(@db) + ' SET MULTI_USER');", conn) { CommandTimeout = 3600 };
-                cmd.Parameters.AddWithValue("@db", db);
-                cmd.Parameters.AddWithValue("@pfad", pfad);
-                cmd.ExecuteNonQuery();
+                new SqlCommand("ALTER DATABASE " + name + " SET SINGLE_USER WITH ROLLBACK IMMEDIATE", conn) { CommandTimeout = 3600 }.ExecuteNonQuery();
+                try
+                {
+                    var cmd = new SqlCommand("RESTORE DATABASE @db FROM DISK = @pfad WITH REPLACE", conn) { CommandTimeout = 3600 };
+                    cmd.Parameters.AddWithValue("@db", db);
+                    cmd.Parameters.AddWithValue("@pfad", pfad);
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    new SqlCommand("ALTER DATABASE " + name + " SET MULTI_USER", conn) { CommandTimeout = 3600 }.ExecuteNonQuery();
+                }
             }
         }
     }
