@@ -137,7 +137,7 @@ namespace Personaleinsatzplaner.Toolsammlung
             string updateUrlWennWebinstallation;
             if (CheckObUrlFuerEllemexStartLinkErstelltWerdenKann())
             {
-                updateUrlWennWebinstallation = ApplicationDeployment.CurrentDeployment.UpdateLocation.AbsoluteUri;
+                updateUrlWennWebinstallation = UpdateUrl();
             }
             else
             {
@@ -149,8 +149,13 @@ namespace Personaleinsatzplaner.Toolsammlung
 
         public static bool CheckObUrlFuerEllemexStartLinkErstelltWerdenKann()
         {
-            return ApplicationDeployment.IsNetworkDeployed && ApplicationDeployment.CurrentDeployment != null;
+            return !AllUserSettings.IstMono && IstNetzwerkInstallation();
         }
+
+        // Mono has no System.Deployment: its types are used only in these two methods, which Mono never compiles.
+        private static bool IstNetzwerkInstallation() => ApplicationDeployment.IsNetworkDeployed && ApplicationDeployment.CurrentDeployment != null;
+
+        private static string UpdateUrl() => ApplicationDeployment.CurrentDeployment.UpdateLocation.AbsoluteUri;
 
         public static string erzeugen(
     BOPlanansichtmodus _pepAnsichtAnzeigeModus,
