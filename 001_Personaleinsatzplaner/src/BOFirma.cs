@@ -157,6 +157,11 @@ namespace Personaleinsatzplaner
         public void GUIErstelleStandardwerte(Enumeration.Kundenbranche branche, BORegion region, bool mehrereAbteilungenJeFiliale, DatenZentrum datenZentrum,
             SMTPMailZugangsdaten mailInfo)
         {
+            // Branches and employees take the first company as their default.
+            datenZentrum.Firmen.AddRangeInklInDBNeuAnlegen(new List<BOFirma>
+            {
+                new BOFirma { ID = datenZentrum.Firmen.GetNextFreieIDInCache(1), Bezeichnung = "Firma", Firmenname = "Firma", Aktiv = true }
+            });
         }
         /// <inheritdoc />
         public override string ToStringUserReadable() { return string.Format("{0} ({1})", Bezeichnung, ID); }

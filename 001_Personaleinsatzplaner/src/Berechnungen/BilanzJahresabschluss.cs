@@ -188,7 +188,7 @@ namespace Personaleinsatzplaner.Berechnungen
             MitarbeiterID = pMitarbeiter.ID.ToString();
             Beschaeftigungstyp = pMitarbeiter.Beschaeftigungstyp.Bezeichnung;
             Filiale = pFiliale.Bezeichnung;
-            Firma = pMitarbeiter.Firma?.Bezeichnung;
+            Firma = pMitarbeiter.Firma.Bezeichnung;
             ArbeitszeitSaldoStd = pMitarbeiter.GetPlusMinusStunden(pStichtag, true, false) * Anteil;
 
             BONormalstunden normalstunden;

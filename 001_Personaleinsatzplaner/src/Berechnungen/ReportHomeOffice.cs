@@ -68,7 +68,7 @@ namespace Personaleinsatzplaner.Berechnungen
                 var datenzeilen = new List<Zeile>();
                 foreach (var ma in parameterHomeOffice.Mitarbeiter.OrderBy(x => x.Bezeichnung))
                 {
-                    var zeile = new Zeile { Firma = ma.Firma?.Bezeichnung, Mitarbeiter = ma.Bezeichnung, MitarbeiterID = ma.ID.ToString(), AlleTageInAbteilung = 0, NurInAbteilungExklusiv = 0, NichtExklusiveTage = string.Empty };
+                    var zeile = new Zeile { Firma = ma.Firma.Bezeichnung, Mitarbeiter = ma.Bezeichnung, MitarbeiterID = ma.ID.ToString(), AlleTageInAbteilung = 0, NurInAbteilungExklusiv = 0, NichtExklusiveTage = string.Empty };
                     datenzeilen.Add(zeile);
                     // A lookup returns an empty sequence for an employee with no entries, so such
                     // an employee still gets a row with zeros.
