@@ -445,9 +445,11 @@ sealed class Session
     {
         bool backup = t[0].Is("BACKUP");
         if (!t[1].Is("DATABASE")) throw new SqlError(102, $"Incorrect syntax near '{t[1].T}' (only BACKUP/RESTORE DATABASE is supported by the stand-in).");
-        string name = t[2].T; int d = t.FindIndex(x => x.Is("DISK"));
-        if (d < 0 || d + 2 >= t.Count || t[d + 2].K != K.Str) throw new SqlError(102, "Incorrect syntax near 'DISK'.");
-        string path = t[d + 2].T, file = Server.MapPath(path);
+        // Name and path may be given as parameters (BACKUP DATABASE @db TO DISK = @pfad).
+        string Wert(Tok x) => x.K != K.Var ? x.T : pars != null && pars.TryGetValue(x.T, out var v) ? System.Convert.ToString(v) : throw new SqlError(137, $"Must declare the scalar variable \"{x.T}\".");
+        string name = Wert(t[2]); int d = t.FindIndex(x => x.Is("DISK"));
+        if (d < 0 || d + 2 >= t.Count || (t[d + 2].K != K.Str && t[d + 2].K != K.Var)) throw new SqlError(102, "Incorrect syntax near 'DISK'.");
+        string path = Wert(t[d + 2]), file = Server.MapPath(path);
         if (backup)
         {
             var src = Store.FileOf(name) ?? throw new SqlError(911, $"Database '{name}' does not exist. Make sure that the name is entered correctly.");

@@ -48,6 +48,10 @@ namespace Personaleinsatzplaner.Toolsammlung
             return TimeSpan.FromMilliseconds(GetTickCount64());            
         }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static string DeploymentVersion() =>
+            ApplicationDeployment.IsNetworkDeployed ? ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString() : string.Empty;
+
         public override string ToString()
         {
             var strBuilder = new StringBuilder();
@@ -61,11 +65,12 @@ namespace Personaleinsatzplaner.Toolsammlung
                 Program.ConfigServer != null ? Program.ConfigServer.AbsenderMail : "Noch nicht ausgelesen").AppendLine();
             strBuilder.AppendFormat("IP: {0}", TCP.GetIP()).AppendLine();
             strBuilder.AppendFormat("Computername: {0}", System.Net.Dns.GetHostName()).AppendLine();
-            // Empty when the program was not installed through ClickOnce.
-            strBuilder.AppendFormat("DeploymentVersion: {0}",
-                ApplicationDeployment.IsNetworkDeployed
-                    ? ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString()
-                    : string.Empty).AppendLine();
+            // Empty when the program was not installed through ClickOnce. Mono has no System.Deployment:
+            // the type is resolved only when DeploymentVersion is compiled, so its failure is caught here.
+            string deploymentVersion;
+            try { deploymentVersion = DeploymentVersion(); }
+            catch (TypeLoadException) { deploymentVersion = string.Empty; }
+            strBuilder.AppendFormat("DeploymentVersion: {0}", deploymentVersion).AppendLine();
             strBuilder.AppendFormat("DBVersion: {0}",
                 boDBVersion != null ? boDBVersion.DatenbankVersion.ToString() : "Noch nicht ausgelesen").AppendLine();
             strBuilder.AppendFormat("StammdatenVersion: {0}",
