@@ -45,7 +45,9 @@ namespace Personaleinsatzplaner.Toolsammlung
         /// </summary>
         public static TimeSpan GetUpTime()
         {
-            return TimeSpan.FromMilliseconds(GetTickCount64());            
+            try { return TimeSpan.FromMilliseconds(GetTickCount64()); }
+            // Mono outside Windows has no kernel32: its tick count also counts from system start.
+            catch (DllNotFoundException) { return TimeSpan.FromMilliseconds((uint)Environment.TickCount); }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
