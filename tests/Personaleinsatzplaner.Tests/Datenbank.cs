@@ -92,14 +92,16 @@ namespace Personaleinsatzplaner.Tests
             Program.StartParameter.EinstellungenPfad = einstellungen;
 
             // The first-start defaults as DatenZentrum.GUIErstelleFehlendeStandardwerte makes them,
-            // without its questions: retail (fashion), one department per branch, no mail account, the region
+            // without its questions: retail (fashion), one department per branch, the offered mail account, the region
             // "Nicht Festgelegt" of the schema's region list.
             DatenZentrum dz = Program.Stamm;
             Program.ConfigServer = new BOEinstellungen();
             BORegion region = dz.Regionen.get(new FilterByAll<BORegion>()).Values.First(x => x.IsNotSet);
+            // The mail account as the first-start question offers it.
+            var mail = new SMTPMailZugangsdaten { MailHost = "localhost", AbsenderMail = dz.DBName + "@planer-mail.example", AntwortMail = string.Empty, MailPort = 25, MailUser = dz.DBName, MailPasswort = string.Empty };
             foreach (var container in dz.DatenPoolListe.Values)
                 if (container.BeispielElementAsDK is IStammdatenEintragPflicht pflicht && container.CountCache() == 0)
-                    pflicht.GUIErstelleStandardwerte(Kundenbranche.Einzelhandel_Mode, region, false, dz, new SMTPMailZugangsdaten());
+                    pflicht.GUIErstelleStandardwerte(Kundenbranche.Einzelhandel_Mode, region, false, dz, mail);
             dz.getStammdaten(true, true);
             Program.ConfigServer = dz.Einstellungen.get(new FilterByFirst<BOEinstellungen>()).Values.First();
             return cs.ConnectionString;
