@@ -289,7 +289,8 @@ namespace Personaleinsatzplaner.ControllsUser
 
             float schrift = einst.SchriftGroesse >= 4 ? (float)einst.SchriftGroesse : 8.25f;
             grid.DefaultCellStyle.Font = new Font(einst.Schriftart ?? Font.FontFamily, schrift);
-            grid.RowTemplate.Height = einst.Zeilenhoehe;
+            // Mono draws no text at all in a cell lower than one line of text.
+            grid.RowTemplate.Height = Math.Max(einst.Zeilenhoehe, TextRenderer.MeasureText("Ag", grid.DefaultCellStyle.Font).Height + 4);
             grid.ColumnHeadersVisible = einst.ShowRowColumnHeader || !einst.ShowRowMitarbeiterUeberschrift;
             ColumnBerechnung.Visible = einst.ShowSpalteStundenVerrechnetBerechnung;
             ColumnNormalstunden.Visible = einst.ShowSpalteStundenVerrechnet;
@@ -404,6 +405,11 @@ namespace Personaleinsatzplaner.ControllsUser
                 grid.Columns.Insert(index++, spalte);
                 zeitspalten.Add(spalte);
             }
+            // Mono's grid does not shift the display order of the following columns on Insert;
+            // moving each column to the end in index order restores it.
+            if (grid.Columns.Cast<DataGridViewColumn>().Any(x => x.DisplayIndex != x.Index))
+                foreach (DataGridViewColumn c in grid.Columns.Cast<DataGridViewColumn>().OrderBy(x => x.Index).ToList())
+                    c.DisplayIndex = grid.Columns.Count;
         }
 
         private DataGridViewRow NeueZeile(object tag, string beschriftung)
@@ -595,7 +601,8 @@ namespace Personaleinsatzplaner.ControllsUser
             foreach (DataGridViewColumn c in grid.Columns)
             {
                 if (!c.Visible || c is DataGridViewColumnZeitspalte) continue;
-                c.Width = Math.Max(30, c.GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, true));
+                grid.AutoResizeColumn(c.Index, DataGridViewAutoSizeColumnMode.AllCells);
+                c.Width = Math.Max(30, c.Width);
                 rest -= c.Width;
             }
             if (grid.Rows.Count > 0 && grid.DisplayedRowCount(false) < grid.Rows.Count)

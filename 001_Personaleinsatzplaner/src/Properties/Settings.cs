@@ -11,13 +11,13 @@ namespace Personaleinsatzplaner.Properties
         [global::System.Configuration.UserScopedSetting, global::System.Configuration.DefaultSettingValue("")]
         public string BenutzerPasswortGespeichert { get => (string)this[nameof(BenutzerPasswortGespeichert)]; set => this[nameof(BenutzerPasswortGespeichert)] = value; }
 
-        [global::System.Configuration.UserScopedSetting, global::System.Configuration.DefaultSettingValue("-1")]
+        [global::System.Configuration.UserScopedSetting, global::System.Configuration.DefaultSettingValue("200")]
         public int FormEinsatzplanung_LeftFrameWidth { get => (int)this[nameof(FormEinsatzplanung_LeftFrameWidth)]; set => this[nameof(FormEinsatzplanung_LeftFrameWidth)] = value; }
 
-        [global::System.Configuration.UserScopedSetting, global::System.Configuration.DefaultSettingValue("-1")]
+        [global::System.Configuration.UserScopedSetting, global::System.Configuration.DefaultSettingValue("18")]
         public int FormEinsatzplanung_VorlagenHeight { get => (int)this[nameof(FormEinsatzplanung_VorlagenHeight)]; set => this[nameof(FormEinsatzplanung_VorlagenHeight)] = value; }
 
-        [global::System.Configuration.UserScopedSetting, global::System.Configuration.DefaultSettingValue("-1")]
+        [global::System.Configuration.UserScopedSetting, global::System.Configuration.DefaultSettingValue("174")]
         public int FormEinsatzplanung_InfoboxHeight { get => (int)this[nameof(FormEinsatzplanung_InfoboxHeight)]; set => this[nameof(FormEinsatzplanung_InfoboxHeight)] = value; }
 
         [global::System.Configuration.UserScopedSetting, global::System.Configuration.DefaultSettingValue("")]
