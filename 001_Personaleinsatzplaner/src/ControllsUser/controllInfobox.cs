@@ -434,7 +434,8 @@ namespace Personaleinsatzplaner.ControllsUser
             decimal upT = eimsday.Sum(x => x.UmsatzFuerPraemie);
 
             decimal plMiTaAb = pMitarbeiter.PlusMinusStundenKorrektur;
-            decimal urllMiTaAb = pMitarbeiter.PlusMinusUrlaubKorrektur;
+            // The hours are only read (and only allowed) when vacation is kept in hours.
+            decimal urllMiTaAb = Program.ConfigServer.UrlaubInStunden ? pMitarbeiter.PlusMinusUrlaubKorrektur : 0m;
             DateTime lettercdat = pMitarbeiter.PlusMinusKorrDatum;
 
             StringBuilder sb = new StringBuilder();
