@@ -334,9 +334,9 @@ namespace Personaleinsatzplaner.Aktionen
                     foreach (var t in pDatasource.Where(t => t.Mitarbeiter == Employee && t.Datum == DateStart && h.IsBetweenEE(t.Startzeit, t.Stopzeit)).ToList())
                     {
                         var t_other = t.SplitWithoutSave(h);
-                        // Only entries already stored unchanged are queued for a database update.
-                        // Entries in other states are not added to the update list.
-                        if (t.DatenbankStatus == Tools.Database.BOStatus.Unveraendert)
+                        // Only entries already stored are queued for a database update: the split
+                        // marks them as modified, while a locally new entry keeps its status.
+                        if (t.DatenbankStatus == Tools.Database.BOStatus.ReadFromMasterclass_ModifiedLocal)
                         {
                             toBeChangedSplitted.Add(t);
                         }
