@@ -16,7 +16,8 @@ namespace Personaleinsatzplaner.Presentation.Forms
             // row apart from an employee row, whose Tag is a single StundenuebertragZeile.
             dr.Tag = childs;
 
-            dr.DefaultCellStyle.Font = new System.Drawing.Font(dr.InheritedStyle.Font, System.Drawing.FontStyle.Bold);
+            // Mono leaves the row's inherited font empty; the grid's font is the same there.
+            dr.DefaultCellStyle.Font = new System.Drawing.Font(dr.InheritedStyle.Font ?? dataGridView1.Font, System.Drawing.FontStyle.Bold);
             dr.DefaultCellStyle.BackColor = col;
             if (col == System.Drawing.Color.Black)
             {
