@@ -222,6 +222,7 @@ ALTER TABLE [tbl_stamm_benutzertyp] ADD
     [FreizeitAnmeldefrist] int NOT NULL DEFAULT (0),
     [DarfUrlaubBestaetigen] bit NOT NULL DEFAULT (0),
     [EinteilungVorschauTage] int NOT NULL DEFAULT (0),
+    [RueckschauTage] int NOT NULL DEFAULT (0),
     [EinteilungNurUntergebeneAendern] bit NOT NULL DEFAULT (0),
     [AbgeschlossenesBearbeiten] bit NOT NULL DEFAULT (0),
     [Wo] int NOT NULL DEFAULT (0),

@@ -95,6 +95,18 @@ namespace Personaleinsatzplaner.Tests
         }
 
         [Fact]
+        public void RueckschauTageDerBenutzergruppeGeltenNachDemLadenAusDerDatenbank()
+        {
+            // The administrators' group is stored with 9999 days of look-back; read back from the
+            // database the plan of last month may still be opened.
+            var frisch = new DatenZentrum(Datenbank.ConnectionString);
+            frisch.getStammdaten(true, true);
+            var gruppe = frisch.Benutzergruppen.Values.Single(x => x.ID == admin.BenutzerGruppe.ID);
+            var planer = new BOBenutzer { BenutzerGruppe = gruppe, Mitarbeiter = ma };
+            Assert.True(string.IsNullOrEmpty(BerechtigungsCheck.IsBerechtigtDatumEinzusehen(planer, new[] { DateTime.Now.Date.AddDays(-30) })));
+        }
+
+        [Fact]
         public void PlanerOhneBerechtigungWirdAbgewiesenUndNichtsGespeichert()
         {
             var tag = new DateTime(2031, 3, 13);
