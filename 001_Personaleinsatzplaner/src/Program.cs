@@ -57,6 +57,8 @@ namespace Personaleinsatzplaner
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             StartParameter.einlesen(args);
+            // A fault in a window goes to the error report, with a screenshot to send along.
+            Application.ThreadException += (s, e) => new Fehlerbericht(e.Exception, Tools.Screen.Capture.CaptureFullScreen()).ShowDialog();
             Hauptfenster = new MdiHost();
             try
             {
