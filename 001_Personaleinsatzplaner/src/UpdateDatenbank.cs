@@ -443,6 +443,12 @@ ALTER TABLE [tbl_stamm_mitarbeiter] ADD
 GO
 ALTER TABLE [tbl_stamm_mitarbeiter] DROP COLUMN [KommegerneamMontag], COLUMN [KommegerneamDienstag], COLUMN [KommegerneamMittwoch], COLUMN [KommegerneamDonnerstag], COLUMN [KommegerneamFreitag], COLUMN [KommegerneamSamstag], COLUMN [Passwort], COLUMN [BenutzerGruppe], COLUMN [VordienstzeitAnrechenbar], COLUMN [DomainUsername]
 GO
+INSERT INTO [tbl_Firma] ([ID], [Aktiv], [Bezeichnung]) VALUES (1, 1, N'Firma')
+GO
+UPDATE [tbl_stamm_filiale] SET [Firma] = 1
+GO
+UPDATE [tbl_stamm_mitarbeiter] SET [Firma] = 1
+GO
 ALTER TABLE [tbl_einteilung_mitarbeiter_umsatz] ADD
     [Abteilung] int NULL
 GO

@@ -183,8 +183,8 @@ namespace Microsoft.Reporting.WinForms
 
     public sealed class ReportDataSource
     {
-        internal string Name { get; }
-        internal object Value { get; }
+        public string Name { get; }
+        public object Value { get; }
 
         public ReportDataSource(string name, object dataSourceValue)
         {

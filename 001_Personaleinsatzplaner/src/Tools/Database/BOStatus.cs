@@ -23,7 +23,8 @@ namespace Tools.Database
         ganzNeu = 2,
         virtual_ = ganzNeu, Dummy = ganzNeu, Erstellt = ganzNeu, NeuNichtGespeichert = ganzNeu,
         // Mapping marks a record so while it reads or writes its columns, like a freshly created one.
-        Existiert_bereits_in_Datenbank_gleich = ganzNeu,
+        // Work agreements let this marker read and write both vacation fields (hours and days).
+        Existiert_bereits_in_Datenbank_gleich = ganzNeu, Löschkandidat = ganzNeu,
         NeuAberNichtInDBGespeichert = ganzNeu, WirdNeuAngelegt = ganzNeu, StandardWerteZumAnpassen = ganzNeu,
         NichtInStatischenContainerEnthalten = ganzNeu,
 
@@ -50,7 +51,7 @@ namespace Tools.Database
         deleted = 5,
         Geloescht = deleted, geloescht = deleted, Gelöscht = deleted, gelöscht = deleted,
         GeloeschtBearbeitet = deleted, HerstellerModusUndGeloescht = deleted, Löschen = deleted,
-        Löschkandidat = deleted, LoeschungAusstehend = deleted, ToDelete = deleted, RemoveFromDB = deleted,
+        LoeschungAusstehend = deleted, ToDelete = deleted, RemoveFromDB = deleted,
         Deleted_in_DB = deleted, DoesntExist = deleted,
     }
 }
