@@ -63,9 +63,7 @@ namespace Personaleinsatzplaner.Toolsammlung
             strBuilder.AppendFormat("Computername: {0}", System.Net.Dns.GetHostName()).AppendLine();
             // Empty when the program was not installed through ClickOnce.
             strBuilder.AppendFormat("DeploymentVersion: {0}",
-                ApplicationDeployment.IsNetworkDeployed
-                    ? ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString()
-                    : string.Empty).AppendLine();
+                Forms.AboutPersonaleinsatzplaner.DeploymentVersion() ?? string.Empty).AppendLine();
             strBuilder.AppendFormat("DBVersion: {0}",
                 boDBVersion != null ? boDBVersion.DatenbankVersion.ToString() : "Noch nicht ausgelesen").AppendLine();
             strBuilder.AppendFormat("StammdatenVersion: {0}",
