@@ -21,10 +21,7 @@ namespace Tools.Database
 
         /// <summary>Temporäres Objekt (Vorlage/Beispiel), kann nicht gespeichert werden.</summary>
         ganzNeu = 2,
-        virtual_ = ganzNeu, Dummy = ganzNeu, Erstellt = ganzNeu, NeuNichtGespeichert = ganzNeu,
-        // Mapping marks a record so while it reads or writes its columns, like a freshly created one.
-        // Work agreements let this marker read and write both vacation fields (hours and days).
-        Existiert_bereits_in_Datenbank_gleich = ganzNeu, Löschkandidat = ganzNeu,
+        Dummy = ganzNeu, NeuNichtGespeichert = ganzNeu,
         NeuAberNichtInDBGespeichert = ganzNeu, WirdNeuAngelegt = ganzNeu, StandardWerteZumAnpassen = ganzNeu,
         NichtInStatischenContainerEnthalten = ganzNeu,
 
@@ -53,5 +50,9 @@ namespace Tools.Database
         GeloeschtBearbeitet = deleted, HerstellerModusUndGeloescht = deleted, Löschen = deleted,
         LoeschungAusstehend = deleted, ToDelete = deleted, RemoveFromDB = deleted,
         Deleted_in_DB = deleted, DoesntExist = deleted,
+        // Not a live record: the example element of a container, and a record while Mapping reads or
+        // writes its columns. The vacation getters (hours and days) and the password setter let this
+        // state through under each of these names.
+        virtual_ = deleted, Erstellt = deleted, Löschkandidat = deleted, Existiert_bereits_in_Datenbank_gleich = deleted,
     }
 }
