@@ -25,22 +25,11 @@ namespace Personaleinsatzplaner.Forms
         /// ClickOnce version; null when the program was not installed through ClickOnce or the runtime
         /// has no ClickOnce (Mono lacks ApplicationDeployment).
         /// </summary>
-        internal static string DeploymentVersion()
-        {
-            try
-            {
-                return NetworkDeploymentVersion();
-            }
-            catch (TypeLoadException)
-            {
-                return null;
-            }
-        }
+        internal static string DeploymentVersion() =>
+            Toolsammlung.UpdateClickOnce.IstClickOnceInstallation ? NetworkDeploymentVersion() : null;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string NetworkDeploymentVersion()
-        {
-            return ApplicationDeployment.IsNetworkDeployed ? ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString() : null;
-        }
+        private static string NetworkDeploymentVersion() =>
+            ApplicationDeployment.IsNetworkDeployed ? ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString() : null;
     }
 }

@@ -149,10 +149,10 @@ namespace Personaleinsatzplaner.Toolsammlung
 
         public static bool CheckObUrlFuerEllemexStartLinkErstelltWerdenKann()
         {
-            return !AllUserSettings.IstMono && IstNetzwerkInstallation();
+            return UpdateClickOnce.IstClickOnceInstallation && IstNetzwerkInstallation();
         }
 
-        // Mono has no System.Deployment: its types are used only in these two methods, which Mono never compiles.
+        // Mono has no System.Deployment: its types are used only in these two methods, reached only from a ClickOnce installation.
         private static bool IstNetzwerkInstallation() => ApplicationDeployment.IsNetworkDeployed && ApplicationDeployment.CurrentDeployment != null;
 
         private static string UpdateUrl() => ApplicationDeployment.CurrentDeployment.UpdateLocation.AbsoluteUri;
