@@ -5,7 +5,8 @@ namespace Personaleinsatzplaner
 {
     public static class statischeVariablen
     {
-        public const string TestConnString = @"Data Source=(localdb)\MSSQLLocalDB;Initial Catalog=TestEllemex20230922;Integrated Security=True;Connect Timeout=15;Encrypt=False;TrustServerCertificate=False";
+        /// <summary>The test database of the MSTest classes; a test run points it at its own server.</summary>
+        public static string TestConnString = @"Data Source=(localdb)\MSSQLLocalDB;Initial Catalog=TestEllemex20230922;Integrated Security=True;Connect Timeout=15;Encrypt=False;TrustServerCertificate=False";
 
         public const string PROGRAMM_HERSTELLER_ALT2018 = "Pridatix";
         public const string PROGRAMM_HERSTELLER = "Ellemex";

@@ -316,10 +316,10 @@ namespace Personaleinsatzplaner.Aktionen
         };
         DateTime d = statischeVariablen.SUPPORTED_DATETIME_MAX;
         /// <summary>
-        /// Calculate loads existing entries through this DatenZentrum, so the tests need this
-        /// database to be reachable.
+        /// Calculate loads existing entries through this DatenZentrum, so the tests need the test
+        /// database (statischeVariablen.TestConnString) to be reachable.
         /// </summary>
-        DatenZentrum dz = new DatenZentrum("Data Source=(localdb)\\MSSQLLocalDB;Initial Catalog=TestEllemex20230922;Integrated Security=True;Connect Timeout=15;Encrypt=False;TrustServerCertificate=False");
+        DatenZentrum dz = new DatenZentrum(statischeVariablen.TestConnString);
         [TestMethod()]
         public void CheckMindestGrenze()
         {

@@ -12,10 +12,10 @@ namespace Personaleinsatzplaner.Berechnungen
     public class TestBerechtigungsCheck
     {
         /// <summary>
-        /// Every check in this class uses this connection, so the test needs the local database to
-        /// be reachable.
+        /// Every check in this class uses this connection, so the test needs the test database
+        /// (statischeVariablen.TestConnString) to be reachable.
         /// </summary>
-        DatenZentrum dz = new DatenZentrum("Data Source=(localdb)\\MSSQLLocalDB;Initial Catalog=TestEllemex20230922;Integrated Security=True;Connect Timeout=15;Encrypt=False;TrustServerCertificate=False");
+        DatenZentrum dz = new DatenZentrum(statischeVariablen.TestConnString);
         // BO-Klassen erzeugen
         BOBenutzertyp b;
         BOFiliale f = null;
