@@ -297,23 +297,11 @@ namespace Personaleinsatzplaner.Aktionen
     public class TestAktion_ZeitstempelToZeitaufzeichnung
     {
         /// <summary>
-        /// Shared employee for all tests. All stamps fall on one day and use MaxDauer 18 hours.
+        /// Shared employee for all tests: the program's first employee (ID 1, Max Muster, made by the
+        /// first start; a new object with an ID the program holds is refused). All stamps fall on one
+        /// day and use MaxDauer 18 hours.
         /// </summary>
-        private BOMitarbeiter m = new BOMitarbeiter()
-        {
-            ID = 1,
-            Bezeichnung = "Max Muster",
-            Abteilung = new BOAbteilung()
-            {
-                ID = 1,
-                Bezeichnung = "TestAbteilung",
-                Filiale = new BOFiliale()
-                {
-                    ID = 1,
-                    Bezeichnung = "TestFiliale",
-                }
-            }
-        };
+        private BOMitarbeiter m = Program.Stamm.Mitarbeiter[1];
         DateTime d = statischeVariablen.SUPPORTED_DATETIME_MAX;
         /// <summary>
         /// Calculate loads existing entries through this DatenZentrum, so the tests need the test
