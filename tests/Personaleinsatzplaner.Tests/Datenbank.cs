@@ -9,6 +9,9 @@ using Personaleinsatzplaner.Enumeration;
 using Personaleinsatzplaner.Interface;
 using Personaleinsatzplaner.Parameter;
 
+// The tests share the program's static state (Program.Stamm, Program.ConfigServer): one test class at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Personaleinsatzplaner.Tests
 {
     /// <summary>

@@ -79,10 +79,11 @@ namespace Personaleinsatzplaner.Tests
             string ordner = NeuerOrdner(), name = "Imp" + Guid.NewGuid().ToString("N").Substring(0, 8);
             // An unknown employee is reported as an error; the other lines would still be imported.
             File.WriteAllText(Path.Combine(ordner, "kb_test.csv"), "Personalnummer;Von;Bis\n987654;03.03.2091;04.03.2091\n");
-            // A date that is none stops the whole file before anything is written.
-            File.WriteAllText(Path.Combine(ordner, "feiertage_kaputt.csv"), $"Datum;Bezeichnung\n04.02.2091;{name} A\n31.02.2091;{name} B\n", Encoding.UTF8);
-
             string log = Importordner(ordner);
+            // A date that is none stops the whole file before anything is written (its rollback reloads the
+            // settings that Importordner set, so it runs after the sick-leave file).
+            File.WriteAllText(Path.Combine(ordner, "feiertage_kaputt.csv"), $"Datum;Bezeichnung\n04.02.2091;{name} A\n31.02.2091;{name} B\n", Encoding.UTF8);
+            log += Importordner(ordner);
 
             Assert.True(log.Contains("Mitarbeiter mit der Nr. '987654' wurde in Ellemex nicht gefunden."), log);
             Assert.Contains("Import abgebrochen", log);
