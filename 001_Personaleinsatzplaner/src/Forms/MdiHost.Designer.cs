@@ -32,6 +32,8 @@ namespace Personaleinsatzplaner.Forms
             this.toolStripMenuItemDatei = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItemBenutzerWechseln = new System.Windows.Forms.ToolStripMenuItem();
             this.passwortAendernToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.rückgängigToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.wiederholenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripMenuItemBeenden = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItemPlanung = new System.Windows.Forms.ToolStripMenuItem();
@@ -62,6 +64,8 @@ namespace Personaleinsatzplaner.Forms
             this.toolStripSeparator4 = new System.Windows.Forms.ToolStripSeparator();
             this.kostenstellenumlageToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.pendlerpauschalToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.austritteAnalysierenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.wochenrückblickToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.tageInAbteilungZählenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.prämienlisteToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
@@ -70,6 +74,7 @@ namespace Personaleinsatzplaner.Forms
             this.ueZTeilzeit3MonateToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.druckToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.organigrammToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.organigrammMindMapToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.unterschriftenlisteToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.tsmiGeburtstagskalender = new System.Windows.Forms.ToolStripMenuItem();
             this.abteilungsumsatzplanToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -127,6 +132,7 @@ namespace Personaleinsatzplaner.Forms
             this.datenbankSichernToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.datenbankWiederherstellenToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
             this.datenbanktabelleExportierenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.datenbanktabelleImportierenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.sQLProtokollExportierenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.sitzungenMonitorToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.mitarbeiterImStapelAnlegenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -180,6 +186,8 @@ namespace Personaleinsatzplaner.Forms
             this.toolStripMenuItemDatei.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.toolStripMenuItemBenutzerWechseln,
             this.passwortAendernToolStripMenuItem,
+            this.rückgängigToolStripMenuItem,
+            this.wiederholenToolStripMenuItem,
             this.toolStripSeparator3,
             this.toolStripMenuItemBeenden});
             this.toolStripMenuItemDatei.ImageTransparentColor = System.Drawing.SystemColors.ActiveBorder;
@@ -206,6 +214,20 @@ namespace Personaleinsatzplaner.Forms
             this.passwortAendernToolStripMenuItem.Size = new System.Drawing.Size(213, 26);
             this.passwortAendernToolStripMenuItem.Text = "Passwort ändern";
             this.passwortAendernToolStripMenuItem.Click += new System.EventHandler(this.passwortAendernToolStripMenuItem_Click);
+            // 
+            // rückgängigToolStripMenuItem
+            // 
+            this.rückgängigToolStripMenuItem.Name = "rückgängigToolStripMenuItem";
+            this.rückgängigToolStripMenuItem.Size = new System.Drawing.Size(213, 26);
+            this.rückgängigToolStripMenuItem.Text = "Rückgängig";
+            this.rückgängigToolStripMenuItem.Click += new System.EventHandler(this.rückgängigToolStripMenuItem_Click);
+            // 
+            // wiederholenToolStripMenuItem
+            // 
+            this.wiederholenToolStripMenuItem.Name = "wiederholenToolStripMenuItem";
+            this.wiederholenToolStripMenuItem.Size = new System.Drawing.Size(213, 26);
+            this.wiederholenToolStripMenuItem.Text = "Wiederholen";
+            this.wiederholenToolStripMenuItem.Click += new System.EventHandler(this.wiederholenToolStripMenuItem_Click);
             // 
             // toolStripSeparator3
             // 
@@ -373,6 +395,8 @@ namespace Personaleinsatzplaner.Forms
             this.toolStripSeparator4,
             this.kostenstellenumlageToolStripMenuItem,
             this.pendlerpauschalToolStripMenuItem,
+            this.austritteAnalysierenToolStripMenuItem,
+            this.wochenrückblickToolStripMenuItem,
             this.tageInAbteilungZählenToolStripMenuItem,
             this.prämienlisteToolStripMenuItem,
             this.toolStripSeparator2,
@@ -466,6 +490,20 @@ namespace Personaleinsatzplaner.Forms
             this.pendlerpauschalToolStripMenuItem.Text = "Tage mit Status zählen";
             this.pendlerpauschalToolStripMenuItem.Click += new System.EventHandler(this.pendlerpauschalToolStripMenuItem_Click);
             // 
+            // austritteAnalysierenToolStripMenuItem
+            // 
+            this.austritteAnalysierenToolStripMenuItem.Name = "austritteAnalysierenToolStripMenuItem";
+            this.austritteAnalysierenToolStripMenuItem.Size = new System.Drawing.Size(381, 26);
+            this.austritteAnalysierenToolStripMenuItem.Text = "Austritte analysieren";
+            this.austritteAnalysierenToolStripMenuItem.Click += new System.EventHandler(this.austritteAnalysierenToolStripMenuItem_Click);
+            // 
+            // wochenrückblickToolStripMenuItem
+            // 
+            this.wochenrückblickToolStripMenuItem.Name = "wochenrückblickToolStripMenuItem";
+            this.wochenrückblickToolStripMenuItem.Size = new System.Drawing.Size(381, 26);
+            this.wochenrückblickToolStripMenuItem.Text = "Wochenrückblick";
+            this.wochenrückblickToolStripMenuItem.Click += new System.EventHandler(this.wochenrückblickToolStripMenuItem_Click);
+            // 
             // tageInAbteilungZählenToolStripMenuItem
             // 
             this.tageInAbteilungZählenToolStripMenuItem.Name = "tageInAbteilungZählenToolStripMenuItem";
@@ -512,6 +550,7 @@ namespace Personaleinsatzplaner.Forms
             // 
             this.druckToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.organigrammToolStripMenuItem,
+            this.organigrammMindMapToolStripMenuItem,
             this.unterschriftenlisteToolStripMenuItem,
             this.tsmiGeburtstagskalender,
             this.abteilungsumsatzplanToolStripMenuItem,
@@ -529,6 +568,13 @@ namespace Personaleinsatzplaner.Forms
             this.organigrammToolStripMenuItem.Size = new System.Drawing.Size(319, 26);
             this.organigrammToolStripMenuItem.Text = "Organigramm";
             this.organigrammToolStripMenuItem.Click += new System.EventHandler(this.organigrammToolStripMenuItem_Click);
+            // 
+            // organigrammMindMapToolStripMenuItem
+            // 
+            this.organigrammMindMapToolStripMenuItem.Name = "organigrammMindMapToolStripMenuItem";
+            this.organigrammMindMapToolStripMenuItem.Size = new System.Drawing.Size(319, 26);
+            this.organigrammMindMapToolStripMenuItem.Text = "Organigramm als Mind-Map";
+            this.organigrammMindMapToolStripMenuItem.Click += new System.EventHandler(this.organigrammMindMapToolStripMenuItem_Click);
             // 
             // unterschriftenlisteToolStripMenuItem
             // 
@@ -944,6 +990,7 @@ namespace Personaleinsatzplaner.Forms
             this.datenbankSichernToolStripMenuItem,
             this.datenbankWiederherstellenToolStripMenuItem1,
             this.datenbanktabelleExportierenToolStripMenuItem,
+            this.datenbanktabelleImportierenToolStripMenuItem,
             this.sQLProtokollExportierenToolStripMenuItem,
             this.sitzungenMonitorToolStripMenuItem,
             this.mitarbeiterImStapelAnlegenToolStripMenuItem,
@@ -974,6 +1021,13 @@ namespace Personaleinsatzplaner.Forms
             this.datenbanktabelleExportierenToolStripMenuItem.Size = new System.Drawing.Size(327, 26);
             this.datenbanktabelleExportierenToolStripMenuItem.Text = "Datenbanktabelle exportieren";
             this.datenbanktabelleExportierenToolStripMenuItem.Click += new System.EventHandler(this.datenbanktabelleSichernToolStripMenuItem_Click);
+            // 
+            // datenbanktabelleImportierenToolStripMenuItem
+            // 
+            this.datenbanktabelleImportierenToolStripMenuItem.Name = "datenbanktabelleImportierenToolStripMenuItem";
+            this.datenbanktabelleImportierenToolStripMenuItem.Size = new System.Drawing.Size(327, 26);
+            this.datenbanktabelleImportierenToolStripMenuItem.Text = "Datenbanktabelle importieren (CSV)";
+            this.datenbanktabelleImportierenToolStripMenuItem.Click += new System.EventHandler(this.datenbanktabelleImportierenToolStripMenuItem_Click);
             // 
             // sQLProtokollExportierenToolStripMenuItem
             // 
@@ -1230,6 +1284,7 @@ namespace Personaleinsatzplaner.Forms
         private System.Windows.Forms.ToolStripMenuItem monatsuebertragToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem normalstundenStapelAktualisierenToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem organigrammToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem organigrammMindMapToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem plausibilitaetspruefungToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem schnellstartfensteroeffnenToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem toolsToolStripMenuItem;
@@ -1272,6 +1327,7 @@ namespace Personaleinsatzplaner.Forms
         private System.Windows.Forms.ToolStripMenuItem testToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem datenbankWiederherstellenToolStripMenuItem1;
         private System.Windows.Forms.ToolStripMenuItem datenbanktabelleExportierenToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem datenbanktabelleImportierenToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem sitzungenMonitorToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem stammdatenStapelbearbeitungToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem maAbteilungAufteilungAbleitenToolStripMenuItem1;
@@ -1282,6 +1338,8 @@ namespace Personaleinsatzplaner.Forms
         private System.Windows.Forms.ToolStripMenuItem normalstundenverteilungJeFilialeToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem auswertungenToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem pendlerpauschalToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem austritteAnalysierenToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem wochenrückblickToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem prämienlisteToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem importverknüpfungImportordnerToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem mitarbeiterImStapelAnlegenToolStripMenuItem;
@@ -1319,6 +1377,8 @@ namespace Personaleinsatzplaner.Forms
         private System.Windows.Forms.ToolStripMenuItem tageInAbteilungZählenToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem importSchleifeToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem passwortAendernToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem rückgängigToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem wiederholenToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem stundenAufAnderenMitarbeiterUmbuchenToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem pKUVorschauBetaToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem fernwartungStartenpcvisitToolStripMenuItem;

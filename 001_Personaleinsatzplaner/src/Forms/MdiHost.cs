@@ -591,6 +591,18 @@ namespace Personaleinsatzplaner.Forms
             f.Show();
         }
 
+        private void datenbanktabelleImportierenToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (!Program.BenutzerAktuell.IsBerechtigt(Berechtigungstypen.StammdatenAendern, "Datentabelle importieren"))
+            {
+                return;
+            }
+
+            OpenFileDialog dialog = new OpenFileDialog { Filter = "CSV (importg_*.csv)|importg_*.csv", InitialDirectory = Program.ConfigServer.Importordner };
+            if (dialog.ShowDialog() == DialogResult.OK)
+                CsvImport.ImportGenerischCsv(dialog.FileName, Program.Stamm, false);
+        }
+
         private void aktuellesFensterBefreienToolStripMenuItem_Click(object sender, EventArgs e)
         {
 
@@ -625,6 +637,11 @@ namespace Personaleinsatzplaner.Forms
         {
 
             Aktion.letzteErfolgreicheAktionRueckgaengig(Program.AktionenHistory);
+        }
+
+        private void wiederholenToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Aktion.letzteOffeneAktionWiederholen(Program.AktionenHistory);
         }
         private void toolStripMenuItem1_Click(object sender, EventArgs e)
         {
@@ -669,6 +686,15 @@ namespace Personaleinsatzplaner.Forms
                 return;
             }
             Personaleinsatzplaner.Aktionen.Schnittstellen.ExportMitarbeiterOrganigrammToHtml.exportHierarchy(Program.Stamm);
+        }
+
+        private void organigrammMindMapToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (!Program.BenutzerAktuell.IsBerechtigt(Berechtigungstypen.StammdatenEinsehen, "Organigramm generieren"))
+            {
+                return;
+            }
+            ExportMitarbeiterToFreemind.exportFreemindHierarchy(Program.Stamm);
         }
 
         private void geburtstagskalenderToolStripMenuItem_Click(object sender, EventArgs e)
@@ -750,6 +776,16 @@ namespace Personaleinsatzplaner.Forms
         private void pendlerpauschalToolStripMenuItem_Click(object sender, EventArgs e)
         {
             ReportPendlerPauschale.GenerateReport();
+        }
+
+        private void austritteAnalysierenToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ReportAustrittanalyse.GenerateReport();
+        }
+
+        private void wochenrückblickToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ReportWochenRueckblick.GUIRun();
         }
 
         private void prämienlisteToolStripMenuItem_Click(object sender, EventArgs e)
