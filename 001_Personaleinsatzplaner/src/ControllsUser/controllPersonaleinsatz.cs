@@ -75,11 +75,15 @@ namespace Personaleinsatzplaner.ControllsUser
         private readonly HashSet<BOEinteilungStatus> gezeichneteStati = new HashSet<BOEinteilungStatus>();
         private List<BOMitarbeiter> blaetterListe;
         private int blaetterIndex;
+        private List<DataGridViewCell> auswahlVorRechtsklick;
 
         public controllPersonaleinsatz()
         {
             InitializeComponent();
             grid.DoubleBuffered(true);
+            // Mono's grid selects the cell under a right click and so drops a selection of several cells.
+            if (AllUserSettings.IstMono)
+                grid.MouseDown += (s, e) => auswahlVorRechtsklick = e.Button == MouseButtons.Right ? grid.SelectedCells.Cast<DataGridViewCell>().ToList() : null;
             foreach (var s in spaltenAbkuerzungen)
             {
                 grid.Columns[s.Spalte].HeaderText = s.Kuerzel;
@@ -826,6 +830,8 @@ namespace Personaleinsatzplaner.ControllsUser
         {
             if (e.Button != MouseButtons.Right || e.RowIndex < 0 || e.ColumnIndex < 0) return;
             DataGridViewCell zelle = grid[e.ColumnIndex, e.RowIndex];
+            if (auswahlVorRechtsklick?.Contains(zelle) == true)
+                auswahlVorRechtsklick.ForEach(x => x.Selected = true);
             if (!zelle.Selected)
             {
                 grid.ClearSelection();
@@ -861,6 +867,14 @@ namespace Personaleinsatzplaner.ControllsUser
                 menu.Items.Add("Markierung löschen (Entf)", Properties.Resources.loeschen, (o, a) => AktuelleAuswahlEinteilen(null));
                 menu.Items.Add(BOEinteilngsVorlage.GetToolStripMenueItemFuerMitarbeiterDatum(knoten.Employee, knoten.Date, knoten.Parent.Department));
             }
+            // two days of one employee, or two employees on one day
+            var paar = AusgewaehlteBereiche().Select(x => x.Knoten).ToList();
+            if (paar.Count == 2 && !Einstellungen.Schreibschutz && (paar[0].Employee == paar[1].Employee) != (paar[0].Date == paar[1].Date))
+                menu.Items.Add("Einteilungen tauschen", null, (o, a) =>
+                {
+                    (paar[0].Employee == paar[1].Employee ? new SwapAllocations(paar[0].Employee, paar[0].Date, paar[1].Date) : new SwapAllocations(paar[0].Employee, paar[1].Employee, paar[0].Date)).ausfuehren();
+                    if (!EventsSindRegistriert) NeuZeichnen();
+                });
             menu.Show(grid, grid.PointToClient(Cursor.Position));
         }
 
