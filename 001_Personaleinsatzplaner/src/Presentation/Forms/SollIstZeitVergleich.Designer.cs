@@ -22,6 +22,7 @@ namespace Personaleinsatzplaner.Presentation.Forms
             this.toolStripButtonAktualisieren = new ToolStripButton();
             this.toolStripButtonZeitabgleich = new ToolStripButton();
             this.toolStripButtonMail = new ToolStripButton();
+            this.toolStripButtonBegruenden = new ToolStripButton();
             this.dataGridView1 = new DataGridView();
             this.toolStrip1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).BeginInit();
@@ -29,7 +30,7 @@ namespace Personaleinsatzplaner.Presentation.Forms
             // 
             // toolStrip1
             // 
-            this.toolStrip1.Items.AddRange(new ToolStripItem[] { this.toolStripButtonAuswahl, this.toolStripButtonAktualisieren, this.toolStripButtonZeitabgleich, this.toolStripButtonMail });
+            this.toolStrip1.Items.AddRange(new ToolStripItem[] { this.toolStripButtonAuswahl, this.toolStripButtonAktualisieren, this.toolStripButtonZeitabgleich, this.toolStripButtonMail, this.toolStripButtonBegruenden });
             this.toolStripButtonAuswahl.Text = "Auswahl...";
             this.toolStripButtonAuswahl.Image = global::Personaleinsatzplaner.Properties.Resources.Filter;
             this.toolStripButtonAuswahl.Click += new System.EventHandler(this.toolStripButtonAuswahl_Click);
@@ -42,6 +43,8 @@ namespace Personaleinsatzplaner.Presentation.Forms
             this.toolStripButtonMail.Text = "Mail an Mitarbeiter";
             this.toolStripButtonMail.Image = global::Personaleinsatzplaner.Properties.Resources.Mail;
             this.toolStripButtonMail.Click += new System.EventHandler(this.toolStripButtonMail_Click);
+            this.toolStripButtonBegruenden.Text = "Begründen...";
+            this.toolStripButtonBegruenden.Click += new System.EventHandler(this.toolStripButtonBegruenden_Click);
             // 
             // dataGridView1
             // 
@@ -82,6 +85,7 @@ namespace Personaleinsatzplaner.Presentation.Forms
         private ToolStripButton toolStripButtonAktualisieren;
         private ToolStripButton toolStripButtonZeitabgleich;
         private ToolStripButton toolStripButtonMail;
+        private ToolStripButton toolStripButtonBegruenden;
         private DataGridView dataGridView1;
     }
 }

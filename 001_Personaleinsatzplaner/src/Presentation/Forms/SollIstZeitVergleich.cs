@@ -141,5 +141,14 @@ namespace Personaleinsatzplaner.Presentation.Forms
             ZeitabweichungPerMailAnMitarbeiter.GuiSendMailEinzeltag(element.Datum, element.Mitarbeiter, element.IstZeit, element.SollZeit,
                 element.ManuelleBearbeitungIstOhneSoll.Concat(element.ManuelleBearbeitungSollOhneIst).ToList());
         }
+
+        private void toolStripButtonBegruenden_Click(object sender, EventArgs e)
+        {
+            var element = Auswahl;
+            if (element != null)
+            {
+                new Dialoge.SollIstZeitabgleichDifferenzBegruenden(Program.BenutzerAktuell, element.Mitarbeiter, element.Datum, element).ShowDialog(this);
+            }
+        }
     }
 }
