@@ -361,9 +361,9 @@ namespace Personaleinsatzplaner
         /// </summary>
         public virtual void StandardWerteVorausfuellen(DatenZentrum datenZentrum)
         {
-            // Defaults are applied only to ganzNeu objects, so loaded or copied data is never
-            // overwritten.
-            if (DatenbankStatus != Tools.Database.BOStatus.ganzNeu) return;
+            // Defaults are applied only to the example element of a container (new records are
+            // cloned from it), so loaded or copied data is never overwritten.
+            if (DatenbankStatus != Tools.Database.BOStatus.virtual_) return;
 
             if (this is IDatenfeldAktiv)
                 (this as IDatenfeldAktiv).Aktiv = true;

@@ -19,11 +19,9 @@ namespace Tools.Database
         nichtSinnvoll = 1,
         NichtInDatenbank = nichtSinnvoll, JsonNachDatenbankLaden = nichtSinnvoll,
 
-        /// <summary>Temporäres Objekt (Vorlage/Beispiel), kann nicht gespeichert werden.</summary>
+        /// <summary>Temporäres Objekt (Platzhalter), kann nicht gespeichert werden.</summary>
         ganzNeu = 2,
-        Dummy = ganzNeu, NeuNichtGespeichert = ganzNeu,
-        NeuAberNichtInDBGespeichert = ganzNeu, WirdNeuAngelegt = ganzNeu, StandardWerteZumAnpassen = ganzNeu,
-        NichtInStatischenContainerEnthalten = ganzNeu,
+        Dummy = ganzNeu,
 
         /// <summary>Neu, noch nicht in der Datenbank: Speichern legt einen Datensatz an.</summary>
         notSaved = 3,
@@ -32,6 +30,10 @@ namespace Tools.Database
         Neu_InDB_anlegen = notSaved, NeuZuAnlegen = notSaved, NeuAngelegtUnbearbeitet = notSaved,
         ErzeugtNochNichtGespeichert = notSaved, Eingefuegt = notSaved, NewAddedLocal_belongsToMasterclass = notSaved,
         LoeschenUndNeu = notSaved,
+        // The example element of a container: new like the records cloned from it, so the default
+        // values (StandardWerteVorausfuellen) are filled in under each of these names.
+        virtual_ = notSaved, NeuNichtGespeichert = notSaved, NeuAberNichtInDBGespeichert = notSaved,
+        WirdNeuAngelegt = notSaved, StandardWerteZumAnpassen = notSaved, NichtInStatischenContainerEnthalten = notSaved,
 
         /// <summary>In der Datenbank vorhanden und geändert: Speichern aktualisiert den Datensatz.</summary>
         geaendert = 4,
@@ -50,9 +52,8 @@ namespace Tools.Database
         GeloeschtBearbeitet = deleted, HerstellerModusUndGeloescht = deleted, Löschen = deleted,
         LoeschungAusstehend = deleted, ToDelete = deleted, RemoveFromDB = deleted,
         Deleted_in_DB = deleted, DoesntExist = deleted,
-        // Not a live record: the example element of a container, and a record while Mapping reads or
-        // writes its columns. The vacation getters (hours and days) and the password setter let this
-        // state through under each of these names.
-        virtual_ = deleted, Erstellt = deleted, Löschkandidat = deleted, Existiert_bereits_in_Datenbank_gleich = deleted,
+        // Not a live record: a record while Mapping reads or writes its columns. The vacation getters
+        // (hours and days) and the password setter let this state through under each of these names.
+        Erstellt = deleted, Löschkandidat = deleted, Existiert_bereits_in_Datenbank_gleich = deleted,
     }
 }
