@@ -30,8 +30,9 @@ namespace Personaleinsatzplaner
 
     public override List<SimpleLine> GetSimpleLines()
     {
-      // Loads all staged sales into the cache that ExecuteFinished later deletes from.
-      umsatzImportCache = DataSource.UmsatzImports.SelectE(true).ToList();
+      // Loads all staged sales from the database (uploads come from outside) into the list that
+      // ExecuteFinished later deletes from.
+      umsatzImportCache = DataSource.UmsatzImports.SelectE(true, true).ToList();
       if (umsatzImportCache.Count == 0) return new List<SimpleLine>();
       // Only the latest ImportDatum batch is imported; Row is the index within that batch.
       return umsatzImportCache

@@ -30,9 +30,9 @@ namespace Personaleinsatzplaner
 
     public override List<StempelzeitImportLine> GetLines()
     {
-        // Loads all staged stamps and keeps them in the cache, because ExecuteFinished decides
-        // what to delete from this same list.
-        zeitstempelImportCache = DataSource.ZeitstempelImports.SelectE(true).ToList();
+        // Loads all staged stamps from the database (uploads come from outside) and keeps them,
+        // because ExecuteFinished decides what to delete from this same list.
+        zeitstempelImportCache = DataSource.ZeitstempelImports.SelectE(true, true).ToList();
         if (zeitstempelImportCache.Count == 0) return new List<StempelzeitImportLine>();
         // Only the group with the latest ImportDatum is imported; older staged uploads still in
         // the table are ignored here.
