@@ -22,12 +22,12 @@ namespace Personaleinsatzplaner.Berechnungen
         {
             get
             {
-                // This looks up the correction entry for the stop date with caching turned off.
-                // Each property that reads it does a fresh lookup.
+                // The correction entry for the stop date, from the cache once loaded: a reload
+                // from the database would overwrite values edited but not yet saved.
                 return Program.Stamm.UebertragKorrekturen.get(
                     new FilterByDateEmployee<BOUebertragKorrektur>(stop, Mitarbeiter), 
                     true, 
-                    true).Values.FirstOrDefault();
+                    false).Values.FirstOrDefault();
             }
         }
         public DateTime LetzterUebertrag { get; private set; }
