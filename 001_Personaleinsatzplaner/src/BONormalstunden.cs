@@ -2300,7 +2300,7 @@ namespace Personaleinsatzplaner
                 using (TransactionScopeWithFinalEvent ts = new TransactionScopeWithFinalEvent(Program.Stamm, neu, origMod))
                 {
                     Program.Stamm.Normalstunden.InDBUpdaten(origMod.ToList());
-                    Program.Stamm.Normalstunden.InDBNeuAnlegenOhneNeueIdAbzufragenOderStatusAnzupassen(neu);
+                    Program.Stamm.Normalstunden.AddRangeInklInDBNeuAnlegen(neu);
                     _mitarbeiter.UpdateNormalStundenListe(Program.Stamm);
                     ts.Complete();
                 }
