@@ -290,7 +290,7 @@ namespace Personaleinsatzplaner
             if (dbVersion != null && string.IsNullOrEmpty(dbVersion.OnlineUpdatePfad) && Cliver.Message.YesNo("Update Pfad auf 'https://updates.planer.example/Content/Software/WindowsClient/ClickOnce/Personaleinsatzplaner.application' (Standard) festlegen?"))
             {
                 dbVersion.OnlineUpdatePfad = "https://updates.planer.example/Content/Software/WindowsClient/ClickOnce/Personaleinsatzplaner.application";
-                dbVersion.Speichern();
+                DBVersion.InDBUpdaten(dbVersion);
             }
 
 
