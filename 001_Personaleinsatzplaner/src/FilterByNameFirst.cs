@@ -16,7 +16,7 @@ namespace Personaleinsatzplaner
         /// <summary>
         /// pCaption must not be null, since ToLower and Trim are called on it.
         /// </summary>
-        public FilterByNameFirst(string pCaption, bool pIgnoreCase = false, bool pTrim = false)
+        public FilterByNameFirst(string pCaption, bool pIgnoreCase = true, bool pTrim = false)
         {
 
             ignoreCase = pIgnoreCase;
