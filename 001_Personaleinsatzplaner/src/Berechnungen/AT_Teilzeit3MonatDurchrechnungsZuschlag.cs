@@ -205,7 +205,7 @@ namespace Personaleinsatzplaner.Berechnungen
 
             StundenuebertragCalc suebertrags = new StundenuebertragCalc(param.Stop, param.Mitarbeiter);
 
-            foreach (var ma in param.Mitarbeiter)
+            foreach (var ma in suebertrags.Data.Keys)
             {
                 var z = new ErgebnisZeile
                 {
