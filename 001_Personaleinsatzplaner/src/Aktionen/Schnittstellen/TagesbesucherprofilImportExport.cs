@@ -48,7 +48,7 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen
 
                 // Comparing against all collected rates, not just the last one, keeps a slow drift
                 // of rates from being merged into one unit.
-                if (einheit != null && umsatzanteilJeStunde.All(x => Math.Abs(x - UmsatzAnteilProStd) <= pMaxGrouping) && einheit.Mindestbesetzung == mindestbesetzung)
+                if (einheit != null && einheit.Stopzeit == zeilenStart && umsatzanteilJeStunde.All(x => Math.Abs(x - UmsatzAnteilProStd) <= pMaxGrouping) && einheit.Mindestbesetzung == mindestbesetzung)
                 {
                     umsatzanteilJeStunde.Add(UmsatzAnteilProStd);
                     einheit.Umsatzanteil += umsatzanteil;
