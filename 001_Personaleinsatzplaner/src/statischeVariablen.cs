@@ -84,6 +84,7 @@ namespace Personaleinsatzplaner
 
         public static readonly string zeiterfassungDesktopFileName = "Zeiterfassung.pep";
         public static readonly string teamplanDesktopFileName = "Teamplan.pep";
+        public static readonly string wochenplanDesktopFileName = "Wochenplan.pep";
         public static readonly string filialUrlaubsplanDesktopFileName = "Urlaubsplan.pep";
 
         public static readonly string configSchluessel = "CONFIG_KEY_PLACEHOLDER";

@@ -156,9 +156,7 @@ namespace Personaleinsatzplaner.Aktionen.Installationshilfen
             }
             catch (Exception ex)
             {
-                // The message names the team plan file because the week plan is written to the
-                // team plan path.
-                MessageBox.Show($"Fehler beim Erstellen der Datei {statischeVariablen.teamplanDesktopFileName} auf dem Desktop.\n\n{ex.Message}", "Fehlgeschlagen", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show($"Fehler beim Erstellen der Datei {statischeVariablen.wochenplanDesktopFileName} auf dem Desktop.\n\n{ex.Message}", "Fehlgeschlagen", MessageBoxButtons.OK, MessageBoxIcon.Error);
 
             }
         }
@@ -264,9 +262,7 @@ namespace Personaleinsatzplaner.Aktionen.Installationshilfen
             // The view mode selects the department week plan template; apart from that and the
             // path, the content matches the team plan file.
             string fileContent = $"modul={Toolsammlung.StartParams.StartModulZeiterfassungString}&gotoansichtmodus={Presentation.Helper.KalenderEinstellungen.AnsichtVorlage_AbteilungArbeitsWochenplan.Bezeichnung}&user={parameter.Benutzer.Mitarbeiter.ID}&password={Tools.Security.ProtectHelper.Protect(parameter.Passwort, null, System.Security.Cryptography.DataProtectionScope.LocalMachine)}&gotofiliale={string.Join(",", parameter.Filialen.Select(x => x.ID))}";
-            // Uses the team plan path, so a week plan shortcut and a team plan shortcut replace
-            // each other on the desktop.
-            File.WriteAllText(TeamplanDesktopDefaultPath, fileContent, DefaultEncoding);
+            File.WriteAllText(Path.Combine(DesktopDir, statischeVariablen.wochenplanDesktopFileName), fileContent, DefaultEncoding);
         }
 
         private static void UrlaubsplanFilialeAufDesktop(Parameter.TeamPlanUrlaubsPlanShortcut parameter)
