@@ -1990,9 +1990,8 @@ namespace Personaleinsatzplaner
                         decimal gesEinteilung = ggEinteilungenMitarbeiter.Sum(x => x.StundenDauer);
 
                         foreach (
-                            IGrouping<DayOfWeek, BOEinteilungMitarbeiterStunde> ggEinteilungDieserWochentag in
-                                ggEinteilungenMitarbeiter.GroupBy(group => group.Datum.DayOfWeek)
-                                                         .OrderBy(x => ((int) x.Key + 6)%7))
+                            IEnumerable<BOEinteilungMitarbeiterStunde> ggEinteilungDieserWochentag in
+                                Enumerable.Range(1, 7).Select(tag => ggEinteilungenMitarbeiter.Where(x => (int) x.Datum.DayOfWeek == tag%7)))
                         {
                             // Each weekday's share of the hours actually scheduled, applied to the
                             // weekly hours. 20% of 40 h gives 8.00.
