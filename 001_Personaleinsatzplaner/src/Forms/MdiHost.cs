@@ -794,11 +794,11 @@ namespace Personaleinsatzplaner.Forms
         /// <summary>
         /// This menu carries the MDI window list (MdiWindowListItem). Deactivating and reactivating
         /// the active child before the drop-down opens leaves the same child active. With no active
-        /// child, nothing happens.
+        /// child, or under Mono (its MdiClient takes no null), nothing happens.
         /// </summary>
         private void toolStripMenuItemDateiFenster_DropDownOpening(object sender, EventArgs e)
         {
-            if (this.ActiveMdiChild != null)
+            if (this.ActiveMdiChild != null && !AllUserSettings.IstMono)
             {
                 Form aktivesElternKind = this.ActiveMdiChild;
                 this.ActivateMdiChild(null);
