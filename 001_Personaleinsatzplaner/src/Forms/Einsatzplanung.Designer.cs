@@ -219,7 +219,7 @@ namespace Personaleinsatzplaner.Forms
             this.datei2ToolStripMenuItem.MergeIndex = 0;
             this.datei2ToolStripMenuItem.Name = "datei2ToolStripMenuItem";
             this.datei2ToolStripMenuItem.Size = new System.Drawing.Size(46, 20);
-            this.datei2ToolStripMenuItem.Text = "Datei";
+            this.datei2ToolStripMenuItem.Text = "&Datei";
             // 
             // legendeDruckvorschauToolStripMenuItem
             // 
