@@ -128,6 +128,8 @@ namespace Personaleinsatzplaner.Forms
 
         private void AktionParameters_Load(object sender, EventArgs e)
         {
+            if (AllUserSettings.IstMono)
+                return;
             SendKeys.Send("{TAB}");
             SendKeys.Send("{TAB}");
         }
