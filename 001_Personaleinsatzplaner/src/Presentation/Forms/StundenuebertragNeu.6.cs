@@ -47,7 +47,7 @@ namespace Personaleinsatzplaner.Presentation.Forms
             foreach (DataGridViewRow row in dataGridView1.Rows.Cast<DataGridViewRow>().Where(x => x.Visible))
             {
                 var style = row.InheritedStyle;
-                sb.Append($"<tr style=\"background-color: {System.Drawing.ColorTranslator.ToHtml(style.BackColor)}; color: {System.Drawing.ColorTranslator.ToHtml(style.ForeColor)}; font-weight: {(style.Font.Bold ? "bold" : "normal")}\">");
+                sb.Append($"<tr style=\"background-color: {System.Drawing.ColorTranslator.ToHtml(style.BackColor)}; color: {System.Drawing.ColorTranslator.ToHtml(style.ForeColor)}; font-weight: {((style.Font ?? dataGridView1.Font).Bold ? "bold" : "normal")}\">");
                 foreach (var c in spalten)
                 {
                     var zelle = row.Cells[c.Index];
