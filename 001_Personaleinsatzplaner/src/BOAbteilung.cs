@@ -479,11 +479,11 @@ namespace Personaleinsatzplaner
                     kms.Items.Add(new ToolStripSeparator());
                     var b = (BOMitarbeiterZusatzabteilung)Program.Stamm.MitarbeiterZusatzabteilungen.BeispielElement.CloneAndPrepareForCreateNewTemplate();
                     b.Abteilung = this;
-                    ToolStripManager.Merge(b.GUIKontextmenueOhneAuswahl, kms);
+                    kms.Items.AddRange(b.GUIKontextmenueOhneAuswahl.Items.Cast<ToolStripItem>().ToArray());
 
                     var f = (Minimalvorlage)Program.Stamm.Minimalvorlage.BeispielElement.CloneAndPrepareForCreateNewTemplate();
                     f.Abteilung = this;
-                    ToolStripManager.Merge(f.GUIKontextmenueOhneAuswahl, kms);
+                    kms.Items.AddRange(f.GUIKontextmenueOhneAuswahl.Items.Cast<ToolStripItem>().ToArray());
                 }
                 else
                     kms = new ContextMenuStrip();
