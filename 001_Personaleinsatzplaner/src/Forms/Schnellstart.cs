@@ -14,7 +14,7 @@ namespace Personaleinsatzplaner.Forms
             Text = "Schnellstart";
             StartPosition = FormStartPosition.CenterParent;
             AutoSize = true;
-            AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            AutoSizeMode = AutoSizeMode.GrowOnly;
 
             var knoepfe = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Padding = new Padding(10) };
             Knopf(knoepfe, "Tagesplanung", (h, e) => h.toolStripMenuItemPersonaleinsatz_Click(this, e));
