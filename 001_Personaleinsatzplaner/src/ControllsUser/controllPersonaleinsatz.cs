@@ -67,6 +67,7 @@ namespace Personaleinsatzplaner.ControllsUser
         };
 
         private EventArtsAuswahlFilter filter;
+        private List<DataGridViewCell> auswahlVorRechtsklick;
         private ScheduleTreeRoot baum;
         private BOBenutzer currentUser;
         private bool eventsSindRegistriert;
@@ -80,6 +81,8 @@ namespace Personaleinsatzplaner.ControllsUser
         {
             InitializeComponent();
             grid.DoubleBuffered(true);
+            // Mono's grid selects the cell under any mouse button: the selection before a right click is kept.
+            grid.MouseDown += (s, e) => auswahlVorRechtsklick = e.Button == MouseButtons.Right ? grid.SelectedCells.Cast<DataGridViewCell>().ToList() : null;
             foreach (var s in spaltenAbkuerzungen)
             {
                 grid.Columns[s.Spalte].HeaderText = s.Kuerzel;
@@ -826,6 +829,8 @@ namespace Personaleinsatzplaner.ControllsUser
         {
             if (e.Button != MouseButtons.Right || e.RowIndex < 0 || e.ColumnIndex < 0) return;
             DataGridViewCell zelle = grid[e.ColumnIndex, e.RowIndex];
+            if (auswahlVorRechtsklick?.Contains(zelle) == true)
+                auswahlVorRechtsklick.ForEach(x => x.Selected = true);
             if (!zelle.Selected)
             {
                 grid.ClearSelection();
