@@ -761,6 +761,7 @@ namespace Personaleinsatzplaner.ControllsUser
             if (aktion.Fehler != null)
                 MessageBox.Show(aktion.Fehler.Message);
             if (!EventsSindRegistriert) NeuZeichnen();
+            grid.Focus();
         }
 
         /// <summary>Applies the template to every selected employee row (its day and department).</summary>
