@@ -1,0 +1,25 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Personaleinsatzplaner.Tests
+{
+    /// <summary>Menus that Mono built otherwise than the program meant.</summary>
+    public class I14Tests
+    {
+        /// <summary>
+        /// A department's context menu in Stammdaten offers the new entries of all three
+        /// templates it takes in: employee, employee-department and minimum staffing.
+        /// </summary>
+        [Fact]
+        public void AbteilungsmenueBietetAlleNeuEintraege()
+        {
+            DatenZentrum dz = Datenbank.Stamm;
+            Program.BenutzerAktuell = dz.Benutzer.Values.First(x => x.IsSuperAdministrator);
+            var texte = dz.Abteilungen.Values.First().GUIKontextmenueBeiAuswahl.Items.Cast<ToolStripItem>().Select(x => x.Text).ToList();
+            Assert.Contains(dz.Mitarbeiter.BeispielElement.GetGUIContextMenuItemNeuString(), texte);
+            Assert.Contains(dz.MitarbeiterZusatzabteilungen.BeispielElement.GetGUIContextMenuItemNeuString(), texte);
+            Assert.Contains(dz.Minimalvorlage.BeispielElement.GetGUIContextMenuItemNeuString(), texte);
+        }
+    }
+}
