@@ -17,9 +17,9 @@ namespace Personaleinsatzplaner.Tests
             DatenZentrum dz = Datenbank.Stamm;
             Program.BenutzerAktuell = dz.Benutzer.Values.First(x => x.IsSuperAdministrator);
             var texte = dz.Abteilungen.Values.First().GUIKontextmenueBeiAuswahl.Items.Cast<ToolStripItem>().Select(x => x.Text).ToList();
-            Assert.Contains(dz.Mitarbeiter.BeispielElement.GetGUIContextMenuItemNeuString(), texte);
-            Assert.Contains(dz.MitarbeiterZusatzabteilungen.BeispielElement.GetGUIContextMenuItemNeuString(), texte);
-            Assert.Contains(dz.Minimalvorlage.BeispielElement.GetGUIContextMenuItemNeuString(), texte);
+            Assert.Contains("Neuer Mitarbeiter Eintrag", texte);
+            Assert.Contains("Neuer Mitarbeiter-Abteilungs-Springer Eintrag", texte);
+            Assert.Contains("Neuer Minimalvorlagen Eintrag", texte);
         }
     }
 }
