@@ -19,7 +19,7 @@ namespace Personaleinsatzplaner.Tests
     /// <summary>Evaluations (IAuswertung with their .rdlc definitions), the plausibility check and the overtime calculation.</summary>
     public class AuswertungTests
     {
-        private static DatenZentrum Anmelden()
+        internal static DatenZentrum Anmelden()
         {
             DatenZentrum dz = Datenbank.Stamm;
             Program.BenutzerAktuell = dz.Benutzer.Values.First(x => x.IsSuperAdministrator);
@@ -27,7 +27,7 @@ namespace Personaleinsatzplaner.Tests
         }
 
         /// <summary>An employee copied from the first-start sample, with one work agreement of the given weekly hours (Mon-Fri).</summary>
-        private static BOMitarbeiter NeuerMitarbeiter(DatenZentrum dz, string name, DateTime eintritt, DateTime korrektur, decimal wochenstunden, DateTime avStop, BOBeschaeftigungstyp typ = null)
+        internal static BOMitarbeiter NeuerMitarbeiter(DatenZentrum dz, string name, DateTime eintritt, DateTime korrektur, decimal wochenstunden, DateTime avStop, BOBeschaeftigungstyp typ = null)
         {
             var m = (BOMitarbeiter)dz.Mitarbeiter.Values.Where(x => x.Aktiv).OrderBy(x => x.ID).First().Clone();
             m.DatenbankStatus = BOStatus.New;

@@ -20,15 +20,11 @@ namespace Personaleinsatzplaner.Tests
     [CollectionDefinition(nameof(FehlerTests), DisableParallelization = true)]
     public class FehlerTests
     {
-        /// <summary>A helper of AuswertungTests: Anmelden (signed in as administrator) or NeuerMitarbeiter.</summary>
-        private static T Auswertung<T>(string helfer, params object[] argumente) =>
-            (T)typeof(AuswertungTests).GetMethod(helfer, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, argumente);
-
-        private static DatenZentrum Anmelden() => Auswertung<DatenZentrum>("Anmelden");
+        private static DatenZentrum Anmelden() => AuswertungTests.Anmelden();
 
         /// <summary>An employee with a 30 h Mon-Fri work agreement.</summary>
         private static BOMitarbeiter Mitarbeiter(DatenZentrum dz, string name, DateTime korrektur) =>
-            Auswertung<BOMitarbeiter>("NeuerMitarbeiter", dz, name + Guid.NewGuid().ToString("N").Substring(0, 6), new DateTime(2025, 1, 1), korrektur, 30m, statischeVariablen.SUPPORTED_DATETIME_MAX, null);
+            AuswertungTests.NeuerMitarbeiter(dz, name + Guid.NewGuid().ToString("N").Substring(0, 6), new DateTime(2025, 1, 1), korrektur, 30m, statischeVariablen.SUPPORTED_DATETIME_MAX);
 
         /// <summary>Answers the program's dialogs while a job runs: "Anwenden" in a parameter dialog, any other notice closed.</summary>
         private static Timer Dialoge()
