@@ -22,7 +22,7 @@ namespace Personaleinsatzplaner.Forms
             this.listBoxAuswertungen = new ListBox();
             this.labelBeschreibung = new Label();
             this.controllStammdatenTree1 = new ControllStammdatenTree();
-            this.propertyGrid1 = new PropertyGrid();
+            this.propertyGrid1 = new Tools.Controls.ExtendedPropertyGrid();
             this.buttonAnzeigen = new Button();
             this.toolStrip1 = new ToolStrip();
             this.toolStripButtonMail = new ToolStripButton();
