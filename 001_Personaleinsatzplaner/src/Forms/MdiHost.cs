@@ -611,6 +611,15 @@ namespace Personaleinsatzplaner.Forms
             if (f != null)
             {
 
+                // Mono leaves the handlers of the child's MDI window manager on the form's events, and they throw
+                // once it has no MDI parent (when it is shown, moved, resized, renamed or closed): they are removed.
+                if (AllUserSettings.IstMono)
+                {
+                    var ereignisse = (EventHandlerList)typeof(Component).GetProperty("Events", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(f);
+                    foreach (object schluessel in typeof(Control).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Concat(typeof(Form).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)).Where(x => x.Name.EndsWith("Event")).Select(x => x.GetValue(null)))
+                        foreach (Delegate handler in ereignisse[schluessel]?.GetInvocationList().Where(x => x.Target?.GetType().Name == "MdiWindowManager") ?? Enumerable.Empty<Delegate>())
+                            ereignisse.RemoveHandler(schluessel, handler);
+                }
                 // Setting MdiParent to null turns the child into a top-level window. Its own
                 // MainMenuStrip is made visible again, so the freed window keeps a menu.
                 f.MdiParent = null;
