@@ -16,16 +16,11 @@ using static Personaleinsatzplaner.Aktionen.ModifyAllocation;
 
 namespace Personaleinsatzplaner.Tests
 {
-    [CollectionDefinition(nameof(AngebundeneJobsTests), DisableParallelization = true)]
-    public class AngebundeneJobsAllein { }
-
     /// <summary>
     /// The jobs the menus and context menus start: undo, swapping allocations, justifying a plan/clock
     /// difference, the departure and weekly reports, the generic CSV import and the mind-map export.
     /// Their dialogs are answered as a user does, by clicking the named buttons.
-    /// They change master data and the action history that other tests read, so they run alone.
     /// </summary>
-    [Collection(nameof(AngebundeneJobsTests))]
     public class AngebundeneJobsTests
     {
         private readonly DatenZentrum dz = Datenbank.Stamm;

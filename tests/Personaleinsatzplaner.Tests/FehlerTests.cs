@@ -14,10 +14,8 @@ namespace Personaleinsatzplaner.Tests
     /// <summary>
     /// Rules mended for plain slips: deep-link view lookup (A11), the part-time surcharge report (B28), the
     /// day-profile import (B52), the week-plan shortcut (B59) and the work-agreement export (B63).
-    /// They answer the program's dialogs while they run, so they run alone.
+    /// They answer the program's dialogs while they run.
     /// </summary>
-    [Collection(nameof(FehlerTests))]
-    [CollectionDefinition(nameof(FehlerTests), DisableParallelization = true)]
     public class FehlerTests
     {
         private static DatenZentrum Anmelden() => AuswertungTests.Anmelden();
