@@ -59,7 +59,7 @@ namespace Personaleinsatzplaner.Tests
         }
 
         /// <summary>Clicks, in every modal window that opens, the first button with one of the texts; a file dialog (with a Save button) gets the file name.</summary>
-        private static System.Windows.Forms.Timer Antworten(string dateiname, params string[] knoepfe)
+        internal static System.Windows.Forms.Timer Antworten(string dateiname, params string[] knoepfe)
         {
             IEnumerable<Control> alle(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(alle(x)));
             var wache = new System.Windows.Forms.Timer { Interval = 500 };

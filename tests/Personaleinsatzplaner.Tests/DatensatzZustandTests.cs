@@ -8,7 +8,7 @@ using Xunit;
 namespace Personaleinsatzplaner.Tests
 {
     /// <summary>Record states and container reads: new records from the example element, upload queues, saves of
-    /// a correction read again, a work agreement cut by a new period.</summary>
+    /// a correction read again, a work agreement cut by a new period, an employee deleted with its work agreements.</summary>
     public class DatensatzZustandTests
     {
         [Fact]
@@ -93,6 +93,32 @@ namespace Personaleinsatzplaner.Tests
             var gelesen = new DatenZentrum(dz.SqlConnString).Normalstunden.get(new FilterByEmployee<BONormalstunden>(m)).Values.OrderBy(x => x.DatumStart).ToList();
             Assert.Equal(new[] { "", "innen", "" }, gelesen.Select(x => x.Anmerkung ?? ""));
             Assert.Equal(neu.DatumStop, gelesen[1].DatumStop);
+        }
+
+        [Fact]
+        public void MitarbeiterMitArbeitsvereinbarungWirdGeloescht()
+        {
+            DatenZentrum dz = Datenbank.Stamm;
+            Program.BenutzerAktuell = dz.Benutzer.Values.First(x => x.IsSuperAdministrator);
+            var m = (BOMitarbeiter)dz.Mitarbeiter.Values.Where(x => x.Aktiv).OrderBy(x => x.ID).First().Clone();
+            m.DatenbankStatus = BOStatus.New;
+            m.ID = dz.Mitarbeiter.GetNextFreieIDInCache(1, new int[0]);
+            m.Bezeichnung = m.Nachname = "Loeschen" + m.ID;
+            dz.Mitarbeiter.AddInklInDBNeuAnlegen(m);
+            dz.Normalstunden.AddInklInDBNeuAnlegen(new BONormalstunden { Mitarbeiter = m, DatumStart = m.Eintrittinfirma, DatumStop = statischeVariablen.SUPPORTED_DATETIME_MAX, WochenStundenKontrollzahl = 20, UrlaubJaehrlichWochen = 5 });
+            m.UpdateNormalStundenListe(dz);
+
+            // the timeline holds a placeholder before the agreement, which is not in the database
+            using (AngebundeneJobsTests.Antworten(null, "Yes"))
+                m.GUILoeschen(null, EventArgs.Empty);
+
+            using (var conn = new SqlConnection(Datenbank.ConnectionString))
+            {
+                conn.Open();
+                var cmd = new SqlCommand("SELECT (SELECT COUNT(*) FROM tbl_stamm_mitarbeiter WHERE ID = @m) + (SELECT COUNT(*) FROM tbl_stamm_normalstunden_lohn WHERE Mitarbeiter = @m)", conn);
+                cmd.Parameters.AddWithValue("@m", m.ID);
+                Assert.Equal(0, Convert.ToInt32(cmd.ExecuteScalar()));
+            }
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Tools.Database
 
         /// <summary>Temporäres Objekt (Platzhalter), kann nicht gespeichert werden.</summary>
         ganzNeu = 2,
-        Dummy = ganzNeu,
+        Dummy = ganzNeu, geloescht = ganzNeu,
 
         /// <summary>Neu, noch nicht in der Datenbank: Speichern legt einen Datensatz an.</summary>
         notSaved = 3,
@@ -48,7 +48,7 @@ namespace Tools.Database
 
         /// <summary>Gelöscht bzw. zum Löschen bestimmt.</summary>
         deleted = 5,
-        Geloescht = deleted, geloescht = deleted, Gelöscht = deleted, gelöscht = deleted,
+        Geloescht = deleted, Gelöscht = deleted, gelöscht = deleted,
         GeloeschtBearbeitet = deleted, HerstellerModusUndGeloescht = deleted, Löschen = deleted,
         LoeschungAusstehend = deleted, ToDelete = deleted, RemoveFromDB = deleted,
         Deleted_in_DB = deleted, DoesntExist = deleted,
