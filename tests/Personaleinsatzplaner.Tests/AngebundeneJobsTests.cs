@@ -209,6 +209,23 @@ namespace Personaleinsatzplaner.Tests
         }
 
         [Fact]
+        public void WochenrueckblickZaehltNurDieStundenDerGewaehltenStatusse()
+        {
+            var tag = new DateTime(2034, 3, 7);
+            Einteilen(tag, 8, 12, verkauf);
+            Einteilen(tag, 13, 16, verwaltung);
+            Parameter("ReportWochenRueckblick", "Param", ("Abteilungen", new List<BOAbteilung> { m.Abteilung }), ("Statusse", new List<BOEinteilungStatus> { verkauf }),
+                ("Umsatzgruppierung", Enumeration.FilialeAbteilung.Abteilung), ("Startdatum", tag), ("Stopdatum", tag));
+            DateTime start = DateTime.Now.AddSeconds(-1);
+
+            using (Antworten(null, "Anwenden"))
+                try { Aufrufen("Berechnungen.ReportWochenRueckblick", "GUIRun"); } catch (TargetInvocationException e) when (e.InnerException is Win32Exception) { }
+
+            // Std and Std k (since New Year) of the day: the 4 h Verkauf without the 3 h Verwaltung
+            Assert.Matches($"<td[^>]*>{tag:ddd dd.MM.yy}</td>(<td[^>]*>[^<]*</td>){{6}}<td[^>]*>4</td><td[^>]*>4</td>", Html(start, $"{tag:d} - {tag:d}").Replace("\r", "").Replace("\n", ""));
+        }
+
+        [Fact]
         public void CsvImportSchreibtDieZeilenInDieTabelleDesDateinamens()
         {
             int id = dz.Abteilungstypen.GetNextFreieIDInCache(500);

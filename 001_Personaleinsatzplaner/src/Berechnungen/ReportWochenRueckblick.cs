@@ -75,7 +75,7 @@ namespace Personaleinsatzplaner.Berechnungen
             // The prior-year range runs from the comparable date of the start date to the
             // comparable date of each day.
             DateTime startVJVergleich = parameter.Startdatum.getComparableDate(-1);
-			var erArbeitetList = Program.Stamm.EinteilungMitarbeiterStunde.SelectE(vergleichsanfang, parameter.Stopdatum, parameter.Abteilungen, true, true);
+			var erArbeitetList = Program.Stamm.EinteilungMitarbeiterStunde.SelectE(vergleichsanfang, parameter.Stopdatum, parameter.Abteilungen, parameter.Statusse, true, true);
 			var maUmsatzList = Program.Stamm.Mitarbeiterumsaetze.SelectE(vergleichsanfang, parameter.Stopdatum, parameter.Abteilungen, true, true);
 			var abtEinteilungList = Program.Stamm.EinteilungAbteilung.SelectE(vergleichsanfang, parameter.Stopdatum, parameter.Abteilungen, true, true);
 
