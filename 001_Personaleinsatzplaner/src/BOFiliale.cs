@@ -272,20 +272,20 @@ namespace Personaleinsatzplaner
                     //BO's ohne in der Filialen kontextMenues zu erstellen
                     BOAufgabeInFiliale boAufgabeInFiliale = (BOAufgabeInFiliale)Program.Stamm.AufgabenInFilialen.BeispielElement.CloneAndPrepareForCreateNewTemplate();
                     boAufgabeInFiliale.Filiale = this;
-                    ToolStripManager.Merge(boAufgabeInFiliale.GUIKontextmenueOhneAuswahl, cm);
+                    cm.Items.AddRange(boAufgabeInFiliale.GUIKontextmenueOhneAuswahl.Items.Cast<ToolStripItem>().ToArray());
 
                     cm.Items.Add(new ToolStripSeparator());
 
                     //BO's ohne in der Filialen kontextMenues zu erstellen
                     BOTrainingInFiliale boTrainingInFiliale = (BOTrainingInFiliale)Program.Stamm.TrainingsInFilialen.BeispielElement.CloneAndPrepareForCreateNewTemplate();
                     boTrainingInFiliale.Filiale = this;
-                    ToolStripManager.Merge(boTrainingInFiliale.GUIKontextmenueOhneAuswahl, cm);
+                    cm.Items.AddRange(boTrainingInFiliale.GUIKontextmenueOhneAuswahl.Items.Cast<ToolStripItem>().ToArray());
 
 
                     cm.Items.Add(new ToolStripSeparator()); // Create Filialemitverwaltungen 
                     BOFilialeMitverwaltung boFilialemitverwaltung = (BOFilialeMitverwaltung)Program.Stamm.Filialemitverwaltungen.BeispielElement.CloneAndPrepareForCreateNewTemplate();
                     boFilialemitverwaltung.FilialeUebergeordnet = this;
-                    ToolStripManager.Merge(boFilialemitverwaltung.GUIKontextmenueOhneAuswahl, cm);
+                    cm.Items.AddRange(boFilialemitverwaltung.GUIKontextmenueOhneAuswahl.Items.Cast<ToolStripItem>().ToArray());
 
                     cm.Items.Add(new ToolStripSeparator());
                     var OeffnungsSchnell = new ToolStripMenuItem("Öffnungszeiten Schnellerfassung");
