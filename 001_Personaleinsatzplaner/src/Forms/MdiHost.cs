@@ -615,6 +615,10 @@ namespace Personaleinsatzplaner.Forms
                 // once it has no MDI parent (when it is shown, moved, resized, renamed or closed): they are removed.
                 if (AllUserSettings.IstMono)
                 {
+                    // Mono keeps the child's merged menu items, and for a maximized child its window buttons and
+                    // name in the main window, once it has left: the child is restored and the merge reverted first.
+                    f.WindowState = FormWindowState.Normal;
+                    ToolStripManager.RevertMerge(MainMenuStrip);
                     var ereignisse = (EventHandlerList)typeof(Component).GetProperty("Events", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(f);
                     foreach (object schluessel in typeof(Control).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Concat(typeof(Form).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)).Where(x => x.Name.EndsWith("Event")).Select(x => x.GetValue(null)))
                         foreach (Delegate handler in ereignisse[schluessel]?.GetInvocationList().Where(x => x.Target?.GetType().Name == "MdiWindowManager") ?? Enumerable.Empty<Delegate>())
