@@ -81,6 +81,9 @@ namespace Personaleinsatzplaner.Presentation.Forms
         public void Dispose()
         {
             cp.Dispose();
+            // Mono ignores Close() on a disabled form: the window stayed for the rest of the session.
+            if (AllUserSettings.IstMono)
+                cpForm.Enabled = true;
             cpForm.Close();
         }
     }
