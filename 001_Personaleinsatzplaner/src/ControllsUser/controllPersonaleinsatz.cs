@@ -84,6 +84,10 @@ namespace Personaleinsatzplaner.ControllsUser
             // Mono's grid selects the cell under a right click and so drops a selection of several cells.
             if (AllUserSettings.IstMono)
                 grid.MouseDown += (s, e) => auswahlVorRechtsklick = e.Button == MouseButtons.Right ? grid.SelectedCells.Cast<DataGridViewCell>().ToList() : null;
+            // Under Mono no control has the keyboard focus after a dialog, and a click on the grid, still the active
+            // control, does not give it back (status letters and Entf did nothing): the click takes it.
+            if (AllUserSettings.IstMono)
+                grid.MouseDown += (s, e) => grid.Focus();
             foreach (var s in spaltenAbkuerzungen)
             {
                 grid.Columns[s.Spalte].HeaderText = s.Kuerzel;
