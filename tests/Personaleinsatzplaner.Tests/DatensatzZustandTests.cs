@@ -72,15 +72,7 @@ namespace Personaleinsatzplaner.Tests
         public void ZeitraumInnerhalbEinerArbeitsvereinbarungWirdGespeichert()
         {
             DatenZentrum dz = Datenbank.Stamm;
-            Program.BenutzerAktuell = dz.Benutzer.Values.First(x => x.IsSuperAdministrator);
-            var m = (BOMitarbeiter)dz.Mitarbeiter.Values.Where(x => x.Aktiv).OrderBy(x => x.ID).First().Clone();
-            m.DatenbankStatus = BOStatus.New;
-            m.ID = dz.Mitarbeiter.GetNextFreieIDInCache(1, new int[0]);
-            m.Bezeichnung = m.Nachname = "Schnitt" + m.ID;
-            dz.Mitarbeiter.AddInklInDBNeuAnlegen(m);
-            var av = new BONormalstunden { Mitarbeiter = m, DatumStart = m.Eintrittinfirma, DatumStop = statischeVariablen.SUPPORTED_DATETIME_MAX, WochenStundenKontrollzahl = 20, UrlaubJaehrlichWochen = 5 };
-            dz.Normalstunden.AddInklInDBNeuAnlegen(av);
-            m.UpdateNormalStundenListe(dz);
+            var (m, av) = NeuerMitarbeiterMitArbeitsvereinbarung(dz, "Schnitt");
 
             var neu = (BONormalstunden)av.Clone();
             neu.DatumStart = av.DatumStart.AddMonths(2);
@@ -98,15 +90,7 @@ namespace Personaleinsatzplaner.Tests
         [Fact]
         public void MitarbeiterMitArbeitsvereinbarungWirdGeloescht()
         {
-            DatenZentrum dz = Datenbank.Stamm;
-            Program.BenutzerAktuell = dz.Benutzer.Values.First(x => x.IsSuperAdministrator);
-            var m = (BOMitarbeiter)dz.Mitarbeiter.Values.Where(x => x.Aktiv).OrderBy(x => x.ID).First().Clone();
-            m.DatenbankStatus = BOStatus.New;
-            m.ID = dz.Mitarbeiter.GetNextFreieIDInCache(1, new int[0]);
-            m.Bezeichnung = m.Nachname = "Loeschen" + m.ID;
-            dz.Mitarbeiter.AddInklInDBNeuAnlegen(m);
-            dz.Normalstunden.AddInklInDBNeuAnlegen(new BONormalstunden { Mitarbeiter = m, DatumStart = m.Eintrittinfirma, DatumStop = statischeVariablen.SUPPORTED_DATETIME_MAX, WochenStundenKontrollzahl = 20, UrlaubJaehrlichWochen = 5 });
-            m.UpdateNormalStundenListe(dz);
+            var (m, _) = NeuerMitarbeiterMitArbeitsvereinbarung(Datenbank.Stamm, "Loeschen");
 
             // the timeline holds a placeholder before the agreement, which is not in the database
             using (AngebundeneJobsTests.Antworten(null, "Yes"))
@@ -119,6 +103,21 @@ namespace Personaleinsatzplaner.Tests
                 cmd.Parameters.AddWithValue("@m", m.ID);
                 Assert.Equal(0, Convert.ToInt32(cmd.ExecuteScalar()));
             }
+        }
+
+        /// <summary>A new employee (a copy of the first active one) with one work agreement from its entry date on.</summary>
+        private static (BOMitarbeiter, BONormalstunden) NeuerMitarbeiterMitArbeitsvereinbarung(DatenZentrum dz, string name)
+        {
+            Program.BenutzerAktuell = dz.Benutzer.Values.First(x => x.IsSuperAdministrator);
+            var m = (BOMitarbeiter)dz.Mitarbeiter.Values.Where(x => x.Aktiv).OrderBy(x => x.ID).First().Clone();
+            m.DatenbankStatus = BOStatus.New;
+            m.ID = dz.Mitarbeiter.GetNextFreieIDInCache(1, new int[0]);
+            m.Bezeichnung = m.Nachname = name + m.ID;
+            dz.Mitarbeiter.AddInklInDBNeuAnlegen(m);
+            var av = new BONormalstunden { Mitarbeiter = m, DatumStart = m.Eintrittinfirma, DatumStop = statischeVariablen.SUPPORTED_DATETIME_MAX, WochenStundenKontrollzahl = 20, UrlaubJaehrlichWochen = 5 };
+            dz.Normalstunden.AddInklInDBNeuAnlegen(av);
+            m.UpdateNormalStundenListe(dz);
+            return (m, av);
         }
     }
 }
