@@ -81,13 +81,15 @@ namespace Personaleinsatzplaner.ControllsUser
         {
             InitializeComponent();
             grid.DoubleBuffered(true);
-            // Mono's grid selects the cell under a right click and so drops a selection of several cells.
-            if (AllUserSettings.IstMono)
-                grid.MouseDown += (s, e) => auswahlVorRechtsklick = e.Button == MouseButtons.Right ? grid.SelectedCells.Cast<DataGridViewCell>().ToList() : null;
-            // Under Mono no control has the keyboard focus after a dialog, and a click on the grid, still the active
+            // Mono's grid selects the cell under a right click and so drops a selection of several cells. And under
+            // Mono no control has the keyboard focus after a dialog, and a click on the grid, still the active
             // control, does not give it back (status letters and Entf did nothing): the click takes it.
             if (AllUserSettings.IstMono)
-                grid.MouseDown += (s, e) => grid.Focus();
+                grid.MouseDown += (s, e) =>
+                {
+                    auswahlVorRechtsklick = e.Button == MouseButtons.Right ? grid.SelectedCells.Cast<DataGridViewCell>().ToList() : null;
+                    grid.Focus();
+                };
             foreach (var s in spaltenAbkuerzungen)
             {
                 grid.Columns[s.Spalte].HeaderText = s.Kuerzel;
