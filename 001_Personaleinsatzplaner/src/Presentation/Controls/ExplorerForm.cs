@@ -36,8 +36,8 @@ public class ExplorerForm : Form
 
     public void Show(IEnumerable<datenbankKlasse> auswahl, bool showMitarbeiter, string ansichtBezeichnung)
     {
-        // Reset to None so callers can tell confirmation (OK) apart from Escape, which leaves
-        // None.
+        // Reset to None so callers can tell confirmation (OK) apart from Escape, which sets
+        // Cancel.
         this.DialogResult = DialogResult.None;
 
         Show();
@@ -70,18 +70,20 @@ public class ExplorerForm : Form
     }
 
     /// <summary>
-    /// Clicking outside the pop-up counts as confirming the selection.
+    /// Clicking outside the pop-up counts as confirming the selection, unless Escape was pressed.
     /// </summary>
     private void f1_Deactivate(object sender, EventArgs e)
     {
-        this.DialogResult = DialogResult.OK;
+        if (this.DialogResult == DialogResult.None)
+            this.DialogResult = DialogResult.OK;
         this.Hide();
     }
     private void f1_KeyDown(object sender, KeyEventArgs e)
     {
-        // Escape hides the form without setting DialogResult.
+        // Escape discards the ticks (Cancel) before hiding, which raises Deactivate.
         if (e.KeyCode == Keys.Escape)
         {
+            this.DialogResult = DialogResult.Cancel;
             this.Hide();
             return;
         }
