@@ -182,6 +182,9 @@ namespace Personaleinsatzplaner
       // Ausführung abgeschlossen bzw ggf abgebrochen
       private void bgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
       {
+         if (null != e.Error)
+            Fehler = e.Error;
+
          // Closing the window ends the modal ShowDialog call in AusfuehrenMitStatusfenster.
          statusfenster.Close();
 
@@ -260,7 +263,7 @@ namespace Personaleinsatzplaner
             // Focus is only moved for a parent form that can be reached;
             // getLetzteErfolgreicheAktion has already skipped actions whose form cannot be
             // reached.
-            if (null != letzteErfolgreicheAktion.ParentForm && letzteErfolgreicheAktion.ParentForm.IsAccessible)
+            if (null != letzteErfolgreicheAktion.ParentForm && !letzteErfolgreicheAktion.ParentForm.IsDisposed)
                letzteErfolgreicheAktion.ParentForm.Focus();
 
             if (DialogResult.Yes == MessageBox.Show(String.Format("Wollen Sie die Aktion {0} wirklich rückgängig machen?", letzteErfolgreicheAktion), "Rückgängig machen?", MessageBoxButtons.YesNo))
@@ -280,7 +283,7 @@ namespace Personaleinsatzplaner
             if (_aktionenListe[i].Status == aktionStatus.ausgefuehrt ||
                 _aktionenListe[i].Status == aktionStatus.wiederholt)
             {
-               if (null == _aktionenListe[i].ParentForm || _aktionenListe[i].ParentForm.IsAccessible)
+               if (null == _aktionenListe[i].ParentForm || !_aktionenListe[i].ParentForm.IsDisposed)
                {
                   letzteErfolgreicheAktion = _aktionenListe[i];
                   break;
@@ -341,8 +344,8 @@ namespace Personaleinsatzplaner
                {
                   letzteOffeneAktion.wiederholen();
 
-                  // wiederholen leaves the status as wiederholt; a failure is only seen through
-                  // Fehler.
+                  // wiederholen sets the status to wiederholt only when no error occurred; a
+                  // failure is seen through Fehler.
                   if (null != letzteOffeneAktion.Fehler)
                      MessageBox.Show(letzteOffeneAktion.Fehler.Message, "Fehler beim Wiederholen");
                }
@@ -360,14 +363,15 @@ namespace Personaleinsatzplaner
 
       /// <summary>
       /// Resets to erzeugt first, which also clears any earlier error. After ausfuehren the status
-      /// is set to wiederholt, and that also clears any error ausfuehren set.
+      /// is set to wiederholt only if ausfuehren set no error.
       /// </summary>
       public virtual void wiederholen()
       {
          // Back to Initial State
          Status = aktionStatus.erzeugt;
          ausfuehren();
-         Status = aktionStatus.wiederholt;
+         if (null == Fehler)
+            Status = aktionStatus.wiederholt;
 
       }
 
