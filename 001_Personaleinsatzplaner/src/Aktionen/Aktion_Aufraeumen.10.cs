@@ -80,14 +80,15 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
                     Tipp=isStammdat==true?"In Stammdaten korrigieren":"Datensatz korrigieren", Autokorrektur= () => {
                         
                     }});
-                }else
+                }
+            }else
                  {// blocke nicht, ist ja nur warnung
                      // Duplicate names are checked only when the pool qualified for bezList and
                      // the record itself is active. A record without IDatenfeldAktiv counts as
                      // active.
                      if(idb!=null && bezList!=null){
                          if(((idb as IDatenfeldAktiv)?.Aktiv??true)==true){
-                        foreach(var bc2 in bezList.Where(x => x.Bezeichnung==idb.Bezeichnung).ToList()){
+                        foreach(var bc2 in bezList.Where(x => x!=idb && x.Bezeichnung==idb.Bezeichnung).ToList()){
                             var dbk2=(bc2 as datenbankKlasse);
                             if(((bc2 as IDatenfeldAktiv)?.Aktiv??true)==true){
                                 returnVal.Add(new Inplausibilitaet(){Abteilung=(o as BOAbteilung)?? abteilung?.Abteilung ?? ma?.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=ma, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=(decimal)0,
@@ -110,7 +111,6 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
                         }
                     }
                 }
-            }
 
             // Noop is a local function that serves as the empty Autokorrektur for duplicate-name
             // findings.
