@@ -206,7 +206,7 @@ namespace Personaleinsatzplaner.Aktionen
             try
             {
                 // Vacation days crediting zero hours. With more than one on a weekday that has no
-                // work hours, a single batch message is raised; otherwise every zero-credit
+                // work hours, a single batch message is raised for those; every other zero-credit
                 // vacation day gets its own message.
                 List<BOEinteilungMitarbeiterTag> nichtAngerechneteUrlaube = aL.Where(x => x.Status.ReduziertUrlaubsanspruch && x.StundenAngerechnet == 0).ToList();
 
@@ -216,10 +216,9 @@ namespace Personaleinsatzplaner.Aktionen
 
                 if (nichtAngerechnetObwohlWochenstundenAnAnderenTagen.Count > 1)
                 {
-                    // The batch message uses the first zero-credit vacation day and the count of
-                    // all such days for its display; the batch delete only gets the weekday
-                    // subset.
-                    BOEinteilungMitarbeiterTag first = nichtAngerechneteUrlaube.First();
+                    // The batch message uses the first day and the count of the weekday subset
+                    // for its display; the batch delete gets the same subset.
+                    BOEinteilungMitarbeiterTag first = nichtAngerechnetObwohlWochenstundenAnAnderenTagen.First();
                     meldungen.Add(new Inplausibilitaet
                     {
                         Abteilung = first.Mitarbeiter.Abteilung,
@@ -228,28 +227,25 @@ namespace Personaleinsatzplaner.Aktionen
                         Kritisch = false,
                         Wert = 0,
                         Gruppe = "Tageseinteilungen nachrechnen",
-                        Detail = string.Format("{0} Urlaubstage wurden an einem Wochentag eingetragen, der laut Arbeitsvereinbarung kein Arbeitstag ist. Mitarbeiter bekommen keine Stunden gutgeschrieben und Urlaubsanspruch wird nicht reduziert.", nichtAngerechneteUrlaube.Count),
+                        Detail = string.Format("{0} Urlaubstage wurden an einem Wochentag eingetragen, der laut Arbeitsvereinbarung kein Arbeitstag ist. Mitarbeiter bekommen keine Stunden gutgeschrieben und Urlaubsanspruch wird nicht reduziert.", nichtAngerechnetObwohlWochenstundenAnAnderenTagen.Count),
                         Tipp = "Urlaubstage, die eigentlich keine sind (zB Sonntage) im Stapel löschen.",
                         Autokorrektur = () => FixUrlaubstageNichtAngerechnetLoeschen(nichtAngerechnetObwohlWochenstundenAnAnderenTagen.Where(x => x.DatenbankStatus == BOStatus.OK).ToList())
                     });
                 }
-                else
+                foreach (BOEinteilungMitarbeiterTag m in nichtAngerechneteUrlaube.Where(x => nichtAngerechnetObwohlWochenstundenAnAnderenTagen.Count <= 1 || !nichtAngerechnetObwohlWochenstundenAnAnderenTagen.Contains(x)))
                 {
-                    foreach (BOEinteilungMitarbeiterTag m in nichtAngerechneteUrlaube)
+                    meldungen.Add(new Inplausibilitaet
                     {
-                        meldungen.Add(new Inplausibilitaet
-                        {
-                            Abteilung = m.Mitarbeiter.Abteilung,
-                            Datum = m.Datum,
-                            Mitarbeiter = m.Mitarbeiter,
-                            Kritisch = false,
-                            Wert = 0,
-                            Gruppe = "Tageseinteilungen nachrechnen",
-                            Detail = "Der Urlaubstag '" + m.ToStringUserReadable() + "' wurde an einem Wochentag eingetragen, der laut Arbeitsvereinbarung kein Arbeitstag ist. Mitarbeiter bekommt keine Stunden gutgeschrieben und Urlaubsanspruch wird nicht reduziert.",
-                            Tipp = "Tragen Sie Urlaub nur an Arbeitstagen ein. Idealerweise für solche Fälle verteilen Sie in der Arbeitsvereinbarung die Normalarbeitszeit gleichmäßig über die Arbeitstage.",
-                            Autokorrektur = () => { Einsatzplanung.OpenFormAndNavigateToStundenblatt(m.Mitarbeiter, m.Datum.GetWeek().StartOfWeek, m.Datum.GetWeek().StopOfWeek); }
-                        });
-                    }
+                        Abteilung = m.Mitarbeiter.Abteilung,
+                        Datum = m.Datum,
+                        Mitarbeiter = m.Mitarbeiter,
+                        Kritisch = false,
+                        Wert = 0,
+                        Gruppe = "Tageseinteilungen nachrechnen",
+                        Detail = "Der Urlaubstag '" + m.ToStringUserReadable() + "' wurde an einem Wochentag eingetragen, der laut Arbeitsvereinbarung kein Arbeitstag ist. Mitarbeiter bekommt keine Stunden gutgeschrieben und Urlaubsanspruch wird nicht reduziert.",
+                        Tipp = "Tragen Sie Urlaub nur an Arbeitstagen ein. Idealerweise für solche Fälle verteilen Sie in der Arbeitsvereinbarung die Normalarbeitszeit gleichmäßig über die Arbeitstage.",
+                        Autokorrektur = () => { Einsatzplanung.OpenFormAndNavigateToStundenblatt(m.Mitarbeiter, m.Datum.GetWeek().StartOfWeek, m.Datum.GetWeek().StopOfWeek); }
+                    });
                 }
             }
             catch (TagessatzNotFoundException e)
