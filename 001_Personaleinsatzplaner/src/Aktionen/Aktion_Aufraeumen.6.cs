@@ -90,10 +90,10 @@ namespace Personaleinsatzplaner.Aktionen
                 var bt = Tools.Time.Day.getDatesBetweenDates(superAmSonnta.Datum.AddDays(-4), superAmSonnta.Datum.AddDays(3)).Select(x => new { Datum = x, Feiertag = feierTage.Contains(x), SuperStatus = superTage.Contains(x) }).GroupAdjacentBy((x, z) => (x.SuperStatus || x.Feiertag) && (z.SuperStatus || z.Feiertag));
                 
                 var minSuperTage = 3;
-                // Every group with fewer than three super days produces a warning. This includes
-                // the single-day groups made of ordinary days in the window, since those have zero
+                // Every group with at least one but fewer than three super days produces a warning.
+                // Groups made of ordinary days in the window are skipped, since those have zero
                 // super days. Holidays lengthen a block but do not count toward the minimum.
-                foreach (var z in bt.Select(x => new { Supertage = x.Count(z => z.SuperStatus), Basis = x }).Where(x => x.Supertage < minSuperTage).ToList())
+                foreach (var z in bt.Select(x => new { Supertage = x.Count(z => z.SuperStatus), Basis = x }).Where(x => x.Supertage > 0 && x.Supertage < minSuperTage).ToList())
                 {
                     ausgabe.Add(new Inplausibilitaet()
                     {
@@ -236,15 +236,16 @@ namespace Personaleinsatzplaner.Aktionen
                         var stundenMitZuschlag = maxStundenWoche - ma.Key.Beschaeftigungstyp.WochenzuschlagAbStunden;
 
                         var sumLetzteEinteilungenDauer = 0m;
-                        // Walks the week backwards from the latest entry and keeps entries only
-                        // while the running total stays below the surcharged hours. The entry that
-                        // reaches the total is not taken. Example: limit 40, 44 hours worked, so 4
-                        // hours carry a surcharge. With latest entries of 3 h and 2 h, only the 3
-                        // h entry is checked. Only an entry whose overtime type raises its factor
+                        // Walks the week backwards from the latest entry and keeps entries while
+                        // the running total before them stays below the surcharged hours. The entry
+                        // that reaches the total is still taken. Example: limit 40, 44 hours worked,
+                        // so 4 hours carry a surcharge. With latest entries of 3 h and 2 h, both
+                        // entries are checked. Only an entry whose overtime type raises its factor
                         // past the day or week limit counts as a surcharge.
                         var hatStundenMitZuschlag = woche.OrderByDescending(x => x.Datum).ThenByDescending(x => x.Startzeit).TakeWhile(x => {
+                            var bisherDauer = sumLetzteEinteilungenDauer;
                             sumLetzteEinteilungenDauer += x.StundenDauer;
-                            return sumLetzteEinteilungenDauer < stundenMitZuschlag;
+                            return bisherDauer < stundenMitZuschlag;
                         }).Any(x => x.UeberstundenTyp.FaktorAbTagWochenGrenze > x.UeberstundenTyp.Faktor);
 
                         // The non-short-circuit & evaluates both sides. That is harmless here
