@@ -122,10 +122,11 @@ namespace Personaleinsatzplaner.Aktionen
                     fehler.AddRange(_fehler);
                     if (_fehler.Any())
                     {
-                        // The hour assignments are reloaded after a fix that reported something,
-                        // so the next fix and all later checks see the changed rows instead of the
-                        // stale list. A fix that found nothing skips the reload.
+                        // The hour and day assignments are reloaded after a fix that reported
+                        // something, so the next fix and all later checks see the changed rows instead
+                        // of the stale list. A fix that found nothing skips the reload.
                         eStunden = eLDbCacheBefuellen(parameter.Mitarbeiter, min, max);
+                        eTage = BOContainerTExtensions.SelectE(Program.Stamm.EinteilungMitarbeiterTag, min, max, parameter.Mitarbeiter, true, true).ToList();
                     }
 
                     _fehler = FixStundeneinteilungenAnrechnung(eStunden.Where(x => x.Datum.IsBetweenII(parameter.DatumStart, parameter.DatumStop)).ToList());
