@@ -359,6 +359,8 @@ namespace Personaleinsatzplaner.Aktionen
             catch (Exception exc)
             {
                 e.Result = false;
+                dbVersionSperre.WirdGeradeUpgedatet = false;
+                Program.Stamm.DBVersion.InDBUpdaten(dbVersionSperre);
                 MessageBox.Show("Datenbankbackup war nicht möglich.\nUpdate wird nicht durchgeführt.\nBitte nehmen Sie mit Ihrem Datenbankadministrator Kontakt auf.\n\nDetails:\n" + exc.Message, "Fehler beim Backup", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
@@ -368,13 +370,20 @@ namespace Personaleinsatzplaner.Aktionen
             // The version row is read again so that the update starts from the version currently
             // stored.
             var dbVersion = Program.Stamm.DBVersion.get(new FilterByFirst<BODBVersion>()).Values.FirstOrDefault();
-            var res = UpdateDatenbank.update(dbVersion.DatenbankVersion, statischeVariablen.BenötigteDatenbankVersion, Program.Stamm);
-            worker.ReportProgress(99, $"Datenbank wird nun wieder freigegeben");
+            bool res = false;
+            try
+            {
+                res = UpdateDatenbank.update(dbVersion.DatenbankVersion, statischeVariablen.BenötigteDatenbankVersion, Program.Stamm);
+            }
+            finally
+            {
+                worker.ReportProgress(99, $"Datenbank wird nun wieder freigegeben");
 
-            // free database for new connection
-            dbVersion.WirdGeradeUpgedatet = false;
-            dbVersion.DatenbankStatus = Tools.Database.BOStatus.geprueft;
-            Program.Stamm.DBVersion.InDBUpdaten(dbVersion);
+                // free database for new connection
+                dbVersion.WirdGeradeUpgedatet = false;
+                dbVersion.DatenbankStatus = Tools.Database.BOStatus.geprueft;
+                Program.Stamm.DBVersion.InDBUpdaten(dbVersion);
+            }
 
             // message to gui
             e.Result = res;
@@ -393,7 +402,7 @@ namespace Personaleinsatzplaner.Aktionen
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // e.Result is given from bwUpdateDb_DoWork
-            if ((bool)e.Result)
+            if (e.Error == null && (bool)e.Result)
             {
                 if (Program.StartParameter.InstallDBUpdate)
                 {
