@@ -163,7 +163,7 @@ namespace Personaleinsatzplaner.Aktionen
                         {
                             if (Message.Show(SystemIcons.Warning, $"Sind Sie Sich sicher, dass Sie {ETTs.Count + EBs.Count} Einträge löschen möchten?\n", new string[] { "Nein, behalten", $"Ja, löschen" }) == 1)
                             {
-                                using (TransactionScopeWithFinalEvent tse = new TransactionScopeWithFinalEvent(Program.Stamm, ESs, ETs, EAs))
+                                using (TransactionScopeWithFinalEvent tse = new TransactionScopeWithFinalEvent(Program.Stamm, ETTs, EBs))
                                 {
                                     Program.Stamm.EinteilungMitarbeiterTraining.RemoveRangeInklInDBLoeschen(ETTs);
                                     Program.Stamm.EinteilungMitarbeiterBeschreibung.RemoveRangeInklInDBLoeschen(EBs);
