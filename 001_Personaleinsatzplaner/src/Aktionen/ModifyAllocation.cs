@@ -617,7 +617,7 @@ namespace Personaleinsatzplaner.Aktionen
                         {
                             // Identical changes are collapsed into one, since applying both would
                             // give the same result.
-                            ModificationList.Remove(param2);//equal objects cannot conflict
+                            ModificationList.RemoveAt(j--);//equal objects cannot conflict
                             continue;
                         }
                         else if (param.Status == null && day2 != null || param2.Status == null && day != null || day != null && (day2 != null || !day.Status.GleichzeitigMitStundStatMoeglich) || (day == null && day2 != null && !day2.Status.GleichzeitigMitStundStatMoeglich) || (hourParam != null && hourParam2 != null && hourParam.HourStart < hourParam2.HourStop && hourParam.HourStop > hourParam2.HourStart))
