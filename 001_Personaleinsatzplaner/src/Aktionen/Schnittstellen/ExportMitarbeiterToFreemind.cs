@@ -94,7 +94,11 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen
                 // selected, and is written as an extra top-level node with its own subtree.
                 foreach (var m in mL.ToArray())
                 {
-                    exportFreeMindNodeRekursiv(sb, mL, m, parameter);
+                    if (mL.Contains(m))
+                    {
+                        mL.Remove(m);
+                        exportFreeMindNodeRekursiv(sb, mL, m, parameter);
+                    }
                 }
 
                 sb.AppendLine(@"</node>");
@@ -162,7 +166,7 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen
                 }
                 if (parameter.Wochenstunden)
                 {
-                    sbTagStunden.AppendFormat("{0:#0.##}h", m.GetNormalStundenEintragFuerTag(DateTime.Now.Date).WochenStundenKontrollzahl);
+                    sbTagStunden.AppendFormat("{0:#0.##}h", m.GetNormalStundenEintragFuerTag(parameter.Stichtag).WochenStundenKontrollzahl);
                 }
 
                 sbTagStunden.Append(@"</p>");
