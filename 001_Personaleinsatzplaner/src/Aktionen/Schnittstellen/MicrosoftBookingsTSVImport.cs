@@ -260,7 +260,9 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen
                 {
                     cur.DatenbankStatus = BOStatus.ToDelete;
 
-                    if (parameter.Loeschaktion == LoeschAktion.ErsetzenMitStandardStatusInStandardAbteilung)
+                    // An old entry overlapped by a new training entry is replaced by that entry
+                    // alone; both in one ModifyAllocation would conflict.
+                    if (parameter.Loeschaktion == LoeschAktion.ErsetzenMitStandardStatusInStandardAbteilung && !toAddStundenEinteilung.Any(x => x.Employee == cur.Mitarbeiter && x.DateStart == cur.Datum && x.HourStart < cur.Stopzeit && x.HourStop > cur.Startzeit))
                     {
                         // The replacement covers the same time span as the deleted training entry
                         // and uses the employee's own department and default status.
@@ -405,10 +407,10 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen
             }
 
             // gibt es überhaupt überschneidende Zeiten
-            var konflikt = eImZeitraum.Where(x => x.Datum == bookingsRecord.DateTime.Date && x.Mitarbeiter == hourParam.Employee && x.Startzeit < hourParam.HourStop && x.Stopzeit > hourParam.HourStart && !(x.Status.Leistungszeit && parameter.GeplanteArbeitszeitUeberschreiben));
-            // Old training entries of the same employee and day are also in eImZeitraum, so a
-            // training whose times changed is skipped here and its old entry is still removed
-            // later.
+            var konflikt = eImZeitraum.Where(x => x.Datum == bookingsRecord.DateTime.Date && x.Mitarbeiter == hourParam.Employee && x.Startzeit < hourParam.HourStop && x.Stopzeit > hourParam.HourStart && !(x.Status.Leistungszeit && parameter.GeplanteArbeitszeitUeberschreiben) && !altSchulungsEinteilungen.Contains(x));
+            // Old training entries of the same employee and day are also in eImZeitraum; those
+            // still due for deletion are not counted as conflicts, so a training whose times
+            // changed replaces its old entry.
             if (konflikt.Count() > 0)
             {
                 log.AppendLine($"!Achtung: Übersprungen, da bereits andere Einteilungen im Zeitraum angelegt wurden: {hourParam.Employee} am {bookingsRecord.DateTime.Date:dd.MM.yyyy}: {parameter.SchulungStatus.Bezeichnung} von {hourParam.HourStart.ToTimeSpanRoundedHHmm()} bis {hourParam.HourStop.ToTimeSpanRoundedHHmm()} (Konflikt mit: {konflikt.First().ToStringUserReadable()})");
