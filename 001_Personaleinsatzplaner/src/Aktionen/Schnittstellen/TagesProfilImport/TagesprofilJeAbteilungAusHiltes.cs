@@ -295,7 +295,9 @@ ORDER  BY StartZeit  ";
                             // gives Sunday 7, so Sunday is remapped.
                             cmd.Parameters.Add(new SqlParameter("@WochentagStart", wd == DayOfWeek.Sunday ? 7 : (int)wd));
                             cmd.Parameters.Add(new SqlParameter("@WochentagStop", wd == DayOfWeek.Sunday ? 7 : (int)wd));
-                            cmd.Parameters.Add(new SqlParameter("@BeratungsdauerDurchschnittMinuten", DefaultParam.BeratungsdauerDurchschnittMinuten));
+                            // The query divides by this value; 0 minutes counts each sale in its paying
+                            // minute, as 1 does.
+                            cmd.Parameters.Add(new SqlParameter("@BeratungsdauerDurchschnittMinuten", Math.Max(1, DefaultParam.BeratungsdauerDurchschnittMinuten)));
                             cmd.Parameters.Add(new SqlParameter("@Zeiteinheit", DefaultParam.Zeiteinheit));
                             cmd.Parameters.Add(new SqlParameter("@Ueberspringe24Und31Dezember", DefaultParam.Ueberspringe24Und31Dezember));
                             cmd.Parameters.Add(new SqlParameter("@OeffnungszeitVMStart", oeg.StartMorgens));
