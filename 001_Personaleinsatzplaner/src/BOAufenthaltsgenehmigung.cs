@@ -129,7 +129,7 @@ namespace Personaleinsatzplaner
             // The warning prefix is shown only when the permit is ending soon and the exit date
             // does not end employment in time.
             var warn = EndeNahtOderUeberfaellig && KeinPassendesAustrittsdatum ? "!!! " : "";
-            return $"{warn}{Stopdatum:d}/{Mitarbeiter}: '{Aufenthaltstitel.Bezeichnung}' ({ID})";
+            return $"{warn}{Stopdatum:d}/{Mitarbeiter}: '{Aufenthaltstitel?.Bezeichnung}' ({ID})";
         }
     }
 }
