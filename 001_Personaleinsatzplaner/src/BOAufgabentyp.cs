@@ -98,7 +98,7 @@ namespace Personaleinsatzplaner
         {
             // Every industry gets the "Aufsperren" and "Zusperren" task types; these are added to
             // the list and created in the database at once.
-            Program.Stamm.Aufgabentypen.AddRangeInklInDBNeuAnlegen(new List<BOAufgabentyp>()
+            datenZentrum.Aufgabentypen.AddRangeInklInDBNeuAnlegen(new List<BOAufgabentyp>()
             {
                 new BOAufgabentyp()
                 {
@@ -121,7 +121,7 @@ namespace Personaleinsatzplaner
             {
                 if (mehrereAbteilungenJeFiliale)
                 {
-                    Program.Stamm.Aufgabentypen.AddRangeInklInDBNeuAnlegen(new List<BOAufgabentyp>()
+                    datenZentrum.Aufgabentypen.AddRangeInklInDBNeuAnlegen(new List<BOAufgabentyp>()
                     {
                         new BOAufgabentyp()
                         {
