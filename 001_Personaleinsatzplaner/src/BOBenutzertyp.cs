@@ -93,7 +93,7 @@ namespace Personaleinsatzplaner
         [Category("2. Einteilung einsehen"), DisplayName("2.4. Einteilung Vorschautage"), Description("Max. Tage Vorschau für Einteilungen (abhängig von Datum auf Client PC. Aktueller Tag zählt nicht mit)")]
         public int EinteilungVorschauTage { get; set; }
 
-        [Category("2. Einteilung einsehen"), DisplayName("2.5. Einteilung Rückschautage"), Description("Max. Tage Rückschau für Einteilungen (abhängig von Datum auf Client PC. Aktueller Tag zählt nicht mit)"), Range(0, 99999, ErrorMessage = "Muss im Bereich [0...99999] sein"), NotMapped]
+        [Category("2. Einteilung einsehen"), DisplayName("2.5. Einteilung Rückschautage"), Description("Max. Tage Rückschau für Einteilungen (abhängig von Datum auf Client PC. Aktueller Tag zählt nicht mit)"), Range(0, 99999, ErrorMessage = "Muss im Bereich [0...99999] sein")]
         public int RueckschauTage { get; set; }
 
         #region Berechtigungen Einteilung
