@@ -911,6 +911,7 @@ namespace Personaleinsatzplaner
                 if (onlyUpdateNoInserts && (_objekt == null || _objekt.DatenbankStatus == Tools.Database.BOStatus.asyncod_))
                 {
                     Cliver.Message.Error($"Es wurden neue Elemente gefunden, obwohl nur Updates erlaubt sind. Siehe Zeile {lineNr}");
+                    this.CacheAll(pForce: true);
                     return;
                 }
                 if (Mapping.setBusinessObjectValues(_objekt, reader, this.Parent.DbContextDescriptor))
@@ -924,13 +925,20 @@ namespace Personaleinsatzplaner
 
                 string sadString = _objekt.isEigenschaftenKomplett(pChecksWithDbGetsAllowed: true, this.Parent);
                 if (!string.IsNullOrEmpty(sadString))
+                {
+                    this.CacheAll(pForce: true);
                     throw new Exception(sadString);
+                }
             }
             #endregion
             if (Cliver.Message.YesNo($"Wollen Sie wirklich in die Datenbank {this.Parent.DBName} {objectstonew.Count()} Elemente neu importieren und {objectstoUpdate.Count()} bestehende Elemente überschreiben?"))
             {
                 this.AddRangeInklInDBNeuAnlegen(objectstonew);
                 this.InDBUpdaten(objectstoUpdate);
+            }
+            else
+            {
+                this.CacheAll(pForce: true);
             }
         }
       
