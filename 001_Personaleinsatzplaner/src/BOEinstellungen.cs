@@ -1132,9 +1132,9 @@ namespace Personaleinsatzplaner
             {
                 // Single quotes are kept in the database as the marker "$SINGLEQUOTE$" and
                 // restored here, so the editor shows the query as written. Example:
-                // "$SINGLEQUOTE$x$SINGLEQUOTE$" is shown as 'x'. Throws if WawiFashion3000Abfrage
-                // is null.
-                return WawiFashion3000Abfrage.Replace("$SINGLEQUOTE$", "'");
+                // "$SINGLEQUOTE$x$SINGLEQUOTE$" is shown as 'x'. A null WawiFashion3000Abfrage
+                // is shown as an empty query.
+                return (WawiFashion3000Abfrage ?? string.Empty).Replace("$SINGLEQUOTE$", "'");
             }
             set
             {
