@@ -891,7 +891,7 @@ namespace Personaleinsatzplaner
                      new ModifyAllocation.ParamHour(x.Datum, x.Mitarbeiter, x.Startzeit, x.Stopzeit)
                      {
                          Department = x.Abteilung,
-                         Confirmed = Bestaetigt,
+                         Confirmed = x.Bestaetigt,
                          Status = targetStatus
                      }).Cast<ModifyAllocation.Param>().ToList(), Program.Stamm);
                     m.MsgToGiveWarnings = true;
