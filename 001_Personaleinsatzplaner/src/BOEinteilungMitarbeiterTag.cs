@@ -286,7 +286,7 @@ namespace Personaleinsatzplaner
         public static void KrankmeldungMachen(Parameter.ParameterKrankmeldung parameter)
         {
             // The status must be active. Otherwise nothing is asked, mailed or booked.
-            if (!Program.ConfigServer.StatusKrankmeldung.Aktiv)
+            if (Program.ConfigServer.StatusKrankmeldung?.Aktiv != true)
             {
                 Cliver.Message.Inform("Es gibt derzeit in den Einstellungen keinen aktiven Status für Krankmeldungen.\nSiehe: Extras -> Einstellungen -> Standard Vorlagen -> Krankmeldung");
                 return;
