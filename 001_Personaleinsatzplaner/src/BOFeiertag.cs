@@ -256,10 +256,10 @@ namespace Personaleinsatzplaner
 
 		#region static
 		/// <summary>
-		/// Prüft, ob am angegebenen Datum in allen Regionen Feiertag ist.
+		/// Prüft, ob am angegebenen Datum in allen aktiven Regionen Feiertag ist.
 		/// </summary>
 		public static bool IsFeiertagInAllenRegionen(DateTime pDatum)
-			=> Program.Stamm.Regionen.Values.All(x => x.Aktiv && BOFeiertag.IsFeiertag(pDatum, x));
+			=> Program.Stamm.Regionen.Values.Where(x => x.Aktiv).All(x => BOFeiertag.IsFeiertag(pDatum, x));
 
 		#region IsOnlyRegionActiv
 		/// <summary>
