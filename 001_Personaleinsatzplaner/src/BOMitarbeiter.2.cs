@@ -377,6 +377,8 @@ namespace Personaleinsatzplaner
             List<BOMitarbeiter> unterstellte = auswahl.Where(x => x.VorgesetzterMa == ma).ToList();
             foreach (BOMitarbeiter n in unterstellte)
             {
+                if (!auswahl.Contains(n))
+                    continue;
                 ausgabe.Add(n);
                 auswahl.Remove(n);
                 if (!StopAtInklEinsatzplanerlevel)
@@ -458,6 +460,7 @@ namespace Personaleinsatzplaner
             Cliver.Message.Inform("Mitarbeiter Stammdaten prüfen / überarbeiten. Speziell die Felder der Kategorie '40 ±Stundenstand'.");
             bool origAktiv = this.Aktiv;
             this.Aktiv = true;
+            var origAustrittsdatum = this.Austrittsdatum;
             this.Austrittsdatum = null;
             DateTime origKorrDatum = this.PlusMinusKorrDatum;
             DateTime origUaBis = this.UrlaubsanspruchBis;
@@ -473,9 +476,10 @@ namespace Personaleinsatzplaner
             if (m == null)
             {
                 // Restores the fields touched before the dialog so a cancelled wizard leaves the
-                // record as it was; Austrittsdatum is not restored here.
+                // record as it was.
                 this.PlusMinusKorrDatum = origKorrDatum;
                 this.UrlaubsanspruchBis = origUaBis;
+                this.Austrittsdatum = origAustrittsdatum;
                 this.Aktiv = origAktiv;
                 return;
             }
