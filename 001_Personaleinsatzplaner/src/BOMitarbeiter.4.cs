@@ -573,7 +573,7 @@ namespace Personaleinsatzplaner
             if (_datum < PlusMinusKorrDatum)
             {
                 korrekturStunden -= geleisteteStundenBisNeuerZeitpunkt;
-                korrekturStunden += GetNormalStundenFuerZeitraum(_datum, PlusMinusKorrDatum, false);
+                korrekturStunden += GetNormalStundenFuerZeitraum(_datum.AddDays(1), PlusMinusKorrDatum, false);
             }
             else if (_datum > PlusMinusKorrDatum)
             {
