@@ -598,10 +598,10 @@ namespace Personaleinsatzplaner
 
             if (_datum < PlusMinusKorrDatum)
             {
-                // The earlier-date branch includes _datum and the correction date itself in the
-                // range.
-                var aL = Program.Stamm.EinteilungMitarbeiterTag.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterTag>(_datum, PlusMinusKorrDatum, this)).Values.ToList();
-                var eL = Program.Stamm.EinteilungMitarbeiterStunde.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterStunde>(_datum, PlusMinusKorrDatum, this)).Values.ToList();
+                // The earlier-date branch starts the day after _datum, so the hours of _datum
+                // itself stay in the balance.
+                var aL = Program.Stamm.EinteilungMitarbeiterTag.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterTag>(_datum.AddDays(1), PlusMinusKorrDatum, this)).Values.ToList();
+                var eL = Program.Stamm.EinteilungMitarbeiterStunde.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterStunde>(_datum.AddDays(1), PlusMinusKorrDatum, this)).Values.ToList();
                 return GetPlusMinusStunden(_datum, aL, eL, MonatsFixstundenWennVorhandenBevorzugen);
             }
             else if (_datum > PlusMinusKorrDatum)

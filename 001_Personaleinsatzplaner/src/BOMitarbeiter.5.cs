@@ -59,7 +59,7 @@ namespace Personaleinsatzplaner {
                     plusMinusStundenErrechnung -= y.StundenAngerechnet;
                 }
 
-                plusMinusStundenErrechnung += GetNormalStundenFuerZeitraum(_datum, PlusMinusKorrDatum, MonatsFixstundenWennVorhandenBevorzugen);
+                plusMinusStundenErrechnung += GetNormalStundenFuerZeitraum(_datum.AddDays(1), PlusMinusKorrDatum, MonatsFixstundenWennVorhandenBevorzugen);
             } else if (_datum > PlusMinusKorrDatum) {
                 // Going forwards, every entry must lie after the carry-over date; entries on that
                 // date belong to the carried-over balance.
