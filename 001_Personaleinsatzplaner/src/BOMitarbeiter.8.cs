@@ -186,16 +186,15 @@ namespace Personaleinsatzplaner
                                 // the previous evening.
                                 IEnumerable<BOEinteilungAbteilung> einsAbtJahrRestl = Program.Stamm.EinteilungAbteilung.get(new FilterBetweenDateDepartments<BOEinteilungAbteilung>(new DateTime(_perDatum.Year, 1, 1), _perDatum.AddDays(-1), abteilungenFiliale), true).Values;
                                 IEnumerable<BOEinteilungAbteilung> einsAbtMnNormal = einsAbtJahrRestl.Where(x => x.Datum.Month == _perDatum.Month);
-                                // This filter selects the cut-off date, but the loaded range ends
-                                // the day before it. So the figure shown as "Planumsatz" is always
-                                // 0.
-                                IEnumerable<BOEinteilungAbteilung> einsAbtHeute = einsAbtMnNormal.Where(x => x.Datum == _perDatum);
+                                // The cut-off date itself is loaded separately, because the range
+                                // above ends the day before it.
+                                IEnumerable<BOEinteilungAbteilung> einsAbtHeute = Program.Stamm.EinteilungAbteilung.get(new FilterBetweenDateDepartments<BOEinteilungAbteilung>(_perDatum, _perDatum, abteilungenFiliale), true).Values.Where(x => x.Datum == _perDatum);
                                 decimal umsErrechnetJahr = einsAbtJahrRestl.Sum(x => x.UmsatzErreicht);
                                 decimal umsSollJahr = einsAbtJahrRestl.Sum(x => x.UmsatzPlan);
                                 decimal umsErrechnetMonat = einsAbtMnNormal.Sum(x => x.UmsatzErreicht);
                                 decimal umsSollMonat = einsAbtMnNormal.Sum(x => x.UmsatzPlan);
                                 var umsErrechnetHeute = einsAbtHeute.Sum(x => x.UmsatzErreicht);
-                                decimal aktuellerreichter = einsAbtHeute.Sum(x => x.UmsatzErreicht);
+                                decimal aktuellerreichter = einsAbtHeute.Sum(x => x.UmsatzPlan);
                                 sb.Append(string.Format("Planumsatz am {0:d} in {1}: {2:F0}", _perDatum, ParentFiliale.Bezeichnung, aktuellerreichter)).AppendLine();
 
                                 // On 1 January the range would end on the previous day, before it
