@@ -408,10 +408,10 @@ public partial class BOMitarbeiter : datenbankKlasse_Stammdaten1, IComparable<BO
 	/// </summary>
 	private static bool GetBezeichnungStartetMitVorname()
 	{
-		// An active employee with a null name part makes StartsWith throw. An empty name part
+		// A null name part counts for neither order. An empty name part
 		// matches every display name and counts for both orders.
 		var istBezeichnungVornameZuerst = Program.Stamm.Mitarbeiter.Values.Where(x => x.Aktiv)
-			.Select(x => new { VornameZuerst = x.Bezeichnung.StartsWith(x.Vorname), NachnameZuerst = x.Bezeichnung.StartsWith(x.Nachname) })
+			.Select(x => new { VornameZuerst = x.Vorname != null && x.Bezeichnung.StartsWith(x.Vorname), NachnameZuerst = x.Nachname != null && x.Bezeichnung.StartsWith(x.Nachname) })
 			.ToList();
 		var anzahlVornameZuerst = istBezeichnungVornameZuerst.Count(x => x.VornameZuerst);
 		var anzahlNachnameZuerst = istBezeichnungVornameZuerst.Count(x => x.NachnameZuerst);
