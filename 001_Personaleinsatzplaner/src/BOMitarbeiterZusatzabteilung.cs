@@ -202,7 +202,7 @@ namespace Personaleinsatzplaner
         {
             return
                 Program.Stamm.Mitarbeiter.Values.Where(x => x.Abteilung == abteilung && (x.Aktiv || !nurAktiveMitarbeiter))
-                .Concat(Program.Stamm.MitarbeiterZusatzabteilungen.Values.Where(x => x.Abteilung == abteilung && x.AnteilProzent >= SpringerAnteilProzentGroesserGleich)
+                .Concat(Program.Stamm.MitarbeiterZusatzabteilungen.Values.Where(x => x.Abteilung == abteilung && x.AnteilProzent >= SpringerAnteilProzentGroesserGleich && (x.Mitarbeiter.Aktiv || !nurAktiveMitarbeiter))
                 .Select(x => x.Mitarbeiter))
             .Distinct().ToList();
         }
