@@ -1540,7 +1540,7 @@ namespace Personaleinsatzplaner
                 DateTime stop = nstu.DatumStop < _stop ? nstu.DatumStop : _stop;
                 if (start <= stop)
                 {
-                    if (_start != _start.GetMonth().StartOfMonth || _stop != _stop.GetMonth().StopOfMonth)
+                    if (start != start.GetMonth().StartOfMonth || stop != stop.GetMonth().StopOfMonth)
                     {
                         throw new Exception($"AV endet/beginnt untermonatig: {nstu}");
                     }
