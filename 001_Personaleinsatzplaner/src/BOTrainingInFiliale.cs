@@ -16,7 +16,7 @@ namespace Personaleinsatzplaner
 	/// in welcher Filiale <br/>
 	/// am welchen Wochentag
 	/// </summary>
-	[TypeConverter (typeof (DatenbankKlassenConverter <BOAufgabeInFiliale>))]
+	[TypeConverter (typeof (DatenbankKlassenConverter <BOTrainingInFiliale>))]
 	[Category ("Was")]
 	[BeiProgrammstartLaden]
 	[DefaultProperty ("Training")]
