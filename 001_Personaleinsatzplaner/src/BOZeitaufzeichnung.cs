@@ -193,7 +193,12 @@ namespace Personaleinsatzplaner
                 if (dur > 0)
                 {
                     // verlängern
-                    CreateOrDeleteAnmeldung(Datum, Mitarbeiter, Startzeit, neuStopp, Filiale, false);
+                    string err = CreateOrDeleteAnmeldung(Datum, Mitarbeiter, Startzeit, neuStopp, Filiale, false);
+                    if (!string.IsNullOrEmpty(err))
+                    {
+                        Cliver.Message.Error(err);
+                        return;
+                    }
                     List<BOEinteilungMitarbeiterStunde> eins = Program.Stamm.EinteilungMitarbeiterStunde.SelectE(Datum, Mitarbeiter, true, true).Where(x => x.Startzeit < neuStopp).OrderBy(x => x.Startzeit).ToList();
                     if (eins.Count > 0)
                     {
@@ -443,7 +448,7 @@ namespace Personaleinsatzplaner
             {
                 // Only exact equality merges. That is reliable because stored times always have
                 // two decimals. A gap of even 0.01 keeps the spans apart.
-                if (prev != null && prev.Stopzeit == zu.Startzeit) // 2 Kommastellen sind in der DB sichergestellt
+                if (prev != null && prev.Stopzeit == zu.Startzeit && object.Equals(prev.Filiale, zu.Filiale)) // 2 Kommastellen sind in der DB sichergestellt
                 {
                     // prev stays the same object across several adjoining spans, so a chain like
                     // 8–9, 9–10, 10–11 collapses into one record of 8–11.
