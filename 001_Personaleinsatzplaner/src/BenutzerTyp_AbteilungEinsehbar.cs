@@ -82,12 +82,11 @@ namespace Personaleinsatzplaner
         [Required(ErrorMessage = "Auswahl erforderlich")]
         public BOAbteilung Abteilung { get; set; }
         /// <summary>
-        /// Dereferences BenutzerGruppe without a null check, so formatting an unassigned row
-        /// throws.
+        /// Formats the row; an unassigned BenutzerGruppe is shown as empty.
         /// </summary>
         public override string ToString()
         {
-            return string.Format("{0}: {1} einsehbar ({2})", BenutzerGruppe.Bezeichnung, Abteilung, ID);
+            return string.Format("{0}: {1} einsehbar ({2})", BenutzerGruppe?.Bezeichnung, Abteilung, ID);
         }
 
         public override string ToStringUserReadable()
