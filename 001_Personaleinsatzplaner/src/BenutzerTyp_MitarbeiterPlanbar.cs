@@ -78,12 +78,11 @@ namespace Personaleinsatzplaner
         [Required(ErrorMessage = "Auswahl erforderlich")]
         public BOMitarbeiter Mitarbeiter { get; set; }
         /// <summary>
-        /// Dereferences BenutzerGruppe without a null check, so formatting an unassigned row
-        /// throws.
+        /// Formats group, employee and ID; an unassigned group is shown as empty.
         /// </summary>
         public override string ToString()
         {
-            return string.Format("{0}: {1} planbar ({2})", BenutzerGruppe.Bezeichnung, Mitarbeiter, ID);
+            return string.Format("{0}: {1} planbar ({2})", BenutzerGruppe?.Bezeichnung, Mitarbeiter, ID);
         }
 
         public override string ToStringUserReadable()
