@@ -178,9 +178,9 @@ namespace Personaleinsatzplaner.Berechnungen
 
         public static List<ErgebnisZeile> Calc(Param param)
         {
-            // Validity is judged against the current date, not the chosen Start/Stop, so a changed
-            // period does not change who is skipped.
-            var mara = param.Mitarbeiter.Where(x => !CheckMaGueltig(x)).ToList();
+            // Validity is judged against the chosen Start/Stop: the last carry-over must lie between
+            // the day before Start and Stop, so a changed period changes who is skipped.
+            var mara = param.Mitarbeiter.Where(x => !(x.Aktiv && x.PlusMinusKorrDatum >= param.Start.AddDays(-1) && x.PlusMinusKorrDatum <= param.Stop)).ToList();
             if (mara.Count > 0)
             {
                 Message.Inform("Folgende Mitarbeiter wurden übersprungen, weil letzter Stundenübertrag ungleich Stop-Datum ist:\n  " + string.Join("\n  ", mara.Select(x => x.ToStringUserReadable()).ToArray()));
