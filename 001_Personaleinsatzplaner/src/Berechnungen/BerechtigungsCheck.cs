@@ -345,7 +345,7 @@ namespace Personaleinsatzplaner.Berechnungen
             {
                 return string.Format("Folgende Warnungen sind bei {0:d}/{1}/{2}/{3} aufgetreten:\n",
                     Datum,
-                    Mitarbeiter.Bezeichnung,
+                    Mitarbeiter?.Bezeichnung,
                     Filiale?.Bezeichnung,
                     Status?.Bezeichnung
                     ) + GetAdminWarningDetailsDistinct(PositivChecks);
