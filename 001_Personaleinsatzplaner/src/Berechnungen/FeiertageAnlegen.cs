@@ -186,7 +186,7 @@ namespace Personaleinsatzplaner.Berechnungen
                 {
                     FeiertagName = "Internationaler Frauentag",
                     Datums = [ new DateTime(2024, 3, 8), new DateTime(2023, 3, 8), new DateTime(2025, 3, 8) ],
-                    Regionen = [Regionen.DE_BE]
+                    Regionen = [Regionen.DE_BE, Regionen.DE_MV]
                 },
                 new FeiertagRegionen
                 {
@@ -270,7 +270,7 @@ namespace Personaleinsatzplaner.Berechnungen
                 {
                     FeiertagName = "Reformationstag",
                     Datums = [ new DateTime(2024, 10, 31), new DateTime(2023, 10, 31), new DateTime(2025, 10, 31) ],
-                    Regionen = [Regionen.DE_BB, Regionen.DE_MV, Regionen.DE_SN0, Regionen.DE_SN1, Regionen.DE_ST, Regionen.DE_TH0, Regionen.DE_TH1, Regionen.DE_HH, Regionen.DE_NI, Regionen.DE_SH]
+                    Regionen = [Regionen.DE_BB, Regionen.DE_MV, Regionen.DE_SN0, Regionen.DE_SN1, Regionen.DE_ST, Regionen.DE_TH0, Regionen.DE_TH1, Regionen.DE_HB, Regionen.DE_HH, Regionen.DE_NI, Regionen.DE_SH]
                 },
                 new FeiertagRegionen
                 {
