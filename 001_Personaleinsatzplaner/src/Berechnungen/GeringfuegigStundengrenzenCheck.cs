@@ -60,7 +60,7 @@ namespace Personaleinsatzplaner.Berechnungen
             // StundenImJahr and its excess both stay 0.
             if (Mitarbeiter.Beschaeftigungstyp.MaxStundenProJahr > 0)
             {
-                StundenImJahr = eLDesMaImGanzenKalenderJahr.Sum(x => x.StundenWert + x.ZuschlagTagWoche) + aLDesMaImGanzenKalenderJahr.Sum(x => x.GetStundenWert());
+                StundenImJahr = eLDesMaImGanzenKalenderJahr.Where(x => x.Status.StundenWerdenAngerechnet).Sum(x => x.StundenWert + x.ZuschlagTagWoche) + aLDesMaImGanzenKalenderJahr.Where(x => x.Status.StundenWerdenAngerechnet).Sum(x => x.GetStundenWert());
                 decimal test = StundenImJahr - Mitarbeiter.Beschaeftigungstyp.MaxStundenProJahr;
                 // Holds only the excess above the limit. For example, 560 hours against a limit of
                 // 520 gives 40, and 500 hours gives 0.
