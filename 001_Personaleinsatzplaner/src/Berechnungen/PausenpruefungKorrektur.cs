@@ -248,10 +248,9 @@ namespace Personaleinsatzplaner.Berechnungen
                 }
 
                 decimal tempStart = currentPosition.TimeOfDay.TotalHours.RoundTo2Digits();
-                // The stop is computed from the whole remaining duration, not from tempDauer, so
-                // each added entry runs to the end of the remaining break even where it goes past
-                // the current entry.
-                DateTime tempStop = currentPosition + durationRest;
+                // The stop is computed from tempDauer, so each added entry ends within the current
+                // entry and the rest of the break carries over to the following entries.
+                DateTime tempStop = currentPosition + tempDauer;
                 decimal tempEnd = tempStop.TimeOfDay.TotalHours.RoundTo2Digits();
 
                 // An entry may span at most into the next day; anything farther throws.
