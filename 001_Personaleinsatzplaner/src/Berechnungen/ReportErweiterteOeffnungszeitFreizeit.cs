@@ -134,7 +134,7 @@ namespace Personaleinsatzplaner.Berechnungen
                                 // Searches backwards through consecutive idle days and stops at
                                 // the first worked day; the hour and day data start one day before
                                 // Start, so the first step back still has data.
-                                for (var currdate = d.AddDays(-1); nichtGearbeitet(stunden[currdate], tage[currdate].FirstOrDefault()); currdate = currdate.AddDays(-1))
+                                for (var currdate = d.AddDays(-1); currdate >= this.Start.AddDays(-1) && nichtGearbeitet(stunden[currdate], tage[currdate].FirstOrDefault()); currdate = currdate.AddDays(-1))
                                 {
                                     if (currdate.DayOfWeek == DayOfWeek.Sunday
                                         || BOFeiertag.IsFeiertag(currdate, m.Region, feiertgeRegionen)
@@ -149,9 +149,9 @@ namespace Personaleinsatzplaner.Berechnungen
                                 // already booked the day.
                                 if (eint.LasaStundenGenutzt == 0)
                                 {
-                                    // Searches forwards the same way; it can run past Stop, where
-                                    // only one extra day of data was fetched.
-                                    for (var currdate = d.AddDays(1); nichtGearbeitet(stunden[currdate], tage[currdate].FirstOrDefault()); currdate = currdate.AddDays(1))
+                                    // Searches forwards the same way; it stops one day after Stop,
+                                    // the last day of fetched data.
+                                    for (var currdate = d.AddDays(1); currdate <= this.Stop.AddDays(1) && nichtGearbeitet(stunden[currdate], tage[currdate].FirstOrDefault()); currdate = currdate.AddDays(1))
                                     {
                                         if (currdate.DayOfWeek == DayOfWeek.Sunday
                                             || BOFeiertag.IsFeiertag(currdate, m.Region, feiertgeRegionen)
