@@ -247,15 +247,17 @@ td {
             decimal sumUmsatzHat = 0m;
             decimal sumKostenLeistungStunden = 0m;
             bool zeigeAbSpalten = false;
+            bool summeUnvollstaendig = false;
 
             foreach (var group in eArelevant.OrderBy(x => x.Key))
             {
                 // Days with planned revenue but no achieved revenue yet. If a week has any of
                 // these, its achieved-revenue columns are left out.
                 var emitUmsatzUnvollstaendig = group.Where(x => x.UmsatzPlan > 0 && x.UmsatzErreicht <= 0);
-                // This is reassigned for every week, so the totals row on lines 278–284 hides its
-                // Ist cells based on the last week drawn.
+                // This is reassigned for every week; the totals row hides its Ist cells if any
+                // week drawn was incomplete.
                 zeigeAbSpalten = emitUmsatzUnvollstaendig.Any();
+                summeUnvollstaendig |= zeigeAbSpalten;
 
                 decimal wochenStundenPlan = Math.Round(group.Sum(x => x.Planstunden), 2, MidpointRounding.AwayFromZero);
                 decimal wochenStundenBelegt = Math.Round(eLrelevant[group.Key].Sum(x => x.StundenDauer), 2, MidpointRounding.AwayFromZero);
@@ -333,13 +335,13 @@ td {
                 using (new Tag(sb, "th class=\"rightAlign" + (sumStundenMehr >= 0 ? "" : " negative") + "\"")) sb.AppendLine(sumStundenMehr.ToString("n"));
 
                 using (new Tag(sb, "th class=\"rightAlign\"")) sb.AppendLine(sumUmsatzPlan.ToString("###,##0"));
-                using (new Tag(sb, "th class=\"rightAlign\"")) { if (!zeigeAbSpalten) sb.AppendLine(sumUmsatzHat.ToString("###,##0")); }
+                using (new Tag(sb, "th class=\"rightAlign\"")) { if (!summeUnvollstaendig) sb.AppendLine(sumUmsatzHat.ToString("###,##0")); }
 
                 using (new Tag(sb, "th class=\"rightAlign\"")) sb.AppendLine(gesUmsatzpStdPlan.ToString("###,##0"));
-                using (new Tag(sb, "th class=\"rightAlign\"")) { if (!zeigeAbSpalten) sb.AppendLine(gesUmsatzpStdHat.ToString("###,##0")); }
+                using (new Tag(sb, "th class=\"rightAlign\"")) { if (!summeUnvollstaendig) sb.AppendLine(gesUmsatzpStdHat.ToString("###,##0")); }
 
                 using (new Tag(sb, "th class=\"rightAlign\"")) sb.AppendLine(gesRationPlan.ToString("#0.0 %"));
-                using (new Tag(sb, "th class=\"rightAlign\"")) { if (!zeigeAbSpalten) sb.AppendLine(gesRatioHat.ToString("#0.0 %")); }
+                using (new Tag(sb, "th class=\"rightAlign\"")) { if (!summeUnvollstaendig) sb.AppendLine(gesRatioHat.ToString("#0.0 %")); }
             }
         }
     }
