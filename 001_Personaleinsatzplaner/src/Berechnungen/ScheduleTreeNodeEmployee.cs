@@ -716,11 +716,11 @@ namespace Personaleinsatzplaner.Berechnungen
             {
                 if (bonsProStundeDepartment == -1)
                 {
-                    // Department receipts are divided by agency-wide hours. The guard checks the
-                    // same agency hours that serve as the divisor.
-                    if (StundenDauerAngerechnetMitHauptstatusLvlAgency > 0)
+                    // Department receipts are divided by department hours. The guard checks the
+                    // same department hours that serve as the divisor.
+                    if (StundenDauerAngerechnetMitHauptstatusLvlDepartment > 0)
                     {
-                        bonsProStundeDepartment = BonsLvlDepartment / StundenDauerAngerechnetMitHauptstatusLvlAgency;
+                        bonsProStundeDepartment = BonsLvlDepartment / StundenDauerAngerechnetMitHauptstatusLvlDepartment;
                     }
                     else
                     {
