@@ -64,7 +64,7 @@ namespace Personaleinsatzplaner.Berechnungen
 
                                 executePlan.Add(new ParamHour(r.DateStart, r.Employee, intrav, intrav + processrate) { Status = r.Status, Department = r.Department });
                                 intrav += processrate;
-                                pSollTeile.Add(new ParamHour(r.DateStart, r.Employee, intrav, intrav + processrate) { Status = r.Status, Department = r.Department });
+                                pSollTeile.Add(new ParamHour(r.DateStart, r.Employee, intrav - processrate, intrav) { Status = r.Status, Department = r.Department });
 
                                 // The gap counts as filled once the amount moved since its start
                                 // equals its duration; the gap is then shifted to begin where the
@@ -110,7 +110,7 @@ namespace Personaleinsatzplaner.Berechnungen
 
                                 executePlan.Add(new ParamHour(r.DateStart, r.Employee, introw, introw + processrate) { Status = r.Status, Department = r.Department });
                                 introw += processrate;
-                                pSollTeile.Add(new ParamHour(r.DateStart, r.Employee, introw, introw + processrate) { Status = r.Status, Department = r.Department });
+                                pSollTeile.Add(new ParamHour(r.DateStart, r.Employee, introw - processrate, introw) { Status = r.Status, Department = r.Department });
 
                                 // Same completion test as the left case, but the shifted gap now
                                 // ends where the right block ended, so its start is that end minus
