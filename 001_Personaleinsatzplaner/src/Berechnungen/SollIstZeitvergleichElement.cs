@@ -450,14 +450,14 @@ namespace Personaleinsatzplaner.Berechnungen
               break;
           }
         }
-        else if (sollOhneIst.Count > 0 && pI.Count == 0) // Logisch fehlt
+        else if (sollOhneIst.Count > 0 && (pI.Count == 0 || listIstTeile.Count == 0)) // Logisch fehlt
         {
           switch (Regelset.NichtGekommen) // 
           {
             case BOZeitstempelRegel.AngleichAktion.NichtsTun:
-              foreach (var item in SollZeit)
+              foreach (var item in sollOhneIst)
               {
-                ParamHour h = new ParamHour(item.Datum, item.Mitarbeiter, item.Startzeit, item.Stopzeit);
+                ParamHour h = new ParamHour(item.DateStart, item.Employee, item.HourStart, item.HourStop);
                 AutokorrekturAuftrag.Add(h);
                 sbBerechnungsLog.AppendLine("Regel: 'Nicht Anwesend':");
                 sbBerechnungsLog.AppendFormat(" {0}", h).AppendLine();
