@@ -24,7 +24,7 @@ namespace Personaleinsatzplaner.Berechnungen
                 var noch_ohne_av = pMitarbeiter.Where(x => pStop > x.PlusMinusKorrDatum &&
                     !x.isNslAktivImZeitraumIrgendwann(x.PlusMinusKorrDatum.AddDays(1), pStop)).ToList();
 
-                var maStops = pMitarbeiter.Except(zuVieleUebertraege).ToDictionary(x => x, z => GetMaRelevantStop(pStop, z));
+                var maStops = pMitarbeiter.Except(zuVieleUebertraege).Except(inaktive).ToDictionary(x => x, z => GetMaRelevantStop(pStop, z));
 
 
                 var ohne_ma_av_per_stop = maStops.Keys.Where(x => x.GetNormalStundenEintragFuerTag(maStops[x]) == null ||
