@@ -24,7 +24,9 @@ namespace Personaleinsatzplaner.Berechnungen
         /// </summary>
         public static Parameter.VonBis[] GetZeitraeume(BOMitarbeiter m)
         {
-            DateTime yearStart = new DateTime(m.PlusMinusKorrDatum.Year, m.SuperLangeWochenendeStartMonat, 1);
+            DateTime yearStart = new DateTime(m.PlusMinusKorrDatum.AddDays(1).Year, m.SuperLangeWochenendeStartMonat, 1);
+            if (yearStart > m.PlusMinusKorrDatum.AddDays(1))
+                yearStart = yearStart.AddYears(-1);
             DateTime nextZeitraum = yearStart.AddMonths(DurchrechnungszeitraumMonate);
             DateTime lastZeitraum = yearStart.AddMonths(-DurchrechnungszeitraumMonate);
 
@@ -32,9 +34,9 @@ namespace Personaleinsatzplaner.Berechnungen
             // from the first day after it.
             DateTime firstRelevantDate = m.PlusMinusKorrDatum.AddDays(1);
             DateTime startDate;
-            // Only three candidate starts exist (previous, current and next half-year of that
-            // calendar year), which covers every date because two periods make up exactly twelve
-            // months.
+            // Only three candidate starts exist (previous, current and next half-year from the
+            // last start month on or before that date), which covers every date because two
+            // periods make up exactly twelve months.
             if (firstRelevantDate >= nextZeitraum)
             {
                 startDate = nextZeitraum;
