@@ -183,7 +183,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                 // from the computed need. With zero, the uncovered revenue is spread over the
                 // hours left after minimum staffing, so the existing total is used up. Example:
                 // 12000 uncovered revenue over 80 remaining hours gives 150 per hour.
-                decimal avgStunden = avgStundenleistungZusatzperson > 0 ? avgStundenleistungZusatzperson : sumumsatz/sumneu;
+                decimal avgStunden = avgStundenleistungZusatzperson > 0 ? avgStundenleistungZusatzperson : (sumneu != 0 ? sumumsatz/sumneu : 0);
                 foreach (BOEinteilungAbteilung x in dicAbtEinteilung[a])
                 {
                     PlanEinheit t = working[x.Abteilung.ID, x.Datum];
@@ -196,7 +196,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                         // The day value is the minimum-staff hours plus the revenue above what
                         // minimum staff covers, divided by the per-hour rate. Example: 20 minimum
                         // hours and 3000 uncovered revenue at 150 per hour give 40 hours.
-                        t.Wert = stundenMindestbesetzung + getUmsatzUeberMiniAbdeckung(x, avgStundenleistungMindestperson) / avgStunden;
+                        t.Wert = stundenMindestbesetzung + (avgStunden != 0 ? getUmsatzUeberMiniAbdeckung(x, avgStundenleistungMindestperson) / avgStunden : 0);
 
                     }
                     else
@@ -234,7 +234,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             decimal sumneu = sumbisher - summini; //abzüglich Mindestbesetzung
             decimal sumumsatz = lEAAA.Sum(x => getUmsatzUeberMiniAbdeckungFilialumsatzbasiert(x, avgStundenleistungMindestperson,a,x.Key));
             
-            decimal avgStunden = avgStundenleistungZusatzperson > 0 ? avgStundenleistungZusatzperson : sumumsatz / sumneu;
+            decimal avgStunden = avgStundenleistungZusatzperson > 0 ? avgStundenleistungZusatzperson : (sumneu != 0 ? sumumsatz / sumneu : 0);
             foreach (var tag in lEAAA)
             {
                 PlanEinheit t = working[a.ID, tag.Key];
@@ -244,7 +244,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                 {
                     decimal stundenMindestbesetzung = tageprofile[a][tag.Key].Verlauf.Sum(y => (decimal)y.Mindestbesetzung * BOEinteilungMitarbeiterStunde.erzeugeEinteilungenNachUeberstundentyp(mitarbeiter, a, tag.Key, y.Startzeit, y.Stopzeit, status, false, Program.Stamm).Sum(z => z.StundenAngerechnet));
                     decimal umsatz = getUmsatzUeberMiniAbdeckungFilialumsatzbasiert(tag, avgStundenleistungMindestperson, a, tag.Key);
-                    t.Wert = stundenMindestbesetzung + umsatz / avgStunden;
+                    t.Wert = stundenMindestbesetzung + (avgStunden != 0 ? umsatz / avgStunden : 0);
 
                 }
                 else
@@ -273,14 +273,14 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                 decimal sumTeile = dicAbtEinteilung[a].Sum(x => getTeileUeberMiniAbdeckung(x, avgStundenleistungMindestperson));
                 // Same split as the revenue derivation, but in item counts. A zero extra-staff
                 // rate divides uncovered items by the remaining hours.
-                decimal avgStunden = avgStundenleistungZusatzperson > 0 ? avgStundenleistungZusatzperson : sumTeile / sumneu;
+                decimal avgStunden = avgStundenleistungZusatzperson > 0 ? avgStundenleistungZusatzperson : (sumneu != 0 ? sumTeile / sumneu : 0);
                 foreach (BOEinteilungAbteilung x in dicAbtEinteilung[a])
                 {
                     PlanEinheit t = working[x.Abteilung.ID, x.Datum];
                     if (x.TeilePlan > 0)
                     {
                         decimal stundenMindestbesetzung = tageprofile[a][x.Datum].Verlauf.Sum(y => (decimal)y.Mindestbesetzung * BOEinteilungMitarbeiterStunde.erzeugeEinteilungenNachUeberstundentyp(mitarbeiter, x.Abteilung, x.Datum, y.Startzeit, y.Stopzeit, status, false, Program.Stamm).Sum(z => z.StundenAngerechnet));
-                        t.Wert = stundenMindestbesetzung + getTeileUeberMiniAbdeckung(x, avgStundenleistungMindestperson) / avgStunden;
+                        t.Wert = stundenMindestbesetzung + (avgStunden != 0 ? getTeileUeberMiniAbdeckung(x, avgStundenleistungMindestperson) / avgStunden : 0);
 
                     }
                     else
