@@ -79,8 +79,8 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             this.ObjektIDToCaptionMapping = abteilungenToSpaltenDictionary(pAbteilungen);
             this.Start = pStart.Date;
             this.Stop = pStop.Date;
-            this.defaultIgnoreList = getDefaultIgnoreDates(pDatasource, pStart, pStop, pAbteilungen);
-            this.tageprofile = pAbteilungen.ToDictionary(x => x, y => new MindestbesetzungZeitraum(y, pStart, pStop));
+            this.defaultIgnoreList = getDefaultIgnoreDates(pDatasource, this.Start, this.Stop, pAbteilungen);
+            this.tageprofile = pAbteilungen.ToDictionary(x => x, y => new MindestbesetzungZeitraum(y, this.Start, this.Stop));
             this.original = new DatumMulticolumnLayer(Start, Stop, this.ObjektIDToCaptionMapping.Keys, "Gespeichert");
             this.working = new DatumMulticolumnLayer(Start, Stop, this.ObjektIDToCaptionMapping.Keys, "InBearbeitung");
             // The stored values have to be loaded before the working layer copies them.
@@ -301,9 +301,12 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                             decimal diff = lVondeneinzelnVersetzen.Sum(x => pMinWert - x.Wert);
                             lRes.ErrorText = differenzVerteilen(lUebernehmende, diff * -1);
                         }
-                        foreach (var lV in lVondeneinzelnVersetzen)
+                        if (String.IsNullOrEmpty(lRes.ErrorText))
                         {
-                            lV.Wert = pMinWert;
+                            foreach (var lV in lVondeneinzelnVersetzen)
+                            {
+                                lV.Wert = pMinWert;
+                            }
                         }
                         goto ende;
                     }
@@ -344,9 +347,12 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                             decimal diff = lVondeneinzelnVersetzen.Sum(x => pMinWert - x.Wert);
                             lRes.ErrorText = differenzVerteilen(lUebernehmende, diff * -1);
                         }
-                        foreach (var lV in lVondeneinzelnVersetzen)
+                        if (String.IsNullOrEmpty(lRes.ErrorText))
                         {
-                            lV.Wert = pMinWert;
+                            foreach (var lV in lVondeneinzelnVersetzen)
+                            {
+                                lV.Wert = pMinWert;
+                            }
                         }
                         goto ende;
                     }
@@ -386,9 +392,12 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                             decimal diff = lVondeneinzelnVersetzen.Sum(x => pMinWert - x.Wert);
                             lRes.ErrorText = differenzVerteilen(lUebernehmende, diff * -1);
                         }
-                        foreach (var lV in lVondeneinzelnVersetzen)
+                        if (String.IsNullOrEmpty(lRes.ErrorText))
                         {
-                            lV.Wert = pMinWert;
+                            foreach (var lV in lVondeneinzelnVersetzen)
+                            {
+                                lV.Wert = pMinWert;
+                            }
                         }
                         goto ende;
                     }
