@@ -152,8 +152,10 @@ namespace Personaleinsatzplaner.Berechnungen
 
             if (abgeschlosseneignorieren)
             {
-                if (pStart <= pMitarbeiter.PlusMinusKorrDatum)
+                if (pStop <= pMitarbeiter.PlusMinusKorrDatum)
                     return 0;
+                if (pStart <= pMitarbeiter.PlusMinusKorrDatum)
+                    pStart = pMitarbeiter.PlusMinusKorrDatum.AddDays(1);
                 if (pStop <= pMitarbeiter.UrlaubsanspruchBis)
                     return 0;
                 if (pStart <= pMitarbeiter.UrlaubsanspruchBis)
@@ -164,10 +166,10 @@ namespace Personaleinsatzplaner.Berechnungen
 
             // Steps by calendar year and counts a year only when its holiday-year start lies
             // inside the remaining range.
-            for (DateTime y = pStart.Date; y <= pStop.Date; y = y.AddYears(1))
+            for (DateTime y = pStart.Date; y.Year <= pStop.Year; y = y.AddYears(1))
             {
                 DateTime urlStart = Berechnungen.UrlaubsanspurchAendern.GetUrlStartImJahrX(pMitarbeiter.UrlaubsanspruchBis, y.Year);
-                if (!(y <= urlStart && urlStart <= pStop))
+                if (!(pStart.Date <= urlStart && urlStart <= pStop))
                     continue;
                 aliquotGesamt += getUrlaubAnspruchNeu(urlStart, pMitarbeiter);
             }
