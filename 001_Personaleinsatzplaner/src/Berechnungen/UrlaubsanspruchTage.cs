@@ -105,7 +105,8 @@ namespace Personaleinsatzplaner.Berechnungen
             if (abgeschlosseneignorieren)
             {
                 // lohnabgrechnung: die für das Lohnjahr abgeschlossene Abrechnung muss immer ignoriert werden
-                if (pStart <= pMitarbeiter.PlusMinusKorrDatum) return decimal.Zero;
+                if (pStop <= pMitarbeiter.PlusMinusKorrDatum) return decimal.Zero;
+                if (pStart <= pMitarbeiter.PlusMinusKorrDatum) pStart = pMitarbeiter.PlusMinusKorrDatum.AddDays(1);
                 // jetziger Urlaubsstichtag = Decemberabrechnung=UrlaubsStichtag, d.h. bei einer für Dez gestarteten Berechnung gibt es keine Neuen Urlaubsansprüche
                 if (pStop <= pMitarbeiter.UrlaubsanspruchBis) return decimal.Zero;
                 // sonst nehme alles ab UrlaubsStichtag + 1 Tag (alle Abrechnungen die zuvor gemacht wurden muessen ignoriert werden)
@@ -115,10 +116,10 @@ namespace Personaleinsatzplaner.Berechnungen
             decimal result = 0;
             // Steps one year at a time from pStart; new entitlement is added only when that year's
             // period start falls inside the range.
-            for (DateTime datum = pStart.Date; datum <= pStop.Date; datum = datum.AddYears(1))
+            for (DateTime datum = pStart.Date; datum.Year <= pStop.Year; datum = datum.AddYears(1))
             {
                 DateTime dUrlStart = UrlaubsanspurchAendern.GetUrlStartImJahrX(pMitarbeiter.UrlaubsanspruchBis, datum.Year);
-                if (datum <= dUrlStart && dUrlStart <= pStop) result += getUrlaubAnspruchTageNeu(dUrlStart, pMitarbeiter);
+                if (pStart.Date <= dUrlStart && dUrlStart <= pStop) result += getUrlaubAnspruchTageNeu(dUrlStart, pMitarbeiter);
             }
             return result;
         }
