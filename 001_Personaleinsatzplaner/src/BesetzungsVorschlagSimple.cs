@@ -110,7 +110,7 @@ namespace Personaleinsatzplaner
                     {
                         foreach (var maItem in eligibleMA.Where(x => x.MaxStundenJeTag > 0 && x.MaxStundenJeTag < 24 && x.MaxStundenJeTag < origZeitraum.Dauer).GroupBy(x => x.MaxStundenJeTag).OrderByDescending(x => x.Key))
                         {
-                            var ueberschuss = maItem.Key - origZeitraum.Dauer;
+                            var ueberschuss = origZeitraum.Dauer - maItem.Key;
 
                             StundeStartStop neuerZeitraumVorher = new StundeStartStop(origZeitraum.Startzeit, origZeitraum.Stopzeit - ueberschuss);
                             result = GetBesetzungsvorschlag(datum, abteilung, erforderlicheQualifikationenOffen, tagesverlaufAnalyse, pausenDauerVorgabe, oz, neuerZeitraumVorher, maItem);
@@ -213,7 +213,7 @@ namespace Personaleinsatzplaner
 
 
                 DateTime analyseMinDatum = mas.Min(x => x.PlusMinusKorrDatum).AddDays(1);
-                DateTime analyseMaxDatum = monat.StopOfMonth;
+                DateTime analyseMaxDatum = monat.StopOfMonth > woche.StopOfWeek ? monat.StopOfMonth : woche.StopOfWeek;
                 if (datum.DayOfWeek == DayOfWeek.Saturday)
                 {
                     BOMitarbeiter maMitSaLangzeitrecord = mas.Where(x => x.SamstageHintereinanderMax > 0).OrderBy(x => x.SamstageHintereinanderMax).LastOrDefault();
