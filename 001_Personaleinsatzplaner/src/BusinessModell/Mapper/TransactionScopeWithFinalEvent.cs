@@ -90,11 +90,17 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
         public void Dispose()
         {
             this.transactionScopeLogger.CheckAfterComplete();
-            this.transactionScope.Dispose();
-            this.transactionScopeLogger.Dispose();
+            try
+            {
+                this.transactionScope.Dispose();
+            }
+            finally
+            {
+                this.transactionScopeLogger.Dispose();
 
-            // Restored before raising, otherwise the final event would itself be suppressed.
-            this.datenzentrum.EventsUnterdruecken = this.tmpEventEnab;
+                // Restored before raising, otherwise the final event would itself be suppressed.
+                this.datenzentrum.EventsUnterdruecken = this.tmpEventEnab;
+            }
             // Raised even when Complete was never called, so listeners also hear about a
             // rolled-back change.
             if (this.finalEvent) this.datenzentrum.RaiseEvent(changes.ToList(), true, this.CriticalChange);
