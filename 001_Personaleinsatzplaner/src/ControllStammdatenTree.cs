@@ -360,7 +360,7 @@ namespace Personaleinsatzplaner
 
 		public void AddZurAnsicht(BOBenutzer es)
 		{
-			var node = GetNodeByTag(es.BenutzerGruppe, TN_BenutzerGruppen.Nodes);
+			var node = es.BenutzerGruppe == null ? TN_BenutzerGruppen : GetNodeByTag(es.BenutzerGruppe, TN_BenutzerGruppen.Nodes);
 			if (es.Ellemex2GoZugang == BOBenutzer.P2gFreischalteModus.EinfacherZugang)
 				node = GetOrCreateSubkategorie(P2gZugangEinfachBezeichnung, node.Nodes);
 			else if (es.Ellemex2GoZugang == BOBenutzer.P2gFreischalteModus.ErweiterterZugang)
