@@ -400,10 +400,10 @@ namespace Personaleinsatzplaner.ControllsUser
             Tools.Time.Week woche = pDatum.GetWeek();
             Tools.Time.Month monat = pDatum.GetMonth();
             // The range is widened to cover the month only when requested. A week crossing a month
-            // border extends it on either side, so the neighbour-day lookups further down always
-            // stay inside the loaded data.
-            var from = showMonatStunden && monat.StartOfMonth < woche.StartOfWeek ? monat.StartOfMonth : woche.StartOfWeek;
-            var to = showMonatStunden && monat.StopOfMonth > woche.StopOfWeek ? monat.StopOfMonth : woche.StopOfWeek;
+            // border extends it on either side. One extra day on each end keeps the neighbour-day
+            // lookups further down inside the loaded data.
+            var from = (showMonatStunden && monat.StartOfMonth < woche.StartOfWeek ? monat.StartOfMonth : woche.StartOfWeek).AddDays(-1);
+            var to = (showMonatStunden && monat.StopOfMonth > woche.StopOfWeek ? monat.StopOfMonth : woche.StopOfWeek).AddDays(1);
 
             var eimsall = Program.Stamm.EinteilungMitarbeiterStunde.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterStunde>(from, to, pMitarbeiter), true, pForceDbUpdate).Values.ToList();
             var eimtall = Program.Stamm.EinteilungMitarbeiterTag.@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterTag>(from, to, pMitarbeiter), true, pForceDbUpdate).Values.ToList();
