@@ -20,14 +20,14 @@ namespace Personaleinsatzplaner
     /// oder "Server=[Serveradresse/Dateinamen];Datenbank=[Datenbank]".</value>
     public override string ImportPath
     {
-      // Builds the description with SqlConnectionStringBuilder even though the string is an ODBC
-      // one; if it cannot be parsed, a hint text is returned instead of throwing.
+      // Builds the description with OdbcConnectionStringBuilder from the ODBC string; if it
+      // cannot be parsed, a hint text is returned instead of throwing.
       get
       {
         try
         {
-          SqlConnectionStringBuilder cb = new SqlConnectionStringBuilder(ConnectionString);
-          return "Server=" + cb.DataSource + "; Datenbank=" + cb.InitialCatalog;
+          OdbcConnectionStringBuilder cb = new OdbcConnectionStringBuilder(ConnectionString);
+          return "DBF-Datei: " + cb["Dbq"];
         }
         catch
         {
