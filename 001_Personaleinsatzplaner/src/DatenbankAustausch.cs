@@ -202,6 +202,7 @@ namespace Personaleinsatzplaner
         {
             // The wait form exists only in the threaded path, so it is closed only there.
             if (NeuerThread) fw.Close();
+            if (e != null && e.Error != null) return;
             RaiseLadenFertigEvent();
         }
 
@@ -223,6 +224,7 @@ namespace Personaleinsatzplaner
         private void bwSpeichern_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             if (NeuerThread) fw.Close();
+            if (e != null && e.Error != null) return;
             RaiseSpeichernFertigEvent();
         }
 
