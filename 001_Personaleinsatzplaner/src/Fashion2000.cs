@@ -93,7 +93,7 @@ namespace Personaleinsatzplaner
         {
           // Rows with an empty fifth column carry their date in column 0 and are parsed with the
           // current culture.
-          d = DateTime.Parse(splitt[0]);
+          if (!OneDayOnly.HasValue) d = DateTime.Parse(splitt[0]);
         }
 
         SimpleLine si = new SimpleLine()
