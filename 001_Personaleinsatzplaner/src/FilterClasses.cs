@@ -59,7 +59,7 @@ namespace Personaleinsatzplaner
         {
             // Dates are written as yyyyMMdd literals so the format does not depend on the culture;
             // the id lists come out comma-joined.
-            return "select * from " + pContainer.TableName + " where Datum >= '" + start.ToString("yyyyMMdd") + "' and Datum <= '" + stop.ToString("yyyyMMdd") + "' and  Abteilung in (" + departments.ConvertIdsToSingleString(",") + ") and  Status in (" + statusse.ConvertIdsToSingleString(",") + ") ";
+            return "select * from " + pContainer.TableName + " where Datum >= '" + start.ToString("yyyyMMdd") + "' and Datum <= '" + stop.ToString("yyyyMMdd") + "' and  Abteilung in (" + (departments.Any() ? departments.ConvertIdsToSingleString(",") : "NULL") + ") and  Status in (" + (statusse.Any() ? statusse.ConvertIdsToSingleString(",") : "NULL") + ") ";
         }
 
 
