@@ -52,13 +52,15 @@ namespace Personaleinsatzplaner.Forms
 
         Timer fixeUhrzeitenTimer = new Timer() { Interval = 1000 };
 
+        /// <summary>
+        /// Result of the folder check in the constructor. When false, Load closes the form instead of starting.
+        /// </summary>
+        bool importordnerOk;
+
         public ImportSchleife(int minutenAbstand)
         {
-            if (!GuiCheckImportordnerOk())
-            {
-                Close();
-            }
-            else
+            importordnerOk = GuiCheckImportordnerOk();
+            if (importordnerOk)
             {
                 // The main window stays hidden while the loop runs. FormClosed exits the
                 // application only when it is still hidden.
@@ -268,6 +270,12 @@ namespace Personaleinsatzplaner.Forms
 
         private void form_ProgrammStart_Load(object sender, EventArgs e)
         {
+            if (!importordnerOk)
+            {
+                fixeUhrzeitenTimer.Stop();
+                Close();
+                return;
+            }
             Start();
         }
 
