@@ -96,6 +96,7 @@ namespace Personaleinsatzplaner.Forms
                 if (Program.StartParameter.InstallDBUpdate)
                 {
                     Application.Exit();
+                    return;
                 }
 
                 // Each unattended start mode counts as timed: run once and exit, a loop interval
