@@ -49,8 +49,8 @@ namespace Personaleinsatzplaner.Forms
             fw.ControlBox = showcontrolbox;
             if (fw.ShowDialog() == DialogResult.OK)
             {
-                // Cast throws if a checked object is not a T.
-                return fw.controllStammdatenTree1.getCheckedObjekte().Cast<T>().ToHashSet();
+                // Checked objects that are not a T are left out.
+                return fw.controllStammdatenTree1.getCheckedObjekte().OfType<T>().ToHashSet();
             }
             else
             {
