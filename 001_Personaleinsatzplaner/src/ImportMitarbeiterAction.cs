@@ -200,8 +200,8 @@ namespace Personaleinsatzplaner
 
             BOFiliale filByImportFilId = DataSource.Filialen[filId];
             BOAbteilung abtByImportAbtId = DataSource.Abteilungen[abtId];
-            // Throws if abtBez is null, because Trim is called on it.
-            BOAbteilung abtByImportAbtBezAndFil = DataSource.Abteilungen.Values.Where(x => x.Filiale.ID == filId && x.Bezeichnung.ToLower().Trim() == abtBez.ToLower().Trim()).FirstOrDefault();
+            // A null abtBez matches no department by name.
+            BOAbteilung abtByImportAbtBezAndFil = DataSource.Abteilungen.Values.Where(x => x.Filiale.ID == filId && abtBez != null && x.Bezeichnung.ToLower().Trim() == abtBez.ToLower().Trim()).FirstOrDefault();
             BOAbteilung abtInFilWithBezExtern = DataSource.Abteilungen.Values.Where(x => x.Filiale.ID == filId && x.Bezeichnung.ToLower().Trim() == "autoimport").FirstOrDefault();
             BOAbteilung abtInFilActive = DataSource.Abteilungen.Values.Where(x => x.Filiale.ID == filId && x.Aktiv).FirstOrDefault();
             BOAbteilung abtInFil = DataSource.Abteilungen.Values.Where(x => x.Filiale.ID == filId).FirstOrDefault();
