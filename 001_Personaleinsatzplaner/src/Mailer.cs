@@ -49,9 +49,8 @@ namespace Personaleinsatzplaner
                         $"Mailadresse '{empfaenger}' enthält unerlaubte Zeichen und wird übersprungen beim Mailversand.");
                 }
 
-            // Unlike the checks above, this one has no null-conditional, so it throws
-            // NullReferenceException when ConfigServer is null.
-            if (!string.IsNullOrEmpty(Program.ConfigServer.MailCCEmpfaenger))
+            // Like the checks above, this one skips the CC address when ConfigServer is null.
+            if (!string.IsNullOrEmpty(Program.ConfigServer?.MailCCEmpfaenger))
             {
                 this.CC.Add(Program.ConfigServer.MailCCEmpfaenger);
             }
@@ -115,8 +114,8 @@ namespace Personaleinsatzplaner
         /// </summary>
         public static bool SendMail(MailMessage m)
         {
-            // CC or BCC alone is enough to try SMTP, but the fallback reads To[0] and throws when
-            // To is empty.
+            // CC or BCC alone is enough to try SMTP; the fallback then opens without a To
+            // address.
             if (m.To.Count > 0 || m.CC.Count > 0 || m.Bcc.Count > 0)
             {
                 try
@@ -177,7 +176,7 @@ namespace Personaleinsatzplaner
             // Only the first To address goes into the mailto link; CC, BCC and attachments are
             // dropped. Subject and body are escaped so that & and ? inside them do not break the
             // query.
-            System.Diagnostics.Process.Start("mailto:" + m.To[0].Address + "?subject=" +
+            System.Diagnostics.Process.Start("mailto:" + (m.To.Count > 0 ? m.To[0].Address : string.Empty) + "?subject=" +
                                              Uri.EscapeDataString(m.Subject ?? string.Empty) + "&body=" +
                                              Uri.EscapeDataString(m.Body ?? string.Empty));
         }
