@@ -540,9 +540,9 @@ namespace Personaleinsatzplaner
                             timesToEinteilenList.Add(new ParamHour(gD.Key, gewählteVertretung, v.Startzeit, v.Stopzeit) { Department = v.Abteilung, Status = v.Status });
 
                             // Tasks are checked per template against the current database for this
-                            // date and branch. Two templates with the same task in one pass can
-                            // still both be added.
-                            if (v.Aufgabe != null && !(Program.Stamm.EinteilungMitarbeiterAufgabe.SelectE(gD.Key, v.Abteilung.Filiale).Any(x => x.Mitarbeiter == gewählteVertretung && x.Aufgabe == v.Aufgabe)))
+                            // date and branch. A task already queued in this pass for the same
+                            // branch is not added again.
+                            if (v.Aufgabe != null && !taskstoAdd.Exists(x => x.Filiale == v.Abteilung.Filiale && x.Aufgabe == v.Aufgabe) && !(Program.Stamm.EinteilungMitarbeiterAufgabe.SelectE(gD.Key, v.Abteilung.Filiale).Any(x => x.Mitarbeiter == gewählteVertretung && x.Aufgabe == v.Aufgabe)))
                             {
                                 taskstoAdd.Add(new BOEinteilungMitarbeiterAufgabe()
                                 {
