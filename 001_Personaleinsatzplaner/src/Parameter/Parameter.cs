@@ -135,11 +135,11 @@ namespace Personaleinsatzplaner.Parameter
         public List<BOEinteilungStatus> Statusse { get; set; }
 
         /// <summary>
-        /// Declared with new, so a caller holding this object typed as VonBisMitarbeiters runs only
-        /// the base check and the status check is skipped. The status check runs before the base
+        /// Overrides the base check, so a caller holding this object typed as VonBisMitarbeiters
+        /// also runs the status check. The status check runs before the base
         /// check, so an empty status list hides any date or employee error.
         /// </summary>
-        public virtual new string isValid()
+        public override string isValid()
         {
             if (this.Statusse == null || this.Statusse.Count == 0)
             {
@@ -578,7 +578,7 @@ namespace Personaleinsatzplaner.Parameter
         [Browsable(false)]
         public int[] AbteilungenIds
         {
-            get => this.Abteilungen.Select(x => x.ID).ToArray();
+            get => this.Abteilungen?.Select(x => x.ID).ToArray() ?? new int[0];
 
             // Ids are resolved against the master data, so ids that no longer exist are dropped
             // and the order follows the master data, not the array.
