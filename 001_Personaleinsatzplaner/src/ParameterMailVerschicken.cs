@@ -56,7 +56,7 @@ namespace Personaleinsatzplaner
         public string isValid()
         {
             var error = string.Empty;
-            if (EmpfaengerListe.Count == 0)
+            if (Empfaenger == null || EmpfaengerListe.Count == 0)
                 error += "Keine Empfänger ausgewählt.\n";
             if (string.IsNullOrEmpty(Betreff))
                 error += "Kein Betreff ausgewählt.\n";
