@@ -52,8 +52,6 @@ public class ExplorerForm : Form
             {
                 showMitarbeiter = true;
             }
-
-            showMitarbeiter = true;
         }
 
         // Assigning only on change avoids a CheckedChanged event that would rebuild the tree.
