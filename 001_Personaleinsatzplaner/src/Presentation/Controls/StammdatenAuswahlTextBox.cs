@@ -67,7 +67,10 @@ namespace Personaleinsatzplaner.Presentation.Controls
             // The parse must run first, since the redraw renders the properties that the parse
             // sets.
             parseObjectSelectionTextBox();
-            this.drawObjectSelectionTextBox(this.Agencies, this.Departments, this.Employees);
+            if (parseFehlgeschlagen == false)
+            {
+                this.drawObjectSelectionTextBox(this.Agencies, this.Departments, this.Employees);
+            }
             base.OnValidating(e);
         }
 
@@ -233,8 +236,8 @@ namespace Personaleinsatzplaner.Presentation.Controls
 
         /// <summary>
         /// Returns the active employees who have no calendar month between 1 January and 23
-        /// November of the given year with more than one entry that is Leistungszeit and stops
-        /// after 13:00. For example, two such entries in March exclude the employee, while one
+        /// November of the given year with more than one Saturday entry that is Leistungszeit and
+        /// stops after 13:00. For example, two such entries in March exclude the employee, while one
         /// entry in every month keeps them.
         /// </summary>
         private static List<BOMitarbeiter> GetMaDieSaKeinenZuschlagBekommen(int jahr)
@@ -246,7 +249,7 @@ namespace Personaleinsatzplaner.Presentation.Controls
             // Entries are grouped per employee and month, then per employee. An employee is
             // dropped as soon as any of their month groups holds more than one entry.
             var eg = Program.Stamm.EinteilungMitarbeiterStunde
-                .SelectE(dayramge, ma, true, true).Where(x => x.Stopzeit > 13 && x.Status.Leistungszeit).ToList()
+                .SelectE(dayramge, ma, true, true).Where(x => x.Datum.DayOfWeek == DayOfWeek.Saturday && x.Stopzeit > 13 && x.Status.Leistungszeit).ToList()
                 .GroupBy(x => (x.Mitarbeiter, Monat: x.Datum.GetMonth())).GroupBy(x => x.Key.Mitarbeiter)
                 .Where(x => x.Any(y => y.Count() > 1)).Select(x => x.Key).ToList();
 
@@ -348,6 +351,8 @@ namespace Personaleinsatzplaner.Presentation.Controls
         public IEnumerable<BOAbteilung> Departments { get; private set; }
         public IEnumerable<BOMitarbeiter> Employees { get; private set; }
 
+        private bool parseFehlgeschlagen;
+
         /// <summary>
         /// Stores the selection and rewrites the text in compact form. The text is always built
         /// against Program.Stamm.
@@ -365,6 +370,7 @@ namespace Personaleinsatzplaner.Presentation.Controls
             {
                 // The results are materialised into lists so that the properties do not re-run the
                 // parse on every enumeration.
+                parseFehlgeschlagen = false;
                 var parse = parseStringToObjektList(Text, Program.Stamm);
 
                 this.Agencies = parse.OfType<BOFiliale>().ToList();
@@ -373,6 +379,7 @@ namespace Personaleinsatzplaner.Presentation.Controls
             }
             catch (Exception e)
             {
+                parseFehlgeschlagen = true;
                 this.Text = e.Message;
             }
         }
