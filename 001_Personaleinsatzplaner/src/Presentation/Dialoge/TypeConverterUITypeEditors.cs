@@ -18,9 +18,9 @@ namespace Personaleinsatzplaner.Presentation.Dialoge
         {
             if (value != null)
             {
-                // Every part must parse as an int, so an empty string or a stray space throws;
+                // Empty parts are skipped and every other part must parse as an int;
                 // each ID is looked up in the master data.
-                return ((string)value).Split(',').Select(x => Program.Stamm.Statusse[int.Parse(x)]).ToList();
+                return ((string)value).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => Program.Stamm.Statusse[int.Parse(x)]).ToList();
             }
             else
             {
@@ -53,7 +53,7 @@ namespace Personaleinsatzplaner.Presentation.Dialoge
             {
                 // Employees missing from the master data, and employees without a user, are
                 // dropped silently, so "3,7,9" can give fewer than three users.
-                return ((string)value).Split(',').Select(x => Program.Stamm.Mitarbeiter[int.Parse(x)]).Where(x => x != null).Select(x => x.GetBenutzer(Program.Stamm)).Where(x => x != null).ToList();
+                return ((string)value).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => Program.Stamm.Mitarbeiter[int.Parse(x)]).Where(x => x != null).Select(x => x.GetBenutzer(Program.Stamm)).Where(x => x != null).ToList();
             }
             else
             {
