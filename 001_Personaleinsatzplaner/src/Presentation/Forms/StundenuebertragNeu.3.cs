@@ -149,7 +149,7 @@ namespace Personaleinsatzplaner.Presentation.Forms
             System.Text.RegularExpressions.Regex rgxAnmerkungOhneZahlen = new System.Text.RegularExpressions.Regex("[^a-zA-ZüäöÜÄÖß ,;]");
             // A cleaned note is only suggested if it occurs at least three times, and notes that
             // end up empty after cleaning are dropped.
-            IEnumerable<string> bemerkungList = Program.Stamm.UebertragKorrekturen.SelectE(true, true).Select(x => rgxAnmerkungOhneZahlen.Replace(x.Anmerkung, "")).GroupBy(x => x).Where(x => x.Count() >= 3).Select(x => x.First().Trim()).Where(x => !string.IsNullOrEmpty(x)).OrderBy(x => x).ToList();
+            IEnumerable<string> bemerkungList = Program.Stamm.UebertragKorrekturen.SelectE(true, true).Select(x => rgxAnmerkungOhneZahlen.Replace(x.Anmerkung ?? string.Empty, "")).GroupBy(x => x).Where(x => x.Count() >= 3).Select(x => x.First().Trim()).Where(x => !string.IsNullOrEmpty(x)).OrderBy(x => x).ToList();
             textBoxAnmerkung.AutoCompleteCustomSource.AddRange(bemerkungList.ToArray());
             textBoxAnmerkung.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
             textBoxAnmerkung.AutoCompleteSource = AutoCompleteSource.CustomSource;
