@@ -127,6 +127,8 @@ namespace Personaleinsatzplaner.Presentation.Forms
             ParameterEinspielen p = ((ParameterEinspielen)param);
 
             (MdiParent ?? this).Enabled = false;
+            try
+            {
 
             // These values are read back from the cached property rather than from p. The lines
             // only store what the user entered in the dialog if the dialog edits that same
@@ -206,7 +208,8 @@ namespace Personaleinsatzplaner.Presentation.Forms
             zuletztGeladen = null;
             zeichnen(false);
             MessageBox.Show("Übertrag abgeschlossen");
-            (MdiParent ?? this).Enabled = true;
+            }
+            finally { (MdiParent ?? this).Enabled = true; }
         }
 
         private void Einspielen_KorrekturenUndAnmerkungen(ParameterEinspielen parameter, string archivDir, StundenuebertragCalc pDataBase)
