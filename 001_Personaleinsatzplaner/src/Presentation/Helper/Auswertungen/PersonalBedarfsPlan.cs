@@ -216,7 +216,7 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
                 // whole department's weekly output. The department's planned revenue is then split
                 // in that ratio.
                 var _anteilJazuAbteilung = WochenstundenAnwesendMitHauptstatus * (decimal)_m.IstStundenleistung;
-                var _aktuellerIstDurchschnitt = PBPgetIstStundenleistungProWoche(Abteilung, _jahrEingrenzung, false, Program.ConfigServer.BenchmarkAnwensenheitsFaktor);
+                var _aktuellerIstDurchschnitt = PBPgetIstStundenleistungProWoche(Abteilung, _jahrEingrenzung, false, _anwensenheitsfaktor);
                 // If the department has no output, the ratio is set to 0 to avoid dividing by
                 // zero, and the revenue share becomes 0.
                 decimal _anteilJazuAbteilungAlliquot = _aktuellerIstDurchschnitt <= 0 ? 0 : _anteilJazuAbteilung / _aktuellerIstDurchschnitt;
