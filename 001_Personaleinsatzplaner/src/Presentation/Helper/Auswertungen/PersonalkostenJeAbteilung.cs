@@ -165,9 +165,13 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
                                 {
                                     // Spreads the employee's planned non-working share over
                                     // working time. Example: 800 working-time cost with nlanteil
-                                    // 0.2 becomes 800 / 0.8 = 1000. nlanteil is below 1 here only
-                                    // when the wholly non-working case did not also enter the
-                                    // other branch; with nlanteil 1 this divides by zero.
+                                    // 0.2 becomes 800 / 0.8 = 1000. With nlanteil 1 the
+                                    // non-working cost was already booked in the other branch,
+                                    // so the row is skipped.
+                                    if (nlanteil == 1)
+                                    {
+                                        continue;
+                                    }
                                     abteilungsrechnung = abteilungsrechnung / (1 - nlanteil);
                                 }
                                 else if (parameter.Verteilmodus == MitarbeiterkostenParameterNLModus.Anwesenheitsfaktor)
