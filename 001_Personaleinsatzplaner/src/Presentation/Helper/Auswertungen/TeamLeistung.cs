@@ -133,7 +133,7 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
             IEnumerable<BOEinteilungMitarbeiterTagAbteilungKalk> leb2VW = leb2.Where(x => !x.Status.Hauptstatus && x.Status.Leistungszeit);
 
             ILookup<BOFiliale, BOEinteilungMitarbeiterStunde> leb1ByFil = leb1.ToLookup(x => x.Abteilung.Filiale);
-            // Day shares are grouped by the employee's home department and branch, while hour
+            // Day shares are grouped by the employee's home branch, while hour
             // entries use the entry's own department. An employee lent to another branch is
             // therefore counted differently for the two kinds.
             ILookup<BOFiliale, BOEinteilungMitarbeiterTagAbteilungKalk> leb2ByFil = leb2.ToLookup(x => x.Mitarbeiter.Abteilung.Filiale);
@@ -145,13 +145,13 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
             ILookup<BOFiliale, BOEinteilungMitarbeiterTagAbteilungKalk> leb2VWByFil = leb2VW.ToLookup(x => x.Mitarbeiter.Abteilung.Filiale);
 
             ILookup<BOAbteilung, BOEinteilungMitarbeiterStunde> leb1ByAb = leb1.ToLookup(x => x.Abteilung);
-            ILookup<BOAbteilung, BOEinteilungMitarbeiterTagAbteilungKalk> leb2ByAb = leb2.ToLookup(x => x.Mitarbeiter.Abteilung);
+            ILookup<BOAbteilung, BOEinteilungMitarbeiterTagAbteilungKalk> leb2ByAb = leb2.ToLookup(x => x.Abteilung);
 
             ILookup<BOAbteilung, BOEinteilungMitarbeiterStunde> leb1VKByAb = leb1VK.ToLookup(x => x.Abteilung);
-            ILookup<BOAbteilung, BOEinteilungMitarbeiterTagAbteilungKalk> leb2VKByAb = leb2VK.ToLookup(x => x.Mitarbeiter.Abteilung);
+            ILookup<BOAbteilung, BOEinteilungMitarbeiterTagAbteilungKalk> leb2VKByAb = leb2VK.ToLookup(x => x.Abteilung);
 
             ILookup<BOAbteilung, BOEinteilungMitarbeiterStunde> leb1VWByAb = leb1VW.ToLookup(x => x.Abteilung);
-            ILookup<BOAbteilung, BOEinteilungMitarbeiterTagAbteilungKalk> leb2VWByAb = leb2VW.ToLookup(x => x.Mitarbeiter.Abteilung);
+            ILookup<BOAbteilung, BOEinteilungMitarbeiterTagAbteilungKalk> leb2VWByAb = leb2VW.ToLookup(x => x.Abteilung);
 
             // A calculator is built only when someone is in the correcting group and only for the
             // configured leave unit. The indexers below are reached only for employees in that
@@ -220,10 +220,10 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
                     ILookup<BOAbteilung, BOEinteilungAbteilung> mtmPlanByAb = Plan_moByByMonat[MM].ToLookup(x => x.Abteilung);
 
                     ILookup<BOAbteilung, BOEinteilungMitarbeiterStunde> mtmLeb1VKByAb = mtmLeb1VK.ToLookup(x => x.Abteilung);
-                    ILookup<BOAbteilung, BOEinteilungMitarbeiterTagAbteilungKalk> mtmLeb2VKByAb = mtmLeb2VK.ToLookup(x => x.Mitarbeiter.Abteilung);
+                    ILookup<BOAbteilung, BOEinteilungMitarbeiterTagAbteilungKalk> mtmLeb2VKByAb = mtmLeb2VK.ToLookup(x => x.Abteilung);
 
                     ILookup<BOAbteilung, BOEinteilungMitarbeiterStunde> mtmLeb1VWByAb = mtmLeb1VW.ToLookup(x => x.Abteilung);
-                    ILookup<BOAbteilung, BOEinteilungMitarbeiterTagAbteilungKalk> mtmLeb2VWByAb = mtmLeb2VW.ToLookup(x => x.Mitarbeiter.Abteilung);
+                    ILookup<BOAbteilung, BOEinteilungMitarbeiterTagAbteilungKalk> mtmLeb2VWByAb = mtmLeb2VW.ToLookup(x => x.Abteilung);
 
                     ILookup<BOMitarbeiter, BOMitarbeiterumsatz> mtmUmsaetzeByMa = mtmUmsaetze.ToLookup(x => x.Mitarbeiter);
                     ILookup<BOMitarbeiter, BOEinteilungMitarbeiterStunde> mtmLeb1VKByMa = mtmLeb1VK.ToLookup(x => x.Mitarbeiter);
@@ -647,10 +647,12 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
                 {
                     if (this.KostenZeigen)
                         return "Um Kosten auswerten zu dürfen benötigen Sie die Berechtigung für sehr sensible Auswertungen.";
-                    string[] checkAbt = Filialen.Select(x => BerechtigungsCheck.IsBerechtigtFuerFiliale(Program.BenutzerAktuell, x, Program.BenutzerAktuell.BenutzerGruppe.AuswertungAbteilungsumsatzplanWo, "Teamleistung auswerten", Program.Stamm)).Where(x => !String.IsNullOrEmpty(x)).Distinct().ToArray();
+                    // An empty selection stands for all active branches, so those are checked.
+                    List<BOFiliale> fils = Filialen.Count == 0 ? Program.Stamm.Filialen.get(new FilterByActive<BOFiliale>(true)).Values.ToList() : Filialen;
+                    string[] checkAbt = fils.Select(x => BerechtigungsCheck.IsBerechtigtFuerFiliale(Program.BenutzerAktuell, x, Program.BenutzerAktuell.BenutzerGruppe.AuswertungAbteilungsumsatzplanWo, "Teamleistung auswerten", Program.Stamm)).Where(x => !String.IsNullOrEmpty(x)).Distinct().ToArray();
                     if (checkAbt.Length > 0)
                         return checkAbt.First();
-                    string[] check = Filialen.Select(x => BerechtigungsCheck.IsBerechtigtFuerFiliale(Program.BenutzerAktuell, x, Program.BenutzerAktuell.BenutzerGruppe.Wo, "Teamleistung auswerten", Program.Stamm)).Where(x => !String.IsNullOrEmpty(x)).Distinct().ToArray();
+                    string[] check = fils.Select(x => BerechtigungsCheck.IsBerechtigtFuerFiliale(Program.BenutzerAktuell, x, Program.BenutzerAktuell.BenutzerGruppe.Wo, "Teamleistung auswerten", Program.Stamm)).Where(x => !String.IsNullOrEmpty(x)).Distinct().ToArray();
                     if (check.Length > 0)
                         return check.First();
                 }
