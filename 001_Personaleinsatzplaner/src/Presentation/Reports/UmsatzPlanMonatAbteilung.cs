@@ -1267,11 +1267,11 @@ namespace Personaleinsatzplaner.Presentation.Reports
                                 if (Params.ShowJahrKummuliert)
                                 {
                                     // — Jahr kumuliert —
-                                    var Aes_g_jahr = Aes_g.Where(x => x.Datum.IsBetweenII(startOfYear, Params.Stopdatum));
-                                    var Emsas_L_g_jahr = Emsas_L_g.Where(x => x.Datum.IsBetweenII(startOfYear, Params.Stopdatum));
-                                    var Emsas_L_mitUmsatz_g_jahr = Emsas_L_mitUmsatz_g.Where(x => x.Datum.IsBetweenII(startOfYear, Params.Stopdatum));
+                                    var Aes_g_jahr = Aes_g.Where(x => x.Datum.IsBetweenII(startOfYear, dMonthStop));
+                                    var Emsas_L_g_jahr = Emsas_L_g.Where(x => x.Datum.IsBetweenII(startOfYear, dMonthStop));
+                                    var Emsas_L_mitUmsatz_g_jahr = Emsas_L_mitUmsatz_g.Where(x => x.Datum.IsBetweenII(startOfYear, dMonthStop));
 
-                                    var Mms_g_jahr = Mms_g.Where(x => x.Datum.IsBetweenII(startOfYear, Params.Stopdatum));
+                                    var Mms_g_jahr = Mms_g.Where(x => x.Datum.IsBetweenII(startOfYear, dMonthStop));
 
                                     var jahr_Zielumsatz = Aes_g_jahr.Sum(x => x.UmsatzPlan);
                                     var jahr_plan_Std = Aes_g_jahr.Sum(x => x.Planstunden);
@@ -1285,9 +1285,9 @@ namespace Personaleinsatzplaner.Presentation.Reports
                                     {
                                         using (new Tools.Html.Tag(html, @"td style=""text-align: left;"""))
                                         {
-                                            // Example label: Startdatum 15.03.2024 with Stopdatum
-                                            // 31.05.2024 gives "Σ 1.1.-31.5.".
-                                            html.Append(string.Format("Σ {0:d.M.}-{1:d.M.}", startOfYear, Params.Stopdatum));   // — Tag —
+                                            // Example label: a month block ending on 31.05.2024
+                                            // gives "Σ 1.1.-31.5.".
+                                            html.Append(string.Format("Σ {0:d.M.}-{1:d.M.}", startOfYear, dMonthStop));   // — Tag —
                                         }
 
                                         using (new Tools.Html.Tag(html, @"td"))  // — Zielumsatz —
