@@ -55,12 +55,17 @@ namespace Personaleinsatzplaner.SupportHelper
                     continue;
                 }
 
+                if (bo == null)
+                {
+                    Console.WriteLine(string.Format("{0}: Keine Datenbankversion gefunden", dz.DBName));
+                    continue;
+                }
+
                 // The backup must come before the upgrade so a failed step can be rolled back by
                 // restoring it.
                 dz.CreateDBBackup(string.Format("VorUpdateAufV_{0}", ZIELVERSION), true);
 
-                // bo is dereferenced here, so a database without a version row throws and ends the
-                // whole loop.
+                // bo is dereferenced here; a database without a version row was skipped above.
                 bool erfolg = UpdateDatenbank.update(bo.DatenbankVersion, ZIELVERSION, dz);
 
                 Console.WriteLine(string.Format("{0}: Erfolgreich: {1}", dz.DBName, erfolg));
