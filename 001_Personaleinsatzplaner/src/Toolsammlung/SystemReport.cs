@@ -20,7 +20,10 @@ namespace Personaleinsatzplaner.Toolsammlung
 
         public SystemReport()
         {
-            boDBVersion = Program.Stamm.DBVersion.ErstesElement;
+            if (Program.Stamm != null)
+            {
+                boDBVersion = Program.Stamm.DBVersion.ErstesElement;
+            }
             // An empty result from the connection check is shown as "OK" in the report.
             internetConnectionReport = TCP.CheckInternetConnection(new string[]
                 {"service-portal.example", "vendor-home.example", "google.com"});
