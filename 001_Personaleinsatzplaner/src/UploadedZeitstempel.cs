@@ -68,7 +68,7 @@ namespace Personaleinsatzplaner
         {
           // Rows from today are kept even after a clean run, so a later upload on the same day
           // still finds them.
-          DataSource.ZeitstempelImports.RemoveRangeInklInDBLoeschen(zeitstempelImportCache.Where(x => x.DatumUhrzeit.Date < DateTime.Now.Date).ToList());
+          DataSource.ZeitstempelImports.RemoveRangeInklInDBLoeschen(zeitstempelImportCache.GroupBy(x => x.ImportDatum).OrderBy(x => x.Key).Last().Where(x => x.DatumUhrzeit.Date < DateTime.Now.Date).ToList());
         }
       }
     }
