@@ -29,9 +29,9 @@ namespace Tools.Time
         {
             get
             {
-                // The offset is counted from StartOfWeek with Monday as 0 and Sunday as 6, so
-                // Thursday (4) lands three days after StartOfWeek.
-                var diff = ((int)dayOfWeek + 6) % 7; //Montag ist 0
+                // The offset is counted from StartOfWeek, so with a Monday start Thursday (4)
+                // lands three days after StartOfWeek.
+                var diff = ((int)dayOfWeek - (int)startOfWeekDay + 7) % 7; //Wochenstart ist 0
                 return StartOfWeek.AddDays(diff);
             }
         }
