@@ -182,5 +182,47 @@ namespace Personaleinsatzplaner.Tests
             typ.Loeschen(true);
             Assert.False(dz.Aufgabentypen.CacheContainsKey(typ.ID));
         }
+
+        /// <summary>
+        /// The schema update (A3) first locks the database for other sessions and makes a backup. When the
+        /// backup fails (its folder is a file; the prompt for another path cancelled), the update is not run
+        /// and the lock is lifted again.
+        /// </summary>
+        [Fact]
+        public void FehlgeschlagenesBackupVorDemUpdateGibtDieDatenbankWiederFrei()
+        {
+            var dz = Datenbank.Stamm;
+            var einst = dz.Einstellungen.get(new FilterByFirst<BOEinstellungen>()).Values.First();
+            string pfad = einst.DatabaseBackupPfad, datei = Path.GetTempFileName();
+            TimeSpan intervall = statischeVariablen.CONNECTION_CHECK_INTERVALL;
+            // closes every modal window: the path prompt and the error message
+            var wache = new System.Windows.Forms.Timer { Interval = 500 };
+            wache.Tick += (s, e) => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+            try
+            {
+                einst.DatabaseBackupPfad = Path.Combine(datei, "Planer.bak");
+                einst.DatenbankStatus = BOStatus.geaendert;
+                dz.Einstellungen.InDBUpdaten(einst);
+                // a negative interval of -5 s skips the wait for other sessions, as answering "No" does
+                statischeVariablen.CONNECTION_CHECK_INTERVALL = new TimeSpan(0, 0, -5);
+                var aktion = Activator.CreateInstance(typeof(Program).Assembly.GetType("Personaleinsatzplaner.Aktionen.Aktion_DB_VerbindungErstellen"), new object[] { false });
+                var args = new System.ComponentModel.DoWorkEventArgs(null);
+                wache.Start();
+                aktion.GetType().GetMethod("bwUpdateDb_DoWork", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(aktion, new object[] { new System.ComponentModel.BackgroundWorker { WorkerReportsProgress = true }, args });
+
+                Assert.False((bool)args.Result);
+                Assert.False(new DatenZentrum(dz.SqlConnString).DBVersion.get(new FilterByFirst<BODBVersion>()).Values.Single().WirdGeradeUpgedatet);
+            }
+            finally
+            {
+                wache.Dispose();
+                statischeVariablen.CONNECTION_CHECK_INTERVALL = intervall;
+                einst.DatabaseBackupPfad = pfad;
+                einst.DatenbankStatus = BOStatus.geaendert;
+                dz.Einstellungen.InDBUpdaten(einst);
+                File.Delete(datei);
+            }
+        }
     }
 }
