@@ -200,5 +200,33 @@ namespace Personaleinsatzplaner.Tests
             Assert.Equal(40m, zeilen.Sum(z => z.DauerNormalstunden));
             Assert.Equal(4m, zeilen.Sum(z => z.UeberstundenZuschlagGerundet));
         }
+
+        /// <summary>
+        /// Week surcharge from 40 h: five shifts of 9 h give 5 surcharged hours, all of them in Friday's
+        /// shift, whose overtime type raises its factor past the limit.
+        /// </summary>
+        [Fact]
+        public void ZuschlagspflichtigeWochenstundenLiegenInDerLetztenLangenSchicht()
+        {
+            DatenZentrum dz = Anmelden();
+            string kennung = Guid.NewGuid().ToString("N").Substring(0, 6);
+            var typ = (BOBeschaeftigungstyp)dz.Beschaeftigungstypen.Values.OrderBy(x => x.ID).First().Clone();
+            typ.DatenbankStatus = BOStatus.New;
+            typ.Bezeichnung = "Zuschlag-Test " + kennung;
+            typ.WochenzuschlagAbStunden = 40;
+            dz.Beschaeftigungstypen.AddInklInDBNeuAnlegen(typ);
+            var uTyp = (BOUeberstundentyp)dz.Ueberstundentypen.Values.OrderBy(x => x.ID).First(x => x.Faktor == 1 && x.Leistungszeit).Clone();
+            uTyp.FaktorAbTagWochenGrenze = 1.5m;
+
+            var montag = new DateTime(2025, 3, 3);
+            BOMitarbeiter m = NeuerMitarbeiter(dz, "Zuschlag" + kennung, new DateTime(2025, 1, 1), montag.AddDays(-1), 40m, statischeVariablen.SUPPORTED_DATETIME_MAX, typ);
+            BOEinteilungStatus status = dz.Statusse.Values.OrderBy(x => x.ID).First(x => x.Hauptstatus && x.StundenWerdenAngerechnet && x.Leistungszeit);
+            var einteilungen = Enumerable.Range(0, 5).Select(i =>
+                new BOEinteilungMitarbeiterStunde(montag.AddDays(i), 8m, 17m, m, m.Abteilung, status, dz) { UeberstundenTyp = uTyp }).ToList();
+
+            var gefunden = Aktion_Aufraeumen.GetWochenstundenZuschlagspflichtig(einteilungen);
+
+            Assert.Equal(5m, Assert.Single(gefunden).Wert);
+        }
     }
 }
