@@ -219,18 +219,19 @@ namespace Personaleinsatzplaner.Aktionen
                         decimal stundenMitZuschlag = stundenDesTages - grp.Key.Beschaeftigungstyp.TagzuschlagAbStunden;
                         decimal sumLetzteEinteilungenDauer = 0;
                         // Walks the day's entries from the latest start time backwards and keeps
-                        // them while their running total stays within the surcharged hours.
+                        // them while the total before them stays below the surcharged hours.
                         // Example: 10 h worked, threshold 8, so stundenMitZuschlag = 2; entries of
-                        // 1 h and 1.5 h from the end give totals 1 and 2.5, so only the 1 h entry
-                        // is checked.
+                        // 1 h and 1.5 h from the end follow totals 0 and 1, so both entries are
+                        // checked.
                         bool verwendeteUeberstundenartenVorhanden = tag
                             .OrderByDescending(x => x.Startzeit)
                             .TakeWhile(x =>
                             {
                                 // Side effect inside TakeWhile: the sum only makes sense because
                                 // the sequence is enumerated once, in order, by the following Any.
+                                var bisherDauer = sumLetzteEinteilungenDauer;
                                 sumLetzteEinteilungenDauer += x.StundenDauer;
-                                return sumLetzteEinteilungenDauer <= stundenMitZuschlag;
+                                return bisherDauer < stundenMitZuschlag;
                             })
                             .Any(x => x.UeberstundenTyp.FaktorAbTagWochenGrenze > x.UeberstundenTyp.Faktor);
 
