@@ -291,7 +291,7 @@ border-right:1px solid #000000
             }
             if (parameter.Wochenstunden)
             {
-                inner.AppendFormat(@"<p>{0} h</p>", m.GetNormalStundenEintragFuerTag(DateTime.Now.Date).WochenStundenKontrollzahl);
+                inner.AppendFormat(@"<p>{0} h</p>", m.GetNormalStundenEintragFuerTag(parameter.Stichtag).WochenStundenKontrollzahl);
             }
             if (parameter.Filiale)
             {
