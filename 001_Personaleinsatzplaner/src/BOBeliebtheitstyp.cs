@@ -65,7 +65,7 @@ namespace Personaleinsatzplaner
 
         public void GUIErstelleStandardwerte(Kundenbranche branche, BORegion region, bool mehrereAbteilungenJeFiliale, DatenZentrum datenZentrum, SMTPMailZugangsdaten mailInfo)
         {
-            Program.Stamm.Beliebtheitstypen.AddRangeInklInDBNeuAnlegen(new List<BOBeliebtheitstyp>()
+            datenZentrum.Beliebtheitstypen.AddRangeInklInDBNeuAnlegen(new List<BOBeliebtheitstyp>()
                 {
                     new BOBeliebtheitstyp()
                     {
