@@ -38,7 +38,7 @@ namespace Personaleinsatzplaner
         /// </summary>
         public void GUIErstelleStandardwerte(Enumeration.Kundenbranche branche, BORegion region, bool mehrereAbteilungenJeFiliale, DatenZentrum datenZentrum, Personaleinsatzplaner.Parameter.SMTPMailZugangsdaten mailInfo)
         {
-            Program.Stamm.Besetzungsprofile.AddInklInDBNeuAnlegen(new Besetzungsprofil()
+            datenZentrum.Besetzungsprofile.AddInklInDBNeuAnlegen(new Besetzungsprofil()
             {
                  Aktiv =true,
                   Bezeichnung = StandardBezeichnung
