@@ -800,7 +800,7 @@ Program.BenutzerAktuell.Mitarbeiter.VornameNachname));
                     ZeiterfassungsCode = mitarbeiterZeiterfassung.ID,
                     LoginOhneTan = true
                 };
-            Program.Stamm.Benutzer.AddRangeInklInDBNeuAnlegen(new List<BOBenutzer>() { benutzer1, benutzer2 });
+            datenZentrum.Benutzer.AddRangeInklInDBNeuAnlegen(new List<BOBenutzer>() { benutzer1, benutzer2 });
         }
 
         [RefreshProperties(RefreshProperties.Repaint)]
