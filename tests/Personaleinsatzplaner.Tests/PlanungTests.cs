@@ -85,6 +85,21 @@ namespace Personaleinsatzplaner.Tests
         }
 
         [Fact]
+        public void DoppelteAenderungVerdecktDieUeberlappungDerFolgendenNicht()
+        {
+            var tag = new DateTime(2031, 3, 14);
+            ParamHour Stunde(decimal von, decimal bis, BOEinteilungStatus status) => new ParamHour(tag, ma, von, bis) { Status = status, Department = ma.Abteilung, Agency = ma.Abteilung.Filiale };
+            var aktion = new ModifyAllocation(new List<Param> { Stunde(9, 12, stundenStati[0]), Stunde(9, 12, stundenStati[0]), Stunde(11, 14, stundenStati[1]) }, Program.Stamm)
+            {
+                MsgToConfirmDeleteHour = false, MsgToConfirmDeleteDay = false, MsgToGiveWarnings = false, PlanenderBenutzer = admin,
+            };
+            aktion.ausfuehren();
+
+            Assert.Contains("in die quere", aktion.Fehler?.Message);
+            Assert.Empty(AusDatenbank(tag));
+        }
+
+        [Fact]
         public void RueckwirkendeBearbeitungNurInnerhalbDerTageDerBenutzergruppe()
         {
             var planer = new BOBenutzer { BenutzerGruppe = new BOBenutzertyp { NachbearbeitungTage = 7 }, Mitarbeiter = ma };
