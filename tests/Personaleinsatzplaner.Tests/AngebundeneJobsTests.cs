@@ -241,6 +241,22 @@ namespace Personaleinsatzplaner.Tests
         }
 
         [Fact]
+        public void AbgelehnterCsvImportLaesstDenZwischenspeicherWieDieDatenbank()
+        {
+            var typ = dz.Abteilungstypen.Values.OrderBy(x => x.ID).First();
+            string vorher = typ.Bezeichnung;
+            string ordner = Path.Combine(Path.GetTempPath(), "planer-csv-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(ordner);
+            string datei = Path.Combine(ordner, $"importg_20320302_{dz.DBName}_tbl_stamm_abteilungstyp.csv");
+            File.WriteAllText(datei, $"ID;Bezeichnung;Aktiv\r\n{typ.ID};Nachher;{(typ.Aktiv ? 1 : 0)}\r\n");
+
+            using (Antworten(null, "No"))
+                Aufrufen("Toolsammlung.CsvImport", "ImportGenerischCsv", datei, dz, false, "Select * FROM {0}");
+
+            Assert.Equal(vorher, typ.Bezeichnung);
+        }
+
+        [Fact]
         public void MindMapExportSchreibtDenMitarbeiterAlsKnoten()
         {
             string datei = Path.Combine(Path.GetTempPath(), "planer-mm-" + Guid.NewGuid().ToString("N"), "orga.mm");
