@@ -29,5 +29,19 @@ namespace Personaleinsatzplaner.Tests
             Assert.Equal(1.5m, gelesen.KorrekturUrlaubTage);
             Assert.Throws<NotImplementedException>(() => gelesen.KorrekturUrlaubStunden);
         }
+
+        /// <summary>
+        /// 8 h a day Mon-Fri, carry-over on Friday, no entries: the balance at Thursday evening lies
+        /// one target day (Friday's 8 h) above the carried-over balance.
+        /// </summary>
+        [Fact]
+        public void StandVorDemUebertragNimmtNurDieTageDanachZurueck()
+        {
+            DatenZentrum dz = AuswertungTests.Anmelden();
+            var freitag = new DateTime(2025, 3, 7);
+            BOMitarbeiter m = AuswertungTests.NeuerMitarbeiter(dz, "Rueck" + Guid.NewGuid().ToString("N").Substring(0, 6), new DateTime(2025, 1, 1), freitag, 40m, statischeVariablen.SUPPORTED_DATETIME_MAX);
+
+            Assert.Equal(m.PlusMinusStundenKorrektur + 8m, m.GetPlusMinusStunden(freitag.AddDays(-1), true));
+        }
     }
 }
