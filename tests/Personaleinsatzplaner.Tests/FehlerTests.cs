@@ -25,7 +25,7 @@ namespace Personaleinsatzplaner.Tests
             AuswertungTests.NeuerMitarbeiter(dz, name + Guid.NewGuid().ToString("N").Substring(0, 6), new DateTime(2025, 1, 1), korrektur, 30m, statischeVariablen.SUPPORTED_DATETIME_MAX);
 
         /// <summary>Answers the program's dialogs while a job runs: "Anwenden" in a parameter dialog, any other notice closed.</summary>
-        private static Timer Dialoge()
+        internal static Timer Dialoge()
         {
             var wache = new Timer { Interval = 500 };
             wache.Tick += (s, e) =>

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using Personaleinsatzplaner.Berechnungen;
 using Xunit;
 
 namespace Personaleinsatzplaner.Tests
@@ -42,6 +44,18 @@ namespace Personaleinsatzplaner.Tests
             BOMitarbeiter m = AuswertungTests.NeuerMitarbeiter(dz, "Rueck" + Guid.NewGuid().ToString("N").Substring(0, 6), new DateTime(2025, 1, 1), freitag, 40m, statischeVariablen.SUPPORTED_DATETIME_MAX);
 
             Assert.Equal(m.PlusMinusStundenKorrektur + 8m, m.GetPlusMinusStunden(freitag.AddDays(-1), true));
+        }
+
+        [Fact]
+        public void InaktiverMitAustrittAmLetztenUebertragWirdUebersprungen()
+        {
+            DatenZentrum dz = AuswertungTests.Anmelden();
+            DateTime korrektur = new DateTime(2025, 3, 31);
+            BOMitarbeiter m = AuswertungTests.NeuerMitarbeiter(dz, "Inaktiv" + Guid.NewGuid().ToString("N").Substring(0, 6), new DateTime(2025, 1, 1), korrektur, 30m, statischeVariablen.SUPPORTED_DATETIME_MAX);
+            m.Aktiv = false;
+            m.Austrittsdatum = korrektur;
+            using (FehlerTests.Dialoge())
+                Assert.Empty(new StundenuebertragCalc(new DateTime(2025, 4, 30), new List<BOMitarbeiter> { m }).Data);
         }
     }
 }
