@@ -196,5 +196,17 @@ namespace Personaleinsatzplaner.Tests
             Assert.Equal(0, p.KorrekturVorschlaege.EinfuegenNoetigKorrekturenCount);
             Assert.Equal(new ParamHour(d1, m1, 14, 14.75m), p.KorrekturVorschlaege.VerschiebenNoetigKorrekturen.First());
         }
+
+        [Fact]
+        public void LeereStempelungBeiPlanungGiltAlsNichtGekommen()
+        {
+            var tag = new DateTime(2031, 3, 14);
+            var leer = new BOZeitaufzeichnung(tag, U(8), U(8), ma.Abteilung.Filiale, false, ma);
+            var plan = new BOEinteilungMitarbeiterStunde(tag, 8m, 12m, ma, ma.Abteilung, stundenStati[0], dz);
+            var regel = new BOZeitstempelRegel { NichtGekommen = BOZeitstempelRegel.AngleichAktion.Nachfragen };
+
+            var vergleich = new SollIstZeitvergleichElement(ma, tag, new List<BOZeitaufzeichnung> { leer }, new List<BOEinteilungMitarbeiterStunde> { plan }, regel);
+            Assert.Equal((8m, 12m), vergleich.ManuelleBearbeitungSollOhneIst.Select(x => (x.HourStart, x.HourStop)).Single());
+        }
     }
 }
