@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Personaleinsatzplaner.Berechnungen;
+using Tools.Database;
 using Xunit;
 
 namespace Personaleinsatzplaner.Tests
@@ -56,6 +57,24 @@ namespace Personaleinsatzplaner.Tests
             m.Austrittsdatum = korrektur;
             using (FehlerTests.Dialoge())
                 Assert.Empty(new StundenuebertragCalc(new DateTime(2025, 4, 30), new List<BOMitarbeiter> { m }).Data);
+        }
+
+        [Fact]
+        public void NeuerUrlaubsanspruchEntstehtInJedemUrlaubsjahrDesZeitraums()
+        {
+            var dz = Datenbank.Stamm;
+            Program.BenutzerAktuell = dz.Benutzer.Values.First(x => x.IsSuperAdministrator);
+            var m = (BOMitarbeiter)dz.Mitarbeiter.Values.Where(x => x.Aktiv).OrderBy(x => x.ID).First().Clone();
+            m.DatenbankStatus = BOStatus.New;
+            m.ID = dz.Mitarbeiter.GetNextFreieIDInCache(1, new int[0]);
+            m.Bezeichnung = m.Nachname = "Urlaubsjahr" + m.ID;
+            m.UrlaubsanspruchBis = m.PlusMinusKorrDatum = new DateTime(2024, 3, 31);
+            dz.Mitarbeiter.AddInklInDBNeuAnlegen(m);
+            dz.Normalstunden.AddInklInDBNeuAnlegen(new BONormalstunden { Mitarbeiter = m, DatumStart = new DateTime(2024, 1, 1), DatumStop = statischeVariablen.SUPPORTED_DATETIME_MAX, WochenStundenKontrollzahl = 20, UrlaubJaehrlichTage = 25 });
+            m.UpdateNormalStundenListe(dz);
+
+            // 15.05.2024 to 30.04.2026 holds the holiday-year starts 01.04.2025 and 01.04.2026.
+            Assert.Equal(50m, Berechnungen.UrlaubsanspruchTage.getUrlaubAnspruchTageNeuEntstehung(new DateTime(2024, 5, 15), new DateTime(2026, 4, 30), m, false));
         }
     }
 }
