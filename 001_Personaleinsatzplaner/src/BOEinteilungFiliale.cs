@@ -121,13 +121,13 @@ namespace Personaleinsatzplaner
                 ret = Program.Stamm.EinteilungFiliale.get(new FilterByDateAgency<BOEinteilungFiliale>(_datum, _filiale), true, true).Values.FirstOrDefault();
             if (ret == null)
             {
-                // Events are muted during creation and the earlier setting restored; an exception
-                // in AddInklInDBNeuAnlegen would skip the restore.
+                // Events are muted during creation and the earlier setting restored, also when
+                // AddInklInDBNeuAnlegen throws.
                 bool pFormervalue = pDatasource.EventsUnterdruecken;
                 pDatasource.EventsUnterdruecken = true;
                 ret = new BOEinteilungFiliale() { Datum = _datum, Filiale = _filiale };
-                pDatasource.EinteilungFiliale.AddInklInDBNeuAnlegen(ret);
-                pDatasource.EventsUnterdruecken = pFormervalue;
+                try { pDatasource.EinteilungFiliale.AddInklInDBNeuAnlegen(ret); }
+                finally { pDatasource.EventsUnterdruecken = pFormervalue; }
             }
             return ret;
         }
