@@ -1209,7 +1209,7 @@ Anspruch auf Vergütung siehe Österreich: § 8 (1) AngG
                 set;
             }
 
-            public virtual string isValid()
+            public override string isValid()
             {
                 if (!this.UnverplanteAusblenden)
                 {
