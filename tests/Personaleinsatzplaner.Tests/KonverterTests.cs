@@ -127,6 +127,9 @@ namespace Personaleinsatzplaner.Tests
             Assert.Equal(string.Empty, pruefung.isValid());
             parameter.Abteilungen = null;
             Assert.Equal("Es musss mindestens eine Abteilung ausgewählt werden.", pruefung.isValid());
+            // Through the interface a status parameter without a status is refused too.
+            Tools.IParameterValidierung statusPruefung = new VonBisMitarbeitersStatusse { Startdatum = new DateTime(2024, 1, 1), Stopdatum = new DateTime(2024, 1, 31) };
+            Assert.Equal("Bitte Status auswählen", statusPruefung.isValid());
         }
 
         [Fact]
