@@ -34,15 +34,42 @@ namespace Personaleinsatzplaner.Tests
             Einreihen(kasse, "DELETE");
         }
 
+        [Fact]
+        public void SauberesHochladenLaesstDenAelterenStapelInDerWarteschlange()
+        {
+            DatenZentrum dz = Datenbank.Stamm;
+            int kasse = new Random().Next(100000, 999999);
+            DateTime gestern = DateTime.Today.AddDays(-1);
+            BOMitarbeiter m = dz.Mitarbeiter.Values.Where(x => x.Aktiv).OrderBy(x => x.ID).First();
+            var gespeichert = new System.Collections.Generic.List<BOZeitstempel> { new BOZeitstempel(gestern.AddHours(8), m.Abteilung.Filiale, m, true, true, -1, kasse) };
+            dz.Zeitstempel.AddRangeInklInDBNeuAnlegen(gespeichert);
+            Einreihen(kasse, "INSERT", new DateTime(2097, 1, 1), gestern.AddHours(9));
+            Einreihen(kasse, "INSERT", new DateTime(2098, 1, 1), gestern.AddHours(8));
+            var upload = new UploadedZeitstempel(dz);
+            upload.GetLines();
+            // as a run that imported the newer batch without errors ends
+            upload.ExecuteFinished();
+            try
+            {
+                Assert.Equal(new[] { new DateTime(2097, 1, 1) }, dz.ZeitstempelImports.SelectE(true, true).Where(x => x.KasseId == kasse).Select(x => x.ImportDatum));
+            }
+            finally
+            {
+                Einreihen(kasse, "DELETE");
+                dz.Zeitstempel.RemoveRangeInklInDBLoeschen(gespeichert);
+            }
+        }
+
         /// <summary>A time stamp as an upload from outside puts it into the queue (or takes the test's rows out).</summary>
-        private static void Einreihen(int kasse, string was)
+        private static void Einreihen(int kasse, string was, DateTime? import = null, DateTime? zeit = null)
         {
             using (var conn = new SqlConnection(Datenbank.ConnectionString))
             {
                 conn.Open();
                 var cmd = new SqlCommand(was == "DELETE" ? "DELETE FROM tbl_import_zeitstempel WHERE KasseId = @k"
-                    : "INSERT INTO tbl_import_zeitstempel (ImportDatum, DatumUhrzeit, MitarbeiterId, FilialId, AbteilungId, KasseId, Komme) VALUES (@i, @i, 1, 1, 1, @k, 1)", conn);
-                cmd.Parameters.AddWithValue("@i", new DateTime(2099, 1, 1));
+                    : "INSERT INTO tbl_import_zeitstempel (ImportDatum, DatumUhrzeit, MitarbeiterId, FilialId, AbteilungId, KasseId, Komme) VALUES (@i, @z, 1, 1, 1, @k, 1)", conn);
+                cmd.Parameters.AddWithValue("@i", import ?? new DateTime(2099, 1, 1));
+                cmd.Parameters.AddWithValue("@z", zeit ?? new DateTime(2099, 1, 1));
                 cmd.Parameters.AddWithValue("@k", kasse);
                 cmd.ExecuteNonQuery();
             }
