@@ -407,8 +407,8 @@ namespace Personaleinsatzplaner {
         if (letzterStempel.Komme == true) {
           var relevanteFertigeZeitaufzeichnungen = pFertigeZeitaufzeichnungenVorgefiltert.Where(x => x.Mitarbeiter == maGroup.Key);
 
-          // The one-minute buffer lets a record whose stop is up to a minute before the stamp
-          // still close it, which absorbs rounding.
+          // The one-minute buffer keeps a record whose stop lies up to a minute after the stamp
+          // (its stop is rounded) from closing a clock-in made right after it.
           int rundungsFehlerBuffer = -1;
           var z = relevanteFertigeZeitaufzeichnungen.FirstOrDefault(x => x.StopzeitDatum.Add(TimeSpan.FromMinutes(rundungsFehlerBuffer)) >= letzterStempel.DatumUhrzeit);
           if (z == default(BOZeitaufzeichnung)) {
