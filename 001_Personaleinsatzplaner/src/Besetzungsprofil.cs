@@ -186,12 +186,12 @@ namespace Personaleinsatzplaner
 
             // Removing the old units and adding the new ones happen in one transaction, so a
             // failure keeps the old set.
-            using (TransactionScopeWithFinalEvent wigl = new TransactionScopeWithFinalEvent(Program.Stamm, SubEintraegeBisher, neu))
+            using (TransactionScopeWithFinalEvent ts = new TransactionScopeWithFinalEvent(Program.Stamm, SubEintraegeBisher, neu))
             {
                 Program.Stamm.Besetzungsprofileinheiten.RemoveRangeInklInDBLoeschen(SubEintraegeBisher);
                 Program.Stamm.Besetzungsprofileinheiten.AddRangeInklInDBNeuAnlegen(neu);
 
-                wigl.Complete();
+                ts.Complete();
             }
         }
 

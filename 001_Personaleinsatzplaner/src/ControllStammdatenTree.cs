@@ -522,7 +522,7 @@ namespace Personaleinsatzplaner
 					DateTime dtMax = aktuellesMonat.NextMonth.StopOfMonth;
 					var nsls_ValidInView = nsls.Where(x => x.DatumStop >= dtMin && x.DatumStart <= dtMax).ToList();
 					var nsls_Old = nsls.Where(x => x.DatumStop < dtMin).ToList();
-					var nsls_Farin = nsls.Where(x => x.DatumStart > dtMax).ToList();
+					var nsls_Future = nsls.Where(x => x.DatumStart > dtMax).ToList();
 					// More than 3 agreements before the view window collapse into one placeholder
 					// node that carries the list in its Tag. treeView1_AfterSelect expands it on
 					// demand. Three or fewer are shown directly.
@@ -539,11 +539,11 @@ namespace Personaleinsatzplaner
 					}
 					// Same rule for agreements starting after the window: more than 3 become a
 					// placeholder.
-					if (nsls_Farin.Count > 3) {
-						var n = new TreeNode(AvsZukunftAnzeigenString) { Tag = nsls_Farin };
+					if (nsls_Future.Count > 3) {
+						var n = new TreeNode(AvsZukunftAnzeigenString) { Tag = nsls_Future };
 						tn.Nodes.Add(n);
 					} else {
-						foreach (var nsl in nsls_Farin) {
+						foreach (var nsl in nsls_Future) {
 							tn.Nodes.Add(CreateTreenode(nsl));
 						}
 					}

@@ -51,13 +51,13 @@ namespace Personaleinsatzplaner
         public static DateTime GetSameOrPreviousCompareable(this DateTime dt, int Month, int Day)
         {
             bool isFebruary29 = Day == 29 && Month == 2;
-            DateTime romain = isFebruary29 && !DateTime.IsLeapYear(dt.Year)
+            DateTime gleicherTagImJahr = isFebruary29 && !DateTime.IsLeapYear(dt.Year)
                 ? new DateTime(dt.Year, Month, Day - 1)
                 : new DateTime(dt.Year, Month, Day);
 
-            if (romain <= dt.Date)
+            if (gleicherTagImJahr <= dt.Date)
             {
-                return romain;
+                return gleicherTagImJahr;
             }
             else
             {

@@ -252,13 +252,13 @@ namespace Personaleinsatzplaner
             // Employees whose work agreement is inactive on that date are taken out first, so that
             // none of the later checks or bookings ever see them. The list is sorted only for the
             // message.
-            List<VorlageDatumAbteilung> notEwroledsToSkip = vorlageData.Where(x => !x.Vorlage.Mitarbeiter.isNslAktiv(x.Datum)).OrderBy(x => x.Vorlage.Mitarbeiter).ThenBy(x => x.Datum).ToList();
-            if (notEwroledsToSkip.Count > 0)
+            List<VorlageDatumAbteilung> notEnrolledToSkip = vorlageData.Where(x => !x.Vorlage.Mitarbeiter.isNslAktiv(x.Datum)).OrderBy(x => x.Vorlage.Mitarbeiter).ThenBy(x => x.Datum).ToList();
+            if (notEnrolledToSkip.Count > 0)
             {
-                Cliver.Message.Inform("Vorlagen für Mitarbeiter, die laut Arbeitsvereinbarung inaktiv sind, werden ignoriert." + "\n\n" + String.Join("\n", notEwroledsToSkip.Select(x => string.Format("{0} am {1:d}", x.Vorlage.Mitarbeiter.ToString(), x.Datum)).ToArray()));
+                Cliver.Message.Inform("Vorlagen für Mitarbeiter, die laut Arbeitsvereinbarung inaktiv sind, werden ignoriert." + "\n\n" + String.Join("\n", notEnrolledToSkip.Select(x => string.Format("{0} am {1:d}", x.Vorlage.Mitarbeiter.ToString(), x.Datum)).ToArray()));
                 // Except works on object identity here. That is enough because the skipped entries
                 // are the same instances taken from vorlageData.
-                vorlageData = vorlageData.Except(notEwroledsToSkip).ToList();
+                vorlageData = vorlageData.Except(notEnrolledToSkip).ToList();
             }
             // Grouped by date, so the already-planned lookups below are read once per date and not
             // once per template.

@@ -436,7 +436,7 @@ namespace Personaleinsatzplaner.ControllsUser
             decimal plMiTaAb = pMitarbeiter.PlusMinusStundenKorrektur;
             // The hours are only read (and only allowed) when vacation is kept in hours.
             decimal urllMiTaAb = Program.ConfigServer.UrlaubInStunden ? pMitarbeiter.PlusMinusUrlaubKorrektur : 0m;
-            DateTime lettercdat = pMitarbeiter.PlusMinusKorrDatum;
+            DateTime plusMinusKorrDatum = pMitarbeiter.PlusMinusKorrDatum;
 
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat("{0:ddd dd.MM.yy}/{1}", pDatum, pMitarbeiter.Bezeichnung).AppendLine();
@@ -525,8 +525,8 @@ namespace Personaleinsatzplaner.ControllsUser
             sb.AppendLine("~~~~~~~~");
 
             /*mit Stunden*/
-            bool liegtPlusMinusinFutur = pDatum > lettercdat;
-            sb.Append($"±Stunden\r\n Per {lettercdat:dd.MM.yy}: {plMiTaAb:0.##}").AppendLine();
+            bool liegtPlusMinusinFutur = pDatum > plusMinusKorrDatum;
+            sb.Append($"±Stunden\r\n Per {plusMinusKorrDatum:dd.MM.yy}: {plMiTaAb:0.##}").AppendLine();
 
             if (liegtPlusMinusinFutur)
             {
@@ -534,9 +534,9 @@ namespace Personaleinsatzplaner.ControllsUser
                 // The balance for pDatum uses only the bookings up to pDatum, while the month-end
                 // projection below uses all of them.
                 IEnumerable<BOEinteilungMitarbeiterTag> einTagea = Program.Stamm.EinteilungMitarbeiterTag
-                    .@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterTag>(lettercdat.AddDays(1), monat.StopOfMonth, pMitarbeiter), true, pForceDbUpdate).Values.ToList();
+                    .@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterTag>(plusMinusKorrDatum.AddDays(1), monat.StopOfMonth, pMitarbeiter), true, pForceDbUpdate).Values.ToList();
                 IEnumerable<BOEinteilungMitarbeiterStunde> einStundenea = Program.Stamm.EinteilungMitarbeiterStunde
-                    .@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterStunde>(lettercdat.AddDays(1), monat.StopOfMonth, pMitarbeiter), true, pForceDbUpdate).Values.ToList();
+                    .@get(new FilterBetweenDateEmployee<BOEinteilungMitarbeiterStunde>(plusMinusKorrDatum.AddDays(1), monat.StopOfMonth, pMitarbeiter), true, pForceDbUpdate).Values.ToList();
                 var einTage = einTagea.Where(x => x.Datum <= pDatum).ToList();
                 var einStunden = einStundenea.Where(x => x.Datum <= pDatum).ToList();
                 var plusminusAk = pMitarbeiter.GetPlusMinusStunden(pDatum, einTage, einStunden, true);
@@ -589,7 +589,7 @@ namespace Personaleinsatzplaner.ControllsUser
                 else
                 {
                     sb.AppendFormat("Offener Urlaub (bis: {0:dd.MM})", pMitarbeiter.UrlaubsanspruchBis).AppendLine();
-                    sb.AppendFormat(" Per {0:dd.MM.yy}: {1:0.##} Std", lettercdat, urllMiTaAb);
+                    sb.AppendFormat(" Per {0:dd.MM.yy}: {1:0.##} Std", plusMinusKorrDatum, urllMiTaAb);
                     // ConvertStundenToArbeitsTage is read with ! only inside the
                     // HatNormalstundenBzwArbeitszeitHinterlegt guard.
                     if (mn.HatNormalstundenBzwArbeitszeitHinterlegt) sb.AppendFormat(" (~{0:0} Tage)", Math.Round(mn.ConvertStundenToArbeitsTage(urllMiTaAb)!.Value, 0, MidpointRounding.AwayFromZero));
@@ -616,7 +616,7 @@ namespace Personaleinsatzplaner.ControllsUser
                 else
                 {
                     sb.AppendLine($"Offener Urlaub (bis: {pMitarbeiter.UrlaubsanspruchBis:dd.MM})");
-                    sb.AppendLine($" Per {lettercdat:dd.MM.yy}: {pMitarbeiter.PlusMinusUrlaubKorrekturTage:0.##} Tage");
+                    sb.AppendLine($" Per {plusMinusKorrDatum:dd.MM.yy}: {pMitarbeiter.PlusMinusUrlaubKorrekturTage:0.##} Tage");
                 }
             }
             sb.AppendLine("~~~~~~~~");

@@ -122,9 +122,9 @@ namespace Personaleinsatzplaner.Toolsammlung
         {
             if (Program.BenutzerAktuell.IsBerechtigt(typeof(Einsatzplanung)))
             {
-                var frmEinsatWmndPlan =
+                var frmEinsatzplanung =
                     new Einsatzplanung(Program.Stamm) { MdiParent = pParent };
-                frmEinsatWmndPlan.Show();
+                frmEinsatzplanung.Show();
                 try
                 {
                     // If no start date was passed, both start and stop are set to today.
@@ -133,7 +133,7 @@ namespace Personaleinsatzplaner.Toolsammlung
                         Program.StartParameter.GoToDatumStart = DateTime.Now.Date;
                         Program.StartParameter.GoToDatumStop = DateTime.Now.Date;
                     }
-                    frmEinsatWmndPlan.controllTagUndFilialeAuswahlMitExplorer1.SetAuswahl(
+                    frmEinsatzplanung.controllTagUndFilialeAuswahlMitExplorer1.SetAuswahl(
                         Program.Stamm.Plantoolansichtmodi.get(
                             new FilterByNameFirst<BOPlanansichtmodus>(Program.StartParameter.GoToAnsichtModus)).Values.
                             FirstOrDefault(),
