@@ -24,10 +24,8 @@ namespace Personaleinsatzplaner
             // filled with -1 or left unset.
             var departmentExists = table.Columns.Contains("Department");
             var departmentTypeExists = table.Columns.Contains("DepartmentType");
-            // Column "Stunde" sets Stunde and "StundenMinute" sets Minute, despite the swapped
-            // flag names.
-            var minExists = table.Columns.Contains("Stunde");
-            var hourExists = table.Columns.Contains("StundenMinute");
+            var hourExists = table.Columns.Contains("Stunde");
+            var minExists = table.Columns.Contains("StundenMinute");
 
             // Rows are read from last to first, so the returned list is reversed; the caller sorts
             // it afterwards.
@@ -48,9 +46,9 @@ namespace Personaleinsatzplaner
                     line.ItemCount = Convert.ToInt32(dr["Items"]);
                     line.ReceiptCount = Convert.ToInt32(dr["Vouchers"]);
                     line.NewCustomersCount = Convert.ToInt32(dr["NewCustomers"]);
-                    if (hourExists)
-                        line.Minute = Convert.ToInt32(dr["StundenMinute"]);
                     if (minExists)
+                        line.Minute = Convert.ToInt32(dr["StundenMinute"]);
+                    if (hourExists)
                         line.Stunde = Convert.ToInt32(dr["Stunde"]);
                     line.Row = i;
                     ret.Add(line);

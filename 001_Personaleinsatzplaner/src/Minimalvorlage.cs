@@ -302,9 +302,8 @@ namespace Personaleinsatzplaner
             foreach (var targetDateSet in targetDates)
             {
                 // An employee counts as already planned on this date if they have any hour or day
-                // entry there. The list name suggests the opposite, but it holds the employees
-                // that must be skipped.
-                var mitarbeiterVerplanbar = vorhandeneEinteilungStundenByDate[targetDateSet.Key].Select(x => x.Mitarbeiter)
+                // entry there; these employees are skipped.
+                var mitarbeiterBereitsVerplant = vorhandeneEinteilungStundenByDate[targetDateSet.Key].Select(x => x.Mitarbeiter)
                     .Concat(vorhandeneEinteilungTageByDate[targetDateSet.Key].Select(x => x.Mitarbeiter)).Distinct().ToList();
 
                 foreach (var v in targetDateSet.Value)
@@ -334,7 +333,7 @@ namespace Personaleinsatzplaner
                             });
                         }
                     }
-                    else if (v.Mitarbeiter != null && !mitarbeiterVerplanbar.Contains(v.Mitarbeiter) )
+                    else if (v.Mitarbeiter != null && !mitarbeiterBereitsVerplant.Contains(v.Mitarbeiter) )
                     {
                         timesToEinteilenList.Add(new ParamHour(targetDateSet.Key, v.Mitarbeiter, v.Startzeit, v.Stopzeit) { Department = v.Abteilung, Status = v.Status });
                         if (v.Aufgabe != null)

@@ -62,10 +62,9 @@ namespace Personaleinsatzplaner
         && ImportReport.Errors.Count == 0
         && ImportReport.Warnings.Count == 0)
       {
-        // Despite its name this is the newest receipt date; stored sales must exist for it before
-        // anything is deleted.
-        DateTime importDatumMin = umsatzImportCache.Max(x => x.BonDatum);
-        if (DataSource.Mitarbeiterumsaetze.SelectE(importDatumMin, pPessimisticMode: true).Any())
+        // Stored sales must exist for the newest receipt date before anything is deleted.
+        DateTime importDatumMax = umsatzImportCache.Max(x => x.BonDatum);
+        if (DataSource.Mitarbeiterumsaetze.SelectE(importDatumMax, pPessimisticMode: true).Any())
         {
           // Today's rows are kept, and deletion goes day by day so progress can be reported per
           // date.

@@ -61,10 +61,9 @@ namespace Personaleinsatzplaner
         && ImportReport.Errors.Count == 0
         && ImportReport.Warnings.Count == 0)
       {
-        // Despite the name, this is the latest stamp date; deletion needs stored stamps to exist
-        // for that day.
-        DateTime importDatumMin = zeitstempelImportCache.Max(x => x.DatumUhrzeit.Date);
-        if (DataSource.Zeitstempel.SelectE(importDatumMin, pPessimisticMode: true).Any())
+        // Deletion needs stored stamps to exist for the latest stamp date.
+        DateTime importDatumMax = zeitstempelImportCache.Max(x => x.DatumUhrzeit.Date);
+        if (DataSource.Zeitstempel.SelectE(importDatumMax, pPessimisticMode: true).Any())
         {
           // Rows from today are kept even after a clean run, so a later upload on the same day
           // still finds them.

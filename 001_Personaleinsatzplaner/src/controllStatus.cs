@@ -69,10 +69,10 @@ namespace Personaleinsatzplaner
 
         private void AddListe(IEnumerable<BOEinteilungStatus> sL, TreeNodeCollection parentCol)
         {
-            var listeAbsteigend = sL.OrderBy(x => x.Bezeichnung);
-            // Despite its name this order is ascending. A status is listed when it is day-based
-            // and day entries are shown, or hour-based and hour entries are shown.
-            foreach (var s in listeAbsteigend)
+            var listeAufsteigend = sL.OrderBy(x => x.Bezeichnung);
+            // A status is listed when it is day-based and day entries are shown, or hour-based and
+            // hour entries are shown.
+            foreach (var s in listeAufsteigend)
                 if ((s.Tageweise && ShowTagesEinteilungen) || (s.Stundenweise && ShowStundenEinteilungen))
                     parentCol.Add(statusTreeNodeErzeugen(s));
         }

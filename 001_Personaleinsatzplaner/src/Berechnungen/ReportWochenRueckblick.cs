@@ -141,12 +141,11 @@ namespace Personaleinsatzplaner.Berechnungen
                         var abtEinteilungVJVJ = abtEinteilungLookup2.Where(ssgrp => ssgrp.Key.IsBetweenII(jahresanfangVorjahr, vorjahrDatum)).SelectMany(x => x).ToList();
                         var stdSchichtenVJVJ = stdSchichtenLookup.Where(ssgrp => ssgrp.Key.IsBetweenII(jahresanfangVorjahr, vorjahrDatum)).SelectMany(x => x).ToList();
 
-                        // Despite the "Aufgelaufen" names, these four sums cover only the single
-                        // day d.
-                        var bonsAufgelaufen = umsatzValue.Sum(x => x.Bons);
-                        var teileAufgelaufen = (decimal)umsatzValue.Sum(x => x.Teile);
-                        var umsatzAufgelaufen2 = umsatzValue.Sum(x => x.Umsatz);
-                        var stundenAufgelaufen = stdSchichten.Sum(x => x.StundenDauer);
+                        // These four sums cover only the single day d.
+                        var bonsTag = umsatzValue.Sum(x => x.Bons);
+                        var teileTag = (decimal)umsatzValue.Sum(x => x.Teile);
+                        var umsatzTag = umsatzValue.Sum(x => x.Umsatz);
+                        var stundenTag = stdSchichten.Sum(x => x.StundenDauer);
 
                         var stundenAufgelaufenMonatsanfang = stdSchichtenAufgelaufen.Sum(x => x.StundenDauer);
                         var stundenAufgelaufenJahresanfang = stdSchichtenJahr.Sum(x => x.StundenDauer);
@@ -169,15 +168,15 @@ namespace Personaleinsatzplaner.Berechnungen
 						// Values are rounded away from zero, so 12.5 becomes 13.
 						var o = new ReportWochenRueckblick
 						{
-							BonAnzahl = $"{bonsAufgelaufen}",
-							BonWertDurchschnitt = Math.Round(bonsAufgelaufen > 0 ? umsatzAufgelaufen2 / bonsAufgelaufen : 0m, 0, MidpointRounding.AwayFromZero),
+							BonAnzahl = $"{bonsTag}",
+							BonWertDurchschnitt = Math.Round(bonsTag > 0 ? umsatzTag / bonsTag : 0m, 0, MidpointRounding.AwayFromZero),
 							Datum = d.ToString("ddd dd.MM.yy"),
-                            StundenIst = string.Format("{0:0.##}", Math.Round(stundenAufgelaufen, 0, MidpointRounding.AwayFromZero)),
+                            StundenIst = string.Format("{0:0.##}", Math.Round(stundenTag, 0, MidpointRounding.AwayFromZero)),
 							StundenIstAufgelaufen = string.Format("{0:#,##0}", Math.Round(stundenAufgelaufenJahresanfang, 0, MidpointRounding.AwayFromZero)),
-							StundenLeistung = Math.Round(stundenAufgelaufen > 0 ? umsatzAufgelaufen2 / stundenAufgelaufen : 0m, 0, MidpointRounding.AwayFromZero),
+							StundenLeistung = Math.Round(stundenTag > 0 ? umsatzTag / stundenTag : 0m, 0, MidpointRounding.AwayFromZero),
 							StundenLeistungAufgelaufen = string.Format("{0:#,##0}", Math.Round(stundenAufgelaufenMonatsanfang > 0 ? umsatzAufgelaufenJahresAnfang / stundenAufgelaufenMonatsanfang : 0m, 0, MidpointRounding.AwayFromZero)),
-							TeileProKunde = string.Format("{0:0.00}", Math.Round(bonsAufgelaufen > 0 ? teileAufgelaufen / bonsAufgelaufen : 0m, 2, MidpointRounding.AwayFromZero)),
-							UmsatzIst = string.Format("{0:#,##0}", Math.Round(umsatzAufgelaufen2, 0, MidpointRounding.AwayFromZero)),
+							TeileProKunde = string.Format("{0:0.00}", Math.Round(bonsTag > 0 ? teileTag / bonsTag : 0m, 2, MidpointRounding.AwayFromZero)),
+							UmsatzIst = string.Format("{0:#,##0}", Math.Round(umsatzTag, 0, MidpointRounding.AwayFromZero)),
 							UmsatzIstAufgelaufen = string.Format("{0:#,##0}", Math.Round(umsatzAufgelaufenJahresAnfang, 0, MidpointRounding.AwayFromZero)),
 							UmsatzIstAufgelaufenProzent = string.Format("{0:P0}", Math.Round(umsatzMonatssollAufgelaufen > 0 ? umsatzAufgelaufenJahresAnfang / umsatzMonatssollAufgelaufen : 0m, 2, MidpointRounding.AwayFromZero) - 1),
 							UmsatzPlan = string.Format("{0:#,##0}", Math.Round(umsatzPlanTag, 0, MidpointRounding.AwayFromZero)),
@@ -191,7 +190,7 @@ namespace Personaleinsatzplaner.Berechnungen
 
 						// Days with no sales, no plan, no prior-year sales and no hours are left
 						// out of the table. They still count in the cumulative sums.
-						if (umsatzAufgelaufen2 != 0 || umsatzPlanTag > 0 || umsatzVJ2 != 0 || stundenAufgelaufen > 0)
+						if (umsatzTag != 0 || umsatzPlanTag > 0 || umsatzVJ2 != 0 || stundenTag > 0)
 						{
 							list.Add(o);
 						}

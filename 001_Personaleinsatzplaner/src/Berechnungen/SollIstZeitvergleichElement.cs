@@ -642,20 +642,20 @@ namespace Personaleinsatzplaner.Berechnungen
 
             if (ausSoll != null) // Fall: angrenzende Planung ist danach.
             {
-              // This is the distance in hours, despite the name. Example: attendance from 7.5
+              // This is the distance in hours. Example: attendance from 7.5
               // before a shift at 8.0 gives 0.5, which is then checked against levels 1H and 2H;
               // anything longer uses level 3.
-              decimal afterMinutes = ausSoll.HourStart - a.HourStart;
+              decimal afterHours = ausSoll.HourStart - a.HourStart;
 
               // Früh anstempeln?
               if (ausSoll == listSollTeile.OrderBy(x => x.HourStart).First())
               {
-                if (afterMinutes <= Regelset.RandZeitVorErsterSchicht1H)
+                if (afterHours <= Regelset.RandZeitVorErsterSchicht1H)
                 {
                   // etwas früh zugekommen
                   RandzeitZusatzlich(listSollTeile, a, ausSoll, Regelset.RandZeitVorErsterSchicht1Aktion, sbBerechnungsLog, RandzeitRegelTyp.EinstempelnVorArbeitstagbeginn1Aktion);
                 }
-                else if (afterMinutes <= Regelset.RandZeitVorErsterSchicht2H)
+                else if (afterHours <= Regelset.RandZeitVorErsterSchicht2H)
                 {
                   // recht früh zugekommen
                   RandzeitZusatzlich(listSollTeile, a, ausSoll, Regelset.RandZeitVorErsterSchicht2Aktion, sbBerechnungsLog, RandzeitRegelTyp.EinstempelnVorArbeitstagbeginn2Aktion);
@@ -668,12 +668,12 @@ namespace Personaleinsatzplaner.Berechnungen
               }
               else
               {
-                if (afterMinutes <= Regelset.RandZeitVorher1H)
+                if (afterHours <= Regelset.RandZeitVorher1H)
                 {
                   // etwas früh zugekommen
                   RandzeitZusatzlich(listSollTeile, a, ausSoll, Regelset.RandZeitVorher1Aktion, sbBerechnungsLog, RandzeitRegelTyp.EinstempelnVorPausenende1Aktion);
                 }
-                else if (afterMinutes <= Regelset.RandZeitVorher2H)
+                else if (afterHours <= Regelset.RandZeitVorher2H)
                 {
                   // recht früh zugekommen
                   RandzeitZusatzlich(listSollTeile, a, ausSoll, Regelset.RandZeitVorher2Aktion, sbBerechnungsLog, RandzeitRegelTyp.EinstempelnVorPausenende2Aktion);
@@ -687,17 +687,17 @@ namespace Personaleinsatzplaner.Berechnungen
             }
             else if (insSoll != null) // Fall: angrenzende Planung ist davor.
             {
-              decimal beforeMinutes = a.HourStop - insSoll.HourStop;
+              decimal beforeHours = a.HourStop - insSoll.HourStop;
 
               // Spät ausstempeln?
               if (insSoll == listSollTeile.OrderBy(x => x.HourStart).Last())
               {
-                if (beforeMinutes <= Regelset.RandZeitNachLetzterSchicht1H)
+                if (beforeHours <= Regelset.RandZeitNachLetzterSchicht1H)
                 {
                   // etwas spät gegangen
                   RandzeitZusatzlich(listSollTeile, a, insSoll, Regelset.RandZeitNachLetzterSchicht1Aktion, sbBerechnungsLog, RandzeitRegelTyp.AusstempelnNachArbeitstagende1Aktion);
                 }
-                else if (beforeMinutes <= Regelset.RandZeitNachLetzterSchicht2H)
+                else if (beforeHours <= Regelset.RandZeitNachLetzterSchicht2H)
                 {
                   // recht spät gegangen
                   RandzeitZusatzlich(listSollTeile, a, insSoll, Regelset.RandZeitNachLetzterSchicht2Aktion, sbBerechnungsLog, RandzeitRegelTyp.AusstempelnNachArbeitstagende2Aktion);
@@ -710,12 +710,12 @@ namespace Personaleinsatzplaner.Berechnungen
               }
               else
               {
-                if (beforeMinutes <= Regelset.RandZeitNachher1H)
+                if (beforeHours <= Regelset.RandZeitNachher1H)
                 {
                   // etwas spät gegangen
                   RandzeitZusatzlich(listSollTeile, a, insSoll, Regelset.RandZeitNachher1Aktion, sbBerechnungsLog, RandzeitRegelTyp.AusstempelnNachPausenbeginn1Aktion);
                 }
-                else if (beforeMinutes <= Regelset.RandZeitNachher2H)
+                else if (beforeHours <= Regelset.RandZeitNachher2H)
                 {
                   // recht spät gegangen
                   RandzeitZusatzlich(listSollTeile, a, insSoll, Regelset.RandZeitNachher2Aktion, sbBerechnungsLog, RandzeitRegelTyp.AusstempelnNachPausenbeginn2Aktion);
@@ -762,17 +762,17 @@ namespace Personaleinsatzplaner.Berechnungen
 
             if (ausIst != null) // Fall: angrenzende Zeitaufzeichnung ist danach.
             {
-              decimal afterMinutes = ausIst.HourStart - a.HourStart;
+              decimal afterHours = ausIst.HourStart - a.HourStart;
 
               // Spät einstempeln?
               if (ausIst == listIstTeile.OrderBy(x => x.HourStart).First())
               {
-                if (afterMinutes <= Regelset.BeginnErsteSchichtVerspaetet1H)
+                if (afterHours <= Regelset.BeginnErsteSchichtVerspaetet1H)
                 {
                   // etwas spät zugekommen
                   RandzeitWeniger(listSollTeile, a, ausIst, Regelset.BeginnErsteSchichtVerspaetet1Aktion, sbBerechnungsLog, RandzeitRegelTyp.EinstempelnNachArbeitstagbeginn1Aktion);
                 }
-                else if (afterMinutes <= Regelset.BeginnErsteSchichtVerspaetet2H)
+                else if (afterHours <= Regelset.BeginnErsteSchichtVerspaetet2H)
                 {
                   // recht spät zugekommen
                   RandzeitWeniger(listSollTeile, a, ausIst, Regelset.BeginnErsteSchichtVerspaetet2Aktion, sbBerechnungsLog, RandzeitRegelTyp.EinstempelnNachArbeitstagbeginn2Aktion);
@@ -785,12 +785,12 @@ namespace Personaleinsatzplaner.Berechnungen
               }
               else
               {
-                if (afterMinutes <= Regelset.BeginnVerspaetet1H)
+                if (afterHours <= Regelset.BeginnVerspaetet1H)
                 {
                   // etwas spät zugekommen
                   RandzeitWeniger(listSollTeile, a, ausIst, Regelset.BeginnVerspaetet1Aktion, sbBerechnungsLog, RandzeitRegelTyp.EinstempelnNachPausenende1Aktion);
                 }
-                else if (afterMinutes <= Regelset.BeginnVerspaetet2H)
+                else if (afterHours <= Regelset.BeginnVerspaetet2H)
                 {
                   // recht spät zugekommen
                   RandzeitWeniger(listSollTeile, a, ausIst, Regelset.BeginnVerspaetet2Aktion, sbBerechnungsLog, RandzeitRegelTyp.EinstempelnNachPausenende2Aktion);
@@ -804,16 +804,16 @@ namespace Personaleinsatzplaner.Berechnungen
             }
             else if (insIst != null) // Fall: angrenzende Zeitaufzeichnung ist davor.
             {
-              decimal beforeMinutes = a.HourStop - insIst.HourStop;
+              decimal beforeHours = a.HourStop - insIst.HourStop;
               // Früh ausstempeln?
               if (insIst == listIstTeile.OrderBy(x => x.HourStart).Last())
               {
-                if (beforeMinutes <= Regelset.EndeLetzteSchichtVerfrueht1H)
+                if (beforeHours <= Regelset.EndeLetzteSchichtVerfrueht1H)
                 {
                   // etwas früh gegangen
                   RandzeitWeniger(listSollTeile, a, insIst, Regelset.EndeLetzteSchichtVerfrueht1Aktion, sbBerechnungsLog, RandzeitRegelTyp.AusstempelnVorArbeitstagende1Aktion);
                 }
-                else if (beforeMinutes <= Regelset.EndeLetzteSchichtVerfrueht2H)
+                else if (beforeHours <= Regelset.EndeLetzteSchichtVerfrueht2H)
                 {
                   // recht früh gegangen
                   RandzeitWeniger(listSollTeile, a, insIst, Regelset.EndeLetzteSchichtVerfrueht2Aktion, sbBerechnungsLog, RandzeitRegelTyp.AusstempelnVorArbeitstagende2Aktion);
@@ -826,12 +826,12 @@ namespace Personaleinsatzplaner.Berechnungen
               }
               else
               {
-                if (beforeMinutes <= Regelset.EndeVerfrueht1H)
+                if (beforeHours <= Regelset.EndeVerfrueht1H)
                 {
                   // etwas früh gegangen
                   RandzeitWeniger(listSollTeile, a, insIst, Regelset.EndeVerfrueht1Aktion, sbBerechnungsLog, RandzeitRegelTyp.AusstempelnVorPausenbeginn1Aktion);
                 }
-                else if (beforeMinutes <= Regelset.EndeVerfrueht2H)
+                else if (beforeHours <= Regelset.EndeVerfrueht2H)
                 {
                   // recht früh gegangen
                   RandzeitWeniger(listSollTeile, a, insIst, Regelset.EndeVerfrueht2Aktion, sbBerechnungsLog, RandzeitRegelTyp.AusstempelnVorPausenbeginn2Aktion);

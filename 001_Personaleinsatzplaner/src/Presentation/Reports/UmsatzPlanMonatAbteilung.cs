@@ -778,9 +778,8 @@ namespace Personaleinsatzplaner.Presentation.Reports
                             // Summenzeile am letzten Tag mit Umsatz, wenn danach noch Planumsätze folgen
                             if (Woche_mitumsatz_letzterTag == true && tageMitPlanumsaetzen.Length != 0 && tageMitPlanumsaetzen.Max() > d)
                             {
-                                // Despite the name, this sums planned hours, not target sales. The
-                                // planned-hours cell and its percentage use it.
-                                var amount_Zielumsatz_montly_kThDayOftheWeek = Aes_g_month.Where(x => x.Datum <= d).Sum(x => x.Planstunden);
+                                // The planned-hours cell and its percentage use this sum.
+                                var amount_Planstunden_montly_kThDayOftheWeek = Aes_g_month.Where(x => x.Datum <= d).Sum(x => x.Planstunden);
                                 var anz_Std_montly_kThDayOftheWeek = Emsas_L_g_month.Where(x => x.Datum <= d).Sum(x => x.StundenDauer);
                                 var anz_Std_montly_kThDayOftheWeek_hatUmsatz = Emsas_L_mitUmsatz_g_month.Where(x => x.Datum <= d).Sum(x => x.StundenDauer);
 
@@ -894,13 +893,13 @@ namespace Personaleinsatzplaner.Presentation.Reports
                                     {
                                         using (new Tools.Html.Tag(html, @"td"))
                                         {
-                                            html.Append(amount_Zielumsatz_montly_kThDayOftheWeek.ToString(numberFormat));
-                                            if (Params.ShowProzente && amount_Zielumsatz_montly_kThDayOftheWeek > 0 && anz_Std_montly_kThDayOftheWeek > 0)
+                                            html.Append(amount_Planstunden_montly_kThDayOftheWeek.ToString(numberFormat));
+                                            if (Params.ShowProzente && amount_Planstunden_montly_kThDayOftheWeek > 0 && anz_Std_montly_kThDayOftheWeek > 0)
                                             {
                                                 // This is the deviation of counted hours from
                                                 // planned hours up to this day. Example: 180 h
                                                 // against 200 h gives −10.0 %.
-                                                decimal fTemp2 = ((((anz_Std_montly_kThDayOftheWeek) / (amount_Zielumsatz_montly_kThDayOftheWeek)) - (1m)) * (100m)).RoundTo1Digit();  // 1 Nachkommastelle
+                                                decimal fTemp2 = ((((anz_Std_montly_kThDayOftheWeek) / (amount_Planstunden_montly_kThDayOftheWeek)) - (1m)) * (100m)).RoundTo1Digit();  // 1 Nachkommastelle
                                                 html.Append(string.Format("<br/>{0:+#.#;-#.#;0}%", fTemp2));
                                             }
                                         }
@@ -1111,11 +1110,10 @@ namespace Personaleinsatzplaner.Presentation.Reports
                                 if (Params.ShowVorjahrSumme)
                                 {
                                     var amount_Std_monat_vorjahr = Emsas_L_vorjahr_g_month.Sum(x => x.StundenDauer);
-                                    // Despite its name, this holds the prior year's hours on days
-                                    // with sales, not planned hours. It is the divisor for the
+                                    // The prior year's hours on days with sales: the divisor for the
                                     // prior-year per-hour ratios, to match the current year's
                                     // rule.
-                                    var amount_plan_Std_monat_vorjahr = Emsas_L_mitUmsatz_vorjahr_g_month.Sum(x => x.StundenDauer);
+                                    var amount_Std_monat_vorjahr_hatUmsatz = Emsas_L_mitUmsatz_vorjahr_g_month.Sum(x => x.StundenDauer);
                                     var amount_Umsatz_monat_vorjahr = Aes_vorjahr_g_month.Sum(x => x.UmsatzErreicht);
                                     var amount_Teile_monat_vorjahr = (decimal)Mms_vorjahr_g_month.Sum(x => x.Teile);
                                     var amount_Bons_monat_vorjahr = (decimal)Mms_vorjahr_g_month.Sum(x => x.Bons);
@@ -1204,9 +1202,9 @@ namespace Personaleinsatzplaner.Presentation.Reports
                                         {
                                             using (new Tools.Html.Tag(html, @"td"))
                                             {
-                                                if (amount_plan_Std_monat_vorjahr > 0)
+                                                if (amount_Std_monat_vorjahr_hatUmsatz > 0)
                                                 {
-                                                    html.Append(((amount_Bons_monat_vorjahr) / (amount_plan_Std_monat_vorjahr)).ToString("0.00"));
+                                                    html.Append(((amount_Bons_monat_vorjahr) / (amount_Std_monat_vorjahr_hatUmsatz)).ToString("0.00"));
                                                 }
                                             }
                                         }
@@ -1248,9 +1246,9 @@ namespace Personaleinsatzplaner.Presentation.Reports
                                         {
                                             using (new Tools.Html.Tag(html, @"td"))
                                             {
-                                                if (amount_plan_Std_monat_vorjahr > 0)
+                                                if (amount_Std_monat_vorjahr_hatUmsatz > 0)
                                                 {
-                                                    html.Append((amount_Umsatz_monat_vorjahr / amount_plan_Std_monat_vorjahr).ToString(numberFormat));
+                                                    html.Append((amount_Umsatz_monat_vorjahr / amount_Std_monat_vorjahr_hatUmsatz).ToString(numberFormat));
                                                 }
                                             }
                                         }
