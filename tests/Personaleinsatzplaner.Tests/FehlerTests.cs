@@ -12,8 +12,8 @@ using Xunit;
 namespace Personaleinsatzplaner.Tests
 {
     /// <summary>
-    /// Rules mended for plain slips: deep-link view lookup (A11), the part-time surcharge report (B28), the
-    /// day-profile import (B52), the week-plan shortcut (B59) and the work-agreement export (B63).
+    /// Rules of the deep-link view lookup, the part-time surcharge report, the day-profile import, the week-plan
+    /// shortcut and the work-agreement export.
     /// They answer the program's dialogs while they run.
     /// </summary>
     public class FehlerTests

@@ -11,7 +11,7 @@ using Xunit;
 namespace Personaleinsatzplaner.Tests
 {
     /// <summary>
-    /// Start, settings file, schema, sign-in, password change and the data layer (jobs A1-A8, B1-B3).
+    /// Start, settings file, schema, sign-in, password change and the data layer.
     /// </summary>
     public class StartTests
     {
@@ -184,7 +184,7 @@ namespace Personaleinsatzplaner.Tests
         }
 
         /// <summary>
-        /// The schema update (A3) first locks the database for other sessions and makes a backup. When the
+        /// The schema update first locks the database for other sessions and makes a backup. When the
         /// backup fails (its folder is a file; the prompt for another path cancelled), the update is not run
         /// and the lock is lifted again.
         /// </summary>

@@ -65,7 +65,7 @@ namespace Personaleinsatzplaner.Tests
         [Fact]
         public void ZeiterfassungsVereinbarungUndUrlaubsantragVerschachtelnIhreTags()
         {
-            // B35's default form: the placeholders that GenerateVereinbarung checks and fills
+            // The default form: the placeholders that GenerateVereinbarung checks and fills
             string vereinbarung = BOEinstellungen.getFormularZeitstempelDefault();
             Assert.Contains("{0}", vereinbarung);
             Assert.Contains("{1", vereinbarung);
@@ -73,7 +73,7 @@ namespace Personaleinsatzplaner.Tests
             Assert.Matches(new Regex("<div style=\"text-align: center;\">\\s*\\{1\\}\\s*</div>"), vereinbarung);
             Assert.Matches(new Regex("<h1>\\s*Übergabe Code für Zeiterfassung\\s*</h1>"), vereinbarung);
 
-            // B36's default vacation request builds its own html element around head and body
+            // The default vacation request builds its own html element around head and body
             string antrag = new BOEinstellungen().getUrlaubsantragDefault();
             Assert.StartsWith("<html lang=\"de\">", antrag.TrimStart());
             Assert.EndsWith("</html>", antrag.TrimEnd());
@@ -251,11 +251,11 @@ namespace Personaleinsatzplaner.Tests
             var dz = Datenbank.Stamm;
             string pfad = dz.Einstellungen.get(new FilterByFirst<BOEinstellungen>()).Values.First().DatabaseBackupPfad;
             string titel = "Test" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            // B65: the program's backup, at the path it makes from the settings
+            // The program's backup, at the path it makes from the settings
             dz.CreateDBBackup(titel, false);
             string datei = string.Format("{0}_{1}_{2:yyyyMMdd}.bak", pfad.Replace(".bak", ""), titel, DateTime.Now);
 
-            // B66's restore, into a second database so the shared one stays as it is
+            // The restore, into a second database so the shared one stays as it is
             var kopie = new SqlConnectionStringBuilder(Datenbank.ConnectionString) { InitialCatalog = "Planertest_" + titel };
             wert(new SqlConnectionStringBuilder(Datenbank.ConnectionString) { InitialCatalog = "master" }.ConnectionString, $"CREATE DATABASE [{kopie.InitialCatalog}]");
             Management.restore(kopie.ConnectionString, datei);
