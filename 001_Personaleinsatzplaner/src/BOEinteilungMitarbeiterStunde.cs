@@ -377,8 +377,7 @@ namespace Personaleinsatzplaner
                 }
                 else
                 {
-                    decimal zero = 0;
-                    return zero;
+                    return 0;
                 }
             }
             set

@@ -40,7 +40,6 @@ namespace Personaleinsatzplaner.Toolsammlung
 
         public static void GUIShow()
         {
-			int _windowsIECharsLimit = WindowsIECharsLimit;
 			var d = AktionParameters.ShowDialog(p, "Mailto", "An welche Mitarbeiter soll Mail geschickt werden?");
             if (d == null) return;
             if (p.Mitarbeiter == null || p.Mitarbeiter.Count == 0)
@@ -72,7 +71,7 @@ namespace Personaleinsatzplaner.Toolsammlung
                 // Addresses are joined with semicolons in a single mailto line.
                 string m = mailToFirstPart + string.Join(";",forMails.Select(x => x.Key).ToArray());
 
-                if (m.Length > _windowsIECharsLimit)
+                if (m.Length > WindowsIECharsLimit)
                 {
                     Cliver.Message.Inform("Kopieren Sie folgende Mailadressen, klicken Sie auf OK und fügen Sie die kopierten Mailadressen im Empfänger-Feld Ihrer Mail-Anwendung ein (dieser Schritt entfällt bei weniger Empfängern):\n" + m.Replace(mailToFirstPart, string.Empty));
                     // Opens only an empty new mail. The user pastes the addresses shown above it.

@@ -14,9 +14,8 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
 
         public static void CreatTestData(DatenZentrum datenZentrum)
         {
-            Berechtigungstypen einstellungenAendern = Berechtigungstypen.EinstellungenAendern;
             // Stops without any message if the current user lacks the right to change settings.
-            if (!Program.BenutzerAktuell.IsBerechtigt(einstellungenAendern, "Testdaten einspielen"))
+            if (!Program.BenutzerAktuell.IsBerechtigt(Berechtigungstypen.EinstellungenAendern, "Testdaten einspielen"))
             {
                 return;
             }

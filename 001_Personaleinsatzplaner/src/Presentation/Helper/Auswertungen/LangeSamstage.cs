@@ -138,10 +138,9 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
 
         public void ReportViewerBefuellen(ReportViewer _reportViewer)
         {
-            var parsa = parameterLaSa;
             // The report is built by the opened dialog from these parameters; the given viewer is
             // not used.
-            ReportErweiterteOeffnungszeitFreizeit.GUIStart(parsa);
+            ReportErweiterteOeffnungszeitFreizeit.GUIStart(parameterLaSa);
         }
         public string GetBeschreibung()
         {
