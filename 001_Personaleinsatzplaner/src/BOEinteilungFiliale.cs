@@ -43,7 +43,7 @@ namespace Personaleinsatzplaner
         public BOFiliale Filiale { get; set; }
         [Category("Eigenschaften")]
         [Description("Max. 100 Zeichen")]
-        [StringLength(100, ErrorMessage = "Max. 100 Zeichen.")]
+        [StringLength(KommentarMaxLength, ErrorMessage = "Max. 100 Zeichen.")]
         public string Kommentar { get; set; }
         /// <summary>
         /// Must match the StringLength limit on Kommentar above.

@@ -175,7 +175,7 @@ namespace Personaleinsatzplaner
                 // Any schema version other than 380, or an upgrade in progress, forces a 60 second
                 // countdown and then a restart; the flag is not reset on this path since the
                 // application restarts.
-                if (dbV.DatenbankVersion != 380 || dbV.WirdGeradeUpgedatet)
+                if (dbV.DatenbankVersion != statischeVariablen.BenötigteDatenbankVersion || dbV.WirdGeradeUpgedatet)
                 {
                     BackgroundWorker bwCountdown = new BackgroundWorker() { WorkerReportsProgress = true };
                     bwCountdown.DoWork += bwCountdown_DoWork;

@@ -280,7 +280,7 @@ namespace Personaleinsatzplaner
                "\nNeuen Account erstellen mit Quotas Max. Größe der Mailbox = 1 MB und Max. Mailanzahl = 1 (danach 1 Mail schicken um Postfach voll zu machen). " +
                "Oder Mail-Weiterleitung an Mail von Ellemex Hauptansprechpartner");
 
-            SMTPMailZugangsdaten smtpParameters = new SMTPMailZugangsdaten() { MailHost = "mail.your-server.de", AbsenderMail=DBName+"@planer-mail.example", AntwortMail = string.Empty, MailPort = 587, MailUser= DBName + "@planer-mail.example", MailPasswort = string.Empty, MailSsl=true};
+            SMTPMailZugangsdaten smtpParameters = new SMTPMailZugangsdaten() { MailHost = statischeVariablen.MAILSERVICE_MAILHost, AbsenderMail=DBName+"@planer-mail.example", AntwortMail = string.Empty, MailPort = statischeVariablen.MAILSERVICE_MAILPort, MailUser= DBName + "@planer-mail.example", MailPasswort = string.Empty, MailSsl=statischeVariablen.MAILSERVICE_MAILSSL};
 			if (AktionParameters.ShowDialog(smtpParameters, "Mailzugang", "Zugangsdaten für smtp") == null)
 			{
 				return;

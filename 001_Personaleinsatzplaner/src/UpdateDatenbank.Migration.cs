@@ -22,7 +22,7 @@ namespace Personaleinsatzplaner
             BODBVersion datenbankVersionThis = dz.DBVersion.get(new FilterByFirst<BODBVersion>()).Values.FirstOrDefault();
             
 			// Steps above 51 need a release flag on the version record. Without it nothing runs.
-			if (_vonVersion > 51 && !datenbankVersionThis.UpdateAufEllemex2020Erlauben)
+			if (_vonVersion > statischeVariablen.DATENBANKVERSION_AUSLIEFERUNG && !datenbankVersionThis.UpdateAufEllemex2020Erlauben)
 			{
 				MessageBox.Show("Update von " + dz.DBName + " nicht möglich. Der Super-Admin muss sich zuerst anmelden und das große Ellemex Update freigeben.");
 				return false;

@@ -87,7 +87,7 @@ namespace Personaleinsatzplaner.Tests
                 foreach (string batch in dialog.DbErstellSQLTeil2Batch)
                     new SqlCommand(batch, conn).ExecuteNonQuery();
             }
-            if (!UpdateDatenbank.update(51, statischeVariablen.BenötigteDatenbankVersion, new DatenZentrum(cs.ConnectionString)))
+            if (!UpdateDatenbank.update(statischeVariablen.DATENBANKVERSION_AUSLIEFERUNG, statischeVariablen.BenötigteDatenbankVersion, new DatenZentrum(cs.ConnectionString)))
                 throw new InvalidOperationException("Schema update failed");
 
             string einstellungen = Path.Combine(daten, "Einstellungen.xml");

@@ -231,7 +231,7 @@ namespace Personaleinsatzplaner.Dialoge
                 DatenZentrum dbVerg = new DatenZentrum(sqlCs.ConnectionString);
                 // 51 is the same number that DbErstellSQLTeil2Batch writes into
                 // tbl_system_Version. If one of them changes, the other must change with it.
-                if (UpdateDatenbank.update(51, 380, dbVerg))
+                if (UpdateDatenbank.update(statischeVariablen.DATENBANKVERSION_AUSLIEFERUNG, statischeVariablen.BenötigteDatenbankVersion, dbVerg))
                 {
                     // The flag is only set after every step succeeded. Every false return leaves
                     // it untouched.

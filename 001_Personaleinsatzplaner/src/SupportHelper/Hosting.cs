@@ -38,7 +38,7 @@ namespace Personaleinsatzplaner.SupportHelper
 
                 BODBVersion bo = dz.DBVersion.get(new FilterByFirst<BODBVersion>()).Values.FirstOrDefault();
 
-                const int ZIELVERSION = 380;
+                const int ZIELVERSION = statischeVariablen.DATENBANKVERSION_ERFORDERLICH;
 
                 // A database already at the target version is not upgraded again; only a leftover
                 // in-progress flag is cleared.
@@ -80,7 +80,7 @@ namespace Personaleinsatzplaner.SupportHelper
         /// </summary>
         public static void GetSqlMigrationScript(string speicherpfad = @"c:\temp\EllemexSqlUpdate.sql")
         {
-            string code = UpdateDatenbank.GetSqlMigrationScript(51, 380);
+            string code = UpdateDatenbank.GetSqlMigrationScript(statischeVariablen.DATENBANKVERSION_AUSLIEFERUNG, statischeVariablen.BenötigteDatenbankVersion);
             File.WriteAllText(speicherpfad, code, Encoding.UTF8);
         }
 

@@ -74,7 +74,7 @@ namespace Personaleinsatzplaner.Toolsammlung
             strBuilder.AppendFormat("StammdatenVersion: {0}",
                 boDBVersion != null ? boDBVersion.StammdatenVersion.ToString() : "Nocht nicht ausgelesen").AppendLine();
             strBuilder.AppendFormat("ProgVersion: {0}", Application.ProductVersion).AppendLine();
-            strBuilder.AppendFormat("ProgVerlangteDBVersion: {0}", 380).AppendLine();
+            strBuilder.AppendFormat("ProgVerlangteDBVersion: {0}", statischeVariablen.BenötigteDatenbankVersion).AppendLine();
             strBuilder.AppendFormat("DotNetVersion: {0}", Environment.Version.ToString()).AppendLine();
             strBuilder.AppendFormat("OSVersion: {0}", Environment.OSVersion.ToString()).AppendLine();
             strBuilder.AppendFormat("Zeitpunkt Fehlerbericht: {0}", DateTime.Now).AppendLine();
