@@ -898,7 +898,7 @@ namespace Personaleinsatzplaner
                     if (eaNew == null)
                     {
                         ea.Abteilung = target;
-                        ea.DatenbankStatus = BOStatus.Geändert;
+                        ea.DatenbankStatus = BOStatus.geaendert;
                         planÄndernVon.Add(ea);
                     }
                     else
@@ -914,10 +914,10 @@ namespace Personaleinsatzplaner
                         if (!string.IsNullOrEmpty(ea.Kommentar))
                             eaNew.Kommentar += $"; {ea.Kommentar}";
 
-                        eaNew.DatenbankStatus = BOStatus.Geändert;
+                        eaNew.DatenbankStatus = BOStatus.geaendert;
                         planÄndernVon.Add(eaNew);
 
-                        ea.DatenbankStatus = BOStatus.Gelöscht;
+                        ea.DatenbankStatus = BOStatus.deleted;
                         planLöschen.Add(ea);
                     }
                 }
@@ -951,7 +951,7 @@ namespace Personaleinsatzplaner
                     if (uNew == null)
                     {
                         u.Abteilung = target;
-                        u.DatenbankStatus = BOStatus.Geändert;
+                        u.DatenbankStatus = BOStatus.geaendert;
                         mitarbeiterumsätzeÄndernVon.Add(u);
                     }
                     else
@@ -960,10 +960,10 @@ namespace Personaleinsatzplaner
                         uNew.NeuKunden += u.NeuKunden;
                         uNew.Teile += u.Teile;
                         uNew.Umsatz += u.Umsatz;
-                        uNew.DatenbankStatus = BOStatus.Geändert;
+                        uNew.DatenbankStatus = BOStatus.geaendert;
                         mitarbeiterumsätzeÄndernVon.Add(uNew);
 
-                        u.DatenbankStatus = BOStatus.Gelöscht;
+                        u.DatenbankStatus = BOStatus.deleted;
                         mitarbeiterumsätzeLöschen.Add(u);
                     }
                 }
@@ -979,12 +979,12 @@ namespace Personaleinsatzplaner
                     Program.Stamm.EinteilungMitarbeiterStunde
                         .get(new FilterByDepartment<BOEinteilungMitarbeiterStunde>(this), true, true).Values.ToList();
                 eis.ForEach(x => x.Abteilung = target);
-                eis.ForEach(x => x.DatenbankStatus = BOStatus.Geändert);
+                eis.ForEach(x => x.DatenbankStatus = BOStatus.geaendert);
                 Program.Stamm.EinteilungMitarbeiterStunde.InDBUpdaten(eis);
                 var mitarbeiters = Program.Stamm.Mitarbeiter
                                           .get(new FilterByDepartment<BOMitarbeiter>(this), true, true).Values.ToList();
                 mitarbeiters.ForEach(x => x.Abteilung = target);
-                mitarbeiters.ForEach(x => x.DatenbankStatus = BOStatus.Geändert);
+                mitarbeiters.ForEach(x => x.DatenbankStatus = BOStatus.geaendert);
                 Program.Stamm.Mitarbeiter.InDBUpdaten(mitarbeiters);
 
                 var minimalevorlagen =
@@ -993,7 +993,7 @@ namespace Personaleinsatzplaner
                 foreach (var mv in minimalevorlagen)
                 {
                     mv.Abteilung = target;
-                    mv.DatenbankStatus = BOStatus.Geändert;
+                    mv.DatenbankStatus = BOStatus.geaendert;
                 }
 
                 Program.Stamm.Minimalvorlage.InDBUpdaten(minimalevorlagen);
@@ -1004,7 +1004,7 @@ namespace Personaleinsatzplaner
                 foreach (var ev in evs)
                 {
                     ev.Abteilung = target;
-                    ev.DatenbankStatus = BOStatus.Geändert;
+                    ev.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.EinteilungsVorlagen.InDBUpdaten(evs);
 
@@ -1019,13 +1019,13 @@ namespace Personaleinsatzplaner
                 {
                     if (zielabteilungen.Exists(x => ReferenceEquals(x.Mitarbeiter, z.Mitarbeiter)))
                     {
-                        z.DatenbankStatus = BOStatus.Gelöscht;
+                        z.DatenbankStatus = BOStatus.deleted;
                         Program.Stamm.MitarbeiterZusatzabteilungen.RemoveInklInDBLoeschen(z);
                     }
                     else
                     {
                         z.Abteilung = target;
-                        z.DatenbankStatus = BOStatus.Geändert;
+                        z.DatenbankStatus = BOStatus.geaendert;
                         Program.Stamm.MitarbeiterZusatzabteilungen.InDBUpdaten(z);
                     }
                 }
@@ -1038,7 +1038,7 @@ namespace Personaleinsatzplaner
                     (target.UmsatzFilialeAnteilFaktor + UmsatzFilialeAnteilFaktor).IsBetweenII(0m, 1m))
                 {
                     target.UmsatzFilialeAnteilFaktor += UmsatzFilialeAnteilFaktor;
-                    target.DatenbankStatus = BOStatus.Geändert;
+                    target.DatenbankStatus = BOStatus.geaendert;
                     Program.Stamm.Abteilungen.InDBUpdaten(target);
                 }
 
@@ -1047,7 +1047,7 @@ namespace Personaleinsatzplaner
                 foreach (var ktb in ktbs)
                 {
                     ktb.Abteilung = target;
-                    ktb.DatenbankStatus = BOStatus.Geändert;
+                    ktb.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.KundenTerminBuchungen.InDBUpdaten(ktbs);
 
@@ -1089,7 +1089,7 @@ namespace Personaleinsatzplaner
         /// </summary>
         public override void StandardWerteVorausfuellen(DatenZentrum datenZentrum)
         {
-            if (DatenbankStatus != BOStatus.NichtInStatischenContainerEnthalten)
+            if (DatenbankStatus != BOStatus.notSaved)
                 return;
 
             base.StandardWerteVorausfuellen(datenZentrum);
@@ -1135,7 +1135,7 @@ namespace Personaleinsatzplaner
                 return;
 
             var copy = (BOAbteilung)Clone();
-            copy.DatenbankStatus = BOStatus.NeuZuAnlegen;
+            copy.DatenbankStatus = BOStatus.notSaved;
             copy.ID = _neueID;
 
             // The copy and the merge share one transaction, so a failed merge also undoes creating

@@ -121,7 +121,7 @@ namespace Personaleinsatzplaner
             // The ID change is done by copying the type, because the copy is marked new and is
             // inserted instead of updated.
             BOAbteilungstyp neu = (BOAbteilungstyp)this.Clone();
-            neu.DatenbankStatus = BOStatus.Neu;
+            neu.DatenbankStatus = BOStatus.notSaved;
             neu.ID = parameterIDAendern.NeueID;
 
             // Both the old and the new type are handed to the scope, which allows up to 3600
@@ -141,7 +141,7 @@ namespace Personaleinsatzplaner
                 foreach (BOAbteilung abteilung in abteilungenZuAendern)
                 {
                     abteilung.AbteilungsTyp = neu;
-                    abteilung.DatenbankStatus = BOStatus.Geaendert;
+                    abteilung.DatenbankStatus = BOStatus.geaendert;
                 }
 
                 Program.Stamm.Abteilungen.InDBUpdaten(abteilungenZuAendern);

@@ -138,7 +138,7 @@ namespace Personaleinsatzplaner
         public override void StandardWerteVorausfuellen(DatenZentrum datenZentrum)
         {
             // Only new entries get defaults, so loaded or edited entries keep their stored colour.
-            if (DatenbankStatus != Tools.Database.BOStatus.New)
+            if (DatenbankStatus != Tools.Database.BOStatus.notSaved)
                 return;
 
             base.StandardWerteVorausfuellen(datenZentrum);

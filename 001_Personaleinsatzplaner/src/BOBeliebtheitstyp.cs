@@ -140,7 +140,7 @@ namespace Personaleinsatzplaner
         {
             // Defaults are only filled in for entries not yet saved, so stored values are never
             // overwritten.
-            if (DatenbankStatus != Tools.Database.BOStatus.NeuAberNichtInDBGespeichert)
+            if (DatenbankStatus != Tools.Database.BOStatus.notSaved)
             {
                 return;
             }

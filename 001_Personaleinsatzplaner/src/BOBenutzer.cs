@@ -120,7 +120,7 @@ namespace Personaleinsatzplaner
             }
             set
             {
-                if (DatenbankStatus != BOStatus.HerstellerModusUndGeloescht && DatenbankStatus != BOStatus.Geloescht)
+                if (DatenbankStatus != BOStatus.deleted && DatenbankStatus != BOStatus.deleted)
                 {
                     MitarbeiterPasswortHelper.PasswortEingabeSet(this, value, Program.Stamm.SqlConnString);
                 }
@@ -326,7 +326,7 @@ namespace Personaleinsatzplaner
             }
             set
             {
-                if (DatenbankStatus != BOStatus.HerstellerModusUndGeloescht && DatenbankStatus != BOStatus.Geloescht)
+                if (DatenbankStatus != BOStatus.deleted && DatenbankStatus != BOStatus.deleted)
                 {
                     if (string.IsNullOrEmpty(value))
                     {
@@ -600,7 +600,7 @@ namespace Personaleinsatzplaner
                     if (Message.YesNo("Es ist noch kein Freigabe-Code hinterlegt. Jetzt einen erstellen?"))
                     {
                         setNewEinsatzplanFreigabeAuthCode();
-                        DatenbankStatus = BOStatus.Geaendert;
+                        DatenbankStatus = BOStatus.geaendert;
                         Speichern();
                     }
                     else

@@ -525,15 +525,15 @@ namespace Personaleinsatzplaner
             if (param == null)
                 return;
 
-            // Users already in this group are skipped, so only real changes are marked Updated and
+            // Users already in this group are skipped, so only real changes are marked geaendert and
             // saved.
             List<BOBenutzer> listToSave = param.Benutzer.Where(x => x.BenutzerGruppe != this).ToList();
 
             foreach (BOBenutzer updateBenutzer in listToSave)
             {
                 updateBenutzer.BenutzerGruppe = this;
-                // Marked as updated so the container writes these rows in the update below.
-                updateBenutzer.DatenbankStatus = Tools.Database.BOStatus.Updated;
+                // Marked as geaendert so the container writes these rows in the update below.
+                updateBenutzer.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
 
             Program.Stamm.Benutzer.InDBUpdaten(listToSave);

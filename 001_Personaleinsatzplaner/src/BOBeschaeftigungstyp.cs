@@ -1131,7 +1131,7 @@ Manuell: zB für fallweise Beschäftigung mit Stundenkonto
         {
             // Defaults are only filled in for new records. Records that are already stored keep
             // their values.
-            if (DatenbankStatus != Tools.Database.BOStatus.Neu)
+            if (DatenbankStatus != Tools.Database.BOStatus.notSaved)
             {
                 return;
             }
@@ -1217,9 +1217,9 @@ Manuell: zB für fallweise Beschäftigung mit Stundenkonto
             // write, so the writer sees both changes.
             betroffeneObjekte.ForEach(x =>
             {
-                x.DatenbankStatus = Tools.Database.BOStatus.GeändertNichtGespeichert;
+                x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             });
-            DatenbankStatus = Tools.Database.BOStatus.Löschen;
+            DatenbankStatus = Tools.Database.BOStatus.deleted;
 
             // Employees are updated before the type is removed, inside one transaction scope. This
             // way the stored employees never point to a deleted type. Without Complete the scope

@@ -73,7 +73,7 @@ namespace Personaleinsatzplaner
         #endregion
         #region sql-statement templates
         /// <summary>
-        /// SQL-Statement template im build-Pattern für den Datensatz-Status (dirty =/= neu, möglich später zu erweitern)
+        /// SQL-Statement template im build-Pattern für den Datensatz-Status (geaendert =/= notSaved, möglich später zu erweitern)
         /// </summary>
         public string SqlInsertStatement
         {
@@ -87,7 +87,7 @@ namespace Personaleinsatzplaner
             }
         }
         /// <summary>
-        /// SQL-Statement template im build-Pattern für den Datensatz-Status (dirty =/= neu, möglich später zu erweitern)
+        /// SQL-Statement template im build-Pattern für den Datensatz-Status (geaendert =/= notSaved, möglich später zu erweitern)
         /// </summary>
         public string SqlUpdateStatement
         {
@@ -101,7 +101,7 @@ namespace Personaleinsatzplaner
             }
         }
         /// <summary>
-        /// SQL-Statement template im build-Pattern für den Datensatz-Status (dirty =/= neu, möglich später zu erweitern)
+        /// SQL-Statement template im build-Pattern für den Datensatz-Status (geaendert =/= notSaved, möglich später zu erweitern)
         /// </summary>
         public string SqlDeleteStatement
         {
@@ -316,7 +316,7 @@ namespace Personaleinsatzplaner
             {
                 if (this.beispielElement == null)
                 {
-                    this.beispielElement = new T() { DatenbankStatus = Tools.Database.BOStatus.virtual_ };
+                    this.beispielElement = new T() { DatenbankStatus = Tools.Database.BOStatus.notSaved };
                     beispielElement.StandardWerteVorausfuellen(this.Parent);
                 }
                 return this.beispielElement;
@@ -503,13 +503,13 @@ namespace Personaleinsatzplaner
 
             if (proposedID is decimal)
             {
-                _neu.DatenbankStatus = Tools.Database.BOStatus.loading;
+                _neu.DatenbankStatus = Tools.Database.BOStatus.saved;
                 _neu.ID = Convert.ToInt32(proposedID);
-                _neu.DatenbankStatus = Tools.Database.BOStatus.clean;
+                _neu.DatenbankStatus = Tools.Database.BOStatus.saved;
             }
             else if (_neu.ID >= 0)
             {
-                _neu.DatenbankStatus = Tools.Database.BOStatus.clean;
+                _neu.DatenbankStatus = Tools.Database.BOStatus.saved;
             }
             else
             {
@@ -598,7 +598,7 @@ namespace Personaleinsatzplaner
                 }
             }
 
-            _upzudaten.DatenbankStatus = Tools.Database.BOStatus.clean;
+            _upzudaten.DatenbankStatus = Tools.Database.BOStatus.saved;
 
             Parent.RaiseEvent(new List<datenbankKlasse>() { _upzudaten }, true, _idChange);
 
@@ -663,7 +663,7 @@ namespace Personaleinsatzplaner
                 ts.Complete();
                 loggerScope.CheckAfterComplete();
             }
-            _upzudaten.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.clean);
+            _upzudaten.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.saved);
 
             Parent.RaiseEvent(_upzudaten.Cast<datenbankKlasse>().ToList(), true, false);
 
@@ -826,7 +826,7 @@ namespace Personaleinsatzplaner
                 {
                     _objekt = new T()
                     {
-                        DatenbankStatus = Tools.Database.BOStatus.loading
+                        DatenbankStatus = Tools.Database.BOStatus.saved
                     };
                     _objekt.ID = id;
                     AddLeise(_objekt);
@@ -848,7 +848,7 @@ namespace Personaleinsatzplaner
                     }
                     #endregion
                 }
-                _objekt.DatenbankStatus = Tools.Database.BOStatus.clean;
+                _objekt.DatenbankStatus = Tools.Database.BOStatus.saved;
                 retVal.Add(id, _objekt);
             }
             if (cache.Values.Count > 0)//alle frischen abfragewerte wurden aus dem cahe entfernt niewieder angesehene einträge müssen noch beteiligt werden
@@ -894,7 +894,7 @@ namespace Personaleinsatzplaner
                 {
                     _objekt = new T()
                     {
-                        DatenbankStatus = Tools.Database.BOStatus.asyncod_,
+                        DatenbankStatus = Tools.Database.BOStatus.notSaved,
                         ID = -1
                     };
                     objectstonew.Add(_objekt);
@@ -903,12 +903,12 @@ namespace Personaleinsatzplaner
                 {
                     _objekt = new T()
                     {
-                        DatenbankStatus = Tools.Database.BOStatus.asyncod_,
+                        DatenbankStatus = Tools.Database.BOStatus.notSaved,
                         ID = id.Value
                     };
                     objectstonew.Add(_objekt);
                 }
-                if (onlyUpdateNoInserts && (_objekt == null || _objekt.DatenbankStatus == Tools.Database.BOStatus.asyncod_))
+                if (onlyUpdateNoInserts && (_objekt == null || _objekt.DatenbankStatus == Tools.Database.BOStatus.notSaved))
                 {
                     Cliver.Message.Error($"Es wurden neue Elemente gefunden, obwohl nur Updates erlaubt sind. Siehe Zeile {lineNr}");
                     this.CacheAll(pForce: true);
@@ -918,7 +918,7 @@ namespace Personaleinsatzplaner
                 {
                     if (objectstonew.LastOrDefault() != _objekt) // schon eingetragen als neues Objekt
                     {
-                        _objekt.DatenbankStatus = Tools.Database.BOStatus.dirty;
+                        _objekt.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                         objectstoUpdate.Add(_objekt);
                     }
                 }

@@ -223,7 +223,7 @@ namespace Personaleinsatzplaner
                         {
                             Von = oeffnungszeit.Startzeit,
                             Bis = oeffnungszeit.Stopzeit,
-                            DatenbankStatus = BOStatus.Unveraendert,
+                            DatenbankStatus = BOStatus.saved,
                             Funktionstaste = 1,
                             Status = pMa.Standardstatus
                         });
@@ -397,7 +397,7 @@ namespace Personaleinsatzplaner
         {
             // Defaults are filled only while the object is still marked unchanged. A new template
             // then starts as valid for all employees.
-            if (DatenbankStatus != BOStatus.Unveraendert) return;
+            if (DatenbankStatus != BOStatus.saved) return;
             base.StandardWerteVorausfuellen(datenZentrum);
             FuerAlleMitarbeiter = true;
         }

@@ -190,7 +190,7 @@ namespace Personaleinsatzplaner
         /// </summary>
         public override void StandardWerteVorausfuellen(DatenZentrum datenZentrum)
         {
-            if (DatenbankStatus != BOStatus.Neu)
+            if (DatenbankStatus != BOStatus.notSaved)
             {
                 return;
             }

@@ -1082,9 +1082,9 @@ namespace Personaleinsatzplaner
                 this.Stopzeit = Uhrzeit;
                 // A locally new record keeps its status; an existing one is marked as modified so
                 // the shortened time is saved.
-                if (DatenbankStatus != BOStatus.NewAddedLocal_belongsToMasterclass)
+                if (DatenbankStatus != BOStatus.notSaved)
                 {
-                    this.DatenbankStatus = BOStatus.ReadFromMasterclass_ModifiedLocal;
+                    this.DatenbankStatus = BOStatus.geaendert;
                 }
                 return toret;
             }

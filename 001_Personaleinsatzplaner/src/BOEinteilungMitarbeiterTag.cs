@@ -444,7 +444,7 @@ namespace Personaleinsatzplaner
 
                 if (v.StundenAngerechnet != alteSaldierung)
                 {
-                    v.DatenbankStatus = BOStatus.Geaendert;
+                    v.DatenbankStatus = BOStatus.geaendert;
                     updtList.Add(v);
                 }
             }
@@ -545,7 +545,7 @@ namespace Personaleinsatzplaner
 
             if (_speichern)
             {
-                this.DatenbankStatus = BOStatus.Geaendert;
+                this.DatenbankStatus = BOStatus.geaendert;
                 this.Speichern();
             }
         }
@@ -729,7 +729,7 @@ namespace Personaleinsatzplaner
         {
             // Defaults are filled only for newly created records, so loaded records keep their
             // stored weekdays.
-            if (this.DatenbankStatus != BOStatus.Erstellt)
+            if (this.DatenbankStatus != BOStatus.deleted)
                 return;
 
             base.StandardWerteVorausfuellen(datenZentrum);

@@ -1465,21 +1465,21 @@ Anspruch auf Vergütung siehe Österreich: § 8 (1) AngG
             {
                 
                 // All entries, templates, minimal staffing rows and employees are relinked in
-                // memory and marked Geaendert before the transaction opens; if the user cancelled
+                // memory and marked geaendert before the transaction opens; if the user cancelled
                 // at the Yes/No prompt nothing here runs and no object is touched.
                 moEreignissse.ForEach(x => x.Status = _target);
-                moEreignissse.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.Geaendert);
+                moEreignissse.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.geaendert);
                 tagEreignissse.ForEach(x => x.Status = _target);
-                tagEreignissse.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.Geaendert);
+                tagEreignissse.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.geaendert);
                 vorlagen.ForEach(x => x.Status = _target);
-                vorlagen.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.Geaendert);
+                vorlagen.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.geaendert);
                 mitarbeiterInkl.ForEach(x => x.Standardstatus = _target);
-                mitarbeiterInkl.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.Geaendert);
+                mitarbeiterInkl.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.geaendert);
                 minimalvorlagen.ForEach(x => x.Status = _target);
-                minimalvorlagen.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.Geaendert);
-                // This status is flagged Geloescht before the database writes so that the removal
+                minimalvorlagen.ForEach(x => x.DatenbankStatus = Tools.Database.BOStatus.geaendert);
+                // This status is flagged deleted before the database writes so that the removal
                 // inside the transaction sees it as deleted.
-                this.DatenbankStatus=Tools.Database.BOStatus.Geloescht;
+                this.DatenbankStatus=Tools.Database.BOStatus.deleted;
 
                 // The scope lists the entry, template and status collections but not employees or
                 // minimal templates; those two are still written inside the same scope below.
@@ -1495,7 +1495,7 @@ Anspruch auf Vergütung siehe Österreich: § 8 (1) AngG
                     // status.
                     Program.Stamm.Statusse.RemoveInklInDBLoeschen(this);
                     // Without Complete the scope rolls back, but the in-memory objects above keep
-                    // the new status and Geaendert flag.
+                    // the new status and geaendert flag.
                     scope.Complete();
                 }
 
@@ -1511,7 +1511,7 @@ Anspruch auf Vergütung siehe Österreich: § 8 (1) AngG
         {
             // Defaults are filled only for new records, so reopening an existing status never
             // overwrites its settings.
-            if (DatenbankStatus != Tools.Database.BOStatus.Neu) return;
+            if (DatenbankStatus != Tools.Database.BOStatus.notSaved) return;
             base.StandardWerteVorausfuellen(datenZentrum);
 
             // Black is a named colour, so a new status passes the named-colour check.

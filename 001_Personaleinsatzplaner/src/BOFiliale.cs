@@ -538,7 +538,7 @@ namespace Personaleinsatzplaner
             foreach (var x in EinteilungFiliale)
             {
                 x.Filiale = _target;
-                x.DatenbankStatus = Tools.Database.BOStatus.GeaendertUnbearbeitet;
+                x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             Program.Stamm.EinteilungFiliale.InDBUpdaten(EinteilungFiliale);
 
@@ -546,7 +546,7 @@ namespace Personaleinsatzplaner
             foreach (var x in EinteilungMitarbeiterAufgabe)
             {
                 x.Filiale = _target;
-                x.DatenbankStatus = Tools.Database.BOStatus.GeaendertUnbearbeitet;
+                x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             Program.Stamm.EinteilungMitarbeiterAufgabe.InDBUpdaten(EinteilungMitarbeiterAufgabe);
 
@@ -554,7 +554,7 @@ namespace Personaleinsatzplaner
             foreach (var x in abteilungen)
             {
                 x.Filiale = _target;
-                x.DatenbankStatus = Tools.Database.BOStatus.GeaendertUnbearbeitet;
+                x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             Program.Stamm.Abteilungen.InDBUpdaten(abteilungen);
 
@@ -562,7 +562,7 @@ namespace Personaleinsatzplaner
             foreach (var x in AufgabenInFilialen)
             {
                 x.Filiale = _target;
-                x.DatenbankStatus = Tools.Database.BOStatus.GeaendertUnbearbeitet;
+                x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             Program.Stamm.AufgabenInFilialen.InDBUpdaten(AufgabenInFilialen);
 
@@ -570,7 +570,7 @@ namespace Personaleinsatzplaner
             foreach (var x in TrainingsInFilialen)
             {
                 x.Filiale = _target;
-                x.DatenbankStatus = Tools.Database.BOStatus.GeaendertUnbearbeitet;
+                x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             Program.Stamm.TrainingsInFilialen.InDBUpdaten(TrainingsInFilialen);
 
@@ -581,7 +581,7 @@ namespace Personaleinsatzplaner
             foreach (var x in FiliaMitverwaltungenUebergeordnet)
             {
                 x.FilialeUebergeordnet = _target;
-                x.DatenbankStatus = Tools.Database.BOStatus.GeaendertUnbearbeitet;
+                x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             Program.Stamm.Filialemitverwaltungen.InDBUpdaten(FiliaMitverwaltungenUebergeordnet);
 
@@ -589,7 +589,7 @@ namespace Personaleinsatzplaner
             foreach (var x in FiliaMitverwaltungenUntergeordnet)
             {
                 x.FilialeUntergeordnet = _target;
-                x.DatenbankStatus = Tools.Database.BOStatus.GeaendertUnbearbeitet;
+                x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             Program.Stamm.Filialemitverwaltungen.InDBUpdaten(FiliaMitverwaltungenUntergeordnet);
 
@@ -597,7 +597,7 @@ namespace Personaleinsatzplaner
             foreach (var x in Zeitaufzeichnung)
             {
                 x.Filiale = _target;
-                x.DatenbankStatus = Tools.Database.BOStatus.GeaendertUnbearbeitet;
+                x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             Program.Stamm.Zeitaufzeichnung.InDBUpdaten(Zeitaufzeichnung);
 
@@ -605,7 +605,7 @@ namespace Personaleinsatzplaner
             foreach (var x in Zeitstempel)
             {
                 x.Filiale = _target;
-                x.DatenbankStatus = Tools.Database.BOStatus.GeaendertUnbearbeitet;
+                x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             Program.Stamm.Zeitstempel.InDBUpdaten(Zeitstempel);
 
@@ -613,13 +613,13 @@ namespace Personaleinsatzplaner
             foreach (var einteilungsVorlage in einteilungsVorlagen)
             {
                 einteilungsVorlage.Filiale = _target;
-                einteilungsVorlage.DatenbankStatus = Tools.Database.BOStatus.GeaendertUnbearbeitet;
+                einteilungsVorlage.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             Program.Stamm.EinteilungsVorlagen.InDBUpdaten(einteilungsVorlagen);
 
             // The delete must come after all reassignments, so that no schedule, department, time
             // record or template still refers to this branch when it is removed.
-            DatenbankStatus = Tools.Database.BOStatus.GeloeschtBearbeitet;
+            DatenbankStatus = Tools.Database.BOStatus.deleted;
             Program.Stamm.Filialen.RemoveInklInDBLoeschen(this);
 
             t.Complete();
@@ -657,7 +657,7 @@ namespace Personaleinsatzplaner
             // branch, then this branch is merged into it, so every dependent record follows and
             // this branch is deleted.
             var tempFiliale = (BOFiliale)this.Clone();
-            tempFiliale.DatenbankStatus = Tools.Database.BOStatus.NeuAngelegtUnbearbeitet;
+            tempFiliale.DatenbankStatus = Tools.Database.BOStatus.notSaved;
             tempFiliale.ID = _neueID;
             // The new branch has to exist in the database before the merge runs, because the merge
             // points all dependent records at it.
@@ -668,9 +668,9 @@ namespace Personaleinsatzplaner
 
         public override void StandardWerteVorausfuellen(DatenZentrum datenZentrum)
         {
-            // Only a record in the StandardWerteZumAnpassen state is pre-filled. Any other record
+            // Only a record in the notSaved state is pre-filled. Any other record
             // is left unchanged.
-            if (this.DatenbankStatus != Tools.Database.BOStatus.StandardWerteZumAnpassen)
+            if (this.DatenbankStatus != Tools.Database.BOStatus.notSaved)
                 return;
 
             base.StandardWerteVorausfuellen(datenZentrum);

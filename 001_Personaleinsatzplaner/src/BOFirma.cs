@@ -179,7 +179,7 @@ namespace Personaleinsatzplaner
             // old record deleted, so nothing refers to a missing company. The whole change runs in
             // one transaction with a timeout of 3600.
             BOFirma neueFirma = (BOFirma)base.Clone();
-            neueFirma.DatenbankStatus = BOStatus.New;
+            neueFirma.DatenbankStatus = BOStatus.notSaved;
             neueFirma.ID = parameter.NeueID;
             using (var ts = new Personaleinsatzplaner.BusinessModell.Mapper.TransactionScopeWithFinalEvent(Program.Stamm, DatenbankAustausch.GetTimeoutTimeSpan(3600),
                     new System.Collections.Generic.List<BOFirma>() { this, neueFirma })
@@ -196,14 +196,14 @@ namespace Personaleinsatzplaner
                 foreach (BOMitarbeiter mitarbeiter in liste)
                 {
                     mitarbeiter.Firma = neueFirma;
-                    mitarbeiter.DatenbankStatus = BOStatus.Edit;
+                    mitarbeiter.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.Mitarbeiter.InDBUpdaten(liste);
                 List<BOFiliale> listeFilialen = Program.Stamm.Filialen.Values.Where(x => x.Firma == this).ToList();
                 foreach (BOFiliale filiale in listeFilialen)
                 {
                     filiale.Firma = neueFirma;
-                    filiale.DatenbankStatus = BOStatus.Edit;
+                    filiale.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.Filialen.InDBUpdaten(listeFilialen);
                 // Deleting comes last; if anything before throws, the scope is left without

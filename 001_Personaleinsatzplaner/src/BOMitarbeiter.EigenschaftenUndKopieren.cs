@@ -76,8 +76,8 @@ namespace Personaleinsatzplaner
                 // Reading hours is only allowed when the settings keep vacation in hours, except
                 // on freshly created records and while records load from JSON with no master data
                 // loaded yet; otherwise it throws.
-                if (this.DatenbankStatus != BOStatus.Erstellt && !Program.ConfigServer.UrlaubInStunden)
-                    if (!Program.StammIsNull || this.DatenbankStatus != BOStatus.JsonNachDatenbankLaden)
+                if (this.DatenbankStatus != BOStatus.deleted && !Program.ConfigServer.UrlaubInStunden)
+                    if (!Program.StammIsNull || this.DatenbankStatus != BOStatus.nichtSinnvoll)
                         throw new NotImplementedException("Es wurde versucht auf Urlaub-Stunden zuzugreifen, obwohl laut Einstellungen Urlaub in Tagen geführt wird.");
                 return this.plusMinusUrlaubKorrekturStunden;
             }
@@ -94,8 +94,8 @@ namespace Personaleinsatzplaner
             {
                 // Mirror of the rule above: reading days is only allowed when the settings keep
                 // vacation in days, with the same exceptions.
-                if (this.DatenbankStatus != BOStatus.Erstellt && Program.ConfigServer.UrlaubInStunden)
-                    if (!Program.StammIsNull || this.DatenbankStatus != BOStatus.JsonNachDatenbankLaden)
+                if (this.DatenbankStatus != BOStatus.deleted && Program.ConfigServer.UrlaubInStunden)
+                    if (!Program.StammIsNull || this.DatenbankStatus != BOStatus.nichtSinnvoll)
                         throw new NotImplementedException("Es wurde versucht auf Urlaub-Tage zuzugreifen, obwohl laut Einstellungen Urlaub in Stunden geführt wird.");
                 return this.plusMinusUrlaubKorrekturTage;
             }
@@ -271,7 +271,7 @@ namespace Personaleinsatzplaner
         public override void StandardWerteVorausfuellen(DatenZentrum datenZentrum)
         {
             // Defaults are filled only for new records so existing data is never overwritten.
-            if (this.DatenbankStatus != BOStatus.Neu)
+            if (this.DatenbankStatus != BOStatus.notSaved)
                 return;
 
             base.StandardWerteVorausfuellen(datenZentrum);

@@ -152,7 +152,7 @@ namespace Personaleinsatzplaner {
             }
 
             BOBenutzer joinedTable = GetBenutzer(Program.Stamm);
-            List<BONormalstunden> normalstundenList = GetNormalStunden(Program.Stamm).Where(x => x.DatenbankStatus != BOStatus.geloescht).ToList();
+            List<BONormalstunden> normalstundenList = GetNormalStunden(Program.Stamm).Where(x => x.DatenbankStatus != BOStatus.ganzNeu).ToList();
 
             Exception eReturn = null;
             // The whole removal (linked user, normal-hour rows, the employee itself) runs in one
@@ -178,7 +178,7 @@ namespace Personaleinsatzplaner {
                     eReturn = e_stammdaten;
 
                     foreach (BONormalstunden nsh in normalstundenList) {
-                        nsh.DatenbankStatus = BOStatus.neu;
+                        nsh.DatenbankStatus = BOStatus.notSaved;
                     }
 
                     Program.Stamm.Normalstunden.AddRangeInklInDBNeuAnlegen(normalstundenList);
@@ -218,7 +218,7 @@ namespace Personaleinsatzplaner {
             // A personnel number is changed by creating a copy under the new ID and merging the
             // old record into it, since the ID itself is not edited in place.
             BOMitarbeiter zielVorlage = (BOMitarbeiter)Clone();
-            zielVorlage.DatenbankStatus = BOStatus.neu;
+            zielVorlage.DatenbankStatus = BOStatus.notSaved;
             zielVorlage.ID = _neueID;
 
             // The social security number is parked as -1 while both records exist, so the
@@ -314,7 +314,7 @@ namespace Personaleinsatzplaner {
 
             // A record marked new whose ID is already in the data centre is an inconsistency and
             // throws rather than being reported as a message.
-            if (DatenbankStatus == BOStatus.neu && datenZentrum.Mitarbeiter[ID] != null) {
+            if (DatenbankStatus == BOStatus.notSaved && datenZentrum.Mitarbeiter[ID] != null) {
                 throw new Exception($"{ToStringUserReadable()} ist nicht wirklich neu");
             }
 
@@ -372,7 +372,7 @@ namespace Personaleinsatzplaner {
             // The costly database search for movement data before entry only runs when everything
             // else passed, database reads are allowed, the record is already stored and the
             // carry-over equals the entry date.
-            if (string.IsNullOrEmpty(returnvalue) && pChecksWithDbGetsAllowed && Eintrittinfirma > statischeVariablen.SUPPORTED_DATETIME_MIN && DatenbankStatus != BOStatus.neu && PlusMinusKorrDatum == Eintrittinfirma) {
+            if (string.IsNullOrEmpty(returnvalue) && pChecksWithDbGetsAllowed && Eintrittinfirma > statischeVariablen.SUPPORTED_DATETIME_MIN && DatenbankStatus != BOStatus.notSaved && PlusMinusKorrDatum == Eintrittinfirma) {
                 string[] oddDbObjects = GetBewegungsdatenVorEintritt().SelectMany(x => x.Value).Select(x => "  " + x.ToStringUserReadable()).ToArray();
                 if (oddDbObjects.Length > 0) {
                     returnvalue += $"Achtung, es gibt {oddDbObjects.Length} Bewegungsdaten, die vor Eintrittsdatum ({Eintrittinfirma:d}) liegen:\n  {string.Join("\n", oddDbObjects)}";

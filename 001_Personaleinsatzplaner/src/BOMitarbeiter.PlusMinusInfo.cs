@@ -340,7 +340,7 @@ namespace Personaleinsatzplaner
             this.Bezeichnung = this.DummyDefaultBezeichnung;
             this.Vorname = DummyName;
             this.Nachname = DummyName;
-            this.DatenbankStatus = BOStatus.LoeschungAusstehend;
+            this.DatenbankStatus = BOStatus.deleted;
             if (save)
             {
                 this.Speichern();

@@ -65,7 +65,7 @@ namespace Personaleinsatzplaner
             string error = isEigenschaftenKomplett(true, Program.Stamm);
             if (string.IsNullOrEmpty(error))
             {
-                DatenbankStatus = BOStatus.GEAENDERT;
+                DatenbankStatus = BOStatus.geaendert;
                 Speichern();
                 // Runs only after the save succeeds. It receives the old department explicitly
                 // because Abteilung already holds the new one.
@@ -104,10 +104,10 @@ namespace Personaleinsatzplaner
                     {
                         foreach (var e in inBetrachtKommendeEinteilungen)
                         {
-                            e.DatenbankStatus = BOStatus.GEAENDERT;
+                            e.DatenbankStatus = BOStatus.geaendert;
                             e.Abteilung = neueAbteilung;
                         }
-                        // The status is set to GEAENDERT before InDBUpdaten so that the batch
+                        // The status is set to geaendert before InDBUpdaten so that the batch
                         // update writes these records.
                         Program.Stamm.EinteilungMitarbeiterStunde.InDBUpdaten(inBetrachtKommendeEinteilungen);
                     }
@@ -121,7 +121,7 @@ namespace Personaleinsatzplaner
             {
                 foreach (var e in standardSchichtenAlteAbteilung)
                 {
-                    e.DatenbankStatus = BOStatus.GEAENDERT;
+                    e.DatenbankStatus = BOStatus.geaendert;
                     e.Abteilung = neueAbteilung;
                 }
                 Program.Stamm.Minimalvorlage.InDBUpdaten(standardSchichtenAlteAbteilung);
@@ -221,7 +221,7 @@ namespace Personaleinsatzplaner
             // The exit date is saved before the follow-up cleanups, so it stays saved even if the
             // user cancels one of them.
             Austrittsdatum = pd.Datum.Date;
-            DatenbankStatus = BOStatus.GEAENDERT;
+            DatenbankStatus = BOStatus.geaendert;
             Speichern();
 
             // Only training sign-ups from the day after the exit count; the exit day itself is

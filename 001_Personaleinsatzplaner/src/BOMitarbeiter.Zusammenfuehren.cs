@@ -48,7 +48,7 @@ namespace Personaleinsatzplaner
             // stays -1 when neither employee has any agreements, and then the merge copies none.
             var normalstunden_prioritaet = -1;
             //Wenn der Ziel-Mitarbeiter NUR einen ungeänderten Normalstundeneintrag hat. Dann ist die Priorität immer bei Start-Mitarbeiter
-            if (_target.GetNormalStunden(Program.Stamm).Length == 1 && _target.GetNormalStunden(Program.Stamm)[0].DatenbankStatus == BOStatus.GespeichertOriginal)
+            if (_target.GetNormalStunden(Program.Stamm).Length == 1 && _target.GetNormalStunden(Program.Stamm)[0].DatenbankStatus == BOStatus.saved)
             {
                 normalstunden_prioritaet = 0;
             }
@@ -140,7 +140,7 @@ namespace Personaleinsatzplaner
                 foreach (var x in ownBenutzers)
                 {
                     x.Mitarbeiter = _target;
-                    x.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    x.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.Benutzer.InDBUpdaten(ownBenutzers);
 
@@ -149,7 +149,7 @@ namespace Personaleinsatzplaner
                 foreach (var x in vorgesetzter)
                 {
                     x.VorgesetzterMa = _target;
-                    x.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    x.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.Mitarbeiter.InDBUpdaten(vorgesetzter);
 
@@ -174,7 +174,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tEinteilungMitarbeiterStunde)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.EinteilungMitarbeiterStunde.InDBUpdaten(tEinteilungMitarbeiterStunde);
 
@@ -183,7 +183,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tEinteilungMitarbeiterStunde2)
                 {
                     eintr.ZuletztBearbeitetVon = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.EinteilungMitarbeiterStunde.InDBUpdaten(tEinteilungMitarbeiterStunde2);
 
@@ -192,7 +192,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tEinteilungMitarbeiterTag)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.EinteilungMitarbeiterTag.InDBUpdaten(tEinteilungMitarbeiterTag);
 
@@ -201,7 +201,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tEinteilungMitarbeiterTag2)
                 {
                     eintr.ZuletztBearbeitetVon = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.EinteilungMitarbeiterTag.InDBUpdaten(tEinteilungMitarbeiterTag2);
 
@@ -210,7 +210,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tEinteilungMitarbeiterAufgabe)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.EinteilungMitarbeiterAufgabe.InDBUpdaten(tEinteilungMitarbeiterAufgabe);
 
@@ -219,7 +219,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tMitarbeiterumsatz)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.Mitarbeiterumsaetze.InDBUpdaten(tMitarbeiterumsatz);
 
@@ -228,7 +228,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tEinteilungMitarbeiterBeschreibung)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.EinteilungMitarbeiterBeschreibung.InDBUpdaten(tEinteilungMitarbeiterBeschreibung);
 
@@ -237,7 +237,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tSitzungsLog)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.SitzungsLog.InDBUpdaten(tSitzungsLog);
 
@@ -245,7 +245,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tEinteilungsVorlagen)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.EinteilungsVorlagen.InDBUpdaten(tEinteilungsVorlagen);
 
@@ -253,7 +253,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tMitarbeiterZusatzabteilung)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.MitarbeiterZusatzabteilungen.InDBUpdaten(tMitarbeiterZusatzabteilung);
 
@@ -261,7 +261,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tEinteilungMitarbeiterTraining)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.EinteilungMitarbeiterTraining.InDBUpdaten(tEinteilungMitarbeiterTraining);
 
@@ -270,7 +270,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tMitarbeiterFotos)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.MitarbeiterFotos.InDBUpdaten(tMitarbeiterFotos);
 
@@ -278,7 +278,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tZeitaufzeichnung)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.Zeitaufzeichnung.InDBUpdaten(tZeitaufzeichnung);
 
@@ -287,7 +287,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tZeitstempel)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.Zeitstempel.InDBUpdaten(tZeitstempel);
 
@@ -295,7 +295,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tZeitvergleichAbgeschlossen)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.ZeitvergleicheAbgeschlossen.InDBUpdaten(tZeitvergleichAbgeschlossen);
 
@@ -303,7 +303,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tUebertragKorrekturen)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.UebertragKorrekturen.InDBUpdaten(tUebertragKorrekturen);
 
@@ -311,7 +311,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tMinimalvorlage)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.Minimalvorlage.InDBUpdaten(tMinimalvorlage);
 
@@ -321,7 +321,7 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tUebertrag)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.Uebertrag.InDBUpdaten(tUebertrag);
 
@@ -329,14 +329,14 @@ namespace Personaleinsatzplaner
                 foreach (var eintr in tKundenTerminBuchungen)
                 {
                     eintr.Mitarbeiter = _target;
-                    eintr.DatenbankStatus = BOStatus.GeaendertOriginal;
+                    eintr.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.KundenTerminBuchungen.InDBUpdaten(tKundenTerminBuchungen);
 
 
                 // The employee is deleted only after every reference above was moved to the
                 // target.
-                this.DatenbankStatus = BOStatus.GespeichertProtokolliert;
+                this.DatenbankStatus = BOStatus.saved;
                 Program.Stamm.Mitarbeiter.RemoveInklInDBLoeschen(this);
 
                 // Only this call marks the scope complete. None of the earlier return paths reach

@@ -568,7 +568,7 @@ public partial class BOMitarbeiter : datenbankKlasse_Stammdaten1, IComparable<BO
             // Defaults are applied only on the first entry date of a new record whose vacation and
             // overtime dates are both unset, so entered values and loaded records are never
             // overwritten.
-            if(DatenbankStatus == Tools.Database.BOStatus.New && eintrittinfirma == DateTime.MinValue && UrlaubsanspruchBis == DateTime.MinValue && PlusMinusKorrDatum == DateTime.MinValue && value.Date > DateTime.MinValue.Date)
+            if(DatenbankStatus == Tools.Database.BOStatus.notSaved && eintrittinfirma == DateTime.MinValue && UrlaubsanspruchBis == DateTime.MinValue && PlusMinusKorrDatum == DateTime.MinValue && value.Date > DateTime.MinValue.Date)
             {
 				// This runs before the field is assigned, so eintrittinfirma is still
 				// DateTime.MinValue inside the called method.
@@ -683,7 +683,7 @@ public partial class BOMitarbeiter : datenbankKlasse_Stammdaten1, IComparable<BO
 			// The company mail is copied into the private mail only while the record is new or
 			// freshly read from the database, and only when the private mail is empty. A private
 			// address that is already set is kept.
-			if (DatenbankStatus == Tools.Database.BOStatus.New || DatenbankStatus == Tools.Database.BOStatus.ValuesReadFromDatabase)
+			if (DatenbankStatus == Tools.Database.BOStatus.notSaved || DatenbankStatus == Tools.Database.BOStatus.saved)
 			{
 				if (string.IsNullOrEmpty(EmailPrivat))
 				{

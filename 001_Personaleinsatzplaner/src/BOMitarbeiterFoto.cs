@@ -316,7 +316,7 @@ namespace Personaleinsatzplaner
 			var bo = Program.Stamm.MitarbeiterFotos.SelectE (pMitarbeiter, true, true).FirstOrDefault ();
 			if (bo != null)
 			{
-				bo.DatenbankStatus = BOStatus.Geändert;
+				bo.DatenbankStatus = BOStatus.geaendert;
 				bo.DatumZuletztBearbeitet = DateTime.Now.Date;
 				bo.Speichern ();
 				bo.Loeschen (true);

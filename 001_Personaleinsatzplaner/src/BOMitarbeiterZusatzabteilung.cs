@@ -100,7 +100,7 @@ namespace Personaleinsatzplaner
                     Mitarbeiter = m,
                     Abteilung = m.Abteilung,
                     AnteilProzent = 100 - ausgabe.Where(x => x.Mitarbeiter == m).Sum(x => x.AnteilProzent),
-                    DatenbankStatus = Tools.Database.BOStatus.Neu
+                    DatenbankStatus = Tools.Database.BOStatus.notSaved
                 });
             }
             return ausgabe;

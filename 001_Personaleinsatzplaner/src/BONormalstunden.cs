@@ -353,7 +353,7 @@ namespace Personaleinsatzplaner
             // this one. The day after its end is a candidate for the next repetition. First throws
             // if this entry is not confirmed.
             DateTime? dtNextMoMitSameAv = Mitarbeiter.NormalStunden.
-                                                      Where(x => x.DatenbankStatus == BOStatus.Bestätigt).
+                                                      Where(x => x.DatenbankStatus == BOStatus.saved).
                                                       GroupAdjacentBy((x, y) => y.DatumStart == x.DatumStop.AddDays(1)).
                                                       First(x => x.Contains(this)).
                                                       Last().
@@ -460,7 +460,7 @@ namespace Personaleinsatzplaner
                 //nächste Wiederholung anbieten.
 
                 BONormalstunden ppstuNewLast = Mitarbeiter.GetNormalStundenEintragFuerTag(DatumStop.AddDays(1));
-                if (ppstuNewLast != null && ppstuNewLast.DatenbankStatus == BOStatus.Bestätigt)
+                if (ppstuNewLast != null && ppstuNewLast.DatenbankStatus == BOStatus.saved)
                 {
                     if (ppstuNewLast.DatumStart.DayOfWeek == DayOfWeek.Monday &&
                         ppstuNewLast.DatumStart.GetWeek() == ppstuNewLast.DatumStop.GetWeek())
@@ -800,7 +800,7 @@ namespace Personaleinsatzplaner
             set
             {
                 // Entries marked for deletion ignore writes to this calculated field.
-                if (DatenbankStatus == BOStatus.Löschkandidat)
+                if (DatenbankStatus == BOStatus.deleted)
                 {
                     return;
                 }
@@ -1006,7 +1006,7 @@ namespace Personaleinsatzplaner
             {
                 // Hour and day leave are mutually exclusive, chosen by UrlaubInStunden. Reading
                 // the wrong one throws, except on deletion candidates.
-                if (DatenbankStatus != BOStatus.Löschkandidat && !Program.ConfigServer.UrlaubInStunden)
+                if (DatenbankStatus != BOStatus.deleted && !Program.ConfigServer.UrlaubInStunden)
                 {
                     throw new NotImplementedException("Es wurde versucht auf Urlaub-Stunden zuzugreifen, obwohl laut Einstellungen Urlaub in Tagen geführt wird.");
                 }
@@ -1026,7 +1026,7 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                if (DatenbankStatus != BOStatus.Löschkandidat && !Program.ConfigServer.UrlaubInStunden)
+                if (DatenbankStatus != BOStatus.deleted && !Program.ConfigServer.UrlaubInStunden)
                 {
                     throw new NotImplementedException("Es wurde versucht auf Urlaub-Stunden zuzugreifen, obwohl laut Einstellungen Urlaub in Tagen geführt wird.");
                 }
@@ -1074,7 +1074,7 @@ namespace Personaleinsatzplaner
             {
                 // Also allowed for new entries loaded without Program.Stamm. Program.ConfigServer
                 // may not match there yet.
-                if (DatenbankStatus != BOStatus.Löschkandidat && !Program.ConfigServer.UrlaubInStunden && !(DatenbankStatus == BOStatus.NichtInDatenbank && Program.StammIsNull))
+                if (DatenbankStatus != BOStatus.deleted && !Program.ConfigServer.UrlaubInStunden && !(DatenbankStatus == BOStatus.nichtSinnvoll && Program.StammIsNull))
                 {
                     throw new NotImplementedException("Es wurde versucht auf Urlaub-Stunden zuzugreifen, obwohl laut Einstellungen Urlaub in Tagen geführt wird.");
                 }
@@ -1092,7 +1092,7 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                if (DatenbankStatus != BOStatus.Löschkandidat && Program.ConfigServer.UrlaubInStunden && !(DatenbankStatus == BOStatus.NichtInDatenbank && Program.StammIsNull))
+                if (DatenbankStatus != BOStatus.deleted && Program.ConfigServer.UrlaubInStunden && !(DatenbankStatus == BOStatus.nichtSinnvoll && Program.StammIsNull))
                 {
                     throw new NotImplementedException("Es wurde versucht auf Urlaub-Tage zuzugreifen, obwohl laut Einstellungen Urlaub in Stunden geführt wird.");
                 }
@@ -1176,7 +1176,7 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                if (DatenbankStatus != BOStatus.Löschkandidat && !Program.ConfigServer.UrlaubInStunden)
+                if (DatenbankStatus != BOStatus.deleted && !Program.ConfigServer.UrlaubInStunden)
                 {
                     throw new NotImplementedException("Es wurde versucht auf Urlaub-Stunden zuzugreifen, obwohl laut Einstellungen Urlaub in Tagen geführt wird.");
                 }
@@ -1210,7 +1210,7 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                if (DatenbankStatus != BOStatus.Löschkandidat && Program.ConfigServer.UrlaubInStunden)
+                if (DatenbankStatus != BOStatus.deleted && Program.ConfigServer.UrlaubInStunden)
                 {
                     throw new NotImplementedException("Es wurde versucht auf Urlaub-Tage zuzugreifen, obwohl laut Einstellungen Urlaub in Stunden geführt wird.");
                 }
@@ -1241,7 +1241,7 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                if (DatenbankStatus != BOStatus.Löschkandidat && !Program.ConfigServer.UrlaubInStunden)
+                if (DatenbankStatus != BOStatus.deleted && !Program.ConfigServer.UrlaubInStunden)
                 {
                     throw new NotImplementedException("Es wurde versucht auf Urlaub-Stunden zuzugreifen, obwohl laut Einstellungen Urlaub in Tagen geführt wird.");
                 }
@@ -1259,7 +1259,7 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                if (DatenbankStatus != BOStatus.Löschkandidat && Program.ConfigServer.UrlaubInStunden)
+                if (DatenbankStatus != BOStatus.deleted && Program.ConfigServer.UrlaubInStunden)
                 {
                     throw new NotImplementedException("Es wurde versucht auf Urlaub-Tage zuzugreifen, obwohl laut Einstellungen Urlaub in Stunden geführt wird.");
                 }
@@ -1450,7 +1450,7 @@ namespace Personaleinsatzplaner
         {
             return new BONormalstunden
                 {
-                    DatenbankStatus = BOStatus.Dummy,
+                    DatenbankStatus = BOStatus.ganzNeu,
                     Mitarbeiter = _mitarbeiter,
                     DatumStart = _start,
                     DatumStop = _stop,
@@ -1735,7 +1735,7 @@ namespace Personaleinsatzplaner
                     {
                         // The new entry ends the day before the next confirmed entry, so it does
                         // not overlap it.
-                        BONormalstunden nxtStd = neu.Mitarbeiter.NormalStunden.Where(x => x.DatenbankStatus == BOStatus.Bestätigt && x.DatumStart > neu.DatumStart).FirstOrDefault();
+                        BONormalstunden nxtStd = neu.Mitarbeiter.NormalStunden.Where(x => x.DatenbankStatus == BOStatus.saved && x.DatumStart > neu.DatumStart).FirstOrDefault();
                         if (nxtStd != null)
                         {
                             neu.DatumStop = nxtStd.DatumStart.AddDays(-1);
@@ -2288,7 +2288,7 @@ namespace Personaleinsatzplaner
 
                         //origMod als letztes bearbeitend
                         ps_orig.DatumStart = datumMitte;
-                        ps_orig.DatenbankStatus = BOStatus.Bearbeitet;
+                        ps_orig.DatenbankStatus = BOStatus.geaendert;
                         origMod.Add(ps_orig);
                     }
                 }

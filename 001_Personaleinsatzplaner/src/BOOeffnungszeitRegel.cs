@@ -698,7 +698,7 @@ namespace Personaleinsatzplaner
         public override void StandardWerteVorausfuellen(DatenZentrum datenZentrum)
         {
             // Defaults are set only for new records, so existing values are never overwritten.
-            if (DatenbankStatus != BOStatus.New) return;
+            if (DatenbankStatus != BOStatus.notSaved) return;
 
             base.StandardWerteVorausfuellen(datenZentrum);
 

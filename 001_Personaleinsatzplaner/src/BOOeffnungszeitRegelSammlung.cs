@@ -159,7 +159,7 @@ namespace Personaleinsatzplaner
             foreach (BOFiliale f in filialenInaktiv)
             {
               f.OeffnungszeitenRegelSet = null;
-              f.DatenbankStatus = Tools.Database.BOStatus.UpdateMe;
+              f.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             Program.Stamm.Filialen.InDBUpdaten(filialenInaktiv);
           }

@@ -886,7 +886,7 @@ namespace Personaleinsatzplaner
 		#region ALT TRAINING
 
 		/// <summary>
-		/// These static instances are built once per process and marked Neu. Every caller gets the
+		/// These static instances are built once per process and marked notSaved. Every caller gets the
 		/// same object, so changing one of its properties changes it for all later users; clone it
 		/// before editing.
 		/// </summary>
@@ -894,7 +894,7 @@ namespace Personaleinsatzplaner
 		{
 			Aktiv = true,
 			Bezeichnung = "Zeitvergleich Soll/Ist",
-			DatenbankStatus = Tools.Database.BOStatus.Neu,
+			DatenbankStatus = Tools.Database.BOStatus.notSaved,
 			Einstellungen = new Einsatzplaneineinstellungen
 			{
 				AnzeigeEbeneAbwesenheiten = Enumeration.BoolTagFilialeAbteilungMitarbeiter.Mitarbeiter,
@@ -987,7 +987,7 @@ namespace Personaleinsatzplaner
 		{
 			Aktiv = true,
 			Bezeichnung = "Trainingsplan",
-			DatenbankStatus = Tools.Database.BOStatus.Neu,
+			DatenbankStatus = Tools.Database.BOStatus.notSaved,
 			Einstellungen = new Einsatzplaneineinstellungen
 			{
 				AnzeigeEbeneAbwesenheiten = Enumeration.BoolTagFilialeAbteilungMitarbeiter.Mitarbeiter,
@@ -1081,7 +1081,7 @@ namespace Personaleinsatzplaner
 		{
 			Aktiv = true,
 			Bezeichnung = "Trainingsplan",
-			DatenbankStatus = Tools.Database.BOStatus.Neu,
+			DatenbankStatus = Tools.Database.BOStatus.notSaved,
 			Einstellungen = new Einsatzplaneineinstellungen
 			{
 				AnzeigeEbeneAbwesenheiten = Enumeration.BoolTagFilialeAbteilungMitarbeiter.Mitarbeiter,
@@ -1246,7 +1246,7 @@ namespace Personaleinsatzplaner
 		/// </summary>
 		public override void StandardWerteVorausfuellen(DatenZentrum datenZentrum)
 		{
-			if (DatenbankStatus != Tools.Database.BOStatus.Neu)
+			if (DatenbankStatus != Tools.Database.BOStatus.notSaved)
 			{
 				return;
 			}

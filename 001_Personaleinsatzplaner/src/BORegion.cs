@@ -210,14 +210,14 @@ namespace Personaleinsatzplaner
         /// </summary>
         private void RegionMehrfachZuweisen(List<BOMitarbeiter> tosave)
         {
-            // An empty list does nothing and shows no dialog. Every object gets the Geaendert
+            // An empty list does nothing and shows no dialog. Every object gets the geaendert
             // status before the whole list is written in one InDBUpdaten call.
             if (tosave.Count > 0 && DialogResult.Yes == MessageBox.Show(string.Format("Region {0} wirklich bei ({1}) Mitarbeitern hinterlegen?", Bezeichnung, tosave.Count), "Sicher?", MessageBoxButtons.YesNo, MessageBoxIcon.Question))
             {
                 foreach (BOMitarbeiter mitarbeiter in tosave)
                 {
                     mitarbeiter.Region = this;
-                    mitarbeiter.DatenbankStatus = Tools.Database.BOStatus.Geaendert;
+                    mitarbeiter.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                 }
                 Program.Stamm.Mitarbeiter.InDBUpdaten(tosave);
                 MessageBox.Show(string.Format("Region wurde bei {0} Mitarbeitern hinterlegt", tosave.Count));
@@ -234,7 +234,7 @@ namespace Personaleinsatzplaner
                 foreach (BOFiliale filiale in tosave)
                 {
                     filiale.Region = this;
-                    filiale.DatenbankStatus = Tools.Database.BOStatus.Geaendert;
+                    filiale.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                 }
                 Program.Stamm.Filialen.InDBUpdaten(tosave);
                 MessageBox.Show(string.Format("Region wurde bei {0} Filialen hinterlegt", tosave.Count));
@@ -316,7 +316,7 @@ namespace Personaleinsatzplaner
                 // Each staff member's region is copied from their own branch, so ParentFiliale
                 // must be set.
                 mitarbeiter.Region = mitarbeiter.ParentFiliale.Region;
-                mitarbeiter.DatenbankStatus = Tools.Database.BOStatus.Geaendert;
+                mitarbeiter.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             Program.Stamm.Mitarbeiter.InDBUpdaten(parameter.Mitarbeiter);
         }

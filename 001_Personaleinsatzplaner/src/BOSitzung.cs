@@ -166,7 +166,7 @@ namespace Personaleinsatzplaner
                         Mitarbeiter = Program.BenutzerAktuell?.Mitarbeiter;
                     }
                     LetztesLebenszeichen = DateTime.Now;
-                    DatenbankStatus = BOStatus.online;
+                    DatenbankStatus = BOStatus.geaendert;
                     Program.Stamm.SitzungsLog.InDBUpdaten(this);
 
 

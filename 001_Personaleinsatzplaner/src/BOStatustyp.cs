@@ -146,7 +146,7 @@ namespace Personaleinsatzplaner
             BOStatustyp newGruppe = (BOStatustyp)Clone();
             // The clone is marked as delete-and-recreate, so it is written as a new row under the
             // new ID and not as an update of the old one.
-            newGruppe.DatenbankStatus = BOStatus.LoeschenUndNeu;
+            newGruppe.DatenbankStatus = BOStatus.notSaved;
             newGruppe.ID = p.NeueID;
 
             // The scope gets a one-hour timeout because a group with many statuses can mean many
@@ -168,7 +168,7 @@ namespace Personaleinsatzplaner
                 foreach (var s in stammStatus)
                 {
                     s.Gruppe = newGruppe;
-                    s.DatenbankStatus = BOStatus.Geaendert;
+                    s.DatenbankStatus = BOStatus.geaendert;
                 }
                 Program.Stamm.Statusse.InDBUpdaten(stammStatus);
 

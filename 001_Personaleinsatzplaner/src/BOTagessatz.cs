@@ -303,7 +303,7 @@ namespace Personaleinsatzplaner
         {
             BOTagessatz e = new BOTagessatz();
             e.StandardWerteVorausfuellen(dz);
-            e.DatenbankStatus = Tools.Database.BOStatus.created;
+            e.DatenbankStatus = Tools.Database.BOStatus.notSaved;
             e.VerguetNormalstunden = true;
             e.Prioritaet = 0;
             dz.Tagessaetze.AddInklInDBNeuAnlegen(e);

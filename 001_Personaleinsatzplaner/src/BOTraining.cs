@@ -424,7 +424,7 @@ namespace Personaleinsatzplaner
                 foreach (BOEinteilung_mitarbeiter_training m in subs)
                 {
                     m.Training = _target;
-                    m.DatenbankStatus = Tools.Database.BOStatus.Geändert;
+                    m.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                 }
                 // The update of the assignments and the deletion of this training share one
                 // transaction. Without Complete, neither is kept.
@@ -464,7 +464,7 @@ namespace Personaleinsatzplaner
         {
             // Defaults are set only for new records, so opening an existing one never clears its
             // texts.
-            if (DatenbankStatus != Tools.Database.BOStatus.Neu)
+            if (DatenbankStatus != Tools.Database.BOStatus.notSaved)
                 return;
             base.StandardWerteVorausfuellen(datenZentrum);
             // The strings are set to empty rather than null, so the text checks and the

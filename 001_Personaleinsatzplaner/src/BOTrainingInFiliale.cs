@@ -134,7 +134,7 @@ namespace Personaleinsatzplaner
 		/// </summary>
 		public override void StandardWerteVorausfuellen (DatenZentrum datenZentrum)
 		{
-			if (DatenbankStatus != Tools.Database.BOStatus.NeuNichtGespeichert)
+			if (DatenbankStatus != Tools.Database.BOStatus.notSaved)
 				return;
 			base.StandardWerteVorausfuellen (datenZentrum);
 			// Monday to Saturday are preset active; Sonntags stays false unless the user ticks it.

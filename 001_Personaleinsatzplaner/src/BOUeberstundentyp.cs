@@ -627,7 +627,7 @@ namespace Personaleinsatzplaner
         {
             // Fills in defaults only for entries that have not been saved yet, so existing rules
             // are never overwritten.
-            if (DatenbankStatus != Tools.Database.BOStatus.New)
+            if (DatenbankStatus != Tools.Database.BOStatus.notSaved)
             {
                 return;
             }

@@ -148,7 +148,7 @@ namespace Personaleinsatzplaner
 
         internal void UebertragenAufMa()
         {
-            Mitarbeiter.DatenbankStatus = Tools.Database.BOStatus.UpdateRequired;
+            Mitarbeiter.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             Mitarbeiter.PlusMinusKorrDatum = this.PlusMinusKorrDatum;
             Mitarbeiter.PlusMinusStundenKorrektur = this.PlusMinusStundenKorrektur;
             if (Program.ConfigServer.UrlaubInStunden)
@@ -186,7 +186,7 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                if (DatenbankStatus != BOStatus.DoesntExist && !Program.ConfigServer.UrlaubInStunden)
+                if (DatenbankStatus != BOStatus.deleted && !Program.ConfigServer.UrlaubInStunden)
                     throw new NotImplementedException("Es wurde versucht auf Urlaub-Stunden zuzugreifen, obwohl laut Einstellungen Urlaub in Tagen geführt wird.");
                 return _plusMinusUrlaubKorrekturStunden;
             }
@@ -198,7 +198,7 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                if (DatenbankStatus != BOStatus.DoesntExist && Program.ConfigServer.UrlaubInStunden)
+                if (DatenbankStatus != BOStatus.deleted && Program.ConfigServer.UrlaubInStunden)
                     throw new NotImplementedException("Es wurde versucht auf Urlaub-Stunden zuzugreifen, obwohl laut Einstellungen Urlaub in Stunden geführt wird.");
                 return _plusMinusUrlaubKorrekturTage;
             }

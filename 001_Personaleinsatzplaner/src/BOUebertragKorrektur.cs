@@ -36,7 +36,7 @@ namespace Personaleinsatzplaner
             {
                 // Deleted records skip the check, so code that handles deletion can read the value
                 // whatever the setting is.
-                if (DatenbankStatus != Tools.Database.BOStatus.Geloescht && !Program.ConfigServer.UrlaubInStunden)
+                if (DatenbankStatus != Tools.Database.BOStatus.deleted && !Program.ConfigServer.UrlaubInStunden)
                 {
                     throw new NotImplementedException("Es wurde versucht auf Urlaub-Stunden zuzugreifen, obwohl laut Einstellungen Urlaub in Tagen geführt wird.");
                 }
@@ -64,7 +64,7 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                if (DatenbankStatus != Tools.Database.BOStatus.Geloescht && Program.ConfigServer.UrlaubInStunden)
+                if (DatenbankStatus != Tools.Database.BOStatus.deleted && Program.ConfigServer.UrlaubInStunden)
                 {
                     throw new NotImplementedException("Es wurde versucht auf Urlaub-Tage zuzugreifen, obwohl laut Einstellungen Urlaub in Stunden geführt wird.");
                 }

@@ -168,7 +168,7 @@ namespace Personaleinsatzplaner
                 if (dur > 0)
                 {
                     Startzeit = neuStart;
-                    DatenbankStatus = BOStatus.Geaendert;
+                    DatenbankStatus = BOStatus.geaendert;
                     Speichern();
                 }
                 else
@@ -233,7 +233,7 @@ namespace Personaleinsatzplaner
                 else
                 {
                     Stopzeit = neuStopp;
-                    DatenbankStatus = BOStatus.Geaendert;
+                    DatenbankStatus = BOStatus.geaendert;
                     Speichern();
                 }
             }
@@ -429,7 +429,7 @@ namespace Personaleinsatzplaner
                         // Changed stamps are marked as such before the bulk update, which takes
                         // only the listed stamps.
                         zu.Ignorieren = true;
-                        zu.DatenbankStatus = BOStatus.Geaendert;
+                        zu.DatenbankStatus = BOStatus.geaendert;
                     }
                     Program.Stamm.Zeitstempel.InDBUpdaten(ZeitstempelImZeitraum);
                 }
@@ -453,7 +453,7 @@ namespace Personaleinsatzplaner
                     // prev stays the same object across several adjoining spans, so a chain like
                     // 8–9, 9–10, 10–11 collapses into one record of 8–11.
                     prev.Stopzeit = zu.Stopzeit;
-                    prev.DatenbankStatus = BOStatus.Geaendert;
+                    prev.DatenbankStatus = BOStatus.geaendert;
                     deleted.Add(zu);
                     updated.Add(prev);
                 }

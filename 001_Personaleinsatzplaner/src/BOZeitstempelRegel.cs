@@ -836,7 +836,7 @@ namespace Personaleinsatzplaner
 						ma.ZeitstempelRegelung = this;
 						// Marking each employee for update before saving is what makes InDBUpdaten
 						// write the new rule for them.
-						ma.DatenbankStatus = BOStatus.Aktualisieren;
+						ma.DatenbankStatus = BOStatus.geaendert;
 					}
 					Program.Stamm.Mitarbeiter.InDBUpdaten(tosave);
 					// The total equals active plus inactive, because every employee falls into

@@ -512,7 +512,7 @@ namespace Personaleinsatzplaner
 				GetNodeByTag(m.Abteilung, TN_Filialen.Nodes).Nodes.Add(tn);
 				if (ShowNormalstundenVerteilung) {
 					BONormalstunden[] nsls = m.GetNormalStunden(Program.Stamm)
-						.Where(nsl => nsl.DatenbankStatus != BOStatus.gelöscht)
+						.Where(nsl => nsl.DatenbankStatus != BOStatus.deleted)
 						.ToArray();
 					// The view window starts at whichever is earlier, the employee's
 					// PlusMinusKorrDatum or the start of aktuellesMonat. It ends at the end of the

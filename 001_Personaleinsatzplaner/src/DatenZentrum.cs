@@ -343,7 +343,7 @@ namespace Personaleinsatzplaner
 				{
 					Program.ConfigServer.StatusBraucheFrei = einstellungTmp.StatusBraucheFrei;
 				}
-				Program.ConfigServer.DatenbankStatus = BOStatus.Veraendert;
+				Program.ConfigServer.DatenbankStatus = BOStatus.geaendert;
 				this.Einstellungen.InDBUpdaten(Program.ConfigServer);
 
 				Logger.writeToLogfile("Standards erstellen fertig");
@@ -384,7 +384,7 @@ namespace Personaleinsatzplaner
                         GueltigAb = statischeVariablen.SUPPORTED_DATETIME_MIN,
                         GueltigBis = statischeVariablen.SUPPORTED_DATETIME_MAX,
                         VerguetNormalstunden = true,
-                        DatenbankStatus = BOStatus.Eingefuegt
+                        DatenbankStatus = BOStatus.notSaved
                     });
                     continue;
 				}
@@ -453,7 +453,7 @@ namespace Personaleinsatzplaner
 					if(pInformAboutAutofixWithMsgBox) MessageBox.Show(string.Format("Die Minimalbesetzung der Abteilungen ist in Summe höher als die Minimalbesetzung der ganzen Filiale. " +
 						"Für die Filiale {0} wird die Mindestbesetzung zur Korrektur von {1:n} auf {2:n} raufgesetzt (Summe der Mindestbesetzungen der Abteilungen).", fil.Bezeichnung, fil.Minimalbesetzung, abtSummeMindest));
 					fil.Minimalbesetzung = abtSummeMindest;
-					fil.DatenbankStatus = BOStatus.Veraendert;
+					fil.DatenbankStatus = BOStatus.geaendert;
 					this.Filialen.InDBUpdaten(fil);
 				}
 
@@ -503,7 +503,7 @@ namespace Personaleinsatzplaner
 						{
 							if (item.UmsatzFilialeAnteilFaktor != newFilAnteil[item])
 							{
-								item.DatenbankStatus = BOStatus.Veraendert;
+								item.DatenbankStatus = BOStatus.geaendert;
 								item.UmsatzFilialeAnteilFaktor = newFilAnteil[item];
 								item.Speichern();
 							}
@@ -522,7 +522,7 @@ namespace Personaleinsatzplaner
                             "Für die Abteilung {1} wird der Umsatzanteil an der Filiale zur Korrektur von {2} auf {3} rauf gesetzt (Summe der Abteilungen einer Filiale muss 1 ergeben)", fil.Bezeichnung, abt.Bezeichnung, abt.UmsatzFilialeAnteilFaktor, neu));
                         }
                         abt.UmsatzFilialeAnteilFaktor = neu;
-						abt.DatenbankStatus = BOStatus.Veraendert;
+						abt.DatenbankStatus = BOStatus.geaendert;
 						this.Abteilungen.InDBUpdaten(abt);
 					}
 					else if (sumFilAnteil > 1)
@@ -538,7 +538,7 @@ namespace Personaleinsatzplaner
                             "Für die Abteilung {1} wird der Umsatzanteil an der Filiale zur Korrektur von {2} auf {3} runter gesetzt (Summe der Abteilungen einer Filiale muss 1 ergeben)", fil.Bezeichnung, abt.Bezeichnung, abt.UmsatzFilialeAnteilFaktor, neu));
                         }
                         abt.UmsatzFilialeAnteilFaktor = neu;
-						abt.DatenbankStatus = BOStatus.Veraendert;
+						abt.DatenbankStatus = BOStatus.geaendert;
 						this.Abteilungen.InDBUpdaten(abt);
 					}
 				}
@@ -563,7 +563,7 @@ namespace Personaleinsatzplaner
 				{
 					foreach (var item in grpMuA)
 					{
-						item.DatenbankStatus = BOStatus.Veraendert;
+						item.DatenbankStatus = BOStatus.geaendert;
 						item.EinteilungEigeneMitarbeiterAendern = true;
 					}
 					Program.Stamm.Benutzergruppen.InDBUpdaten(grpMuA);
@@ -580,7 +580,7 @@ namespace Personaleinsatzplaner
 				{
 					foreach (var item in grpMuE)
 					{
-						item.DatenbankStatus = BOStatus.Veraendert;
+						item.DatenbankStatus = BOStatus.geaendert;
 						item.EinteilungEigenAendern = true;
 					}
 					Program.Stamm.Benutzergruppen.InDBUpdaten(grpMuE);
@@ -631,7 +631,7 @@ namespace Personaleinsatzplaner
 			{
 				var version = this.DBVersion.get(new FilterByAll<BODBVersion>()).Values.FirstOrDefault();
 				version.StammdatenVersion += inc2Use;
-				version.DatenbankStatus = BOStatus.Veraendert;
+				version.DatenbankStatus = BOStatus.geaendert;
 				this.DBVersion.InDBUpdaten(version);
 				transaction.Complete();
 			}

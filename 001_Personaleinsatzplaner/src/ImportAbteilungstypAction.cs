@@ -51,7 +51,7 @@ namespace Personaleinsatzplaner
                 else if (DataSource.Abteilungstypen.CountCache() == 1)
                 {
                     current.Bezeichnung = bezeichnung;
-                    current.DatenbankStatus = Tools.Database.BOStatus.ToUpdate;
+                    current.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                     updateObjects.Add(current);
 
                     ImportReport.Add($"Versuche folgenden Abteilungstyp zu aktualisieren: {bezeichnung}.", 50, LogType.Status);

@@ -97,7 +97,7 @@ namespace Personaleinsatzplaner
 				}
 				else
 				{
-					filiale.DatenbankStatus=Tools.Database.BOStatus.UpdatePending;
+					filiale.DatenbankStatus=Tools.Database.BOStatus.geaendert;
 					vorhandeneFilialen.Add(filiale);
 				}
 				// An invalid address leaves the current mail unchanged; only an empty result falls

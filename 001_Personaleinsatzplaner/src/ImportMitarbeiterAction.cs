@@ -117,17 +117,17 @@ namespace Personaleinsatzplaner
 
                 // Only records marked for insert or update are saved; rows with any other status
                 // get defaults but are neither saved nor warned about.
-                if (mitarbeiter.DatenbankStatus == Tools.Database.BOStatus.ToInsert || mitarbeiter.DatenbankStatus == Tools.Database.BOStatus.ToUpdate)
+                if (mitarbeiter.DatenbankStatus == Tools.Database.BOStatus.notSaved || mitarbeiter.DatenbankStatus == Tools.Database.BOStatus.geaendert)
                 {
                     string error = mitarbeiter.isEigenschaftenKomplett(LoadSchedulesBeforeSavingForCheck, Program.Stamm);
                     if (string.IsNullOrEmpty(error))
                     {
                         switch (mitarbeiter.DatenbankStatus)
                         {
-                            case Tools.Database.BOStatus.ToInsert:
+                            case Tools.Database.BOStatus.notSaved:
                                 newObjects.Add(mitarbeiter);
                                 break;
-                            case Tools.Database.BOStatus.ToUpdate:
+                            case Tools.Database.BOStatus.geaendert:
                                 updateObjects.Add(mitarbeiter);
                                 break;
                         }

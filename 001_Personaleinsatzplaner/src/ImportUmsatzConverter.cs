@@ -106,7 +106,7 @@ namespace Personaleinsatzplaner
             // The clone keeps every template value; only status, id, name and active flag are
             // overwritten.
             var employee = maTemplate.Clone() as BOMitarbeiter;
-            employee.DatenbankStatus = Tools.Database.BOStatus.Neu;
+            employee.DatenbankStatus = Tools.Database.BOStatus.notSaved;
             employee.ID = nr;
             employee.Bezeichnung = employee.DummyDefaultBezeichnung;
             employee.Aktiv = aktivStatus;

@@ -97,7 +97,7 @@ namespace Personaleinsatzplaner
                 {
                     fu = new BOEinteilungAbteilung();
                     fu.ID = -1;
-                    fu.DatenbankStatus = BOStatus.NewEntry;
+                    fu.DatenbankStatus = BOStatus.notSaved;
                     fu.Datum = day.Key.Datum;
                     fu.Abteilung = day.Key.Abteilung;
                     newData.Add(fu);
@@ -114,9 +114,9 @@ namespace Personaleinsatzplaner
                 {
                     fu.UmsatzErreicht = dayUmsatz;
                     fu.TeileErreicht = dayTeile;
-                    if (fu.DatenbankStatus != BOStatus.NewEntry)
+                    if (fu.DatenbankStatus != BOStatus.notSaved)
                     {
-                        fu.DatenbankStatus = BOStatus.Changed;
+                        fu.DatenbankStatus = BOStatus.geaendert;
                         changedData.Add(fu);
                         OnChanged(new ActionReportChangedEventArgs(i * 100 / data.Count(), $"Veränderte Verkaufsinfo für {day.Key.Abteilung.ToStringUserReadable()} am {day.Key.Datum:d}", LogType.Status));
                     }
@@ -136,7 +136,7 @@ namespace Personaleinsatzplaner
                 {
                     if (item.UmsatzErreicht != 0 || item.TeileErreicht != 0)
                     {
-                        item.DatenbankStatus = BOStatus.Changed;
+                        item.DatenbankStatus = BOStatus.geaendert;
                         item.UmsatzErreicht = 0;
                         item.TeileErreicht = 0;
                         changedData.Add(item);
@@ -181,7 +181,7 @@ namespace Personaleinsatzplaner
                 {
                     fu = new BOEinteilungFiliale();
                     fu.ID = -1;
-                    fu.DatenbankStatus = BOStatus.NewEntry;
+                    fu.DatenbankStatus = BOStatus.notSaved;
                     fu.Datum = day.Key.Datum;
                     fu.Filiale = day.Key.Filiale;
                     newData.Add(fu);
@@ -191,9 +191,9 @@ namespace Personaleinsatzplaner
                 if (fu.UmsatzErreicht != dayUmsatz)
                 {
                     fu.UmsatzErreicht = dayUmsatz;
-                    if (fu.DatenbankStatus != BOStatus.NewEntry)
+                    if (fu.DatenbankStatus != BOStatus.notSaved)
                     {
-                        fu.DatenbankStatus = BOStatus.Changed;
+                        fu.DatenbankStatus = BOStatus.geaendert;
                         changedData.Add(fu);
                         OnChanged(new ActionReportChangedEventArgs(i * 100 / data.Count(), $"Veränderte Verkaufsinfo für {day.Key.Filiale.ToStringUserReadable()} am {day.Key.Datum:d}", LogType.Status));
                     }
@@ -212,7 +212,7 @@ namespace Personaleinsatzplaner
                 {
                     if (item.UmsatzErreicht != 0)
                     {
-                        item.DatenbankStatus = BOStatus.Changed;
+                        item.DatenbankStatus = BOStatus.geaendert;
                         item.UmsatzErreicht = 0;
                         changedData.Add(item);
                     }
@@ -259,7 +259,7 @@ namespace Personaleinsatzplaner
                     // employee.
                     d = new BOMitarbeiterumsatz();
                     d.ID = -1;
-                    d.DatenbankStatus = BOStatus.NewEntry;
+                    d.DatenbankStatus = BOStatus.notSaved;
                     d.Datum = iu.Date;
                     d.Abteilung = iu.Department;
                     d.Mitarbeiter = iu.Employee;
@@ -273,7 +273,7 @@ namespace Personaleinsatzplaner
                 {
                     // Adding applies only to stored rows. Example: stored Umsatz 100 and imported
                     // 40 gives 140 when adding, or 40 when replacing.
-                    if (d.DatenbankStatus != BOStatus.NewEntry && addInsteadOfReplaceDifferingValues)
+                    if (d.DatenbankStatus != BOStatus.notSaved && addInsteadOfReplaceDifferingValues)
                     {
                         d.Teile += iu.ItemCount;
                         d.Bons += iu.ReceiptCount;
@@ -288,9 +288,9 @@ namespace Personaleinsatzplaner
                         d.NeuKunden = iu.NewCustomersCount;
                     }
 
-                    if (d.DatenbankStatus != BOStatus.NewEntry)
+                    if (d.DatenbankStatus != BOStatus.notSaved)
                     {
-                        d.DatenbankStatus = BOStatus.Changed;
+                        d.DatenbankStatus = BOStatus.geaendert;
                         changedData.Add(d);
                         OnChanged(new ActionReportChangedEventArgs(i * 100 / data.Count(), $"Veränderte Verkaufsinfo für {iu.Employee.ToStringUserReadable()} am {iu.Date:d} in Abteilung {iu.Department.ToStringUserReadable()}", LogType.Status));
                     }

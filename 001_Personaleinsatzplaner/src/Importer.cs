@@ -643,7 +643,7 @@ namespace Personaleinsatzplaner
                         {
 
                             Program.ConfigServer.UmsaetzeAktuellBis = DateTime.Now.Date;
-                            Program.ConfigServer.DatenbankStatus = BOStatus.Verarbeitet;
+                            Program.ConfigServer.DatenbankStatus = BOStatus.geaendert;
                             Program.ConfigServer.Speichern(true);
 
                             ts.Complete();

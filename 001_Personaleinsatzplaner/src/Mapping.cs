@@ -21,7 +21,7 @@ namespace Personaleinsatzplaner
         public static bool setBusinessObjectValues(datenbankKlasse pObject, DataRow pRowWithValues, DbContext dbContext)
         {
             bool romain = false;
-            pObject.DatenbankStatus = Existiert_bereits_in_Datenbank_gleich;
+            pObject.DatenbankStatus = deleted;
 
             for (int i = 0; i < pRowWithValues.Table.Columns.Count; i++)
             {
@@ -31,7 +31,7 @@ namespace Personaleinsatzplaner
                 }
             }
 
-            pObject.DatenbankStatus = STATUS_NICHT_GESETZT;
+            pObject.DatenbankStatus = notSaved;
             return romain;
         }
 
@@ -45,7 +45,7 @@ namespace Personaleinsatzplaner
         public static string UpdateSqlCommand(string _command, datenbankKlasse _sender)
         {
             var musterDatenbankStatus = _sender.DatenbankStatus;
-            _sender.DatenbankStatus = Existiert_bereits_in_Datenbank_gleich; // damit bei OverrideOperatorUnterstützung auf keinen Fall leere Objekte referenziert werden.
+            _sender.DatenbankStatus = deleted; // damit bei OverrideOperatorUnterstützung auf keinen Fall leere Objekte referenziert werden.
 
             Type type = _sender.GetType();
 

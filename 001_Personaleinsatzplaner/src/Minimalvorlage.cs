@@ -171,7 +171,7 @@ namespace Personaleinsatzplaner
 		{
 			// Defaults are filled in only for records being newly created, so existing templates
 			// keep their stored role.
-			if (DatenbankStatus != BOStatus.WirdNeuAngelegt) return;
+			if (DatenbankStatus != BOStatus.notSaved) return;
 
 			base.StandardWerteVorausfuellen(datenZentrum);
 

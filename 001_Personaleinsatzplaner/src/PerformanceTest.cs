@@ -30,7 +30,7 @@ namespace Personaleinsatzplaner
                     BOFiliale FilialeKopie = filiale.Clone() as BOFiliale;
                     // The copy is marked as new before it is added, so it is saved as a new row
                     // and not written over the source.
-                    FilialeKopie.DatenbankStatus = Tools.Database.BOStatus.Neu;
+                    FilialeKopie.DatenbankStatus = Tools.Database.BOStatus.notSaved;
                     // The ID is drawn from the Program.Stamm cache, not from Datasource.
                     FilialeKopie.ID = Program.Stamm.Filialen.GetNextFreieIDInCache();
                     // The pass number is appended to the name, so copies of copies collect
@@ -49,7 +49,7 @@ namespace Personaleinsatzplaner
                         // The assignment is moved to the new branch before saving. Otherwise the
                         // saved row would stay attached to the source branch.
                         EinteilungFilialeKopie.Filiale = FilialeKopie;
-                        EinteilungFilialeKopie.DatenbankStatus = Tools.Database.BOStatus.Neu;
+                        EinteilungFilialeKopie.DatenbankStatus = Tools.Database.BOStatus.notSaved;
                         Datasource.EinteilungFiliale.AddInklInDBNeuAnlegen(EinteilungFilialeKopie);
                     }
 
@@ -57,7 +57,7 @@ namespace Personaleinsatzplaner
                     foreach (BOAbteilung Abteilung in Datasource.Abteilungen.Values.Where(x => x.Filiale == filiale).ToList())
                     {
                         BOAbteilung AbteilungKopie = Abteilung.Clone() as BOAbteilung;
-                        AbteilungKopie.DatenbankStatus = Tools.Database.BOStatus.Neu;
+                        AbteilungKopie.DatenbankStatus = Tools.Database.BOStatus.notSaved;
                         // Department IDs come from Datasource, unlike branch and employee IDs.
                         AbteilungKopie.ID = Datasource.Abteilungen.GetNextFreieIDInCache();
                         AbteilungKopie.Bezeichnung = AbteilungKopie.Bezeichnung + f.ToString();
@@ -74,7 +74,7 @@ namespace Personaleinsatzplaner
                         {
                             BOEinteilungAbteilung EinteilungAbteilungKopie = einteilungAbteilung.Clone() as BOEinteilungAbteilung;
                             EinteilungAbteilungKopie.Abteilung = AbteilungKopie;
-                            EinteilungAbteilungKopie.DatenbankStatus = Tools.Database.BOStatus.Neu;
+                            EinteilungAbteilungKopie.DatenbankStatus = Tools.Database.BOStatus.notSaved;
                             Datasource.EinteilungAbteilung.AddInklInDBNeuAnlegen(EinteilungAbteilungKopie);
                         }
 
@@ -83,7 +83,7 @@ namespace Personaleinsatzplaner
                         {
                             /********************************************************************************************* Mitarbeiter Kopie und hinzufügen*/
                             BOMitarbeiter MitarbeiterKopie = Mitarbeiter.Clone() as BOMitarbeiter;
-                            MitarbeiterKopie.DatenbankStatus = Tools.Database.BOStatus.Neu;
+                            MitarbeiterKopie.DatenbankStatus = Tools.Database.BOStatus.notSaved;
                             // The ID is taken from Program.Stamm, as for branches.
                             MitarbeiterKopie.ID = Program.Stamm.Mitarbeiter.GetNextFreieIDInCache();
                             MitarbeiterKopie.Bezeichnung = MitarbeiterKopie.Bezeichnung + f.ToString();
@@ -98,7 +98,7 @@ namespace Personaleinsatzplaner
                             foreach (BOEinteilungMitarbeiterStunde einteilungMitarbeiterStunde in Datasource.EinteilungMitarbeiterStunde.Values.Where(x => x.Mitarbeiter == Mitarbeiter).ToList())
                             {
                                 BOEinteilungMitarbeiterStunde EinteilungMitarbeiterStundeKopie = einteilungMitarbeiterStunde.Clone() as BOEinteilungMitarbeiterStunde;
-                                EinteilungMitarbeiterStundeKopie.DatenbankStatus = Tools.Database.BOStatus.Neu;
+                                EinteilungMitarbeiterStundeKopie.DatenbankStatus = Tools.Database.BOStatus.notSaved;
                                 // Hour entries carry both a department and an employee. Both must
                                 // point to the copies so the entry stays in one branch copy.
                                 EinteilungMitarbeiterStundeKopie.Abteilung = AbteilungKopie;
@@ -114,7 +114,7 @@ namespace Personaleinsatzplaner
                             {
                                 BOEinteilungMitarbeiterTag EinteilungMitarbeiterTagKopie = einteilungMitarbeiterTag.Clone() as BOEinteilungMitarbeiterTag;
                                 EinteilungMitarbeiterTagKopie.Mitarbeiter = MitarbeiterKopie;
-                                EinteilungMitarbeiterTagKopie.DatenbankStatus = Tools.Database.BOStatus.Neu;
+                                EinteilungMitarbeiterTagKopie.DatenbankStatus = Tools.Database.BOStatus.notSaved;
                                 Datasource.EinteilungMitarbeiterTag.AddInklInDBNeuAnlegen(EinteilungMitarbeiterTagKopie);
                             }
 
@@ -124,7 +124,7 @@ namespace Personaleinsatzplaner
                             {
                                 BOEinteilungMitarbeiterAufgabe EinteilungMitarbeiterAufgabeKopie = einteilungMitarbeiterAufgabe.Clone() as BOEinteilungMitarbeiterAufgabe;
                                 EinteilungMitarbeiterAufgabeKopie.Mitarbeiter = MitarbeiterKopie;
-                                EinteilungMitarbeiterAufgabeKopie.DatenbankStatus = Tools.Database.BOStatus.Neu;
+                                EinteilungMitarbeiterAufgabeKopie.DatenbankStatus = Tools.Database.BOStatus.notSaved;
                                 Datasource.EinteilungMitarbeiterAufgabe.AddInklInDBNeuAnlegen(EinteilungMitarbeiterAufgabeKopie);
                             }
 
@@ -134,7 +134,7 @@ namespace Personaleinsatzplaner
                             {
                                 BOEinteilungMitarbeiterBeschreibung EinteilungMitarbeiterBeschreibungKopie = einteilungMitarbeiterBeschreibung.Clone() as BOEinteilungMitarbeiterBeschreibung;
                                 EinteilungMitarbeiterBeschreibungKopie.Mitarbeiter = MitarbeiterKopie;
-                                EinteilungMitarbeiterBeschreibungKopie.DatenbankStatus = Tools.Database.BOStatus.Neu;
+                                EinteilungMitarbeiterBeschreibungKopie.DatenbankStatus = Tools.Database.BOStatus.notSaved;
                                 Datasource.EinteilungMitarbeiterBeschreibung.AddInklInDBNeuAnlegen(EinteilungMitarbeiterBeschreibungKopie);
                             }
                         }

@@ -147,7 +147,7 @@ namespace Personaleinsatzplaner
                     Datum = DateTime.Now,
                     IP = ip,
                     Name = name,
-                    DatenbankStatus = Tools.Database.BOStatus.Neu_InDB_anlegen
+                    DatenbankStatus = Tools.Database.BOStatus.notSaved
                 };
                 try
                 {

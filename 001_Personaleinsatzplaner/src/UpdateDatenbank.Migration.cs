@@ -59,7 +59,7 @@ namespace Personaleinsatzplaner
                         // succeeded.
                         datenbankVersionThis.DatenbankVersionDatum = System.DateTime.Now.Date;
                         datenbankVersionThis.DatenbankVersion = v.Key;
-                        datenbankVersionThis.DatenbankStatus = BOStatus.Aktiv;
+                        datenbankVersionThis.DatenbankStatus = BOStatus.saved;
                         dz.DBVersion.InDBUpdaten(datenbankVersionThis);
 
                         scope.Complete();

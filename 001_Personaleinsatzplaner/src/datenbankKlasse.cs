@@ -363,7 +363,7 @@ namespace Personaleinsatzplaner
         {
             // Defaults are applied only to the example element of a container (new records are
             // cloned from it), so loaded or copied data is never overwritten.
-            if (DatenbankStatus != Tools.Database.BOStatus.virtual_) return;
+            if (DatenbankStatus != Tools.Database.BOStatus.notSaved) return;
 
             if (this is IDatenfeldAktiv)
                 (this as IDatenfeldAktiv).Aktiv = true;

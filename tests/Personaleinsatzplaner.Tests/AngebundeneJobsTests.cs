@@ -35,7 +35,7 @@ namespace Personaleinsatzplaner.Tests
             verwaltung = stati[1];
             // an employee of the first-start sample with a work agreement since 2020
             m = (BOMitarbeiter)dz.Mitarbeiter.Values.Where(x => x.Aktiv).OrderBy(x => x.ID).First().Clone();
-            m.DatenbankStatus = BOStatus.New;
+            m.DatenbankStatus = BOStatus.notSaved;
             m.ID = dz.Mitarbeiter.GetNextFreieIDInCache(5000, new int[0]);
             m.Nachname = m.Bezeichnung = "Job" + Guid.NewGuid().ToString("N").Substring(0, 8);
             m.Eintrittinfirma = new DateTime(2020, 1, 1);

@@ -30,7 +30,7 @@ namespace Personaleinsatzplaner.Tests
         internal static BOMitarbeiter NeuerMitarbeiter(DatenZentrum dz, string name, DateTime eintritt, DateTime korrektur, decimal wochenstunden, DateTime avStop, BOBeschaeftigungstyp typ = null)
         {
             var m = (BOMitarbeiter)dz.Mitarbeiter.Values.Where(x => x.Aktiv).OrderBy(x => x.ID).First().Clone();
-            m.DatenbankStatus = BOStatus.New;
+            m.DatenbankStatus = BOStatus.notSaved;
             m.ID = dz.Mitarbeiter.GetNextFreieIDInCache(1, new int[0]);
             m.Nachname = name;
             m.Vorname = "Test";
@@ -171,7 +171,7 @@ namespace Personaleinsatzplaner.Tests
             DatenZentrum dz = Anmelden();
             string kennung = Guid.NewGuid().ToString("N").Substring(0, 6);
             var typ = (BOBeschaeftigungstyp)dz.Beschaeftigungstypen.Values.OrderBy(x => x.ID).First().Clone();
-            typ.DatenbankStatus = BOStatus.New;
+            typ.DatenbankStatus = BOStatus.notSaved;
             typ.Bezeichnung = "Ü-Test " + kennung;
             typ.TagzuschlagAbStunden = 8;
             typ.WochenzuschlagAbStunden = 40;
@@ -179,7 +179,7 @@ namespace Personaleinsatzplaner.Tests
             typ.DZAnzahlMonate = 0;
             dz.Beschaeftigungstypen.AddInklInDBNeuAnlegen(typ);
             var uTyp = (BOUeberstundentyp)dz.Ueberstundentypen.Values.OrderBy(x => x.ID).First(x => x.Faktor == 1 && x.Leistungszeit).Clone();
-            uTyp.DatenbankStatus = BOStatus.New;
+            uTyp.DatenbankStatus = BOStatus.notSaved;
             uTyp.Bezeichnung = "Ü-Test " + kennung;
             uTyp.Beschaeftigungstyp = typ;
             uTyp.FaktorAbTagWochenGrenze = 1.5m;
@@ -211,7 +211,7 @@ namespace Personaleinsatzplaner.Tests
             DatenZentrum dz = Anmelden();
             string kennung = Guid.NewGuid().ToString("N").Substring(0, 6);
             var typ = (BOBeschaeftigungstyp)dz.Beschaeftigungstypen.Values.OrderBy(x => x.ID).First().Clone();
-            typ.DatenbankStatus = BOStatus.New;
+            typ.DatenbankStatus = BOStatus.notSaved;
             typ.Bezeichnung = "Zuschlag-Test " + kennung;
             typ.WochenzuschlagAbStunden = 40;
             dz.Beschaeftigungstypen.AddInklInDBNeuAnlegen(typ);

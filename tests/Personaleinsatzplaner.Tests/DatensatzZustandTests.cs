@@ -88,7 +88,7 @@ namespace Personaleinsatzplaner.Tests
 
             // as Stundenübertrag saves a changed correction
             zeile.UebertragKorrekturEintrag.KorrekturStunden = 12;
-            zeile.UebertragKorrekturEintrag.DatenbankStatus = BOStatus.Update;
+            zeile.UebertragKorrekturEintrag.DatenbankStatus = BOStatus.geaendert;
             zeile.UebertragKorrekturEintrag.Speichern();
 
             Assert.Equal(12m, new DatenZentrum(dz.SqlConnString).UebertragKorrekturen
@@ -137,7 +137,7 @@ namespace Personaleinsatzplaner.Tests
         {
             Program.BenutzerAktuell = dz.Benutzer.Values.First(x => x.IsSuperAdministrator);
             var m = (BOMitarbeiter)dz.Mitarbeiter.Values.Where(x => x.Aktiv).OrderBy(x => x.ID).First().Clone();
-            m.DatenbankStatus = BOStatus.New;
+            m.DatenbankStatus = BOStatus.notSaved;
             m.ID = dz.Mitarbeiter.GetNextFreieIDInCache(1, new int[0]);
             m.Bezeichnung = m.Nachname = name + m.ID;
             dz.Mitarbeiter.AddInklInDBNeuAnlegen(m);

@@ -148,8 +148,8 @@ namespace Personaleinsatzplaner.Tests
             tabelle.Columns.Add("Farbe", typeof(string));
             DataRow zeile = tabelle.Rows.Add(4711, "Konvertertest       ", true, region.ID, DBNull.Value, DBNull.Value, 7.5m, "Yellow         ");
 
-            // As BOContainer loads a row: the ID first, on an object in loading state.
-            var filiale = new BOFiliale { DatenbankStatus = Tools.Database.BOStatus.loading };
+            // As BOContainer loads a row: the ID first, on an object in saved state.
+            var filiale = new BOFiliale { DatenbankStatus = Tools.Database.BOStatus.saved };
             filiale.ID = 4711;
             Assert.True(Mapping.setBusinessObjectValues(filiale, zeile, dz.DbContextDescriptor));
             Assert.Equal(4711, filiale.ID);

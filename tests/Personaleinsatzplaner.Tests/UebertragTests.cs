@@ -65,7 +65,7 @@ namespace Personaleinsatzplaner.Tests
             var dz = Datenbank.Stamm;
             Program.BenutzerAktuell = dz.Benutzer.Values.First(x => x.IsSuperAdministrator);
             var m = (BOMitarbeiter)dz.Mitarbeiter.Values.Where(x => x.Aktiv).OrderBy(x => x.ID).First().Clone();
-            m.DatenbankStatus = BOStatus.New;
+            m.DatenbankStatus = BOStatus.notSaved;
             m.ID = dz.Mitarbeiter.GetNextFreieIDInCache(1, new int[0]);
             m.Bezeichnung = m.Nachname = "Urlaubsjahr" + m.ID;
             m.UrlaubsanspruchBis = m.PlusMinusKorrDatum = new DateTime(2024, 3, 31);

@@ -28,7 +28,7 @@ namespace Personaleinsatzplaner.Aktionen
 				{
 					// Last current working agreement; it stays null when there is none, and the
 					// detail text then shows an empty end date.
-					var lastNsl = m.GetNormalStunden(Program.Stamm).Where(x => x.DatenbankStatus == BOStatus.Aktuell).LastOrDefault();
+					var lastNsl = m.GetNormalStunden(Program.Stamm).Where(x => x.DatenbankStatus == BOStatus.saved).LastOrDefault();
 
 					inplausis.Add(new Inplausibilitaet
 					{

@@ -88,7 +88,7 @@ namespace Personaleinsatzplaner.Aktionen
             {
                 DateTime uebertrag = m.PlusMinusKorrDatum;
                 BONormalstunden n1 = m.GetNormalStundenEintragFuerTag(m.PlusMinusKorrDatum);
-                List<BONormalstunden> nsState = BONormalstunden.GetNormalstundenEintraegeFuerZeitraum(m, start, stop).Where(x => x.DatenbankStatus != Tools.Database.BOStatus.gelöscht).ToList();
+                List<BONormalstunden> nsState = BONormalstunden.GetNormalstundenEintraegeFuerZeitraum(m, start, stop).Where(x => x.DatenbankStatus != Tools.Database.BOStatus.deleted).ToList();
                 List<BONormalstunden> ns = nsState.Concat(new[] { n1 }).Distinct().ToList();
                 if (ns.Count > 1)
                 {

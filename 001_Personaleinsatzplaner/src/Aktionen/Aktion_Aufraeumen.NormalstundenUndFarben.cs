@@ -136,7 +136,7 @@ namespace Personaleinsatzplaner.Aktionen
 						return;
 
 					m.Eintrittinfirma = bewegungsdatenStart;
-					m.DatenbankStatus = BOStatus.Geaendert;
+					m.DatenbankStatus = BOStatus.geaendert;
 					m.Speichern();
 				}
 				else if (Message.YesNo($"Eintrittsdatum von {m} startet am {m.Eintrittinfirma:d}. Die Bewegungsdaten startet am {bewegungsdatenStart:d}. Bewegungsdaten löschen?", false))
@@ -168,7 +168,7 @@ namespace Personaleinsatzplaner.Aktionen
 				if (response == 0)
 				{
 					m.Eintrittinfirma = nslStart;
-					m.DatenbankStatus = BOStatus.Geaendert;
+					m.DatenbankStatus = BOStatus.geaendert;
 					m.Speichern();
 				}
 				else if (response == 1)
@@ -242,7 +242,7 @@ namespace Personaleinsatzplaner.Aktionen
 				if (nConColor != Color.Empty && Message.YesNo($"Möchten Sie die Farbe von {m.Bezeichnung} jetzt aufhellen? (von {(m.Farbe)} auf {nConColor})"))
 				{
 					m.Farbe = nConColor;
-					m.DatenbankStatus = BOStatus.Geaendert;
+					m.DatenbankStatus = BOStatus.geaendert;
 					m.Speichern();
 				}
 			}
@@ -255,9 +255,9 @@ namespace Personaleinsatzplaner.Aktionen
 			//HINWEŞ: Die Logik in BOMitarbeiter.getAusMitarbeiterAktiv muss ident sein
 			foreach (BOMitarbeiter m in pMitarbeiter.Where(x => x.Aktiv && x.Eintrittinfirma < DateTime.Now && !BONormalstunden.getAusMitarbeiterFuerDatum(x, DateTime.Now.Date).MitarbeiterAktiv))
 			{
-				// Only agreements with status Unveraendert are considered, which excludes records
+				// Only agreements with status saved are considered, which excludes records
 				// that have pending edits.
-				List<BONormalstunden> nsL = m.GetNormalStunden(Program.Stamm).Where(x => x.DatenbankStatus == BOStatus.Unveraendert).ToList();
+				List<BONormalstunden> nsL = m.GetNormalStunden(Program.Stamm).Where(x => x.DatenbankStatus == BOStatus.saved).ToList();
 				// An agreement starting exactly today is in neither set.
 				IEnumerable<BONormalstunden> pastNSs = nsL.Where(x => x.DatumStart < DateTime.Now.Date);
 				IEnumerable<BONormalstunden> futureNSs = nsL.Where(x => x.DatumStart > DateTime.Now.Date);

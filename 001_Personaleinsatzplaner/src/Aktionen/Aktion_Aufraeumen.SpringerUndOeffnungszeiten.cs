@@ -91,7 +91,7 @@ namespace Personaleinsatzplaner.Aktionen
                 Cliver.Message.YesNo($"Springer anlegen?"))
                 Program.Stamm.MitarbeiterZusatzabteilungen.AddInklInDBNeuAnlegen(new BOMitarbeiterZusatzabteilung()
                 {
-                    DatenbankStatus = Tools.Database.BOStatus.Neu,
+                    DatenbankStatus = Tools.Database.BOStatus.notSaved,
                     Abteilung = key2,
                     Mitarbeiter = key1,
                     AnteilProzent = 0
@@ -205,7 +205,7 @@ namespace Personaleinsatzplaner.Aktionen
                     // Both ends are cleared together, so no rule is left with only one bound.
                     x.DatumStart = null;
                     x.DatumStop = null;
-                    x.DatenbankStatus = Tools.Database.BOStatus.Veraendert;
+                    x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                 }
                 Program.Stamm.OeffnungszeitRegeln.InDBUpdaten(subs);
             }
@@ -257,7 +257,7 @@ namespace Personaleinsatzplaner.Aktionen
                 {
                     x.GueltigAb = null;
                     x.GueltigBis = null;
-                    x.DatenbankStatus = Tools.Database.BOStatus.Veraendert;
+                    x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                 }
                 Program.Stamm.OeffnungszeitRegeln.InDBUpdaten(subs);
             }
@@ -272,7 +272,7 @@ namespace Personaleinsatzplaner.Aktionen
                 foreach (var x in subs.Where(x => x.Feiertag == null))
                 {
                     x.Feiertag = false;
-                    x.DatenbankStatus = Tools.Database.BOStatus.Veraendert;
+                    x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                 }
                 Program.Stamm.OeffnungszeitRegeln.InDBUpdaten(subs);
             }

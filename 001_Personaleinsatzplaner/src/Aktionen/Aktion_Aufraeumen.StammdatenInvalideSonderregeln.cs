@@ -25,12 +25,12 @@ namespace Personaleinsatzplaner.Aktionen
                     .StammdatenAendern))
             {
                 // The filter and the update both use the normal-hours entry for today's date. Only
-                // entries with status Gültig and a target of 0 are collected, so already modified
+                // entries with status saved and a target of 0 are collected, so already modified
                 // or invalid entries are not offered for the bulk change.
                 var ml_ = Program.Stamm.Mitarbeiter.Values
                     .Where(x => x.Aktiv
                     && x.Standardstatus.Hauptstatus
-                    && x.GetNormalStundenEintragFuerTag(DateTime.Now.Date).DatenbankStatus == BOStatus.Gültig
+                    && x.GetNormalStundenEintragFuerTag(DateTime.Now.Date).DatenbankStatus == BOStatus.saved
                     && x.GetNormalStundenEintragFuerTag(DateTime.Now.Date).PraemieStundenleistungMinExkl == 0).ToList();
                 // m is always included, even if it does not match the filter, so the correction
                 // can be started from any employee entry.
@@ -64,7 +64,7 @@ namespace Personaleinsatzplaner.Aktionen
                             var ns = m_.GetNormalStundenEintragFuerTag(DateTime.Now.Date);
                             // The entry is marked as changed before it is saved, so InDBUpdaten
                             // writes all collected entries in one call.
-                            ns.DatenbankStatus = BOStatus.Geändert;
+                            ns.DatenbankStatus = BOStatus.geaendert;
                             ns.PraemieStundenleistungMinExkl = p.Zahl;
                             nsl.Add(ns);
                         }
@@ -106,7 +106,7 @@ namespace Personaleinsatzplaner.Aktionen
                     {
                         foreach (var m_ in ml_)
                         {
-                            m_.DatenbankStatus = BOStatus.Geändert;
+                            m_.DatenbankStatus = BOStatus.geaendert;
                             m_.IstStundenleistung = p.Zahl;
                         }
                         Program.Stamm.Mitarbeiter.InDBUpdaten(ml_);

@@ -229,7 +229,7 @@ namespace Personaleinsatzplaner.Aktionen
                         Gruppe = "Tageseinteilungen nachrechnen",
                         Detail = string.Format("{0} Urlaubstage wurden an einem Wochentag eingetragen, der laut Arbeitsvereinbarung kein Arbeitstag ist. Mitarbeiter bekommen keine Stunden gutgeschrieben und Urlaubsanspruch wird nicht reduziert.", nichtAngerechnetObwohlWochenstundenAnAnderenTagen.Count),
                         Tipp = "Urlaubstage, die eigentlich keine sind (zB Sonntage) im Stapel löschen.",
-                        Autokorrektur = () => FixUrlaubstageNichtAngerechnetLoeschen(nichtAngerechnetObwohlWochenstundenAnAnderenTagen.Where(x => x.DatenbankStatus == BOStatus.OK).ToList())
+                        Autokorrektur = () => FixUrlaubstageNichtAngerechnetLoeschen(nichtAngerechnetObwohlWochenstundenAnAnderenTagen.Where(x => x.DatenbankStatus == BOStatus.saved).ToList())
                     });
                 }
                 foreach (BOEinteilungMitarbeiterTag m in nichtAngerechneteUrlaube.Where(x => nichtAngerechnetObwohlWochenstundenAnAnderenTagen.Count <= 1 || !nichtAngerechnetObwohlWochenstundenAnAnderenTagen.Contains(x)))
@@ -274,7 +274,7 @@ namespace Personaleinsatzplaner.Aktionen
                 if (Cliver.Message.YesNo("Folgende löschen?\n\n" + String.Join("\n", werdenKonfliktSchnittGeloescht.Select(x => x.ToStringUserReadable()))))
                 {
                     // The status is set before RemoveRangeInklInDBLoeschen is called.
-                    werdenKonfliktSchnittGeloescht.ForEach(x => x.DatenbankStatus = BOStatus.Deleted_in_DB);
+                    werdenKonfliktSchnittGeloescht.ForEach(x => x.DatenbankStatus = BOStatus.deleted);
                     Program.Stamm.EinteilungMitarbeiterTag.RemoveRangeInklInDBLoeschen(werdenKonfliktSchnittGeloescht);
                 }
             }
@@ -380,7 +380,7 @@ namespace Personaleinsatzplaner.Aktionen
                     m.Nachname = GetBereinigterMitarbeiterName(m.Nachname);
 
                 // The status marks the record as not validated before it is saved.
-                m.DatenbankStatus = BOStatus.Fehlerhaft; //not validated
+                m.DatenbankStatus = BOStatus.geaendert; //not validated
                 m.Speichern();
             }
         }

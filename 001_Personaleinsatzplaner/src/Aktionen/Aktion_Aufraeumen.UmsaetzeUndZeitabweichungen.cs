@@ -285,14 +285,14 @@ namespace Personaleinsatzplaner.Aktionen
         {
             // A template with unsaved changes or pending deletion is not edited, so local changes
             // and the database stay in step.
-            if (ausgewaehlt.DatenbankStatus != BOStatus.Unchanged)
+            if (ausgewaehlt.DatenbankStatus != BOStatus.saved)
             {
                 Message.Inform("Kann gerade nicht bearbeitet werden. Status: " + ausgewaehlt.DatenbankStatus);
                 return;
             }
             
             // Only unchanged templates are put into the bulk delete, for the same reason.
-            var alleBetroffeneEintraege = alle.Where(x => x.DatenbankStatus == BOStatus.Unchanged).ToList();
+            var alleBetroffeneEintraege = alle.Where(x => x.DatenbankStatus == BOStatus.saved).ToList();
             if (Program.BenutzerAktuell.IsBerechtigt(Berechtigungstypen.StammdatenAendern))
             {
                 // The answer index follows the button order: 0 edits, 1 deletes the chosen

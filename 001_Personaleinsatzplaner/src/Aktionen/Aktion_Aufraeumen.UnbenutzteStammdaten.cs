@@ -273,9 +273,9 @@ namespace Personaleinsatzplaner.Aktionen
         static void UnbenuetzteTagesumsatzprofileLoeschenInklBestaetigung(IEnumerable<Besetzungsprofil> tvL)
         {
             if (!Program.BenutzerAktuell.IsBerechtigt(Berechtigungstypen.StammdatenAendern)) return;
-            // Only active profiles with status NEW are deleted. Others in the given list are
+            // Only active profiles with status notSaved are deleted. Others in the given list are
             // skipped without notice.
-            var tvLNew = tvL.Where(x=>x.Aktiv && x.DatenbankStatus== Tools.Database.BOStatus.NEW).ToList();
+            var tvLNew = tvL.Where(x=>x.Aktiv && x.DatenbankStatus== Tools.Database.BOStatus.notSaved).ToList();
             if (Cliver.Message.YesNo(string.Format("{0} Besetzungsprofile jetzt löschen?\n", tvLNew.Count())
                 + string.Join("\n", tvLNew.Select(x => x.Bezeichnung)))){
                 var propEinheiten = tvLNew.SelectMany(x => x.GetSubEinheiten(Program.Stamm)).ToList();
@@ -292,12 +292,12 @@ namespace Personaleinsatzplaner.Aktionen
         }
 
         /// <summary>
-        /// Deletes the given photos after confirmation. Only photos with status NEW are considered.
+        /// Deletes the given photos after confirmation. Only photos with status notSaved are considered.
         /// With none, no question is asked.
         /// </summary>
         void InaktiveFotosStapelLoeschen(IEnumerable<BOMitarbeiterFoto> fotos)
         {
-            var fotosNew = fotos.Where(x=>x.DatenbankStatus == Tools.Database.BOStatus.NEW).ToList();
+            var fotosNew = fotos.Where(x=>x.DatenbankStatus == Tools.Database.BOStatus.notSaved).ToList();
             if (fotosNew.Count > 0)
             {
                 // Export is offered first, so the pictures can be kept outside the program before
@@ -312,12 +312,12 @@ namespace Personaleinsatzplaner.Aktionen
         }
         /// <summary>
         /// Deletes the given logins after confirmation. The employee records and their transaction
-        /// data stay. Only logins with status NEW are listed and removed, and the prompt appears
+        /// data stay. Only logins with status notSaved are listed and removed, and the prompt appears
         /// even when that list is empty.
         /// </summary>
         void InaktiveBenutzerStapelLoeschen(IEnumerable<BOBenutzer> benutzer)
         {
-            var benutzerNew = benutzer.Where(x => x.DatenbankStatus == Tools.Database.BOStatus.NEW).ToList();
+            var benutzerNew = benutzer.Where(x => x.DatenbankStatus == Tools.Database.BOStatus.notSaved).ToList();
             if (Cliver.Message.YesNo(String.Format("Folgende {0} Benutzer (Passwort, Zeiterfassungscode...)  löschen?\nMitarbeiter und Bewegungsdaten bleiben erhalten.\n\n{1}", benutzerNew.Count(),
             string.Join("\n", benutzerNew.OrderByDescending(x => x.Mitarbeiter.PlusMinusKorrDatum).Select(x => string.Format("{0} Stundenstand: {1:d}", 
             x.Mitarbeiter.ToStringUserReadable(), x.Mitarbeiter.PlusMinusKorrDatum))

@@ -276,7 +276,7 @@ namespace Personaleinsatzplaner.Aktionen
                     {
                         Program.BenutzerAktuell = user;
                         einst.DatenbankzugriffErlauben = true;
-                        einst.DatenbankStatus = Tools.Database.BOStatus.geprueft;
+                        einst.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                         einst.Speichern();
                     }
                 }
@@ -335,7 +335,7 @@ namespace Personaleinsatzplaner.Aktionen
             // The flag is set before waiting and before the backup. Other clients that read it
             // stop in CheckDBVersion with "wird gerade upgedatet".
             dbVersionSperre.WirdGeradeUpgedatet = true;
-            dbVersionSperre.DatenbankStatus = Tools.Database.BOStatus.geprueft;
+            dbVersionSperre.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             Program.Stamm.DBVersion.InDBUpdaten(dbVersionSperre);
 
             // Countdown of wartezeit seconds so that other clients notice the flag and close.
@@ -381,7 +381,7 @@ namespace Personaleinsatzplaner.Aktionen
 
                 // free database for new connection
                 dbVersion.WirdGeradeUpgedatet = false;
-                dbVersion.DatenbankStatus = Tools.Database.BOStatus.geprueft;
+                dbVersion.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                 Program.Stamm.DBVersion.InDBUpdaten(dbVersion);
             }
 

@@ -197,7 +197,7 @@ namespace Personaleinsatzplaner.Aktionen
             // This snapshot of the agreements must be taken before the replacement transaction.
             // The report then lists them against the state afterwards.
             List<string> avWochenstundenVorher = BONormalstunden.GetNormalstundenEintraegeFuerZeitraum(ma, datumUrlaubKorrStart, datumUrlaubKorrStop)
-                .Where(x => x.DatenbankStatus == Tools.Database.BOStatus.Aktiv)
+                .Where(x => x.DatenbankStatus == Tools.Database.BOStatus.saved)
                 .Select(x => x.ToStringUrlaubsRelevant() + $"; {x.GetTageMitAktiverArbeitsvereinbarungImZeitraum(datumUrlaubKorrStart, datumUrlaubKorrStop)} Tage mit aktiver Arbeitsvereinbarung ({x.GetTageMitNormalstundenImZeitraum(datumUrlaubKorrStart, datumUrlaubKorrStop)} Tage mit Normalstunden) im Zeitraum der Neuberechnung")
                 .ToList();
 
@@ -257,7 +257,7 @@ namespace Personaleinsatzplaner.Aktionen
                 Program.Stamm.Normalstunden.RemoveRangeInklInDBLoeschen(alteListeAuszutauschen);
 
                 // Fall der Löschung aller Einträge wird unterschlagen
-                if (erste.MitarbeiterAktiv || !string.IsNullOrEmpty(erste.Anmerkung) || bETs.Count() > 0 || ESs.Where(x => x.DatenbankStatus != Tools.Database.BOStatus.Gelöscht).Count() > 0 || EAs.Where(x => x.DatenbankStatus != Tools.Database.BOStatus.Gelöscht).Count() > 0)
+                if (erste.MitarbeiterAktiv || !string.IsNullOrEmpty(erste.Anmerkung) || bETs.Count() > 0 || ESs.Where(x => x.DatenbankStatus != Tools.Database.BOStatus.deleted).Count() > 0 || EAs.Where(x => x.DatenbankStatus != Tools.Database.BOStatus.deleted).Count() > 0)
                 {
                     if (neuListe.Count > 100)
                     {
@@ -285,7 +285,7 @@ namespace Personaleinsatzplaner.Aktionen
             if (datumUrlaubKorrStop >= datumUrlaubKorrStart)
             {
                 List<string> avWochenstundenNachher = BONormalstunden.GetNormalstundenEintraegeFuerZeitraum(ma, datumUrlaubKorrStart, datumUrlaubKorrStop)
-                    .Where(x => x.DatenbankStatus == Tools.Database.BOStatus.Aktiv)
+                    .Where(x => x.DatenbankStatus == Tools.Database.BOStatus.saved)
                     .Select(x => x.ToStringUrlaubsRelevant() + $"; {x.GetTageMitAktiverArbeitsvereinbarungImZeitraum(datumUrlaubKorrStart, datumUrlaubKorrStop)} Tage mit aktiver Arbeitsvereinbarung ({x.GetTageMitNormalstundenImZeitraum(datumUrlaubKorrStart, datumUrlaubKorrStop)} Tage mit Normalstunden) im Zeitraum der Neuberechnung")
                     .ToList();
 
@@ -331,7 +331,7 @@ namespace Personaleinsatzplaner.Aktionen
                             // proposal if the user changed the correction. The report below shows
                             // both.
                             ma.PlusMinusUrlaubKorrektur = ure.ResturlaubNachher;
-                            ma.DatenbankStatus = Tools.Database.BOStatus.Geändert;
+                            ma.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                             ma.Speichern();
 
                             fb = UrlaubsAenderungsInfobox(ma, urlaubAnspruch, urlaubAnspruchVorher, datumUrlaubKorrStart, datumUrlaubKorrStop, urlaubAnspruchVeraenderungAliquot, ure.ResturlaubNachher, ure.ResturlaubVorher, ure.Korrektur, false, avWochenstundenVorher, avWochenstundenNachher)
@@ -405,7 +405,7 @@ Vorschlag für aliquote Korrektur des Resturlaubes in Stunden für den Zeitraum 
                                 return;
                             }
                             ma.PlusMinusUrlaubKorrekturTage = ure.ResturlaubNachher;
-                            ma.DatenbankStatus = Tools.Database.BOStatus.Geändert;
+                            ma.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                             ma.Speichern();
 
                             fb = UrlaubsAenderungsInfobox(ma, urlaubAnspruchTage, urlaubAnspruchTageVorher, datumUrlaubKorrStart, datumUrlaubKorrStop, urlaubAnspruchTageVeraenderungAliquot, ure.ResturlaubNachher, ure.ResturlaubVorher, ure.Korrektur, true, avWochenstundenVorher, avWochenstundenNachher);

@@ -155,7 +155,7 @@ namespace Personaleinsatzplaner.Aktionen
                         Datum = day,
                         Status = Status,
                         Bestaetigt = ((Status.BenoetigtBestaetigung) ? Confirmed : true),
-                        DatenbankStatus = Tools.Database.BOStatus.Neu
+                        DatenbankStatus = Tools.Database.BOStatus.notSaved
                     };
                     // Credited hours are set while the entry is still detached, before it is
                     // collected for saving.
@@ -336,7 +336,7 @@ namespace Personaleinsatzplaner.Aktionen
                         var t_other = t.SplitWithoutSave(h);
                         // Only entries already stored are queued for a database update: the split
                         // marks them as modified, while a locally new entry keeps its status.
-                        if (t.DatenbankStatus == Tools.Database.BOStatus.ReadFromMasterclass_ModifiedLocal)
+                        if (t.DatenbankStatus == Tools.Database.BOStatus.geaendert)
                         {
                             toBeChangedSplitted.Add(t);
                         }

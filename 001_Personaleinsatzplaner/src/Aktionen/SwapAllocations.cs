@@ -184,8 +184,8 @@ namespace Personaleinsatzplaner.Aktionen
             // not matter. Tasks are changed in place rather than through ModifyAllocation.
             auL.ForEach(x => x.Mitarbeiter = x.Mitarbeiter == Employee1 ? Employee2 : Employee1);
             auL.ForEach(x => x.Datum = x.Datum == DateEmp1 ? DateEmp2 : DateEmp1);
-            // Only entries marked Dirty are taken up by InDBUpdaten.
-            auL.ForEach(x => x.DatenbankStatus = BOStatus.Dirty);
+            // Only entries marked geaendert are taken up by InDBUpdaten.
+            auL.ForEach(x => x.DatenbankStatus = BOStatus.geaendert);
             Program.Stamm.EinteilungMitarbeiterAufgabe.InDBUpdaten(auL);
 
             // nicht bearbeitet: Stundenanrechnungen

@@ -341,7 +341,7 @@ FROM {0}";
                 // says.
                 if (bestehenderMitarbeiter.UrlaubsanspruchBis < PlusMinusKorrDatum) bestehenderMitarbeiter.UrlaubsanspruchBis = UrlaubsanspurchAendern.GetNextUrlStop(bestehenderMitarbeiter.UrlaubsanspruchBis);
                 bestehenderMitarbeiter.PlusMinusUrlaubKorrekturTage = PlusMinusUrlaubKorrekturTage;
-                bestehenderMitarbeiter.DatenbankStatus = Tools.Database.BOStatus.ValuesChanged;
+                bestehenderMitarbeiter.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             return new MitarbeiterImportZeile { Mitarbeiter = bestehenderMitarbeiter };
         }
@@ -465,7 +465,7 @@ FROM {0}";
                     {
                         bestehenderMitarbeiter.PlusMinusUrlaubKorrekturTage = newPlusMinusUrlaubKorrekturTage;
                     }
-                    bestehenderMitarbeiter.DatenbankStatus = Tools.Database.BOStatus.ValuesChanged;
+                    bestehenderMitarbeiter.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                     // The holiday year is forced to end on 31 December of the transfer year, so
                     // 2016-05-31 gives 2016-12-31. Because the end date was just set to the file
                     // date, this change normally runs. If it is not possible, the reason is logged
@@ -613,7 +613,7 @@ ORDER  BY Aktiv,
             }
             else
             {
-                mdb.DatenbankStatus = Tools.Database.BOStatus.ValuesChanged;
+                mdb.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                 this.ImportReport.Add("Versuche folgenden Mitarbeiter zu aktualisieren: " + mdb.ToStringUserReadable() + ".", 50, LogType.Status);
             }
             // Names are filled only when empty, so edits made in the tool survive repeated

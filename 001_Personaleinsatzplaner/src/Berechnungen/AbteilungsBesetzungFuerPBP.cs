@@ -64,7 +64,7 @@ namespace Personaleinsatzplaner.Berechnungen
                     // Otherwise the entry at the end of the four-week window counts, so a change
                     // within that window takes effect.
                     var ns = ma.GetNormalStundenEintragFuerTag(groupAndMonthStart);
-                    if (ns.DatenbankStatus != Tools.Database.BOStatus.Änderung_noch_nicht_gespeichert)
+                    if (ns.DatenbankStatus != Tools.Database.BOStatus.geaendert)
                     {
                         ns = ma.GetNormalStundenEintragFuerTag(monthStop);
                     }

@@ -278,7 +278,7 @@ namespace Personaleinsatzplaner.Berechnungen
                                     // The employee is marked as changed although nothing should be
                                     // saved. The message below tells the user to close without
                                     // saving the master data.
-                                    gruppe.Key.DatenbankStatus = Tools.Database.BOStatus.Geaendert;
+                                    gruppe.Key.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                                     uebertragNachStichtag.Remove(gruppe.Key);
                                 }
                             }

@@ -62,7 +62,7 @@ namespace Personaleinsatzplaner.Berechnungen
                     {
                         log.Add($"{(result > ma.IstStundenleistung ? "Erhöht" : "Verringert")}: {ma.ToStringUserReadable()}. Stundenleistung von {ma.IstStundenleistung} auf {result} geändert.");
                         ma.IstStundenleistung = result;
-                        ma.DatenbankStatus = Tools.Database.BOStatus.geändert;
+                        ma.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                         AenderungenMA.Add(ma);
                     }
                 }

@@ -157,10 +157,10 @@ namespace Personaleinsatzplaner.Berechnungen
             {
                 if (Message.YesNo($"Sollen folgende Einträge umgebucht werden?\n{string.Join("\n", ems.Select(x => x.ToStringUserReadable()))}"))
                 {
-                    // The status is set to UPDATED before InDBUpdaten, presumably so it writes
+                    // The status is set to geaendert before InDBUpdaten, presumably so it writes
                     // these rows back; the new employee is assigned afterwards, before anything is
                     // saved.
-                    ems.ForEach(x => x.DatenbankStatus = BOStatus.UPDATED);
+                    ems.ForEach(x => x.DatenbankStatus = BOStatus.geaendert);
                     ems.ForEach(x => x.Mitarbeiter = p.MitarbeiterNeu);
                     Program.Stamm.EinteilungMitarbeiterStunde.InDBUpdaten(ems);
                 }
@@ -170,7 +170,7 @@ namespace Personaleinsatzplaner.Berechnungen
             {
                 if (Message.YesNo($"Sollen folgende Einträge umgebucht werden?\n{string.Join("\n", emt.Select(x => x.ToStringUserReadable()))}"))
                 {
-                    emt.ForEach(x => x.DatenbankStatus = BOStatus.UPDATED);
+                    emt.ForEach(x => x.DatenbankStatus = BOStatus.geaendert);
                     emt.ForEach(x => x.Mitarbeiter = p.MitarbeiterNeu);
                     Program.Stamm.EinteilungMitarbeiterTag.InDBUpdaten(emt);
                 }
@@ -180,7 +180,7 @@ namespace Personaleinsatzplaner.Berechnungen
             {
                 if (Message.YesNo($"Sollen folgende Einträge umgebucht werden?\n{string.Join("\n", ema.Select(x => x.ToStringUserReadable()))}"))
                 {
-                    ema.ForEach(x => x.DatenbankStatus = BOStatus.UPDATED);
+                    ema.ForEach(x => x.DatenbankStatus = BOStatus.geaendert);
                     ema.ForEach(x => x.Mitarbeiter = p.MitarbeiterNeu);
                     Program.Stamm.EinteilungMitarbeiterAufgabe.InDBUpdaten(ema);
                 }
@@ -190,7 +190,7 @@ namespace Personaleinsatzplaner.Berechnungen
             {
                 if (Message.YesNo($"Sollen folgende Einträge umgebucht werden?\n{string.Join("\n", emtr.Select(x => x.ToStringUserReadable()))}"))
                 {
-                    emtr.ForEach(x => x.DatenbankStatus = BOStatus.UPDATED);
+                    emtr.ForEach(x => x.DatenbankStatus = BOStatus.geaendert);
                     emtr.ForEach(x => x.Mitarbeiter = p.MitarbeiterNeu);
                     Program.Stamm.EinteilungMitarbeiterTraining.InDBUpdaten(emtr);
                 }
@@ -200,7 +200,7 @@ namespace Personaleinsatzplaner.Berechnungen
             {
                 if (Message.YesNo($"Sollen folgende Einträge umgebucht werden?\n{string.Join("\n", emb.Select(x => x.ToStringUserReadable()))}"))
                 {
-                    emb.ForEach(x => x.DatenbankStatus = BOStatus.UPDATED);
+                    emb.ForEach(x => x.DatenbankStatus = BOStatus.geaendert);
                     emb.ForEach(x => x.Mitarbeiter = p.MitarbeiterNeu);
                     Program.Stamm.EinteilungMitarbeiterBeschreibung.InDBUpdaten(emb);
                 }
@@ -210,7 +210,7 @@ namespace Personaleinsatzplaner.Berechnungen
             {
                 if (Message.YesNo($"Sollen folgende Einträge umgebucht werden?\n{string.Join("\n", umsaetze.Select(x => x.ToStringUserReadable()))}"))
                 {
-                    umsaetze.ForEach(x => x.DatenbankStatus = BOStatus.UPDATED);
+                    umsaetze.ForEach(x => x.DatenbankStatus = BOStatus.geaendert);
                     umsaetze.ForEach(x => x.Mitarbeiter = p.MitarbeiterNeu);
                     Program.Stamm.Mitarbeiterumsaetze.InDBUpdaten(umsaetze);
                 }
@@ -222,7 +222,7 @@ namespace Personaleinsatzplaner.Berechnungen
             {
                 if (Message.YesNo($"Sollen folgende Einträge umgebucht werden?\n{string.Join("\n", zeitstempel.Select(x => x.ToStringUserReadable()))}"))
                 {
-                    zeitstempel.ForEach(x => x.DatenbankStatus = BOStatus.UPDATED);
+                    zeitstempel.ForEach(x => x.DatenbankStatus = BOStatus.geaendert);
                     zeitstempel.ForEach(x => x.Mitarbeiter = p.MitarbeiterNeu);
                     Program.Stamm.Zeitstempel.InDBUpdaten(zeitstempel);
                 }
@@ -232,7 +232,7 @@ namespace Personaleinsatzplaner.Berechnungen
             {
                 if (Message.YesNo($"Sollen folgende Einträge umgebucht werden?\n{string.Join("\n", zeitaufzeichnungen.Select(x => x.ToStringUserReadable()))}"))
                 {
-                    zeitaufzeichnungen.ForEach(x => x.DatenbankStatus = BOStatus.UPDATED);
+                    zeitaufzeichnungen.ForEach(x => x.DatenbankStatus = BOStatus.geaendert);
                     zeitaufzeichnungen.ForEach(x => x.Mitarbeiter = p.MitarbeiterNeu);
                     Program.Stamm.Zeitaufzeichnung.InDBUpdaten(zeitaufzeichnungen);
                 }

@@ -28,7 +28,7 @@ namespace Personaleinsatzplaner.Berechnungen {
                         if (notIgnoredStamps.Count > 0) {
                             foreach (var stempel in notIgnoredStamps) {
                                 stempel.Ignorieren = true;
-                                stempel.DatenbankStatus = BOStatus.ToUpdate;
+                                stempel.DatenbankStatus = BOStatus.geaendert;
                             }
                             Program.Stamm.Zeitstempel.InDBUpdaten(notIgnoredStamps);
                         }

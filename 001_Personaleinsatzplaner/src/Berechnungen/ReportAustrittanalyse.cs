@@ -265,7 +265,7 @@ namespace Personaleinsatzplaner.Berechnungen
      
             // This reads Program.Stamm during type initialisation, so the master data must already
             // be loaded before the report is first used.
-            erg.Mitarbeiter = Program.Stamm.Mitarbeiter.Values.Where(x => x.NormalStunden.Any(z => z.DatenbankStatus == BOStatus.aktiv)).ToList();
+            erg.Mitarbeiter = Program.Stamm.Mitarbeiter.Values.Where(x => x.NormalStunden.Any(z => z.DatenbankStatus == BOStatus.saved)).ToList();
             parameter = erg;
         }
     }

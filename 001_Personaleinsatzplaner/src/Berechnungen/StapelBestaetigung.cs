@@ -27,12 +27,12 @@ namespace Personaleinsatzplaner.Berechnungen
             foreach (var x in eL)
             {
                 x.Bestaetigt = targetBestaetigungsWert;
-                x.DatenbankStatus = Tools.Database.BOStatus.updated;
+                x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             foreach (var x in aL)
             {
                 x.Bestaetigt = targetBestaetigungsWert;
-                x.DatenbankStatus = Tools.Database.BOStatus.updated;
+                x.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             if (eL.Count > 0 || aL.Count > 0)
             {

@@ -28,7 +28,7 @@ namespace Personaleinsatzplaner.Berechnungen
 
 
                 var ohne_ma_av_per_stop = maStops.Keys.Where(x => x.GetNormalStundenEintragFuerTag(maStops[x]) == null ||
-                    x.GetNormalStundenEintragFuerTag(maStops[x]).DatenbankStatus != Tools.Database.BOStatus.Aktuell).
+                    x.GetNormalStundenEintragFuerTag(maStops[x]).DatenbankStatus != Tools.Database.BOStatus.saved).
                     ToList();
 
 
@@ -116,7 +116,7 @@ namespace Personaleinsatzplaner.Berechnungen
 
         private string VorschlagStundenuebertragBeiMaOhneAV(BOMitarbeiter m, DateTime stichtag)
         {
-            var nsls = m.GetNormalStunden(Program.Stamm).Where(x => x.DatenbankStatus == Tools.Database.BOStatus.Aktuell);
+            var nsls = m.GetNormalStunden(Program.Stamm).Where(x => x.DatenbankStatus == Tools.Database.BOStatus.saved);
             var vorher = nsls.Where(x => x.DatumStop < stichtag).OrderBy(y => y.DatumStop).LastOrDefault();
             if (vorher != null && m.PlusMinusKorrDatum < vorher.DatumStop)
             {
@@ -156,7 +156,7 @@ namespace Personaleinsatzplaner.Berechnungen
                     x.Mitarbeiter.PlusMinusUrlaubKorrektur = x.UrlaubStundenNeu;
                 else
                     x.Mitarbeiter.PlusMinusUrlaubKorrekturTage = x.UrlaubTageNeu;
-                x.Mitarbeiter.DatenbankStatus = Tools.Database.BOStatus.Geaendert;
+                x.Mitarbeiter.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             List<BOUebertrag> uebertragNach = Data.Values.Select(x => new BOUebertrag(x.Mitarbeiter, zeit1)).ToList();
 

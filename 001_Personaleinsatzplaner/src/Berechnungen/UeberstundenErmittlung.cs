@@ -226,7 +226,7 @@ namespace Personaleinsatzplaner.Berechnungen
             var tage = Enumerable.Range(0, (stop - start).Days + 1).Select(i => start.AddDays(i)).ToList();
             if (t.DZZuschlagAbStundenAliquotAV)
             {
-                int mitAV = tage.Count(d => m.GetNormalStundenEintragFuerTag(d) is BONormalstunden n && n.DatenbankStatus != BOStatus.Dummy && n.MitarbeiterAktiv);
+                int mitAV = tage.Count(d => m.GetNormalStundenEintragFuerTag(d) is BONormalstunden n && n.DatenbankStatus != BOStatus.ganzNeu && n.MitarbeiterAktiv);
                 grenze = grenze * mitAV / tage.Count;
             }
             if (t.DZZuschlagAbStundenAliquotNL)
@@ -298,7 +298,7 @@ namespace Personaleinsatzplaner.Berechnungen
                     e.UeberstundeDZ = dzU;
                     if (!neu.Contains(e))
                     {
-                        e.DatenbankStatus = BOStatus.Update;
+                        e.DatenbankStatus = BOStatus.geaendert;
                         geaendert.Add(e);
                     }
                 }

@@ -127,7 +127,7 @@ namespace Personaleinsatzplaner.Berechnungen
                 // The balance is set before the date; both are written only after the editor was
                 // confirmed.
                 Mitarbeiter.UrlaubsanspruchBis = DatumNeu;
-                Mitarbeiter.DatenbankStatus = Tools.Database.BOStatus.Changed;
+                Mitarbeiter.DatenbankStatus = Tools.Database.BOStatus.geaendert;
 
                 if (speichern)
                 {

@@ -91,7 +91,7 @@ namespace Personaleinsatzplaner.Berechnungen
                 }
 
                 zuschl.Einteilung.ZuschlagTagWoche = zuschl.TagWochenZuschlaege;
-                zuschl.Einteilung.DatenbankStatus = BOStatus.Update;
+                zuschl.Einteilung.DatenbankStatus = BOStatus.geaendert;
                 list.Add(zuschl.Einteilung);
             }
 

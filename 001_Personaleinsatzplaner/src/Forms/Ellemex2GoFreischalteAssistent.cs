@@ -51,7 +51,7 @@ namespace Personaleinsatzplaner.Forms
                 }
             }
             var freigeschaltet = alt.Keys.Except(fehler.Select(x => x.Benutzer)).ToList();
-            freigeschaltet.ForEach(x => x.DatenbankStatus = BOStatus.Update);
+            freigeschaltet.ForEach(x => x.DatenbankStatus = BOStatus.geaendert);
             Program.Stamm.Benutzer.InDBUpdaten(freigeschaltet);
 
             Message.Inform($"{freigeschaltet.Count} Benutzer auf '{param.Zugang}' gesetzt." +

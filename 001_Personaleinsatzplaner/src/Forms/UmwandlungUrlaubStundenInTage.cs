@@ -69,14 +69,14 @@ namespace Personaleinsatzplaner.Forms
                 {
                     row.Mitarbeiter.PlusMinusUrlaubKorrektur = 0;
                     row.Mitarbeiter.PlusMinusUrlaubKorrekturTage = neueTage[row];
-                    row.Mitarbeiter.DatenbankStatus = BOStatus.Update;
+                    row.Mitarbeiter.DatenbankStatus = BOStatus.geaendert;
                     mitarbeiter.Add(row.Mitarbeiter);
                 }
                 else
                 {
                     row.Normalstundeneintrag.UrlaubJaehrlichStunden = 0;
                     row.Normalstundeneintrag.UrlaubJaehrlichTage = neueTage[row];
-                    row.Normalstundeneintrag.DatenbankStatus = BOStatus.Update;
+                    row.Normalstundeneintrag.DatenbankStatus = BOStatus.geaendert;
                     arbeitsvereinbarungen.Add(row.Normalstundeneintrag);
                 }
             }

@@ -48,7 +48,7 @@ namespace Personaleinsatzplaner.SupportHelper
                     {
                         //nicht fertig upgedatet
                         bo.WirdGeradeUpgedatet = false;
-                        bo.DatenbankStatus = Tools.Database.BOStatus.UnverändertExitent;
+                        bo.DatenbankStatus = Tools.Database.BOStatus.saved;
                         dz.DBVersion.InDBUpdaten(bo);
                     }
 

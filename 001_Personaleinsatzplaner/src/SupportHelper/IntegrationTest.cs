@@ -18,12 +18,12 @@ namespace Personaleinsatzplaner.SupportHelper
             var BesetzungsprofileTest1 = new Besetzungsprofil
             {
                 Bezeichnung = "Test1",
-                DatenbankStatus = BOStatus.ErzeugtNochNichtGespeichert,
+                DatenbankStatus = BOStatus.notSaved,
             };
             var BesetzungsprofileTest2 = new Besetzungsprofil
             {
                 Bezeichnung = "Test2",
-                DatenbankStatus = BOStatus.ErzeugtNochNichtGespeichert,
+                DatenbankStatus = BOStatus.notSaved,
             };
             // The unit covers 8 to 10 with a minimum staffing of 1 and belongs to profile Test1.
             var BesetzungsprofileEinheitAnlegedt = new Besetzungsprofileinheit
@@ -33,7 +33,7 @@ namespace Personaleinsatzplaner.SupportHelper
                 Stopzeit = 10,
                 Mindestbesetzung = 1,
                 Umsatzanteil = 1,
-                DatenbankStatus = BOStatus.ErzeugtNochNichtGespeichert
+                DatenbankStatus = BOStatus.notSaved
             };
             // The objects are passed to the scope, presumably so they can be reset if it ends
             // without Complete.

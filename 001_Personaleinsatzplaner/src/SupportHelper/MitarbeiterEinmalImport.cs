@@ -70,7 +70,7 @@ namespace Personaleinsatzplaner.SupportHelper
                         item = new BOMitarbeiter
                         {
                             ID = todo.PersonalNummer,
-                            DatenbankStatus = Tools.Database.BOStatus.ErzeugtNochNichtGespeichert,
+                            DatenbankStatus = Tools.Database.BOStatus.notSaved,
                             Vorname = todo.Vorname,
                             Nachname = todo.Nachname,
                             Bezeichnung = todo.Nachname + " " + todo.Vorname,
@@ -103,7 +103,7 @@ namespace Personaleinsatzplaner.SupportHelper
                             DatumStart = todo.Eintrittsdatum,
                             DatumStop = statischeVariablen.SUPPORTED_DATETIME_MAX,
                             ArbeitsTageProWocheFix = 0,
-                            DatenbankStatus = Tools.Database.BOStatus.ErzeugtNochNichtGespeichert,
+                            DatenbankStatus = Tools.Database.BOStatus.notSaved,
                             PraemieStundenleistungMinExkl = 0,
                         };
 

@@ -248,17 +248,17 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen
 
                 foreach (BOEinteilung_mitarbeiter_training cur in altTrainingsTage)
                 {
-                    cur.DatenbankStatus = BOStatus.ToDelete;
+                    cur.DatenbankStatus = BOStatus.deleted;
                 }
-                // DatenbankStatus is set to ToDelete before the removal call, the same way new
-                // objects carry ToAdd when they are added.
+                // DatenbankStatus is set to deleted before the removal call, the same way new
+                // objects carry notSaved when they are added.
                 datenZentrum.EinteilungMitarbeiterTraining.RemoveRangeInklInDBLoeschen(altTrainingsTage);
 
                 datenZentrum.EinteilungMitarbeiterTraining.AddRangeInklInDBNeuAnlegen(toAddTrainingsEinteilung);
 
                 foreach (BOEinteilungMitarbeiterStunde cur in altSchulungsEinteilungen)
                 {
-                    cur.DatenbankStatus = BOStatus.ToDelete;
+                    cur.DatenbankStatus = BOStatus.deleted;
 
                     // An old entry overlapped by a new training entry is replaced by that entry
                     // alone; both in one ModifyAllocation would conflict.
@@ -482,7 +482,7 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen
         private static BOEinteilung_mitarbeiter_training CreateSchulungsZuteilung(MicrosoftBookingsRecord bookingRecord, BOTraining training, BOMitarbeiter mitarbeiter)
         {
             BOEinteilung_mitarbeiter_training rv = new BOEinteilung_mitarbeiter_training();
-            rv.DatenbankStatus = Tools.Database.BOStatus.ToAdd;
+            rv.DatenbankStatus = Tools.Database.BOStatus.notSaved;
             rv.Mitarbeiter = mitarbeiter;
             rv.Datum = bookingRecord.DateTime.Date;
             rv.Training = training;
@@ -493,7 +493,7 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen
         private static BOTraining CreateTrainingFromBookingRecord(Param parameter, MicrosoftBookingsRecord first)
         {
             BOTraining rv = new BOTraining();
-            rv.DatenbankStatus = BOStatus.ToAdd;
+            rv.DatenbankStatus = BOStatus.notSaved;
             // The key phrase is stored as the description; it is how later imports recognise this
             // training as their own.
             rv.Beschreibung = parameter.BookingsKeyPhrase;

@@ -61,14 +61,14 @@ namespace Personaleinsatzplaner.Aktionen.Simple
             // the summed surcharge. Example: surcharges 1.5 and 2 give 3.5 on the kept entry.
             x.First().Stopzeit = x.Last().Stopzeit;
             x.First().ZuschlagTagWoche = x.Sum(z => z.ZuschlagTagWoche);
-            x.First().DatenbankStatus = Tools.Database.BOStatus.Update; // sicher ist sicher
+            x.First().DatenbankStatus = Tools.Database.BOStatus.geaendert; // sicher ist sicher
             verlaengert.Add(x.First());
 
 
             // All entries after the first are marked for deletion; they must not be updated as
             // well.
             List<BOEinteilungMitarbeiterStunde> removed = x.Skip(1).ToList(); // Erster wird verlängert - deswegen skip1
-            removed.ForEach(y => y.DatenbankStatus = Tools.Database.BOStatus.RemoveFromDB);
+            removed.ForEach(y => y.DatenbankStatus = Tools.Database.BOStatus.deleted);
             eingespart.AddRange(removed);
          }
 

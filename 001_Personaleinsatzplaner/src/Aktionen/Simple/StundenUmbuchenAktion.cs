@@ -57,7 +57,7 @@ namespace Personaleinsatzplaner.Aktionen.Simple
                   einteilung.Abteilung = paramStundenUmbuchen.AbteilungNeu;
                if (paramStundenUmbuchen.StatusNeu != null)
                   einteilung.Status = paramStundenUmbuchen.StatusNeu;
-               einteilung.DatenbankStatus = Tools.Database.BOStatus.Update;
+               einteilung.DatenbankStatus = Tools.Database.BOStatus.geaendert;
             }
             // Entries are flagged for update before the transaction opens; if the scope is not
             // completed, the in-memory objects still carry the new department and status.

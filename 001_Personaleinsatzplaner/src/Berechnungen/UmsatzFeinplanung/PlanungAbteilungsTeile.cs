@@ -174,7 +174,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                 {
                     // Only existing rows are marked for update; new ones go through the insert
                     // path.
-                    einteilung.DatenbankStatus = BOStatus.zuAktualisieren;
+                    einteilung.DatenbankStatus = BOStatus.geaendert;
                     updateElemente.Add(einteilung);
                 }
                 // Item counts are stored as integers; 2.5 becomes 3 and -2.5 becomes -3.

@@ -204,7 +204,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                 {
                     // Only existing rows are marked for update; new ones go through the insert
                     // path.
-                    einteilung.DatenbankStatus = BOStatus.zuAktualisieren;
+                    einteilung.DatenbankStatus = BOStatus.geaendert;
                     updateElemente.Add(einteilung);
                 }
                 // Revenue is kept to two decimals; 10.005 becomes 10.01.

@@ -348,7 +348,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                 }
                 else
                 {
-                    fuerUpdate.DatenbankStatus = Tools.Database.BOStatus.Geändert;
+                    fuerUpdate.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                     k.Add(fuerUpdate);
                 }
                 // Stored hours are rounded to two decimals, with midpoints rounded away from zero.

@@ -991,7 +991,7 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         {
                             abteilungstypDob,
                             abteilungstypHaka
-                        }.Where((BOAbteilungstyp x) => x.DatenbankStatus == Tools.Database.BOStatus.New).ToList());
+                        }.Where((BOAbteilungstyp x) => x.DatenbankStatus == Tools.Database.BOStatus.notSaved).ToList());
                         datenZentrum.Filialen.AddRangeInklInDBNeuAnlegen(new List<BOFiliale>
                         {
                             filialeLustighausen,
@@ -1121,9 +1121,9 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         // of the ID. Example: born 5 April with an even ID gives +9; with an odd
                         // ID it gives -9.
                         vorhandenerMitarbeiter.PlusMinusStundenKorrektur = (vorhandenerMitarbeiter.Geburtstag.Month + vorhandenerMitarbeiter.Geburtstag.Day) * ((vorhandenerMitarbeiter.ID % 2 == 0) ? 1 : (-1));
-                        // The status must be marked Changed, or InDBUpdaten below would have no
+                        // The status must be marked geaendert, or InDBUpdaten below would have no
                         // reason to write the record.
-                        vorhandenerMitarbeiter.DatenbankStatus = Tools.Database.BOStatus.Changed;
+                        vorhandenerMitarbeiter.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                     }
                     datenZentrum.Mitarbeiter.InDBUpdaten(datenZentrum.Mitarbeiter.Values.ToList());
                 }
@@ -1141,7 +1141,7 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                     // The archive folder is created before saving. CreateDirectory does nothing if
                     // the folder already exists.
                     Directory.CreateDirectory(Program.ConfigServer.NetzwerkpfadDatenarchivierung);
-                    Program.ConfigServer.DatenbankStatus = Tools.Database.BOStatus.Changed;
+                    Program.ConfigServer.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                     Program.ConfigServer.Speichern(true);
                 }
                 // Holidays from today onwards are applied to active employees whose working-hours
@@ -1243,11 +1243,11 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         BOMitarbeiter verkaeufer = datenZentrum.Minimalvorlage.Values.Where((Minimalvorlage x) => x.Abteilung == umsatzAbteilung && x.Wochentag == tag.DayOfWeek).FirstOrDefault()
                             .Mitarbeiter;
                         // Reuses the stored record for that date if there is one. Otherwise a new
-                        // one is created and marked New.
+                        // one is created and marked notSaved.
                         BOEinteilungAbteilung einteilung = loBestehendeDatensaetze[tag].FirstOrDefault();
                         if (einteilung != null)
                         {
-                            einteilung.DatenbankStatus = Tools.Database.BOStatus.Changed;
+                            einteilung.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                         }
                         else
                         {
@@ -1255,7 +1255,7 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                             {
                                 Abteilung = umsatzAbteilung,
                                 Datum = tag,
-                                DatenbankStatus = Tools.Database.BOStatus.New
+                                DatenbankStatus = Tools.Database.BOStatus.notSaved
                             };
                         }
                         // Plan hours come from the department's minimum staffing calculation for

@@ -34,8 +34,8 @@ namespace Personaleinsatzplaner.BusinessModell.Updater
 							item.DauerLangePause = 0;
 							item.LangePauseAbStd = 0;
 							item.LangePauseAbstandVerpflichtend = false;
-							// The status must be set to Updated before the item is written back.
-							item.DatenbankStatus = BOStatus.Updated;
+							// The status must be set to geaendert before the item is written back.
+							item.DatenbankStatus = BOStatus.geaendert;
 							dz.Beschaeftigungstypen.InDBUpdaten(item);
 						}
 					}

@@ -175,14 +175,14 @@ namespace Personaleinsatzplaner.Presentation.Dialoge
                 {
                     Mitarbeiter = mitarbeiter,
                     Datum = d,
-                    DatenbankStatus = BOStatus.Neu
+                    DatenbankStatus = BOStatus.notSaved
                 };
             }
             else
             {
                 // Marked as changed so Speichern updates the existing record instead of inserting
                 // a second one for the same day.
-                einBeschreib.DatenbankStatus = BOStatus.Geaendert;
+                einBeschreib.DatenbankStatus = BOStatus.geaendert;
             }
             AppendZeitabgleichHinweis(einBeschreib, text);
             einBeschreib.Speichern(true, dz);

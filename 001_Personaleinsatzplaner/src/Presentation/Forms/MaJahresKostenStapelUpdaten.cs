@@ -143,9 +143,9 @@ namespace Personaleinsatzplaner.Presentation.Forms
                 decimal ag = allEinsätze.Where(x => x.Mitarbeiter == m).Sum(x => x.StundenAngerechnet) +
                     allE.Where(x => x.Mitarbeiter == m).Sum(x => x.StundenAngerechnet);
 
-                // Only entries with status Unverändert are considered, so agreements with pending
+                // Only entries with status saved are considered, so agreements with pending
                 // edits are left out.
-                List<BONormalstunden> ns = m.GetNormalStunden(Program.Stamm).Where(x => x.DatenbankStatus == Tools.Database.BOStatus.Unverändert).ToList();
+                List<BONormalstunden> ns = m.GetNormalStunden(Program.Stamm).Where(x => x.DatenbankStatus == Tools.Database.BOStatus.saved).ToList();
                 var nsinbetrachtendeszeitraumes = ns.Where(x =>
                         (x.DatumStart >= dStart && x.DatumStart <= dStop) ||
                         (x.DatumStop >= dStart && x.DatumStop <= dStop) ||
@@ -196,7 +196,7 @@ namespace Personaleinsatzplaner.Presentation.Forms
                 foreach (BONormalstunden nn in b.Normalstunden)
                 {
                     nn.Stundenlohn = b.StundenKosten;
-                    nn.DatenbankStatus = Tools.Database.BOStatus.Geändert;
+                    nn.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                     n.Add(nn);
                 }
             Program.Stamm.Normalstunden.InDBUpdaten(n);

@@ -350,7 +350,7 @@ namespace Personaleinsatzplaner.Presentation.Forms
             else
             {
                 m.UebertragKorrekturEintrag.KorrekturStunden = neuerWert;
-                m.UebertragKorrekturEintrag.DatenbankStatus = Tools.Database.BOStatus.Update;
+                m.UebertragKorrekturEintrag.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                 m.UebertragKorrekturEintrag.Speichern();
             }
         }
@@ -394,7 +394,7 @@ namespace Personaleinsatzplaner.Presentation.Forms
                     m.UebertragKorrekturEintrag.KorrekturUrlaubTage = txtToDecimal(textBoxUrlaubKorr);
                 }
 
-                m.UebertragKorrekturEintrag.DatenbankStatus = Tools.Database.BOStatus.Update;
+                m.UebertragKorrekturEintrag.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                 m.UebertragKorrekturEintrag.Speichern();
             }
 
@@ -423,7 +423,7 @@ namespace Personaleinsatzplaner.Presentation.Forms
             else
             {
                 m.UebertragKorrekturEintrag.Anmerkung = textBoxAnmerkung.Text;
-                m.UebertragKorrekturEintrag.DatenbankStatus = Tools.Database.BOStatus.Update;
+                m.UebertragKorrekturEintrag.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                 m.UebertragKorrekturEintrag.Speichern();
             }
 

@@ -217,7 +217,7 @@ namespace Personaleinsatzplaner.Presentation.Forms
             // No prompt is shown when every selected employee has a current standard-hours record
             // ending exactly on the cutoff. A cutoff like that is accepted even if it is not a
             // month end.
-            if (stichtag.GetMonth().StopOfMonth != stichtag && !MaListe.All(x => x.GetNormalStunden(Program.Stamm).Any(z => z.DatenbankStatus == BOStatus.Aktuell && z.DatumStop == stichtag)))
+            if (stichtag.GetMonth().StopOfMonth != stichtag && !MaListe.All(x => x.GetNormalStunden(Program.Stamm).Any(z => z.DatenbankStatus == BOStatus.saved && z.DatumStop == stichtag)))
             {
                 if (!VermutlichWochenweiseUebertraegeStattMonatlich() || stichtag.DayOfWeek != DayOfWeek.Sunday)
                 {

@@ -100,7 +100,7 @@ namespace Personaleinsatzplaner.Presentation.Forms
             }
             foreach (var m in geaendert)
             {
-                m.DatenbankStatus = BOStatus.Update;
+                m.DatenbankStatus = BOStatus.geaendert;
             }
             Program.Stamm.Mitarbeiter.InDBUpdaten(geaendert.ToList());
             MessageBox.Show($"{geaendert.Count} Mitarbeiter gespeichert.");

@@ -378,7 +378,7 @@ ORDER  BY StartZeit  ";
             if (pbp2Wd.ContainsKey(DayOfWeek.Friday)) { a.BesetzungsprofilFr = pbp2Wd[DayOfWeek.Friday]; }
             if (pbp2Wd.ContainsKey(DayOfWeek.Saturday)) { a.BesetzungsprofilSa = pbp2Wd[DayOfWeek.Saturday]; }
             if (pbp2Wd.ContainsKey(DayOfWeek.Sunday)) { a.BesetzungsprofilSo = pbp2Wd[DayOfWeek.Sunday]; }
-            a.DatenbankStatus = BOStatus.Aktiv;
+            a.DatenbankStatus = BOStatus.saved;
 
             // Transaction
             using (var ts = new TransactionScopeWithFinalEvent(Program.Stamm, inserts_BP, deletes_BPE, inserts_BPE))

@@ -27,7 +27,7 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen.TagesProfilImport
             {
                 // The status must be set to changed before the update call so that the batch write
                 // below includes these units.
-                item.DatenbankStatus = Tools.Database.BOStatus.Verändert;
+                item.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                 item.Mindestbesetzung = 2;
             }
             // All selected units go to the database in one call after the loop rather than one
@@ -94,7 +94,7 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen.TagesProfilImport
                                     var NoiProfil = Program.Stamm.Besetzungsprofile.Values.FirstOrDefault(x => x.Aktiv && x.Bezeichnung == profilName);
 
                                     if (NoiProfil == null)
-                                        Program.Stamm.Besetzungsprofile.AddInklInDBNeuAnlegen(NoiProfil = new Besetzungsprofil() { Aktiv = true, Bezeichnung = profilName, DatenbankStatus = Tools.Database.BOStatus.Neu });
+                                        Program.Stamm.Besetzungsprofile.AddInklInDBNeuAnlegen(NoiProfil = new Besetzungsprofil() { Aktiv = true, Bezeichnung = profilName, DatenbankStatus = Tools.Database.BOStatus.notSaved });
 
 
 
@@ -112,7 +112,7 @@ namespace Personaleinsatzplaner.Aktionen.Schnittstellen.TagesProfilImport
 
                                     }
                                     NoiProfil.SubsSpeichernMitGlaetten(0, NoiProfil.GetSubEinheiten(Program.Stamm), uebergabe.ToArray());
-                                    abt.DatenbankStatus = Tools.Database.BOStatus.Verändert;
+                                    abt.DatenbankStatus = Tools.Database.BOStatus.geaendert;
                                     // Only the weekday that was computed is reassigned; the other
                                     // weekday profiles keep their current values.
                                     if (tag == DayOfWeek.Monday) abt.BesetzungsprofilMo = NoiProfil;
