@@ -120,7 +120,7 @@ namespace Personaleinsatzplaner
             }
             set
             {
-                if (DatenbankStatus != BOStatus.deleted && DatenbankStatus != BOStatus.deleted)
+                if (DatenbankStatus != BOStatus.deleted)
                 {
                     MitarbeiterPasswortHelper.PasswortEingabeSet(this, value, Program.Stamm.SqlConnString);
                 }
@@ -326,7 +326,7 @@ namespace Personaleinsatzplaner
             }
             set
             {
-                if (DatenbankStatus != BOStatus.deleted && DatenbankStatus != BOStatus.deleted)
+                if (DatenbankStatus != BOStatus.deleted)
                 {
                     if (string.IsNullOrEmpty(value))
                     {
