@@ -20,19 +20,19 @@ namespace Personaleinsatzplaner
         /// <returns>Gibt zurück, ob eine Änderung des Datensatzes vorliegt</returns>
         public static bool setBusinessObjectValues(datenbankKlasse pObject, DataRow pRowWithValues, DbContext dbContext)
         {
-            bool romain = false;
+            bool aenderung = false;
             pObject.DatenbankStatus = deleted;
 
             for (int i = 0; i < pRowWithValues.Table.Columns.Count; i++)
             {
                 if (Tools.Reflections.ModifyPropperties.SetProperty(pObject, pRowWithValues.Table.Columns[i].ColumnName, pRowWithValues[i], dbContext))
                 {
-                    romain = true;
+                    aenderung = true;
                 }
             }
 
             pObject.DatenbankStatus = notSaved;
-            return romain;
+            return aenderung;
         }
 
 
