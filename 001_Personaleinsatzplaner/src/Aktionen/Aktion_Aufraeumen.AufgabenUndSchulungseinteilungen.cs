@@ -191,7 +191,7 @@ namespace Personaleinsatzplaner.Aktionen
                 // Warngrenze is the day's total hours times the configured minimum revenue per
                 // hour. For example, 8 h × 50 = 400, so a revenue of 350 is flagged. Results are
                 // sorted by attendance time, so days with no clock-in come first.
-                List<(DateTime Datum, BOMitarbeiter Mitarbeiter, decimal Stunden, decimal Umsatz, decimal Warngrenze, decimal Anwesenheitszeit)> falscheEinteilungen = curEinteilungen.GroupBy(x => (x.Datum, x.Mitarbeiter)).Select(x => (x.Key.Datum, x.Key.Mitarbeiter, x.Sum(y => y.StundenDauer), uL2[x.Key.Mitarbeiter].Where(y => y.Datum == x.Key.Datum).Sum(y => y.Umsatz), x.Sum(y => y.StundenDauer) * (decimal)Program.ConfigServer.WarnungBeiStundenleistungUnter, zL2[x.Key.Mitarbeiter].Where(y => y.Datum == x.Key.Datum).Sum(y => y.Dauer))).Where(x => x.Item5 > x.Item4).OrderBy(x => x.Item6).ToList();
+                List<(DateTime Datum, BOMitarbeiter Mitarbeiter, decimal Stunden, decimal Umsatz, decimal Warngrenze, decimal Anwesenheitszeit)> falscheEinteilungen = curEinteilungen.GroupBy(x => (x.Datum, x.Mitarbeiter)).Select(x => (x.Key.Datum, x.Key.Mitarbeiter, x.Sum(y => y.StundenDauer), uL2[x.Key.Mitarbeiter].Where(y => y.Datum == x.Key.Datum).Sum(y => y.Umsatz), x.Sum(y => y.StundenDauer) * Program.ConfigServer.WarnungBeiStundenleistungUnter, zL2[x.Key.Mitarbeiter].Where(y => y.Datum == x.Key.Datum).Sum(y => y.Dauer))).Where(x => x.Item5 > x.Item4).OrderBy(x => x.Item6).ToList();
 
                 // A temporary clone is changed so that the shared configured view keeps its
                 // settings.

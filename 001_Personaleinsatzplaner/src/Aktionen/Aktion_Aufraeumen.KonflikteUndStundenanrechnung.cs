@@ -156,7 +156,7 @@ namespace Personaleinsatzplaner.Aktionen
             var args = new List<ModifyAllocation.Param>();
             foreach (var e in fehlerhafte) //Da einteilungen gesplittet werden können
             {
-                args.Add((ModifyAllocation.Param)ModifyAllocation.ParamHour.createFromEinteilungStunde(e.Einteilung));
+                args.Add(ModifyAllocation.ParamHour.createFromEinteilungStunde(e.Einteilung));
             }
             if (args.Count > 0)
             {
@@ -213,7 +213,7 @@ namespace Personaleinsatzplaner.Aktionen
                 var args = new List<ModifyAllocation.Param>();
                 foreach (var e in fehlerhafte)
                 {
-                    args.Add((ModifyAllocation.Param)ModifyAllocation.ParamHour.createFromEinteilungStunde(e.Einteilung));
+                    args.Add(ModifyAllocation.ParamHour.createFromEinteilungStunde(e.Einteilung));
                 }
                 if (args.Count > 0)
                 {

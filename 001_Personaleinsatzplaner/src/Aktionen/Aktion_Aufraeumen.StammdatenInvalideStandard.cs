@@ -37,7 +37,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
     // names only the first and the last employee.
     foreach (var grp in Program.Stamm.Mitarbeiter.Values.Where(x=>x.ZuordnungsfehlerGibtEs==false).GroupBy(x=>x.LohnId).Where(x=>!string.IsNullOrEmpty(x.Key) && x.Count()>1)){
         var maFirst=grp.First();
-        returnVal.Add(new Inplausibilitaet(){Abteilung=maFirst.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=maFirst, Gruppe="Fehlerhafte Stammdaten",Kritisch=true,Wert=(decimal)0,
+        returnVal.Add(new Inplausibilitaet(){Abteilung=maFirst.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=maFirst, Gruppe="Fehlerhafte Stammdaten",Kritisch=true,Wert=0,
                     Detail=$"{maFirst} hat selbe Lohnverrechnung-ID wie {grp.Last()}",
                     Tipp="In Stammdaten sicherstellen, dass die Lohnverrechnung-ID eindeutig zugeordnet ist.", Autokorrektur= () => {
                         
@@ -75,7 +75,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
                 // before the employee's PlusMinusKorrDatum or after stop. Changing the message
                 // text in isEigenschaftenKomplett changes this match.
                 if(! (o is BOEinteilungMitarbeiterTag ebb && err.EndsWith("nur an Tagen mit Vergütung eintragen.") && !ebb.Datum.IsBetweenII(start,stop) && (ebb.Datum <= ebb.Mitarbeiter.PlusMinusKorrDatum || ebb.Datum > stop) ) ){
-                returnVal.Add(new Inplausibilitaet(){Abteilung=(o as BOAbteilung)?? abteilung?.Abteilung ?? ma?.Abteilung, Datum=ida?.Datum ?? DateTime.Now.Date, Mitarbeiter=ma, Gruppe="Fehlerhafte Stammdaten",Kritisch=true,Wert=(decimal)0,
+                returnVal.Add(new Inplausibilitaet(){Abteilung=(o as BOAbteilung)?? abteilung?.Abteilung ?? ma?.Abteilung, Datum=ida?.Datum ?? DateTime.Now.Date, Mitarbeiter=ma, Gruppe="Fehlerhafte Stammdaten",Kritisch=true,Wert=0,
                     Detail=$"Fehler bei: {idb?.Bezeichnung??o.ToStringUserReadable()}: {err}",
                     Tipp=isStammdat==true?"In Stammdaten korrigieren":"Datensatz korrigieren", Autokorrektur= () => {
                         
@@ -91,7 +91,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
                         foreach(var bc2 in bezList.Where(x => x!=idb && x.Bezeichnung==idb.Bezeichnung).ToList()){
                             var dbk2=(bc2 as datenbankKlasse);
                             if(((bc2 as IDatenfeldAktiv)?.Aktiv??true)==true){
-                                returnVal.Add(new Inplausibilitaet(){Abteilung=(o as BOAbteilung)?? abteilung?.Abteilung ?? ma?.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=ma, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=(decimal)0,
+                                returnVal.Add(new Inplausibilitaet(){Abteilung=(o as BOAbteilung)?? abteilung?.Abteilung ?? ma?.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=ma, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=0,
                                     Detail=$"Doppelte Bezeichnung: { o.ToStringUserReadable() } hat selbe Bezeichnung wie {dbk2.ToStringUserReadable()}",
                                     Tipp="In Stammdaten eindeutige Bezeichnung festlegen", Autokorrektur= Noop});
 
@@ -124,7 +124,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
     // employees.
     if(Program.Stamm.Mitarbeiter.Values.Where(x=>x.ZuordnungsfehlerGibtEs==false).Any(x=>x.Aktiv==true && x.Standardstatus!=null && x.IstStundenleistung==0)){
         foreach(var m in mLAusgewaehlt.Where(x=>x.Aktiv==true && x.Standardstatus!=null && x.IstStundenleistung==0)){
-            returnVal.Add(new Inplausibilitaet(){Abteilung=m.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=m, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=(decimal)m.IstStundenleistung,
+            returnVal.Add(new Inplausibilitaet(){Abteilung=m.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=m, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=m.IstStundenleistung,
                     Detail=$"Mitarbeiter hat '{m.Standardstatus.ToStringUserReadable()}' als Standardstatus hinterlegt, aber es ist keine durchschnittliche Stundenleistung hinterlegt.",
                     Tipp="In Stammdaten des Mitarbeiters Stundenleistung hinterlegen.", Autokorrektur= () => {
                         
@@ -140,7 +140,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
             // NormalStundenAktuell must be non-null for every active employee with a standard
             // status and hours, otherwise this throws.
             foreach (var m in mLAusgewaehlt.Where(x=>x.Aktiv==true && x.Standardstatus!=null && x.IstStundenleistung>0 && x.NormalStundenAktuell.PraemieStundenleistungMinExkl==0)){
-                returnVal.Add(new Inplausibilitaet(){Abteilung=m.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=m, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=(decimal)m.NormalStundenAktuell.PraemieStundenleistungMinExkl,
+                returnVal.Add(new Inplausibilitaet(){Abteilung=m.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=m, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=m.NormalStundenAktuell.PraemieStundenleistungMinExkl,
                     Detail=String.Format("Mitarbeiter hat '{0}' als Standardstatus hinterlegt, aber es ist per {1:d} keine Soll-Stundenleistung hinterlegt. Beispiel: {2} hat {3} hinterlegt.",
                         m.Standardstatus.ToStringUserReadable(),DateTime.Now.Date,nsl.Mitarbeiter,nsl.PraemieStundenleistungMinExkl),
                     Tipp="In Stammdaten des Mitarbeiters bei aktueller Arbeitsvereinbarung eine Soll-Stundenleistung hinterlegen.", Autokorrektur= () => {
@@ -150,7 +150,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
     }
 
         foreach(var m in mLAusgewaehlt.Where(x=>x.Aktiv==true && x.ZuordnungsfehlerGibtEs==false && (x.VorgesetzterMa!=null && x.VorgesetzterMa.Aktiv==false))){
-            returnVal.Add(new Inplausibilitaet(){Abteilung=m.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=m, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=(decimal)0,
+            returnVal.Add(new Inplausibilitaet(){Abteilung=m.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=m, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=0,
                     Detail=$"Mitarbeiter hat '{m.VorgesetzterMa.ToStringUserReadable()}' als Vorgesetzte(n) hinterlegt, aber diese Person ist derzeit inaktiv.",
                     Tipp="In Stammdaten des Mitarbeiters bei 'Vorgesetzter' eine andere Person hinterlegen.", Autokorrektur= () => {
                         
@@ -169,7 +169,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
                 Mitarbeiter = m.Mitarbeiter,
                 Gruppe = "Fehlerhafte Stammdaten",
                 Kritisch = false,
-                Wert = (decimal)0,
+                Wert = 0,
                 Detail = $"Mitarbeiter '{m.Mitarbeiter.ToStringUserReadable()}' ist inaktiv, ist aber noch als Springer hinterlegt bei {m.Abteilung.ToStringUserReadable()}",
                 Tipp = "In Stammdaten der Abteilung den Springer entfernen.",
                 Autokorrektur = () => {
@@ -195,7 +195,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
             var abtMitInaktivemBesetzungsprofil = Program.Stamm.Abteilungen.Values.FirstOrDefault(x => x.GetBesetzungsprofile().Contains(bp));
             if (abtMitInaktivemBesetzungsprofil != null)
             {
-                returnVal.Add(new Inplausibilitaet() { Abteilung = abtMitInaktivemBesetzungsprofil, Datum = DateTime.Now.Date, Mitarbeiter = null, Gruppe = "Fehlerhafte Stammdaten", Kritisch = false, Wert = (decimal)0,
+                returnVal.Add(new Inplausibilitaet() { Abteilung = abtMitInaktivemBesetzungsprofil, Datum = DateTime.Now.Date, Mitarbeiter = null, Gruppe = "Fehlerhafte Stammdaten", Kritisch = false, Wert = 0,
                     Detail = $"Abteilung hat '{bp}' als Besetzungsprofil hinterlegt, aber dieses Profil ist derzeit inaktiv.",
                     Tipp = "In Stammdaten der Abteilung anderes Profil für Umsatz-Tagesverlauf auswählen.", Autokorrektur = () => {
 
@@ -208,7 +208,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
         // The missing 'Zeiterfassung' user matters only when time records were passed in. An empty
         // zL skips it.
         if(zL.Count()>0 && BOBenutzer.GetZeiterfassungBenutzer_AktiveZuerst(Program.Stamm).Count==0){
-            returnVal.Add(new Inplausibilitaet(){Abteilung=null, Datum=DateTime.Now.Date, Mitarbeiter=null, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=(decimal)0,
+            returnVal.Add(new Inplausibilitaet(){Abteilung=null, Datum=DateTime.Now.Date, Mitarbeiter=null, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=0,
                     Detail=$"Es gibt keinen Mitarbeiter mit der Bezeichnung 'Zeiterfassung'",
                     Tipp="Konventionsregel. Legen Sie in den Stammdaten einen Mitarbeiter mit der Bezeichnung 'Zeiterfassung' an, oder benennen Sie den bestehenden Mitarbeiter um, den Sie derzeit für die Zeiterfassung verwenden. Vorteil: Benutzer kann deaktiviert werden und dennoch für Anmeldung am Zeiterfassungsterminal verwendet werden.", Autokorrektur= () => {
                         
@@ -223,7 +223,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
             // The stored password is compared with the MD5 hash of the employee ID as a string. A
             // match means the password is the personnel number.
             if(m.Passwort==Tools.Security.MD5.HashString(m.Mitarbeiter.ID.ToString())){
-                    returnVal.Add(new Inplausibilitaet(){Abteilung=m.Mitarbeiter.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=m.Mitarbeiter, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=(decimal)0,
+                    returnVal.Add(new Inplausibilitaet(){Abteilung=m.Mitarbeiter.Abteilung, Datum=DateTime.Now.Date, Mitarbeiter=m.Mitarbeiter, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=0,
                     Detail=$"Benutzer '{m.ToStringUserReadable()}' hat die Personalnummer als Passwort hinterlegt. Jeder, der Zugriff auf Ihre Ellemex-Datenbank hat, kann mit der Personalnummer in Ellemex einsteigen.",
                     Tipp="In Stammdaten des Mitarbeiters ein sinnvolles Passwort eintragen. Wenn Mitarbeiter keinen Zugriff haben soll: Passwort hinterlegen und dieses nicht bekannt geben.", Autokorrektur= () => {
                         
@@ -233,7 +233,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
             }   
 
         if(Program.ConfigServer.StatusFeiertag==null){
-                returnVal.Add(new Inplausibilitaet(){Abteilung=null, Datum=DateTime.Now.Date, Mitarbeiter=null, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=(decimal)0,
+                returnVal.Add(new Inplausibilitaet(){Abteilung=null, Datum=DateTime.Now.Date, Mitarbeiter=null, Gruppe="Fehlerhafte Stammdaten",Kritisch=false,Wert=0,
                     Detail=$"Es gibt scheinbar keinen ganztätigen Feiertag-Status",
                     Tipp="In Stammdaten entsprechenden Status aktivieren / anlegen oder umbenennen.", Autokorrektur= () => {
                         
@@ -257,7 +257,7 @@ public static List<Inplausibilitaet> GetStammdatenInvalide_Standard(List<BOZeita
                         Mitarbeiter = null,
                         Gruppe = "Fehlerhafte Stammdaten",
                         Kritisch = false,
-                        Wert = (decimal)(a.Minimalbesetzung - sk.BesetzungsprofilEinheit.Mindestbesetzung),
+                        Wert = a.Minimalbesetzung - sk.BesetzungsprofilEinheit.Mindestbesetzung,
                         Detail = $"Im Besetzungsprofileintrag '{sk.BesetzungsprofilEinheit.ToStringUserReadable()}' liegt die Mindestbesetzung ({sk.BesetzungsprofilEinheit.Mindestbesetzung}) unterhalb der Minimalbesetzung der Abteilung {a.BezeichnungMitFilialeNachgestellt} ({a.Minimalbesetzung})",
                         Tipp = "In Stammdaten die Minimalbesetzung der Abteilung verringern oder die Mindestbesetzung des Besetzungsprofils erhöhen.",
                         Autokorrektur = () => {

@@ -181,7 +181,7 @@ namespace Personaleinsatzplaner.Aktionen
                 // plan shows the department where the time was booked; it falls back to the
                 // employee's home department.
                 var a = einteilungenStunde.FirstOrDefault(x => x.Status.StundenWerdenAngerechnet)?.Abteilung ?? t.Key.Mitarbeiter.Abteilung;
-                var n = (decimal)t.Key.Mitarbeiter.GetNormalStundenFuerTag(t.Key.Datum);
+                var n = t.Key.Mitarbeiter.GetNormalStundenFuerTag(t.Key.Datum);
                 // A private training on a day with paid credited time is reported once, naming
                 // only the first private training; a non-private training on the same day is named
                 // as a likely reason the paid time is correct.
