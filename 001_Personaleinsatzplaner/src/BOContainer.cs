@@ -265,7 +265,7 @@ namespace Personaleinsatzplaner
         {
             try
             {
-                datenbankKlasse retObj = (datenbankKlasse)this.get(new FilterByID<T>(_ID), _silent, pPessimisticMode: true).Values.FirstOrDefault<T>();
+                datenbankKlasse retObj = this.get(new FilterByID<T>(_ID), _silent, pPessimisticMode: true).Values.FirstOrDefault<T>();
                 return retObj;
             }
             catch
@@ -339,7 +339,7 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                return (datenbankKlasse)this.BeispielElement;
+                return this.BeispielElement;
             }
         }
 

@@ -718,7 +718,7 @@ namespace Personaleinsatzplaner
                     }
                     else
                     {
-                        summeIntervallStunden += (lenInInterval * (decimal)alloc.Mitarbeiter.IstStundenleistung);
+                        summeIntervallStunden += (lenInInterval * alloc.Mitarbeiter.IstStundenleistung);
                     }
                 }
                 toret.Add(t, summeIntervallStunden);

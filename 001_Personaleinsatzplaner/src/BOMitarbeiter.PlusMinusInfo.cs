@@ -363,7 +363,7 @@ namespace Personaleinsatzplaner
                     TimeSpan zeitraum = _stopInklAngepasst.AddDays(1) - buchungFuerInkTag.DatumStart;
                     if (zeitraum.Days > 0)
                     {
-                        tagesabschnitteDecimal += (decimal)zeitraum.Days;
+                        tagesabschnitteDecimal += zeitraum.Days;
                     }
                     else
                     {

@@ -1126,7 +1126,7 @@ namespace Personaleinsatzplaner
         {
             get
             {
-                return DatumStop == statischeVariablen.SUPPORTED_DATETIME_MAX ? null : (decimal?) ((((decimal) (DatumStop - DatumStart).Days + 1)/(decimal) 7).RoundTo2Digits());
+                return DatumStop == statischeVariablen.SUPPORTED_DATETIME_MAX ? null : (decimal?) ((((decimal) (DatumStop - DatumStart).Days + 1)/7).RoundTo2Digits());
             }
         }
 
@@ -1583,8 +1583,8 @@ namespace Personaleinsatzplaner
                 // Full weeks are counted as whole multiples of WochenStundenKontrollzahl. Only the
                 // leftover days, starting at start + n*7, are summed per weekday. Example: 10 days
                 // gives 1 full week plus 3 single days.
-                int normalstWochentageGanz = ((int) (stop - start).Days + 1)/7;
-                decimal sumNormalstunden = (decimal) normalstWochentageGanz*WochenStundenKontrollzahl;
+                int normalstWochentageGanz = ((stop - start).Days + 1)/7;
+                decimal sumNormalstunden = normalstWochentageGanz*WochenStundenKontrollzahl;
                 for (DateTime counter = start.Date.AddDays(normalstWochentageGanz*7); counter.Date <= stop.Date; counter = counter.AddDays(1))
                 {
                     sumNormalstunden += getNormalstundenFuerWochentag(counter.DayOfWeek);
@@ -1620,7 +1620,7 @@ namespace Personaleinsatzplaner
             DateTime stop = DatumStop < _stop ? DatumStop : _stop;
             if (start <= stop)
             {
-                int normalstWochentageGanz = ((int) (stop - start).Days + 1)/7;
+                int normalstWochentageGanz = ((stop - start).Days + 1)/7;
                 int anzTageMitNormalstunden = normalstWochentageGanz*TageMitNormalStunden;
                 for (DateTime counter = start.Date.AddDays(normalstWochentageGanz*7); counter.Date <= stop.Date; counter = counter.AddDays(1))
                 {
@@ -1646,8 +1646,8 @@ namespace Personaleinsatzplaner
                 {
                     // Same full-week and leftover-day count as getNormalstundenFuerZeitraum,
                     // weighted per agreement by Multiplyer, e.g. hourly pay for cost.
-                    int normalstWochentageGanz = ((int) (stop - start).Days + 1)/7;
-                    decimal sumNormalstunden = (decimal) normalstWochentageGanz*nstu.WochenStundenKontrollzahl;
+                    int normalstWochentageGanz = ((stop - start).Days + 1)/7;
+                    decimal sumNormalstunden = normalstWochentageGanz*nstu.WochenStundenKontrollzahl;
                     for (DateTime counter = start.Date.AddDays(normalstWochentageGanz*7); counter.Date <= stop.Date; counter = counter.AddDays(1))
                     {
                         sumNormalstunden += nstu.getNormalstundenFuerWochentag(counter.DayOfWeek);

@@ -227,7 +227,7 @@ namespace Personaleinsatzplaner
             }
             // The update check is measured from session start until the first check, then from the
             // last one, so it runs about every six hours.
-            if ((TimeSpan)(DateTime.Now - getLastUpdateCheck(Seit)) > TimeSpan.FromHours(6))
+            if (DateTime.Now - getLastUpdateCheck(Seit) > TimeSpan.FromHours(6))
             {
                 Toolsammlung.UpdateClickOnce.InstallUpdateSync();
                 lastUpdateCheck = DateTime.Now;

@@ -211,7 +211,7 @@ namespace Personaleinsatzplaner
             // A fraction requires Normalarbeitstage, and it may not exceed that count. For
             // example, a fraction of 6 with 5 working days fails.
             if (VerguetWochenstundenBruchteil > 0M
-                && (!this.Normalarbeitstage.HasValue || (decimal)Normalarbeitstage.Value < VerguetWochenstundenBruchteil)
+                && (!this.Normalarbeitstage.HasValue || Normalarbeitstage.Value < VerguetWochenstundenBruchteil)
                 )
                 return "Wochenstunden-Bruchteil muss <= Anzahl der Normalarbeitstage sein.";
 
@@ -328,7 +328,7 @@ namespace Personaleinsatzplaner
                                       where
                                        (rule.Beschaeftigungstyp == null || rule.Beschaeftigungstyp == ns.Mitarbeiter.Beschaeftigungstyp)
                                        && (rule.Status == null || rule.Status == es) //der mitarbeiter-stamm(verlinkt, also immer das aktuelle) kann auch leer sein -> muss dann nix widersprechen
-                                      && (rule.MitarbeiterStammFiliale == null || rule.MitarbeiterStammFiliale == ((BOAbteilung)ns.Mitarbeiter.Abteilung).Filiale)
+                                      && (rule.MitarbeiterStammFiliale == null || rule.MitarbeiterStammFiliale == ns.Mitarbeiter.Abteilung.Filiale)
                                        && (rule.Normalarbeitstage == null || rule.Normalarbeitstage == ns.TageMitNormalStunden)
                                        && d.IsBetweenII(rule.GueltigAb, rule.GueltigBis)
                                       select rule);

@@ -293,7 +293,7 @@ namespace Personaleinsatzplaner {
         (lastStempel == null || x.First().StartzeitDatum > lastStempel.DatumUhrzeit || (x.First().StartzeitDatum == lastStempel.DatumUhrzeit && lastStempel.Gehe)) &&
         (lastAnwesend == null || x.First().StartzeitDatum >= lastAnwesend.StopzeitDatum)
       ).FirstOrDefault(x => x.First().StartzeitDatum.IsBetweenII(stempelZeit.Add(TimeSpan.FromMinutes((double)(pEmployee.ZeitstempelRegelung.PlanNurBestaetigenTolleranz * -1))), stempelZeit.Add(TimeSpan.FromMinutes((double)pEmployee.ZeitstempelRegelung.PlanNurBestaetigenTolleranz))))?.FirstOrDefault();
-      var einteilungAbmeldenHeute = einteilungenGrouped.FirstOrDefault(x => x.Last().StopzeitDatum.IsBetweenII(stempelZeit.AddMinutes((double)(pEmployee.ZeitstempelRegelung.PlanNurBestaetigenTolleranz * -1)), stempelZeit.AddMinutes((double)pEmployee.ZeitstempelRegelung.PlanNurBestaetigenTolleranz)))?.LastOrDefault();
+      var einteilungAbmeldenHeute = einteilungenGrouped.FirstOrDefault(x => x.Last().StopzeitDatum.IsBetweenII(stempelZeit.AddMinutes(pEmployee.ZeitstempelRegelung.PlanNurBestaetigenTolleranz * -1), stempelZeit.AddMinutes(pEmployee.ZeitstempelRegelung.PlanNurBestaetigenTolleranz)))?.LastOrDefault();
 
       // When a stop and a start both fall in the window, the stop wins if it is not later than the
       // start, so a clock-out comes before the next clock-in.

@@ -13,7 +13,7 @@ namespace Personaleinsatzplaner
         {
             // Index 0 of the format is skipped on purpose, so only the permission's display name
             // from the enum converter goes in.
-            string erfordert = string.Format("Sie benötigen folgende Berechtigung: {1}", Aktionsbezeichnung, ((TypeConverter)new Tools.Enums.EnumTypeConverter(typeof(Berechtigungstypen))).ConvertToString(Berechtigung));
+            string erfordert = string.Format("Sie benötigen folgende Berechtigung: {1}", Aktionsbezeichnung, new Tools.Enums.EnumTypeConverter(typeof(Berechtigungstypen)).ConvertToString(Berechtigung));
             return getNiceErrorMesssage(Aktionsbezeichnung) + "\n" + erfordert;
 
         }
