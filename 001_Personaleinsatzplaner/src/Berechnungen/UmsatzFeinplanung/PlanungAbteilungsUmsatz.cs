@@ -113,7 +113,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                     if (einteilung != null && einteilung.UmsatzErreicht > 0 && p > 0)
                     {
                         // The ratio is rounded to a whole amount per hour.
-                        planEinheit.InfoUmsatzProVKStundeErreicht = (decimal)((einteilung.UmsatzErreicht / p).RoundToInt());
+                        planEinheit.InfoUmsatzProVKStundeErreicht = (einteilung.UmsatzErreicht / p).RoundToInt();
                     }
                 }
             }
@@ -168,7 +168,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                     // hours; otherwise it keeps whatever the base refresh left.
                     if (einteilung != null && einteilung.UmsatzErreicht > 0 && p > 0)
                     {
-                        planEinheit.InfoUmsatzProVKStundeErreicht = (decimal)((einteilung.UmsatzErreicht / p).RoundToInt());
+                        planEinheit.InfoUmsatzProVKStundeErreicht = (einteilung.UmsatzErreicht / p).RoundToInt();
                     }
                     datum = datum.AddDays(1);
                 }

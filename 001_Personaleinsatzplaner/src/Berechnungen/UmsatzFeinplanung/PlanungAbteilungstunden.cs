@@ -192,7 +192,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                         // Minimum hours are weighted by the hours credited to the sample employee
                         // and status for each slot, so surcharges such as overtime types raise the
                         // value. The plain minimum in summini does not include them.
-                        decimal stundenMindestbesetzung = tageprofile[a][x.Datum].Verlauf.Sum(y => (decimal)y.Mindestbesetzung * BOEinteilungMitarbeiterStunde.erzeugeEinteilungenNachUeberstundentyp(mitarbeiter, x.Abteilung, x.Datum, y.Startzeit, y.Stopzeit, status,false, Program.Stamm).Sum(z => z.StundenAngerechnet));
+                        decimal stundenMindestbesetzung = tageprofile[a][x.Datum].Verlauf.Sum(y => y.Mindestbesetzung * BOEinteilungMitarbeiterStunde.erzeugeEinteilungenNachUeberstundentyp(mitarbeiter, x.Abteilung, x.Datum, y.Startzeit, y.Stopzeit, status,false, Program.Stamm).Sum(z => z.StundenAngerechnet));
                         // The day value is the minimum-staff hours plus the revenue above what
                         // minimum staff covers, divided by the per-hour rate. Example: 20 minimum
                         // hours and 3000 uncovered revenue at 150 per hour give 40 hours.
@@ -242,7 +242,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                 // Only days with allocation rows in some sub-department are touched.
                 if (tag.Any(x => x.UmsatzPlan > 0)) //setze nur teile auf null wenn für Filiale Umsätze gesetzt wurden
                 {
-                    decimal stundenMindestbesetzung = tageprofile[a][tag.Key].Verlauf.Sum(y => (decimal)y.Mindestbesetzung * BOEinteilungMitarbeiterStunde.erzeugeEinteilungenNachUeberstundentyp(mitarbeiter, a, tag.Key, y.Startzeit, y.Stopzeit, status, false, Program.Stamm).Sum(z => z.StundenAngerechnet));
+                    decimal stundenMindestbesetzung = tageprofile[a][tag.Key].Verlauf.Sum(y => y.Mindestbesetzung * BOEinteilungMitarbeiterStunde.erzeugeEinteilungenNachUeberstundentyp(mitarbeiter, a, tag.Key, y.Startzeit, y.Stopzeit, status, false, Program.Stamm).Sum(z => z.StundenAngerechnet));
                     decimal umsatz = getUmsatzUeberMiniAbdeckungFilialumsatzbasiert(tag, avgStundenleistungMindestperson, a, tag.Key);
                     t.Wert = stundenMindestbesetzung + (avgStunden != 0 ? umsatz / avgStunden : 0);
 
@@ -279,7 +279,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
                     PlanEinheit t = working[x.Abteilung.ID, x.Datum];
                     if (x.TeilePlan > 0)
                     {
-                        decimal stundenMindestbesetzung = tageprofile[a][x.Datum].Verlauf.Sum(y => (decimal)y.Mindestbesetzung * BOEinteilungMitarbeiterStunde.erzeugeEinteilungenNachUeberstundentyp(mitarbeiter, x.Abteilung, x.Datum, y.Startzeit, y.Stopzeit, status, false, Program.Stamm).Sum(z => z.StundenAngerechnet));
+                        decimal stundenMindestbesetzung = tageprofile[a][x.Datum].Verlauf.Sum(y => y.Mindestbesetzung * BOEinteilungMitarbeiterStunde.erzeugeEinteilungenNachUeberstundentyp(mitarbeiter, x.Abteilung, x.Datum, y.Startzeit, y.Stopzeit, status, false, Program.Stamm).Sum(z => z.StundenAngerechnet));
                         t.Wert = stundenMindestbesetzung + (avgStunden != 0 ? getTeileUeberMiniAbdeckung(x, avgStundenleistungMindestperson) / avgStunden : 0);
 
                     }

@@ -285,7 +285,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             else
             {
                 var lVondeneinzelnVersetzen = this.working.getSmallerThanXButBiggerThanZero(pMinWert).ToList();
-                var lUebernehmende = this.working.getAndere(pMinWert, (Verteilbereich)pVerteilung).ToList();
+                var lUebernehmende = this.working.getAndere(pMinWert, pVerteilung).ToList();
                 lRes.FollowingChanges = lUebernehmende.Concat(lVondeneinzelnVersetzen);
 
                 if (lVondeneinzelnVersetzen.Count() > 0)
@@ -333,7 +333,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             else
             {
                 var lVondeneinzelnVersetzen = this.working.getSmallerThanXButBiggerThanZero(pObjekt, pMinWert).ToList();
-                var lUebernehmende = this.working.getAndere(pObjekt, pMinWert, (Verteilbereich)pVerteilung).ToList();
+                var lUebernehmende = this.working.getAndere(pObjekt, pMinWert, pVerteilung).ToList();
                 lRes.FollowingChanges = lUebernehmende.Concat(lVondeneinzelnVersetzen);
 
                 if (lVondeneinzelnVersetzen.Count() > 0)
@@ -378,7 +378,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             else
             {
                 var lVondeneinzelnVersetzen = this.working.getSmallerThanXButBiggerThanZero(pObjekt, pDay, pMinWert).ToList();
-                var lUebernehmende = this.working.getAndere(pObjekt, pMinWert, (Verteilbereich)pVerteilung).ToList();
+                var lUebernehmende = this.working.getAndere(pObjekt, pMinWert, pVerteilung).ToList();
                 lRes.FollowingChanges = lUebernehmende.Concat(lVondeneinzelnVersetzen);
 
                 if (lVondeneinzelnVersetzen.Count() > 0)
@@ -428,7 +428,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             else if (pVerteilung != Verteilbereich.Keiner)
             {
                 decimal diff = pWertNeu - lAlt;
-                lRes.FollowingChanges = this.working.getAndere(pDatum, pObjektId, (Verteilbereich)pVerteilung);
+                lRes.FollowingChanges = this.working.getAndere(pDatum, pObjektId, pVerteilung);
                 lRes.ErrorText = differenzVerteilen(lRes.FollowingChanges, diff * -1);
             }
 
@@ -472,7 +472,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             }
             else if (diff != 0)
             {
-                var lFollowers = this.working.getAndere(pObjektId, (Verteilbereich)pVerteilung);
+                var lFollowers = this.working.getAndere(pObjektId, pVerteilung);
                 var lValues = this.working[pObjektId];
                 lRes.FollowingChanges = lFollowers.Concat(lValues);
 
@@ -515,7 +515,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             }
             else if (diff != 0)
             {
-                var lFollowers = this.working.getAndere(pDate, (Verteilbereich)pVerteilung);
+                var lFollowers = this.working.getAndere(pDate, pVerteilung);
                 var lValues = this.working[pDate];
                 lRes.FollowingChanges = lFollowers.Concat(lValues);
 
@@ -558,7 +558,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             }
             else if (diff != 0)
             {
-                var lFollowers = this.working.getAndere(pMonth, (Verteilbereich)pVerteilung);
+                var lFollowers = this.working.getAndere(pMonth, pVerteilung);
                 var lValues = this.working[pMonth];
                 lRes.FollowingChanges = lFollowers.Concat(lValues);
 
@@ -600,7 +600,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             }
             else if (diff != 0)
             {
-                var lFollowers = this.working.getAndere(pOrg, pMonth, (Verteilbereich)pVerteilung);
+                var lFollowers = this.working.getAndere(pOrg, pMonth, pVerteilung);
                 var lValues = this.working[pOrg, pMonth];
                 lRes.FollowingChanges = lFollowers.Concat(lValues);
 
@@ -642,7 +642,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             }
             else if (diff != 0)
             {
-                var lFollowers = this.working.getAndere(pDayOfWeek, (Verteilbereich)pVerteilung);
+                var lFollowers = this.working.getAndere(pDayOfWeek, pVerteilung);
                 var lValues = this.working[pDayOfWeek];
                 lRes.FollowingChanges = lFollowers.Concat(lValues);
 
@@ -672,7 +672,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
             }
             else if (diff != 0)
             {
-                var lFollowers = this.working.getAndere(pOrg, pDayOfWeek, (Verteilbereich)pVerteilung);
+                var lFollowers = this.working.getAndere(pOrg, pDayOfWeek, pVerteilung);
                 var lValues = this.working[pOrg, pDayOfWeek];
                 lRes.FollowingChanges = lFollowers.Concat(lValues);
 
@@ -748,7 +748,7 @@ namespace Personaleinsatzplaner.Berechnungen.UmsatzFeinplanung
         {
             var lAlt = this.working.getProzent(pObjekt);
             var lTotal = this.working.getSumme();
-            decimal lNeu = (decimal)(pSum * lTotal);
+            decimal lNeu = pSum * lTotal;
             var lRes = this.setSumme(pObjekt, lNeu, pVerteilung);
             if (lRes != null)
             {
