@@ -120,7 +120,7 @@ namespace Personaleinsatzplaner.Berechnungen
                 // it is the department on the shift.
                 var verplanteLeistungsStunden = pAbwesenheitenTag.Where(x => x.Status.Leistungszeit && x.Mitarbeiter.Abteilung == pAbteilung);
                 var verplanteSchichten = pEinteilungenTag.Where(x => x.Status.Leistungszeit && x.Abteilung == pAbteilung);
-                var istStundenAbt = (decimal)verplanteLeistungsStunden.Sum(x => x.StundenAngerechnet) + (decimal)verplanteSchichten.Sum(x => x.StundenAngerechnet);
+                var istStundenAbt = verplanteLeistungsStunden.Sum(x => x.StundenAngerechnet) + verplanteSchichten.Sum(x => x.StundenAngerechnet);
                 var benoetigteStundenFuerNochZuVerplanen = StundenBudget - istStundenAbt;
 
 

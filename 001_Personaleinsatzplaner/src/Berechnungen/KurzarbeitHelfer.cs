@@ -240,7 +240,7 @@ tr:nth-child(even) {
             var mehrKugVorhanden = kugStatiNl.Count() > 1;
 
             // abgekürhte Bezeichnungen für Stati die in Spaltenüberschrift benutzt werden.
-            int stelleJeSpalte = statiSortiert.Count() == 0 ? 0 : (int)(maxStatiUeberschriftLaengeSumme / statiSortiert.Count());
+            int stelleJeSpalte = statiSortiert.Count() == 0 ? 0 : maxStatiUeberschriftLaengeSumme / statiSortiert.Count();
             if (stelleJeSpalte < 2)
                 stelleJeSpalte = 2;
             var kuerzel = statiSortiert.Select(x => x.Bezeichnung).ToArray();

@@ -20,7 +20,7 @@ namespace Personaleinsatzplaner.Berechnungen
                 // Counts days with both ends included, divided by 7. Example: Monday to Sunday of
                 // the next week is 14 days, which gives 2. Any span that is not whole weeks
                 // throws.
-                var ret = (Decimal)((Keys.Max() - Keys.Min()).Days + 1) / new Decimal(7);
+                var ret = ((Keys.Max() - Keys.Min()).Days + 1) / new Decimal(7);
                 if (ret % Decimal.One != Decimal.Zero) throw new InvalidOperationException("Sollten nur aufgerufen werden, wenn ganze Wochen ausgewertet werden.");
                 return ret;
             }

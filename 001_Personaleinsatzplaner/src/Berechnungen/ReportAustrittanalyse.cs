@@ -164,7 +164,7 @@ namespace Personaleinsatzplaner.Berechnungen
                             {
                                 Mitarbeiter = m.Bezeichnung,
                                 MitarbeiterID = m.ID.ToString(),
-                                Firmenzugehoerigkeit = ((decimal)(austrittsdatum ?? parameter.Stopdatum).Subtract(m.Eintrittinfirma).Days / 365.25m).RoundTo1Digit(),
+                                Firmenzugehoerigkeit = ((austrittsdatum ?? parameter.Stopdatum).Subtract(m.Eintrittinfirma).Days / 365.25m).RoundTo1Digit(),
                                 Firma = m.Firma?.Bezeichnung,
                                 Filiale = m.ParentFiliale?.Bezeichnung,
                                 Abteilung = m.Abteilung?.Bezeichnung,

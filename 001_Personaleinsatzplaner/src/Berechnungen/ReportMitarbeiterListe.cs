@@ -509,8 +509,8 @@ namespace Personaleinsatzplaner.Berechnungen
 				list.Add(new ReportZeile()
 				{
 					Name = "Summe",
-					Urlaubskonto = paramReportMitarbeiterListe.Urlaubskonto?x.Sum(z=>z.Urlaubskonto):(decimal?)null,
-					Stundenkonto = paramReportMitarbeiterListe.Stundenkonto?x.Sum(z => z.Stundenkonto):(decimal?)null,
+					Urlaubskonto = paramReportMitarbeiterListe.Urlaubskonto?x.Sum(z=>z.Urlaubskonto):null,
+					Stundenkonto = paramReportMitarbeiterListe.Stundenkonto?x.Sum(z => z.Stundenkonto):null,
 				});
 			}
 			return list;

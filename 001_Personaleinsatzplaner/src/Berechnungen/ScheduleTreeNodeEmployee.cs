@@ -617,7 +617,7 @@ namespace Personaleinsatzplaner.Berechnungen
                 {
                     // Credited main-status hours in the department times the employee's hourly
                     // actual performance. Example: 6 h at 150 gives 900.
-                    umsatzFuerIst = StundenDauerAngerechnetMitHauptstatusLvlDepartment * (decimal)Employee.IstStundenleistung;
+                    umsatzFuerIst = StundenDauerAngerechnetMitHauptstatusLvlDepartment * Employee.IstStundenleistung;
                 }
                 return umsatzFuerIst;
             }

@@ -121,7 +121,7 @@ namespace Personaleinsatzplaner.Berechnungen
             /// </summary>
             [DisplayName("Url. Wochen")]
             public decimal UrlaubWochen => UrlaubTageNeu == 0 ? 0
-                                        : Normalstundeneintrag.HatNormalstundenBzwArbeitszeitHinterlegt ? (decimal)Normalstundeneintrag.ConvertArbeitsTageToWochen(UrlaubTageNeu, 2)
+                                        : Normalstundeneintrag.HatNormalstundenBzwArbeitszeitHinterlegt ? Normalstundeneintrag.ConvertArbeitsTageToWochen(UrlaubTageNeu, 2)
                                         : (NormalstundeneintragErsatzDavor?.WochenStundenKontrollzahl ?? 0M) != 0 ? NormalstundeneintragErsatzDavor.ConvertArbeitsTageToWochen(UrlaubTageNeu, 2)
                                         : (NormalstundeneintragErsatzDanach?.WochenStundenKontrollzahl ?? 0M) != 0 ? NormalstundeneintragErsatzDanach.ConvertArbeitsTageToWochen(UrlaubTageNeu, 2)
                                         : 0M;
@@ -142,7 +142,7 @@ namespace Personaleinsatzplaner.Berechnungen
                 {
                     // Ceiling has no digits parameter, so the value is scaled by 10^digits,
                     // rounded up and scaled back.
-                    int multiplikator = (int)Math.Pow(10, (double)digits);
+                    int multiplikator = (int)Math.Pow(10, digits);
                     return Math.Ceiling(tageUngerundet.Value * multiplikator) / multiplikator;
                 }
                 else

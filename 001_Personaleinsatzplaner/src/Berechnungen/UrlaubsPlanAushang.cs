@@ -81,7 +81,7 @@ namespace Personaleinsatzplaner.Berechnungen
                     // Example: Minimalbesetzung 2, 10 percent and Wochenstunden 40 gives 2 / 100 *
                     // 10 * 40 = 8 hours. A week needs more than this free capacity to be coloured
                     // green or light green.
-                    decimal minExklFuerGruen = (decimal)gruppeFilliale.Key.Minimalbesetzung / 100 * (decimal)pGruenBeruecksichtigteAusfallwahrscheinlichkeitProzent * gruppeFilliale.Key.Wochenstunden;
+                    decimal minExklFuerGruen = (decimal)gruppeFilliale.Key.Minimalbesetzung / 100 * pGruenBeruecksichtigteAusfallwahrscheinlichkeitProzent * gruppeFilliale.Key.Wochenstunden;
                     // When pRotErstAbInkl0 is set, only weeks at or below 0 hours fall on the red
                     // side. Otherwise everything up to the full Wochenstunden does.
                     decimal maxInklFuerRot = pRotErstAbInkl0 ? 0 : gruppeFilliale.Key.Wochenstunden;

@@ -47,7 +47,7 @@ namespace Personaleinsatzplaner.Berechnungen
             DateTime dStop = new[] { nsl.DatumStop, pStop }.Min();
             // Both ends are inclusive, hence the +1: a contract covering 1 Jan to 30 Jun in a
             // 365-day period gives 181/365 of its yearly days, e.g. 25 * 181/365 = 12.397.
-            decimal factor = (decimal)(dStop - dStart).Days;
+            decimal factor = (dStop - dStart).Days;
             factor++;
             factor /= tageImJahr;
             return nsl.UrlaubJaehrlichTage * factor;

@@ -344,7 +344,7 @@ namespace Personaleinsatzplaner.Berechnungen
                             }
                             using (new Tag(sb, @"td style=""text-align: right;"""))
                             {
-                                sb.AppendLine(string.Format("{0:0.00}", ((Interface.IDatenfelderUrlaubsEinteilung)dfi).StundenAngerechnet));
+                                sb.AppendLine(string.Format("{0:0.00}", dfi.StundenAngerechnet));
                             }
                             using (new Tag(sb, @"td style=""text-align: right;"""))
                             {
