@@ -1109,13 +1109,13 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                             // Holiday balance is the annual entitlement pro-rated to the current
                             // month, plus the ID so each employee differs. Example: 200 hours a
                             // year in March with ID 4 gives 200 / 12 × 3 + 4 = 54.
-                            vorhandenerMitarbeiter.PlusMinusUrlaubKorrektur = vorhandenerMitarbeiter.NormalStundenAktuell.UrlaubJaehrlichStunden / 12m * (decimal)DateTime.Now.Month + (decimal)vorhandenerMitarbeiter.ID;
+                            vorhandenerMitarbeiter.PlusMinusUrlaubKorrektur = vorhandenerMitarbeiter.NormalStundenAktuell.UrlaubJaehrlichStunden / 12m * DateTime.Now.Month + vorhandenerMitarbeiter.ID;
                         }
                         else
                         {
                             // Same rule as the hours branch, but counted in days. The setting
                             // UrlaubInStunden decides which of the two fields is written.
-                            vorhandenerMitarbeiter.PlusMinusUrlaubKorrekturTage = vorhandenerMitarbeiter.NormalStundenAktuell.UrlaubJaehrlichTage / 12m * (decimal)DateTime.Now.Month + (decimal)vorhandenerMitarbeiter.ID;
+                            vorhandenerMitarbeiter.PlusMinusUrlaubKorrekturTage = vorhandenerMitarbeiter.NormalStundenAktuell.UrlaubJaehrlichTage / 12m * DateTime.Now.Month + vorhandenerMitarbeiter.ID;
                         }
                         // Hour balance derived from the birthday, with its sign set by the parity
                         // of the ID. Example: born 5 April with an even ID gives +9; with an odd
@@ -1268,7 +1268,7 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                         // Monday gives 1500 × (7 × 12 / 100 = 0.84) × (15 × 6 / 100 = 0.90) =
                         // 1134, plus 11 is 1145. Divided by 100 that is 11.45, which rounds to 11,
                         // and 11 × 50 = 550.
-                        einteilung.UmsatzPlan = Math.Round((ziel * (umsatzMoFactor[tag.Month - 1] * 12m / 100m) * (umsatzDayFactor[wochentagIndex] * 6m / 100m) + (decimal)tag.Day) / 100m) * 50m;
+                        einteilung.UmsatzPlan = Math.Round((ziel * (umsatzMoFactor[tag.Month - 1] * 12m / 100m) * (umsatzDayFactor[wochentagIndex] * 6m / 100m) + tag.Day) / 100m) * 50m;
                         // Each record is saved on its own as the loop runs, not in one batch.
                         einteilung.Speichern();
                         // Actual sales are only generated up to yesterday, so today and future
@@ -1278,7 +1278,7 @@ namespace Personaleinsatzplaner.BusinessModell.Mapper
                             // Actual sales vary the plan randomly. Random.Next excludes its upper
                             // bound, so the factor runs from 0.70 to 1.29. Example: a plan of 550
                             // with a draw of 100 gives 550.
-                            decimal umsatz = Math.Round(einteilung.UmsatzPlan * ((decimal)random.Next(70, 130) / 100m));
+                            decimal umsatz = Math.Round(einteilung.UmsatzPlan * (random.Next(70, 130) / 100m));
                             // The counts are derived from sales by integer division. For 550 that
                             // gives 15 items, 7 receipts and 3 new customers.
                             umsatzListe.Add(new ImportUmsatzModel
