@@ -158,7 +158,7 @@ namespace Personaleinsatzplaner.ControllsUser
                 targetTextbox.ScrollBars = ScrollBars.Horizontal;
             // Reassigning the parameter has no effect on the caller; the scroll-bar decision is
             // finished once ScrollBars has been set.
-            sender = targetTextbox as TextBox;
+            sender = targetTextbox;
             this.busy = false;
         }
         private bool busy;

@@ -174,7 +174,7 @@ namespace Personaleinsatzplaner.Presentation.Forms
             {
                 // Fires only when the cutoff falls in a later calendar year than the newest
                 // transfer on record.
-                if (((DateTime)stichtag).Year > u.Max(x => x.PlusMinusKorrDatum.Year))
+                if (stichtag.Year > u.Max(x => x.PlusMinusKorrDatum.Year))
                 {
                     Cliver.Message.Inform($"Das ist der erste Stundenübertrag im neuen Kalenderjahr. Sofern Sie als Bilanzjahr das Kalenderjahr nutzen und für die Buchhaltung offene Mitarbeiteransprüche zum Jahresende für Rückstellungen benötigen, machen Sie die Jahresabschluss-Auswertung bevor Sie Stundenüberträge im neuen Jahr tätigen. Siehe https://hilfe.example/2021/01/20/jahresabschluss.");
                 }

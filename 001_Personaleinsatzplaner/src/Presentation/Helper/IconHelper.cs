@@ -53,8 +53,8 @@ namespace Personaleinsatzplaner.Presentation.Helper
                 // inner radius 2, so the star sits in the top left.
                 int starSize = Math.Min(starredBitmap.Width, starredBitmap.Height) / 2; // Größe der Sternform
                 PointF starCenter = new PointF(
-                    (float)(0 + starSize / 2), (float)(0 + starSize / 2));
-                PointF[] starPoints = CalculateStarPoints(starCenter, (int)(starSize / 2), (int)(starSize / 4)); // Berechne die Sternpunkte
+                    0 + starSize / 2, 0 + starSize / 2);
+                PointF[] starPoints = CalculateStarPoints(starCenter, starSize / 2, starSize / 4); // Berechne die Sternpunkte
 
                 using (Brush starBrush = new SolidBrush(Color.Gold)) // Farbe des Sterns
                 {

@@ -45,7 +45,7 @@ namespace Personaleinsatzplaner.Presentation.Helper
                             // Keys are cumulative fractions, so each width is the step from the
                             // previous key; keys 0.25 and 1.0 give 25% and 75%. Truncation to int
                             // can leave the sum under 100%.
-                            int widthInPercent = (int)((balkenelement.Key - vx) * (decimal)100);
+                            int widthInPercent = (int)((balkenelement.Key - vx) * 100);
                             using (var td_tag = new Tag(ausgabe, "td " + AddCssStyle($"width:{widthInPercent:0}%; height:100%; background-color:{System.Drawing.ColorTranslator.ToHtml(balkenelementFarbe)}", styleList)))
                             {
                                 ausgabe.AppendFormat("&nbsp;");
@@ -83,7 +83,7 @@ namespace Personaleinsatzplaner.Presentation.Helper
                     var zellenBreite = (decimal)dgvczs.OwningColumn.Width /
                                        dgvczs.DataGridView.Width;
                     // mcs estimates how many text lines the cell needs; above 1 the text wraps.
-                    var mcs = (decimal)text.Length * (decimal)dgvczs.InheritedStyle.Font.Size /
+                    var mcs = text.Length * (decimal)dgvczs.InheritedStyle.Font.Size /
                               (zellenBreite * 1000);
 
                     if (mcs > 1)

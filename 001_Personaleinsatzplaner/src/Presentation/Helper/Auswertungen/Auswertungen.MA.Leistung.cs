@@ -406,8 +406,8 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen {
             if (yAchse == ParameterLeistungsentwicklungsblatt.yAchseTyp.Bonteile) {
                 // Without data the axis falls back to 1..3. Otherwise it rounds outward to 0.1, so
                 // 1.87..2.43 becomes 1.8..2.5.
-                minimumY = teilejeBonVS.Count() == 0 ? 1 : ((decimal)teilejeBonVS.Min()).RoundDownToNearest(0.1M);
-                maximumY = teilejeBonVS.Count() == 0 ? 3 : ((decimal)teilejeBonVS.Max()).RoundUpToNearest(0.1M);
+                minimumY = teilejeBonVS.Count() == 0 ? 1 : teilejeBonVS.Min().RoundDownToNearest(0.1M);
+                maximumY = teilejeBonVS.Count() == 0 ? 3 : teilejeBonVS.Max().RoundUpToNearest(0.1M);
 
                 // The threshold is raised to the axis minimum so the benchmark line stays inside
                 // the chart. Only the value passed to the report changes, not the parameter
@@ -417,8 +417,8 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen {
             } else {
                 // The wage ratio is wage per revenue, with fallback 0..1 and rounding outward to
                 // 0.01.
-                minimumY = teilejeUmsatz.Count() == 0 ? 0 : ((decimal)teilejeUmsatz.Min()).RoundDownToNearest(0.01M);
-                maximumY = teilejeUmsatz.Count() == 0 ? 1 : ((decimal)teilejeUmsatz.Max()).RoundUpToNearest(0.01M);
+                minimumY = teilejeUmsatz.Count() == 0 ? 0 : teilejeUmsatz.Min().RoundDownToNearest(0.01M);
+                maximumY = teilejeUmsatz.Count() == 0 ? 1 : teilejeUmsatz.Max().RoundUpToNearest(0.01M);
             }
 
             decimal minimumX;
@@ -426,8 +426,8 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen {
             if (xAchse == ParameterLeistungsentwicklungsblatt.xAchseTyp.StundenleistungIst) {
                 // Without data the axis falls back to 0..300. Otherwise it rounds outward to 10,
                 // so 137..262 becomes 130..270.
-                minimumX = umsatzjeIST.Count() == 0 ? 0 : ((decimal)umsatzjeIST.Min()).RoundDownToNearest(10);
-                maximumX = umsatzjeIST.Count() == 0 ? 300 : ((decimal)umsatzjeIST.Max()).RoundUpToNearest(10);
+                minimumX = umsatzjeIST.Count() == 0 ? 0 : umsatzjeIST.Min().RoundDownToNearest(10);
+                maximumX = umsatzjeIST.Count() == 0 ? 300 : umsatzjeIST.Max().RoundUpToNearest(10);
 
                 // The axis is widened to include the hourly benchmark so its line is always drawn.
                 if (umsatzProStundeSoll < minimumX)
@@ -437,8 +437,8 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen {
             } else {
                 // This uses unmerged rows, unlike the other ranges, so the extremes come from
                 // single months and sum rows.
-                minimumX = soll.Count() == 0 ? 0 : ((decimal)soll.Min()).RoundDownToNearest(10);
-                maximumX = soll.Count() == 0 ? 300 : ((decimal)soll.Max()).RoundUpToNearest(10);
+                minimumX = soll.Count() == 0 ? 0 : soll.Min().RoundDownToNearest(10);
+                maximumX = soll.Count() == 0 ? 300 : soll.Max().RoundUpToNearest(10);
             }
 
             ReportViewerHelper.UpdateReportViewerSource(

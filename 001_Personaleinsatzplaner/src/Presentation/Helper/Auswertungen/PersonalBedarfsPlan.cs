@@ -206,7 +206,7 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
                 WochenstundenAnwesendOhneHauptstatus = WochenstundenAnwesend - WochenstundenAnwesendMitHauptstatus;
 
                 // wenn Anwesnd mit Hauptstauts kleiner-gleich 0 (was sind die Gründe?), dann 0 ausweisen, sonst einen neg. Betrag
-                VollzeitHauptstatusMitarbeiterAlliquote = WochenstundenAnwesendMitHauptstatus <= 0 ? 0 : WochenstundenAnwesendMitHauptstatus / (decimal)Program.ConfigServer.BenchmarkAnwensenheitsFaktor / Program.ConfigServer.NormaleWochenstundenanzahl;
+                VollzeitHauptstatusMitarbeiterAlliquote = WochenstundenAnwesendMitHauptstatus <= 0 ? 0 : WochenstundenAnwesendMitHauptstatus / Program.ConfigServer.BenchmarkAnwensenheitsFaktor / Program.ConfigServer.NormaleWochenstundenanzahl;
 
                 // 52.1775 is 365.2425 / 7, the average number of weeks per year. The same constant
                 // is used in all annual figures here.
@@ -215,7 +215,7 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
                 // The employee's weekly actual output in this department is compared with the
                 // whole department's weekly output. The department's planned revenue is then split
                 // in that ratio.
-                var _anteilJazuAbteilung = WochenstundenAnwesendMitHauptstatus * (decimal)_m.IstStundenleistung;
+                var _anteilJazuAbteilung = WochenstundenAnwesendMitHauptstatus * _m.IstStundenleistung;
                 var _aktuellerIstDurchschnitt = PBPgetIstStundenleistungProWoche(Abteilung, _jahrEingrenzung, false, _anwensenheitsfaktor);
                 // If the department has no output, the ratio is set to 0 to avoid dividing by
                 // zero, and the revenue share becomes 0.
@@ -284,7 +284,7 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
 
                 var _anwesenheitsAnteil = PBPgetAnwesendMitHauptstatusAnteil(_m, _a, _stichtag, false);
 
-                return _anwesenheitsAnteil * _nslstd * (decimal)_m.IstStundenleistung;
+                return _anwesenheitsAnteil * _nslstd * _m.IstStundenleistung;
             }
 
             /// <summary>
@@ -302,7 +302,7 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
                 // This gives the department total that each row's output is divided by.
                 foreach (var _item in BOMitarbeiterZusatzabteilung.getOverviewAktive().Where(x => x.Abteilung == _a))
                 {
-                    _ret += PBPgetIstStundenleistungProWoche(_item.Mitarbeiter, _a, _stichtag, _dbEinelsen, _anwesenheitsFaktor) * (decimal)_item.AnteilProzent / 100;
+                    _ret += PBPgetIstStundenleistungProWoche(_item.Mitarbeiter, _a, _stichtag, _dbEinelsen, _anwesenheitsFaktor) * _item.AnteilProzent / 100;
                 }
 
                 return _ret;

@@ -193,9 +193,9 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
 						var res = new StundenVerrechnetVerteilung()
 						{
 							Mitarbeiter = "Ʃ Gesamt: (Bezogen auf ausgewählte Mitarbeiter (nicht Organisationseinheiten))" ,
-							Status = (group.First() as StundenVerrechnetVerteilung).Status,
-							Leistungszeit = (group.First() as StundenVerrechnetVerteilung).Leistungszeit,
-							StatusFarbe = (group.First() as StundenVerrechnetVerteilung).StatusFarbe,
+							Status = group.First().Status,
+							Leistungszeit = group.First().Leistungszeit,
+							StatusFarbe = group.First().StatusFarbe,
 							Wert = group.Sum(x => x.Wert),
 						};
 						dbQuelle2.Add(res);
@@ -211,9 +211,9 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
 						var res = new StundenVerrechnetVerteilung()
 						{
 							Mitarbeiter = $"Ʃ {group.First().Filiale.Bezeichnung}: Summe(MA) (nicht Filiale selbst)",
-							Status = (group.First() as StundenVerrechnetVerteilung).Status,
-							Leistungszeit = (group.First() as StundenVerrechnetVerteilung).Leistungszeit,
-							StatusFarbe = (group.First() as StundenVerrechnetVerteilung).StatusFarbe,
+							Status = group.First().Status,
+							Leistungszeit = group.First().Leistungszeit,
+							StatusFarbe = group.First().StatusFarbe,
 							Wert = group.Sum(x => x.Wert),
 						};
 						dbQuelle2.Add(res);
@@ -229,9 +229,9 @@ namespace Personaleinsatzplaner.Presentation.Helper.Auswertungen
 						var res = new StundenVerrechnetVerteilung()
 						{
 							Mitarbeiter = $"Ʃ {group.First().Abteilung.BezeichnungMitFilialeVorangestellt}: Summe(MA) (nicht Abteilung selbst)",
-							Status = (group.First() as StundenVerrechnetVerteilung).Status,
-							Leistungszeit = (group.First() as StundenVerrechnetVerteilung).Leistungszeit,
-							StatusFarbe = (group.First() as StundenVerrechnetVerteilung).StatusFarbe,
+							Status = group.First().Status,
+							Leistungszeit = group.First().Leistungszeit,
+							StatusFarbe = group.First().StatusFarbe,
 							Wert = group.Sum(x => x.Wert),
 						};
 						dbQuelle2.Add(res);
