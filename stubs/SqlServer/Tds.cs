@@ -295,7 +295,7 @@ sealed class Rd
                 B(); len = B(); if (len == 0) { type = null; return null; }
                 switch (ty)
                 {
-                    case 0x26: type = new SqlType("bigint"); return len switch { 1 => (long)B(), 2 => (long)(short)U16(), 4 => (long)I32(), _ => I64() };
+                    case 0x26: type = new SqlType("bigint"); return len switch { 1 => B(), 2 => (short)U16(), 4 => I32(), _ => I64() };
                     case 0x68: type = new SqlType("bit"); return (long)B();
                     case 0x6D: type = new SqlType("float"); return len == 4 ? BinaryPrimitives.ReadSingleLittleEndian(Bytes(4)) : BitConverter.Int64BitsToDouble(I64());
                     case 0x6E: type = new SqlType("money", 0, 19, 4); { long v = len == 4 ? I32() : ((long)I32() << 32) | (uint)I32(); return (double)(v / 10000m); }
