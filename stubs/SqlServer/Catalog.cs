@@ -70,7 +70,7 @@ sealed class Ddl
     /// <summary>Tokens back to T-SQL text (for defaults and checks kept in the catalog).</summary>
     public static string Render(IEnumerable<Tok> t) => string.Join(" ", t.Select(x => x.K switch
     {
-        K.Str => (x.N ? "N" : "") + Sql.Lit(x.T), K.Name => Sql.Q(x.T.Replace("]", "]]")), K.Hex => "0x" + x.T, _ => x.T
+        TokenKind.Str => (x.N ? "N" : "") + Sql.Lit(x.T), TokenKind.Name => Sql.Q(x.T.Replace("]", "]]")), TokenKind.Hex => "0x" + x.T, _ => x.T
     }));
 
     static List<string> NameList(List<Tok> t, ref int i)
@@ -486,7 +486,7 @@ sealed class Ddl
     List<Tok> CheckTokens(List<Tok> t)
     {
         for (int i = 0; i + 1 < t.Count; i++)
-            if ((t[i].IsIdent || t[i].K == K.Word) && t[i + 1].IsOp("(") && ((i >= 2 && t[i - 1].IsOp(".")) || C.Modules.Any(m => Eq(m, t[i].T)))) return null;
+            if ((t[i].IsIdent || t[i].K == TokenKind.Word) && t[i + 1].IsOp("(") && ((i >= 2 && t[i - 1].IsOp(".")) || C.Modules.Any(m => Eq(m, t[i].T)))) return null;
         int a = 0, b = t.Count - 1;
         while (a < b && t[a].IsOp("(") && Sql.Close(t, a) == b) { a++; b--; }
         var e = t.GetRange(a, b - a + 1); int d = 0, eq = -1, eqs = 0; bool logic = false;
@@ -496,10 +496,10 @@ sealed class Ddl
             else if (d == 0 && e[i].IsOp("=")) { eq = i; eqs++; }
             else if (d == 0 && (e[i].Is("AND") || e[i].Is("OR"))) logic = true;
         }
-        if (eqs != 1 || logic || !e.Any(x => x.K == K.Op && x.T is "+" or "-" or "*" or "/")) return t;
-        var r = new List<Tok> { new(K.Word, "abs"), new(K.Op, "("), new(K.Op, "(") };
-        r.AddRange(e.Take(eq)); r.Add(new(K.Op, ")")); r.Add(new(K.Op, "-")); r.Add(new(K.Op, "("));
-        r.AddRange(e.Skip(eq + 1)); r.AddRange(new[] { new Tok(K.Op, ")"), new Tok(K.Op, ")"), new Tok(K.Op, "<"), new Tok(K.Num, "0.000001") });
+        if (eqs != 1 || logic || !e.Any(x => x.K == TokenKind.Op && x.T is "+" or "-" or "*" or "/")) return t;
+        var r = new List<Tok> { new(TokenKind.Word, "abs"), new(TokenKind.Op, "("), new(TokenKind.Op, "(") };
+        r.AddRange(e.Take(eq)); r.Add(new(TokenKind.Op, ")")); r.Add(new(TokenKind.Op, "-")); r.Add(new(TokenKind.Op, "("));
+        r.AddRange(e.Skip(eq + 1)); r.AddRange(new[] { new Tok(TokenKind.Op, ")"), new Tok(TokenKind.Op, ")"), new Tok(TokenKind.Op, "<"), new Tok(TokenKind.Num, "0.000001") });
         return r;
     }
 }

@@ -45,13 +45,13 @@ sealed class Session
             if (m == null || m.Value.Type != 0x10 || !Login(m.Value.Data)) return;
             while ((m = io.Read()) != null)
             {
-                var (type, status, data) = m.Value; var w = new Tw();
+                var (type, status, data) = m.Value; var w = new TdsWriter();
                 if ((status & 0x18) != 0) Reset(w, (status & 0x10) != 0);
                 switch (type)
                 {
                     case 0x01:
                         {
-                            var r = new Rd(data); r.SkipAllHeaders(); pars = null;
+                            var r = new TdsReader(data); r.SkipAllHeaders(); pars = null;
                             Batch(Encoding.Unicode.GetString(data, r.P, data.Length - r.P), w, false);
                             if (w.LastDone < 0) w.Done(0xFD, 0, 0, 0);
                             w.EndDone(); break;
@@ -75,7 +75,7 @@ sealed class Session
             if (d[i] == 1) enc = d[(d[i + 1] << 8) | d[i + 2]];
         bool on = enc is 1 or 3;
         var opts = new (byte tok, byte[] val)[] { (0, new byte[] { 16, 0, 0x10, 0, 0, 0 }), (1, new[] { on ? (byte)1 : (byte)2 }), (2, new byte[] { 0 }), (3, Array.Empty<byte>()), (4, new byte[] { 0 }) };
-        var w = new Tw(); int off = opts.Length * 5 + 1;
+        var w = new TdsWriter(); int off = opts.Length * 5 + 1;
         foreach (var (tok, val) in opts) { w.B(tok); w.B((byte)(off >> 8)); w.B((byte)off); w.B(0); w.B((byte)val.Length); off += val.Length; }
         w.B(0xFF); foreach (var o in opts) w.Bytes(o.val);
         io.Write(0x04, w.ToArray());
@@ -84,7 +84,7 @@ sealed class Session
 
     bool Login(byte[] d)
     {
-        var r = new Rd(d); var w = new Tw();
+        var r = new TdsReader(d); var w = new TdsWriter();
         int packetSize = BitConverter.ToInt32(d, 8);
         User = r.At(40); App = r.At(48);
         string name = r.At(68); if (name.Length == 0) name = "master";
@@ -105,7 +105,7 @@ sealed class Session
         return true;
     }
 
-    void Reset(Tw w, bool keepTran)
+    void Reset(TdsWriter w, bool keepTran)
     {
         if (!keepTran && TranCount > 0) { try { Exec("ROLLBACK"); } catch (SqlError) { } TranCount = 0; savepoints.Clear(); Store.Invalidate(Database); }
         Language = "Deutsch"; DateFormat = "dmy"; NoCount = FmtOnly = NoBrowse = XactAbort = false; IdentityInsert.Clear();
@@ -246,9 +246,9 @@ sealed class Session
 
     // ---- requests -----------------------------------------------------------------------------
 
-    static void Done(Tw w, byte tok, int status, int cmd, long count) => w.Done(tok, status | 1, cmd, count);
+    static void Done(TdsWriter w, byte tok, int status, int cmd, long count) => w.Done(tok, status | 1, cmd, count);
 
-    bool Batch(string text, Tw w, bool rpc)
+    bool Batch(string text, TdsWriter w, bool rpc)
     {
         byte tok = rpc ? (byte)0xFF : (byte)0xFD; bool err = false;
         List<List<List<Tok>>> batches;
@@ -276,9 +276,9 @@ sealed class Session
         return err;
     }
 
-    void Rpc(byte[] data, Tw w)
+    void Rpc(byte[] data, TdsWriter w)
     {
-        var r = new Rd(data); r.SkipAllHeaders();
+        var r = new TdsReader(data); r.SkipAllHeaders();
         while (r.More)
         {
             int nl = r.U16(); string proc = nl == 0xFFFF ? (r.U16() == 10 ? "sp_executesql" : "?") : r.Ucs(nl);
@@ -298,9 +298,9 @@ sealed class Session
         }
     }
 
-    void Tm(byte[] data, Tw w)
+    void Tm(byte[] data, TdsWriter w)
     {
-        var r = new Rd(data); r.SkipAllHeaders();
+        var r = new TdsReader(data); r.SkipAllHeaders();
         try
         {
             switch (r.U16())
@@ -317,16 +317,16 @@ sealed class Session
     }
 
     byte[] Descriptor() => BitConverter.GetBytes(tranId);
-    void Begin(Tw w)
+    void Begin(TdsWriter w)
     {
         if (TranCount++ == 0) { Exec("BEGIN IMMEDIATE"); tranId = Interlocked.Increment(ref nextTran); w.EnvChangeBin(8, Descriptor(), Array.Empty<byte>()); }
     }
-    void Commit(Tw w)
+    void Commit(TdsWriter w)
     {
         if (TranCount == 0) throw new SqlError(3902, "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION.");
         if (--TranCount == 0) { Exec("COMMIT"); savepoints.Clear(); w.EnvChangeBin(9, Array.Empty<byte>(), Descriptor()); }
     }
-    void Rollback(Tw w, string savepoint)
+    void Rollback(TdsWriter w, string savepoint)
     {
         if (savepoint != null && savepoints.Contains(savepoint)) { Exec($"ROLLBACK TO {Sql.Q(savepoint)}"); Store.Invalidate(Database); return; }
         if (TranCount == 0) throw new SqlError(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.");
@@ -342,7 +342,7 @@ sealed class Session
 
     // ---- statements ---------------------------------------------------------------------------
 
-    void Statement(List<Tok> t, Tw w, byte tok)
+    void Statement(List<Tok> t, TdsWriter w, byte tok)
     {
         string k = t[0].U, k1 = t.Count > 1 ? t[1].U : "";
         switch (k)
@@ -395,9 +395,9 @@ sealed class Session
         Done(w, tok, 0, 0, 0);
     }
 
-    void SetOption(List<Tok> t, Tw w)
+    void SetOption(List<Tok> t, TdsWriter w)
     {
-        if (t[1].K == K.Var) throw new SqlError(137, $"Must declare the scalar variable \"{t[1].T}\".");
+        if (t[1].K == TokenKind.Var) throw new SqlError(137, $"Must declare the scalar variable \"{t[1].T}\".");
         bool on = t[^1].Is("ON");
         switch (t[1].U)
         {
@@ -419,7 +419,7 @@ sealed class Session
         }
     }
 
-    void DatabaseDdl(string verb, List<Tok> t, Tw w)
+    void DatabaseDdl(string verb, List<Tok> t, TdsWriter w)
     {
         int i = 2; bool ifExists = t.Count > 3 && t[2].Is("IF") && t[3].Is("EXISTS"); if (ifExists) i = 4;
         string name = t[i].T;
@@ -441,15 +441,15 @@ sealed class Session
             }
     }
 
-    void BackupRestore(List<Tok> t, Tw w)
+    void BackupRestore(List<Tok> t, TdsWriter w)
     {
         bool backup = t[0].Is("BACKUP");
         if (!t[1].Is("DATABASE")) throw new SqlError(102, $"Incorrect syntax near '{t[1].T}' (only BACKUP/RESTORE DATABASE is supported by the stand-in).");
         // database name and path may also be parameters (@db, @pfad) of sp_executesql
-        string Wert(Tok x) => x.K != K.Var ? x.T : pars != null && pars.TryGetValue(x.T, out var v) && v != null ? v.ToString()
+        string Wert(Tok x) => x.K != TokenKind.Var ? x.T : pars != null && pars.TryGetValue(x.T, out var v) && v != null ? v.ToString()
             : throw new SqlError(137, $"Must declare the scalar variable \"{x.T}\".");
         string name = Wert(t[2]); int d = t.FindIndex(x => x.Is("DISK"));
-        if (d < 0 || d + 2 >= t.Count || t[d + 2].K is not (K.Str or K.Var)) throw new SqlError(102, "Incorrect syntax near 'DISK'.");
+        if (d < 0 || d + 2 >= t.Count || t[d + 2].K is not (TokenKind.Str or TokenKind.Var)) throw new SqlError(102, "Incorrect syntax near 'DISK'.");
         string path = Wert(t[d + 2]), file = Server.MapPath(path);
         if (backup)
         {
@@ -480,7 +480,7 @@ sealed class Session
         var args = new List<string>();
         for (int j = i + 1; j < t.Count; j++)
         {
-            if (t[j].K == K.Var && j + 1 < t.Count && t[j + 1].IsOp("=")) { j++; continue; }
+            if (t[j].K == TokenKind.Var && j + 1 < t.Count && t[j + 1].IsOp("=")) { j++; continue; }
             if (!t[j].IsOp(",")) args.Add(t[j].T);
         }
         switch (proc.ToLowerInvariant())
@@ -493,7 +493,7 @@ sealed class Session
         }
     }
 
-    void RunDml(Translation tr, Tw w, byte tok)
+    void RunDml(Translation tr, TdsWriter w, byte tok)
     {
         if (tr.SysTables.Count > 0) RefreshSys(tr.SysTables);
         bool select = tr.Kind == "SELECT";
@@ -540,7 +540,7 @@ sealed class Session
                 }
                 cols.Add(oc);
             }
-            var body = new Tw();
+            var body = new TdsWriter();
             body.ColMetadata(cols);
             if (NoBrowse) { body.TabName(tables); body.ColInfo(cols); }
             foreach (var r in rows) body.Row(cols, r, DateFormat);

@@ -17,17 +17,17 @@ using System.Text.RegularExpressions;
 
 namespace SqlServerStandIn;
 
-enum K { Word, Name, Str, Num, Hex, Var, SysVar, Op, Go }
+enum TokenKind { Word, Name, Str, Num, Hex, Var, SysVar, Op, Go }
 
 sealed class Tok
 {
-    public K K; public string T; public bool N;
-    public Tok(K k, string t) { K = k; T = t; }
+    public TokenKind K; public string T; public bool N;
+    public Tok(TokenKind k, string t) { K = k; T = t; }
     public string U => T.ToUpperInvariant();
-    public bool Is(string w) => K == K.Word && string.Equals(T, w, StringComparison.OrdinalIgnoreCase);
-    public bool IsOp(string o) => K == K.Op && T == o;
-    public bool IsIdent => K == K.Name || (K == K.Word && !Sql.Reserved.Contains(T));
-    public override string ToString() => K == K.Str ? "'" + T + "'" : T;
+    public bool Is(string w) => K == TokenKind.Word && string.Equals(T, w, StringComparison.OrdinalIgnoreCase);
+    public bool IsOp(string o) => K == TokenKind.Op && T == o;
+    public bool IsIdent => K == TokenKind.Name || (K == TokenKind.Word && !Sql.Reserved.Contains(T));
+    public override string ToString() => K == TokenKind.Str ? "'" + T + "'" : T;
 }
 
 /// <summary>A SQL Server error as it goes to the client (number, class, message).</summary>
@@ -75,7 +75,7 @@ static class Sql
                     if (s[i] == '\'') { if (i + 1 < n && s[i + 1] == '\'') { sb.Append('\''); i += 2; continue; } i++; break; }
                     sb.Append(s[i++]);
                 }
-                r.Add(new Tok(K.Str, sb.ToString()) { N = nPrefix });
+                r.Add(new Tok(TokenKind.Str, sb.ToString()) { N = nPrefix });
             }
             else if (c == '[' || c == '"')
             {
@@ -86,25 +86,25 @@ static class Sql
                     if (s[i] == close) { if (i + 1 < n && s[i + 1] == close) { sb.Append(close); i += 2; continue; } i++; break; }
                     sb.Append(s[i++]);
                 }
-                r.Add(new Tok(K.Name, sb.ToString()));
+                r.Add(new Tok(TokenKind.Name, sb.ToString()));
             }
             else if (c == '0' && i + 1 < n && (s[i + 1] == 'x' || s[i + 1] == 'X'))
             {
                 i += 2; while (i < n && Uri.IsHexDigit(s[i])) i++;
-                r.Add(new Tok(K.Hex, s.Substring(st + 2, i - st - 2)));
+                r.Add(new Tok(TokenKind.Hex, s.Substring(st + 2, i - st - 2)));
             }
             else if (char.IsDigit(c) || (c == '.' && i + 1 < n && char.IsDigit(s[i + 1])))
             {
                 while (i < n && (char.IsDigit(s[i]) || s[i] == '.')) i++;
                 if (i < n && (s[i] == 'e' || s[i] == 'E') && i + 1 < n && (char.IsDigit(s[i + 1]) || ((s[i + 1] == '+' || s[i + 1] == '-') && i + 2 < n && char.IsDigit(s[i + 2]))))
                 { i += 2; while (i < n && char.IsDigit(s[i])) i++; }
-                r.Add(new Tok(K.Num, s.Substring(st, i - st)));
+                r.Add(new Tok(TokenKind.Num, s.Substring(st, i - st)));
             }
             else if (c == '@')
             {
                 bool sys = i + 1 < n && s[i + 1] == '@'; i += sys ? 2 : 1;
                 while (i < n && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '$' || s[i] == '#' || s[i] == '@')) i++;
-                r.Add(new Tok(sys ? K.SysVar : K.Var, s.Substring(st, i - st)));
+                r.Add(new Tok(sys ? TokenKind.SysVar : TokenKind.Var, s.Substring(st, i - st)));
             }
             else if (char.IsLetter(c) || c == '_' || c == '#')
             {
@@ -113,15 +113,15 @@ static class Sql
                 if (!lineHasTok && w.Equals("GO", StringComparison.OrdinalIgnoreCase))
                 {   // a line holding only GO separates batches, as SQL Server's tools do
                     int j = i; while (j < n && s[j] != '\n' && (char.IsWhiteSpace(s[j]) || char.IsDigit(s[j]))) j++;
-                    if (j >= n || s[j] == '\n') { r.Add(new Tok(K.Go, "GO")); i = j; continue; }
+                    if (j >= n || s[j] == '\n') { r.Add(new Tok(TokenKind.Go, "GO")); i = j; continue; }
                 }
-                r.Add(new Tok(K.Word, w));
+                r.Add(new Tok(TokenKind.Word, w));
             }
             else
             {
                 string two = i + 1 < n ? s.Substring(i, 2) : "";
-                if (two is "<=" or ">=" or "<>" or "!=" or "!<" or "!>" or "||") { r.Add(new Tok(K.Op, two)); i += 2; }
-                else { r.Add(new Tok(K.Op, c.ToString())); i++; }
+                if (two is "<=" or ">=" or "<>" or "!=" or "!<" or "!>" or "||") { r.Add(new Tok(TokenKind.Op, two)); i += 2; }
+                else { r.Add(new Tok(TokenKind.Op, c.ToString())); i++; }
             }
             lineHasTok = true;
         }
@@ -136,11 +136,11 @@ static class Sql
         void Flush() { if (cur.Count > 0) stmts.Add(cur); cur = new List<Tok>(); }
         foreach (var t in toks)
         {
-            if (t.K == K.Go) { Flush(); if (stmts.Count > 0) batches.Add(stmts); stmts = new(); depth = 0; rest = false; continue; }
+            if (t.K == TokenKind.Go) { Flush(); if (stmts.Count > 0) batches.Add(stmts); stmts = new(); depth = 0; rest = false; continue; }
             if (rest) { cur.Add(t); continue; }
             if (t.IsOp("(")) depth++; else if (t.IsOp(")")) depth--;
             if (t.IsOp(";") && depth == 0) { Flush(); continue; }
-            if (depth == 0 && t.K == K.Word && Starters.Contains(t.T) && cur.Count > 0 && StartsNew(cur, t)) Flush();
+            if (depth == 0 && t.K == TokenKind.Word && Starters.Contains(t.T) && cur.Count > 0 && StartsNew(cur, t)) Flush();
             cur.Add(t);
             if (cur.Count == 2 && (cur[0].Is("CREATE") || cur[0].Is("ALTER")) && (t.Is("FUNCTION") || t.Is("PROCEDURE") || t.Is("PROC") || t.Is("TRIGGER") || t.Is("VIEW")))
                 rest = true; // the module body runs to the end of the batch
@@ -154,7 +154,7 @@ static class Sql
         var first = cur[0]; var prev = cur[^1];
         if (prev.Is("ON") || prev.Is("FOR") || prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT") || prev.IsOp("(")) return false;
         if (t.Is("ROLLBACK") && prev.Is("WITH")) return false; // ALTER DATABASE ... WITH ROLLBACK IMMEDIATE
-        if (t.Is("IF") && prev.K == K.Word && prev.U is "TABLE" or "VIEW" or "INDEX" or "COLUMN" or "CONSTRAINT" or "DATABASE" or "PROCEDURE" or "PROC" or "FUNCTION" or "TRIGGER") return false;
+        if (t.Is("IF") && prev.K == TokenKind.Word && prev.U is "TABLE" or "VIEW" or "INDEX" or "COLUMN" or "CONSTRAINT" or "DATABASE" or "PROCEDURE" or "PROC" or "FUNCTION" or "TRIGGER") return false;
         if (first.Is("ALTER") && !cur.Skip(1).Any(x => x.Is("ADD") || x.Is("DROP") || x.Is("ALTER") || x.Is("SET") || x.Is("CHECK") || x.Is("NOCHECK"))) return false;
         if (t.Is("SET") && (first.Is("ALTER") || (first.Is("UPDATE") && !cur.Any(x => x.Is("SET"))))) return false;
         if (t.Is("SELECT") && first.Is("INSERT") && !cur.Any(x => x.Is("VALUES") || x.Is("SELECT"))) return false;

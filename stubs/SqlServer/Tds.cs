@@ -103,7 +103,7 @@ sealed class OutCol
     public string Name, BaseName; public SqlType Type; public bool Nullable = true, Identity, Key, Updatable; public int Table;
 }
 
-sealed class Tw
+sealed class TdsWriter
 {
     readonly MemoryStream m = new();
     public int LastDone = -1;
@@ -118,7 +118,7 @@ sealed class Tw
     public void BVar(string s) { B((byte)s.Length); Ucs(s); }
     public void UsVar(string s) { U16(s.Length); Ucs(s); }
 
-    void Token(byte token, Action<Tw> body) { var t = new Tw(); body(t); var b = t.ToArray(); B(token); U16(b.Length); Bytes(b); }
+    void Token(byte token, Action<TdsWriter> body) { var t = new TdsWriter(); body(t); var b = t.ToArray(); B(token); U16(b.Length); Bytes(b); }
 
     public void EnvChange(byte type, string nv, string ov) => Token(0xE3, t => { t.B(type); t.BVar(nv); t.BVar(ov); });
     public void EnvChangeBin(byte type, byte[] nv, byte[] ov) => Token(0xE3, t => { t.B(type); t.B((byte)nv.Length); t.Bytes(nv); t.B((byte)ov.Length); t.Bytes(ov); });
@@ -262,10 +262,10 @@ sealed class Tw
 }
 
 /// <summary>Reads the parts of client messages (LOGIN7, RPC parameters).</summary>
-sealed class Rd
+sealed class TdsReader
 {
     readonly byte[] d; public int P;
-    public Rd(byte[] d, int p = 0) { this.d = d; P = p; }
+    public TdsReader(byte[] d, int p = 0) { this.d = d; P = p; }
     public bool More => P < d.Length;
     public byte B() => d[P++];
     public int U16() { int v = BinaryPrimitives.ReadUInt16LittleEndian(d.AsSpan(P)); P += 2; return v; }

@@ -27,18 +27,18 @@ sealed class Translator
     static readonly HashSet<string> SysViews = new(StringComparer.OrdinalIgnoreCase) {
         "sys_databases","sys_tables","sys_columns","sys_objects","INFORMATION_SCHEMA_TABLES","INFORMATION_SCHEMA_COLUMNS" };
 
-    static Tok W(string w) => new(K.Word, w);
-    static Tok O(string o) => new(K.Op, o);
+    static Tok W(string w) => new(TokenKind.Word, w);
+    static Tok O(string o) => new(TokenKind.Op, o);
     static Tok Lit(object v) => v switch
     {
         null => W("NULL"),
-        string s => new Tok(K.Str, s),
-        double d => new Tok(K.Num, d.ToString("R", CultureInfo.InvariantCulture)),
-        byte[] b => new Tok(K.Hex, System.Convert.ToHexString(b)),
-        _ => new Tok(K.Num, System.Convert.ToString(v, CultureInfo.InvariantCulture))
+        string s => new Tok(TokenKind.Str, s),
+        double d => new Tok(TokenKind.Num, d.ToString("R", CultureInfo.InvariantCulture)),
+        byte[] b => new Tok(TokenKind.Hex, System.Convert.ToHexString(b)),
+        _ => new Tok(TokenKind.Num, System.Convert.ToString(v, CultureInfo.InvariantCulture))
     };
     static List<Tok> Conv(List<Tok> inner, string type, Tok style) =>
-        new List<Tok> { W("tsql_conv"), O("(") }.Concat(inner).Concat(new[] { O(","), new Tok(K.Str, type), O(","), style ?? W("NULL"), O(")") }).ToList();
+        new List<Tok> { W("tsql_conv"), O("(") }.Concat(inner).Concat(new[] { O(","), new Tok(TokenKind.Str, type), O(","), style ?? W("NULL"), O(")") }).ToList();
 
     /// <summary>First pass: names, session functions and variables, CAST/CONVERT, hints, unary minus.</summary>
     List<Tok> Prepare(List<Tok> t, int from, int to)
@@ -47,7 +47,7 @@ sealed class Translator
         for (int i = from; i < to; i++)
         {
             var x = t[i]; Tok nx = i + 1 < to ? t[i + 1] : null;
-            if ((x.K == K.Name || x.K == K.Word) && nx != null && nx.IsOp("."))
+            if ((x.K == TokenKind.Name || x.K == TokenKind.Word) && nx != null && nx.IsOp("."))
             {
                 if (i + 2 < to && t[i + 2].IsOp(".")) { i += 2; continue; }                       // db..t
                 if (x.T.Equals("dbo", StringComparison.OrdinalIgnoreCase)) { i++; continue; }      // dbo.t
@@ -56,11 +56,11 @@ sealed class Translator
                 {
                     string n = x.T + "_" + t[i + 2].T;
                     if (!SysViews.Contains(n)) throw new SqlError(208, $"Invalid object name '{x.T}.{t[i + 2].T}'.");
-                    tr?.SysTables.Add(n); o.Add(new Tok(K.Name, n)); i += 2; continue;
+                    tr?.SysTables.Add(n); o.Add(new Tok(TokenKind.Name, n)); i += 2; continue;
                 }
             }
             if (x.Is("WITH") && nx != null && nx.IsOp("(") && i + 2 < to && TableHints.Contains(t[i + 2].T)) { i = Sql.Close(t, i + 1); continue; }
-            if (x.K == K.SysVar)
+            if (x.K == TokenKind.SysVar)
             {
                 switch (x.U)
                 {
@@ -76,7 +76,7 @@ sealed class Translator
                 }
                 continue;
             }
-            if (x.K == K.Word && nx != null && nx.IsOp("("))
+            if (x.K == TokenKind.Word && nx != null && nx.IsOp("("))
             {
                 int c = Sql.Close(t, i + 1);
                 List<string> args() => t.Skip(i + 2).Take(c - i - 2).Where(a => !a.IsOp(",")).Select(a => a.T).ToList();
@@ -120,15 +120,15 @@ sealed class Translator
                 if (replace) { o.Add(Lit(val)); i = c; }
                 continue;
             }
-            if (x.K == K.Word && (nx == null || !nx.IsOp("(")))
+            if (x.K == TokenKind.Word && (nx == null || !nx.IsOp("(")))
             {
                 if (x.Is("CURRENT_TIMESTAMP")) { o.AddRange(new[] { W("getdate"), O("("), O(")") }); continue; }
                 if (x.Is("SYSTEM_USER") || x.Is("CURRENT_USER") || x.Is("SESSION_USER")) { o.Add(Lit(S.User)); continue; }
                 if (x.Is("COLLATE") && nx != null)
                 { o.Add(x); o.Add(W(nx.T.Contains("_CS_", StringComparison.OrdinalIgnoreCase) || nx.T.EndsWith("_BIN", StringComparison.OrdinalIgnoreCase) || nx.T.EndsWith("_BIN2", StringComparison.OrdinalIgnoreCase) ? "BINARY" : "TSQL")); i++; continue; }
             }
-            if (x.IsOp("-") && nx != null && nx.K == K.Num && (o.Count == 0 || (o[^1].K == K.Op && !o[^1].IsOp(")")) || (o[^1].K == K.Word && Sql.Reserved.Contains(o[^1].T))))
-            { o.Add(new Tok(K.Num, "-" + nx.T)); i++; continue; }
+            if (x.IsOp("-") && nx != null && nx.K == TokenKind.Num && (o.Count == 0 || (o[^1].K == TokenKind.Op && !o[^1].IsOp(")")) || (o[^1].K == TokenKind.Word && Sql.Reserved.Contains(o[^1].T))))
+            { o.Add(new Tok(TokenKind.Num, "-" + nx.T)); i++; continue; }
             o.Add(x);
         }
         return o;
@@ -199,8 +199,8 @@ sealed class Translator
         if (k + 1 < t.Count && t[k + 1].IsOp("(")) return null;
         return FindCol(null, t[k].T);
     }
-    static bool IsCmp(Tok x) => x.K == K.Op && x.T is "=" or "<>" or "!=" or "<" or ">" or "<=" or ">=" or "!<" or "!>";
-    static bool IsLit(Tok x) => x.K is K.Str or K.Num or K.Hex;
+    static bool IsCmp(Tok x) => x.K == TokenKind.Op && x.T is "=" or "<>" or "!=" or "<" or ">" or "<=" or ">=" or "!<" or "!>";
+    static bool IsLit(Tok x) => x.K is TokenKind.Str or TokenKind.Num or TokenKind.Hex;
 
     /// <summary>Finds the column each literal is compared with or assigned to.</summary>
     Dictionary<int, Column> Contexts(List<Tok> t, Dictionary<int, Column> known)
@@ -225,8 +225,8 @@ sealed class Translator
 
     object LitValue(Tok x) => x.K switch
     {
-        K.Str => x.T,
-        K.Hex => System.Convert.FromHexString(x.T.Length % 2 == 1 ? "0" + x.T : x.T),
+        TokenKind.Str => x.T,
+        TokenKind.Hex => System.Convert.FromHexString(x.T.Length % 2 == 1 ? "0" + x.T : x.T),
         _ => long.TryParse(x.T, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out long l) ? l : double.Parse(x.T, NumberStyles.Float, CultureInfo.InvariantCulture)
     };
 
@@ -237,8 +237,8 @@ sealed class Translator
         foreach (var (i, c) in ctx)
         {
             var x = t[i];
-            if (c.Type.IsString && x.K != K.Str) { if (x.K == K.Num) o[i] = new Tok(K.Str, x.T); continue; }
-            if ((c.Type.IsBinary && x.K == K.Str) || x.K == K.Hex) continue;
+            if (c.Type.IsString && x.K != TokenKind.Str) { if (x.K == TokenKind.Num) o[i] = new Tok(TokenKind.Str, x.T); continue; }
+            if ((c.Type.IsBinary && x.K == TokenKind.Str) || x.K == TokenKind.Hex) continue;
             o[i] = Lit(Sql.Convert(LitValue(x), c.Type, S.DateFormat));
         }
         var sb = new StringBuilder();
@@ -248,16 +248,16 @@ sealed class Translator
             if (sb.Length > 0) sb.Append(' ');
             switch (x.K)
             {
-                case K.Name: sb.Append(Sql.Q(x.T)); break;
-                case K.Str:
+                case TokenKind.Name: sb.Append(Sql.Q(x.T)); break;
+                case TokenKind.Str:
                     sb.Append(Sql.Lit(x.T));
                     if (!ddl && !noCollate.Contains(i) && !(i + 1 < o.Count && o[i + 1].Is("COLLATE"))) sb.Append(" COLLATE TSQL");
                     break;
-                case K.Hex: sb.Append("X'").Append(x.T.Length % 2 == 1 ? "0" + x.T : x.T).Append('\''); break;
-                case K.SysVar: throw new SqlError(137, $"Must declare the scalar variable \"{x.T}\".");
-                case K.Var: if (ddl) throw new SqlError(137, $"Must declare the scalar variable \"{x.T}\"."); sb.Append(x.T); break;
-                case K.Op when x.T == "+":
-                    bool str(int k) => k >= 0 && k < o.Count && (o[k].K == K.Str || (ColEndingAt(o, k) ?? ColStartingAt(o, k))?.Type.IsString == true);
+                case TokenKind.Hex: sb.Append("X'").Append(x.T.Length % 2 == 1 ? "0" + x.T : x.T).Append('\''); break;
+                case TokenKind.SysVar: throw new SqlError(137, $"Must declare the scalar variable \"{x.T}\".");
+                case TokenKind.Var: if (ddl) throw new SqlError(137, $"Must declare the scalar variable \"{x.T}\"."); sb.Append(x.T); break;
+                case TokenKind.Op when x.T == "+":
+                    bool str(int k) => k >= 0 && k < o.Count && (o[k].K == TokenKind.Str || (ColEndingAt(o, k) ?? ColStartingAt(o, k))?.Type.IsString == true);
                     sb.Append(str(i - 1) || str(i + 1) ? "||" : "+"); break;
                 default: sb.Append(x.T); break;
             }
@@ -289,7 +289,7 @@ sealed class Translator
             {
                 cols = target.Cols.Where(x => !x.Identity).ToList();
                 var list = new List<Tok> { O("(") };
-                foreach (var col in cols) { if (list.Count > 1) list.Add(O(",")); list.Add(new Tok(K.Name, col.Name)); }
+                foreach (var col in cols) { if (list.Count > 1) list.Add(O(",")); list.Add(new Tok(TokenKind.Name, col.Name)); }
                 list.Add(O(")")); if (!(n < t.Count && t[n].Is("DEFAULT"))) { t.InsertRange(n, list); n += list.Count; }
             }
             var idc = cols.FirstOrDefault(x => x.Identity);
@@ -350,7 +350,7 @@ sealed class Translator
 
     SqlType ItemType(List<Tok> it)
     {
-        if (it.Count < 3 || it[0].K != K.Word || !it[1].IsOp("(") || Sql.Close(it, 1) != it.Count - 1) return null;
+        if (it.Count < 3 || it[0].K != TokenKind.Word || !it[1].IsOp("(") || Sql.Close(it, 1) != it.Count - 1) return null;
         var inner = it.GetRange(2, it.Count - 3);
         Column col = inner.Count == 1 ? ColStartingAt(inner, 0) : inner.Count == 3 && inner[1].IsOp(".") ? ColStartingAt(inner, 0) : null;
         switch (it[0].U)
