@@ -303,7 +303,7 @@ namespace Personaleinsatzplaner
          {
             if (_aktionenListe[i].Status == Aktion.aktionStatus.wirdAusgefuehrt)
             {
-               if (null == _aktionenListe[i].ParentForm || _aktionenListe[i].ParentForm.IsAccessible)
+               if (null == _aktionenListe[i].ParentForm || !_aktionenListe[i].ParentForm.IsDisposed)
                {
                   letzteWerdendeAktion = _aktionenListe[i];
                   break;
@@ -335,9 +335,9 @@ namespace Personaleinsatzplaner
 
          if (null != letzteOffeneAktion)
          {
-            if (null == letzteOffeneAktion.ParentForm || letzteOffeneAktion.ParentForm.IsAccessible)
+            if (null == letzteOffeneAktion.ParentForm || !letzteOffeneAktion.ParentForm.IsDisposed)
             {
-               if (null != letzteOffeneAktion.ParentForm && letzteOffeneAktion.ParentForm.IsAccessible)
+               if (null != letzteOffeneAktion.ParentForm && !letzteOffeneAktion.ParentForm.IsDisposed)
                   letzteOffeneAktion.ParentForm.Focus();
 
                if (DialogResult.Yes == MessageBox.Show(String.Format("Wollen Sie die Aktion {0} wirklich wiederholen?", letzteOffeneAktion), "Wiederholen?", MessageBoxButtons.YesNo))
