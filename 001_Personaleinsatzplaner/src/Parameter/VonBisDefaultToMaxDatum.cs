@@ -63,8 +63,8 @@ namespace Personaleinsatzplaner.Parameter
         /// <summary>Prüft auf Gleichheit</summary>
         /// <param name="obj"></param>
         /// <returns>true oder false</returns>
-        public override bool Equals(object obj) => obj is VonBisDefaultToMaxDatum
-            ? Startdatum == ((VonBisDefaultToMaxDatum)obj).Startdatum && Stopdatum == ((VonBisDefaultToMaxDatum)obj).Stopdatum
+        public override bool Equals(object obj) => obj is VonBisDefaultToMaxDatum v
+            ? Startdatum == v.Startdatum && Stopdatum == v.Stopdatum
             : Equals(obj as VonBis);
 
         /// <summary>Hash-Code je VonBis Intervall</summary>
@@ -86,20 +86,6 @@ namespace Personaleinsatzplaner.Parameter
         /// <param name="_checkDatum"></param>
         /// <returns>true, wenn innerhalb, sonst false</returns>
         public bool IsDatumWithinIgnoreYears(DateTime _checkDatum)
-        {
-            // Only month and day of the range count, moved into the year of _checkDatum. For
-            // example, 19.06.2019-08.08.2019 checked against 01.07.2024 becomes
-            // 19.06.2024-08.08.2024. A start or stop on 29 February is moved to 28 February
-            // when that year is not a leap year.
-            DateTime beginnDatum = new DateTime(_checkDatum.Year, Startdatum.Month, Math.Min(Startdatum.Day, DateTime.DaysInMonth(_checkDatum.Year, Startdatum.Month)));
-            DateTime endDatum = new DateTime(_checkDatum.Year, Stopdatum.Month, Math.Min(Stopdatum.Day, DateTime.DaysInMonth(_checkDatum.Year, Stopdatum.Month)));
-
-            // An interval over the turn of the year covers the days from begin on and up to end.
-            if (Startdatum.Month * 100 + Startdatum.Day > Stopdatum.Month * 100 + Stopdatum.Day)
-                return _checkDatum.Date >= beginnDatum.Date || _checkDatum.Date <= endDatum.Date;
-
-            // Date removes the time of _checkDatum, so only the day is compared.
-            return _checkDatum.Date.IsBetweenII(beginnDatum.Date, endDatum.Date);
-        }
+            => new VonBis { Startdatum = Startdatum, Stopdatum = Stopdatum }.IsDatumWithinIgnoreYears(_checkDatum);
     }
 }
