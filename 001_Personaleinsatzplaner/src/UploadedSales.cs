@@ -69,8 +69,7 @@ namespace Personaleinsatzplaner
           // Today's rows are kept, and deletion goes day by day so progress can be reported per
           // date.
           // Only rows of the imported (latest ImportDatum) batch are deleted.
-          var letzterImport = umsatzImportCache.GroupBy(x => x.ImportDatum).OrderBy(x => x.Key).Last().Key;
-          List<IGrouping<DateTime, BOUmsatzImport>> loeschen = umsatzImportCache.Where(x => Equals(x.ImportDatum, letzterImport) && x.BonDatum.Date < DateTime.Now.Date).GroupBy(x => x.BonDatum).OrderBy(x => x.Key).ToList();
+          List<IGrouping<DateTime, BOUmsatzImport>> loeschen = umsatzImportCache.GroupBy(x => x.ImportDatum).OrderBy(x => x.Key).Last().Where(x => x.BonDatum.Date < DateTime.Now.Date).GroupBy(x => x.BonDatum).OrderBy(x => x.Key).ToList();
           for (int i = 0; i < loeschen.Count; i++)
           {
             ImportReport.Add($"Lösche Daten aus Import-Tabelle vom {loeschen[i].Key:d}", (i * 100) / loeschen.Count, LogType.Status);
