@@ -188,7 +188,7 @@ namespace Personaleinsatzplaner
                                 IEnumerable<BOEinteilungAbteilung> einsAbtMnNormal = einsAbtJahrRestl.Where(x => x.Datum.Month == _perDatum.Month);
                                 // The cut-off date itself is loaded separately, because the range
                                 // above ends the day before it.
-                                IEnumerable<BOEinteilungAbteilung> einsAbtHeute = Program.Stamm.EinteilungAbteilung.get(new FilterBetweenDateDepartments<BOEinteilungAbteilung>(_perDatum, _perDatum, abteilungenFiliale), true).Values.Where(x => x.Datum == _perDatum);
+                                IEnumerable<BOEinteilungAbteilung> einsAbtHeute = Program.Stamm.EinteilungAbteilung.get(new FilterBetweenDateDepartments<BOEinteilungAbteilung>(_perDatum, _perDatum, abteilungenFiliale), true).Values;
                                 decimal umsErrechnetJahr = einsAbtJahrRestl.Sum(x => x.UmsatzErreicht);
                                 decimal umsSollJahr = einsAbtJahrRestl.Sum(x => x.UmsatzPlan);
                                 decimal umsErrechnetMonat = einsAbtMnNormal.Sum(x => x.UmsatzErreicht);
