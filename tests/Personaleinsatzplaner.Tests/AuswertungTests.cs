@@ -162,6 +162,25 @@ namespace Personaleinsatzplaner.Tests
         }
 
         /// <summary>
+        /// A full week of leave credited with 8 h a day against 7.6 normal hours a day (38 h a week): the 2 h above
+        /// the week come only from the days' credit above their normal hours, so the weekly check finds nothing.
+        /// </summary>
+        [Fact]
+        public void UrlaubswocheMitAchtStundenBeiSiebenKommaSechsNormalstundenIstNichtDubios()
+        {
+            DatenZentrum dz = Anmelden();
+            var montag = new DateTime(2025, 3, 3);
+            BOMitarbeiter m = NeuerMitarbeiter(dz, "Urlaub" + Guid.NewGuid().ToString("N").Substring(0, 6), new DateTime(2025, 1, 1), montag.AddDays(-1), 38m, statischeVariablen.SUPPORTED_DATETIME_MAX);
+            BOEinteilungStatus urlaub = dz.Statusse.Values.OrderBy(x => x.ID).First(x => x.Aktiv && x.Tageweise && x.ReduziertUrlaubsanspruch && x.NichtLeistungszeit);
+            var tage = Enumerable.Range(0, 5).Select(i => new BOEinteilungMitarbeiterTag { Mitarbeiter = m, Datum = montag.AddDays(i), Status = urlaub, StundenAngerechnet = 8m }).ToList();
+
+            var gefunden = Aktion_Aufraeumen.GetNichtleistungWochensummeDubios(new List<BOEinteilungMitarbeiterStunde>().ToLookup(x => x.Mitarbeiter), tage.ToLookup(x => x.Mitarbeiter),
+                new List<BOMitarbeiter> { m }, montag, montag.AddDays(6));
+
+            Assert.Empty(gefunden);
+        }
+
+        /// <summary>
         /// Day limit 8 h, week limit 40 h, surcharge factor 1.5 beyond the limits: Mon 10 h, Tue-Thu 8 h, Fri 10 h,
         /// Sat 4 h give 2 + 2 day overtime hours and 4 week overtime hours, surcharge 8 * 0.5 = 4.
         /// </summary>

@@ -35,13 +35,13 @@ namespace Personaleinsatzplaner.Aktionen
             // 0, so no warning is raised unless Normalstunden is negative.
             AngerechneteNichtleistungsStunden = nichtleistungStunden + nichtleistungTage;
             // helfen, wenn 8 bei 7,6 Urlaub angerechnet wird & keine anderweitige Einteilung, weil die würde das 0,4 Minus rauswerfen
-            int anzahlTageMitMaxRundungsfehler = listTage.Where(x => x.StundenAngerechnet > x.Mitarbeiter.GetNormalStundenFuerTag(x.Datum)).Count();
-            // Allows 0.01 h for each daily entry credited above that day's normal hours. For
-            // example, three such days give 0.03.
-            MaxRundungsfehlerZuIgnorieren = anzahlTageMitMaxRundungsfehler * 0.01M;
+            decimal stundenUeberNormalstundenDerTage = listTage.Where(x => x.StundenAngerechnet > x.Mitarbeiter.GetNormalStundenFuerTag(x.Datum)).Sum(x => x.StundenAngerechnet - x.Mitarbeiter.GetNormalStundenFuerTag(x.Datum));
+            // Allows what each daily entry is credited above that day's normal hours. For
+            // example, five days of 8 h against 7.6 normal hours give 2.0.
+            MaxRundungsfehlerZuIgnorieren = stundenUeberNormalstundenDerTage;
             // Strict comparison, so a credit exactly equal to normal hours plus tolerance is not
-            // flagged. For example, with 38 normal hours and 0.03 tolerance, 38.03 passes and
-            // 38.04 is flagged.
+            // flagged. For example, with 38 normal hours and 2.0 tolerance, 40 passes and
+            // 40.01 is flagged.
             NichtleistungUeberschreitetWochenstunden = (Normalstunden + MaxRundungsfehlerZuIgnorieren) < AngerechneteNichtleistungsStunden;
             // The text is built even when no warning applies. Callers should read it only when the
             // flag is set.
