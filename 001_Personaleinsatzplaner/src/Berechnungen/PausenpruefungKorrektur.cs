@@ -109,10 +109,11 @@ namespace Personaleinsatzplaner.Berechnungen
 
             if (pausenstart < benoetigterPausenstart)
             {
-                // When the current break starts too early, the required start is pulled back by
-                // the first block's hours plus the break length. Example: first block ends 10:00
-                // after 4 hours, break 30 min, required start 12:00, so the new start is 12:00 -
-                // 4:30 = 07:30.
+                // When the current break starts too early, the required start belongs to the second
+                // block; pulled back by the first block's hours plus the break length, it is the
+                // first block's start plus the threshold, as the gap is closed. Example: 08:00 to
+                // 10:00, break 30 min, second block from 10:30 with 6 h threshold gives 16:30, so
+                // the new start is 16:30 - 2:30 = 14:00.
                 benoetigterPausenstart = benoetigterPausenstart - (TimeSpan.FromHours((double)zusammenhaengende.First().Sum(x => x.Duration)) + pausenDauer);
             }
 
