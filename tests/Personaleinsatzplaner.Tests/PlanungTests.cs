@@ -132,6 +132,50 @@ namespace Personaleinsatzplaner.Tests
             Assert.Empty(AusDatenbank(tag));
         }
 
+        /// <summary>The day allocations (date, status) of an employee, read from the database.</summary>
+        private static List<(DateTime Datum, int Status)> TageAusDatenbank(BOMitarbeiter m)
+        {
+            var liste = new List<(DateTime, int)>();
+            using (var conn = new SqlConnection(Datenbank.ConnectionString))
+            {
+                conn.Open();
+                var cmd = new SqlCommand("SELECT Datum, Status FROM tbl_einteilung_mitarbeiter_datum WHERE Mitarbeiter = @m", conn);
+                cmd.Parameters.AddWithValue("@m", m.ID);
+                using (var r = cmd.ExecuteReader())
+                    while (r.Read())
+                        liste.Add((Convert.ToDateTime(r["Datum"]).Date, Convert.ToInt32(r["Status"])));
+            }
+            return liste;
+        }
+
+        [Fact]
+        public void TagestauschPrueftDieFilialeDesEmpfangendenMitarbeiters()
+        {
+            var tag = new DateTime(2031, 3, 18);
+            string kennung = Guid.NewGuid().ToString("N").Substring(0, 6);
+            BOMitarbeiter geber = AuswertungTests.NeuerMitarbeiter(dz, "Geber" + kennung, new DateTime(2030, 1, 1), new DateTime(2030, 1, 1), 40m, statischeVariablen.SUPPORTED_DATETIME_MAX);
+            BOMitarbeiter nehmer = AuswertungTests.NeuerMitarbeiter(dz, "Nehmer" + kennung, new DateTime(2030, 1, 1), new DateTime(2030, 1, 1), 40m, statischeVariablen.SUPPORTED_DATETIME_MAX);
+            nehmer.Abteilung = new BOAbteilung { Bezeichnung = "Andere", Filiale = new BOFiliale { Bezeichnung = "Andere Filiale" } };
+            BOEinteilungStatus status = dz.Statusse.Values.OrderBy(x => x.ID).First(x => x.Aktiv && x.Tageweise && x.StundenWerdenAngerechnet && !x.ReduziertUrlaubsanspruch
+                && x.ID != Program.ConfigServer.StatusKrankmeldungID && x.ID != Program.ConfigServer.StatusBraucheFreiID);
+            dz.EinteilungMitarbeiterTag.AddInklInDBNeuAnlegen(new BOEinteilungMitarbeiterTag { Mitarbeiter = geber, Datum = tag, Status = status, Bestaetigt = true });
+            // plans every employee, but only in the branch of its own employee (the giver's)
+            var planer = new BOBenutzer { BenutzerGruppe = new BOBenutzertyp { Wo = WoBerechtigung.EigeneStammFiliale, EinteilungAlleMitarbeiterAendern = true, NachbearbeitungTage = 9999 }, Mitarbeiter = geber };
+            Program.BenutzerAktuell = planer;
+            try
+            {
+                using (AngebundeneJobsTests.Antworten(null, "OK", "Ja"))
+                    new SwapAllocations(geber, nehmer, tag).ausfuehren();
+            }
+            finally
+            {
+                Program.BenutzerAktuell = admin;
+            }
+
+            Assert.Equal(new[] { (tag, status.ID) }, TageAusDatenbank(geber));
+            Assert.Empty(TageAusDatenbank(nehmer));
+        }
+
         // Break check (rules of Berechnungen/Pause/TestPausenpruefung.cs): short break from 6 h,
         // long break from 9 h of work.
         private static readonly DateTime d1 = new DateTime(2020, 1, 2);

@@ -121,7 +121,7 @@ namespace Personaleinsatzplaner.Aktionen
                 mitarbeiter: e.Mitarbeiter == Employee1 ? Employee2 : Employee1,
                 datum: e.Datum == DateEmp1 ? DateEmp2 : DateEmp1,
                 status: e.Status,
-                filiale: e.Mitarbeiter.Abteilung.Filiale,
+                filiale: (e.Mitarbeiter == Employee1 ? Employee2 : Employee1).Abteilung.Filiale,
                 checkObAktuellAktiv: true).PositivChecks));
             mc.AddRange(auL.SelectMany(e => new BerechtigungsCheck(
                 mitarbeiter: e.Mitarbeiter == Employee1 ? Employee2 : Employee1,
