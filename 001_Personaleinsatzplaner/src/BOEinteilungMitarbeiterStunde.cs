@@ -926,8 +926,8 @@ namespace Personaleinsatzplaner
                     ret.Bestaetigt = false;
                 }
 
-                // Built from this entry's current times with no changes and all messages off, so
-                // running it only checks the stored state; it runs before the real change, and any
+                // Built from this entry's current times without status and with all messages off, so
+                // running it deletes the stored entry; it runs before the real change, and any
                 // error aborts.
                 var dbAllocChecker = new ModifyAllocation(new ModifyAllocation.ParamHour(this.Datum, this.Mitarbeiter, this.Startzeit, this.Stopzeit), Program.Stamm)
                 {
@@ -956,6 +956,9 @@ namespace Personaleinsatzplaner
                     // change is applied.
                     m.CacheAllocations();
                     m.ausfuehren();
+                    // A run that stops before writing (error or cancelled) puts the old entry back.
+                    if (m.Status != Aktion.aktionStatus.ausgefuehrt && DatenbankStatus == BOStatus.deleted)
+                        Program.Stamm.EinteilungMitarbeiterStunde.AddInklInDBNeuAnlegen(this);
                 }
                 else if (m.Fehler != null)
                 {

@@ -486,6 +486,9 @@ namespace Personaleinsatzplaner
 
                     m.CacheAllocations();
                     m.ausfuehren();
+                    // A run that stops before writing (error or cancelled) puts the old entry back.
+                    if (m.Status != Aktion.aktionStatus.ausgefuehrt && DatenbankStatus == BOStatus.deleted)
+                        Program.Stamm.EinteilungMitarbeiterTag.AddInklInDBNeuAnlegen(this);
 
                     if (m.Fehler != null)
                         MessageBox.Show(m.Fehler.Message);

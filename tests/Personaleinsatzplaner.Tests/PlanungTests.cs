@@ -176,6 +176,22 @@ namespace Personaleinsatzplaner.Tests
             Assert.Empty(TageAusDatenbank(nehmer));
         }
 
+        [Fact]
+        public void FehlgeschlagenesBearbeitenEinesTagesLaesstDenEintragStehen()
+        {
+            var sonntag = new DateTime(2031, 3, 23);
+            BOMitarbeiter m = AuswertungTests.NeuerMitarbeiter(dz, "Bearbeiten" + Guid.NewGuid().ToString("N").Substring(0, 6), new DateTime(2030, 1, 1), new DateTime(2030, 1, 1), 40m, statischeVariablen.SUPPORTED_DATETIME_MAX);
+            // leave counts only on paid days; the work agreement has no hours on Sunday
+            BOEinteilungStatus urlaub = dz.Statusse.Values.OrderBy(x => x.ID).First(x => x.Aktiv && x.Tageweise && x.ReduziertUrlaubsanspruch && !x.Stundenweise && !x.GleichzeitigMitStundStatMoeglich);
+            var eintrag = new BOEinteilungMitarbeiterTag { Mitarbeiter = m, Datum = sonntag, Status = urlaub, Bestaetigt = true };
+            dz.EinteilungMitarbeiterTag.AddInklInDBNeuAnlegen(eintrag);
+
+            using (AngebundeneJobsTests.Antworten(null, "Übernehmen", " überspringen", "OK"))
+                eintrag.GUIEditieren(null, EventArgs.Empty);
+
+            Assert.Equal(new[] { (sonntag, urlaub.ID) }, TageAusDatenbank(m));
+        }
+
         // Break check (rules of Berechnungen/Pause/TestPausenpruefung.cs): short break from 6 h,
         // long break from 9 h of work.
         private static readonly DateTime d1 = new DateTime(2020, 1, 2);
