@@ -140,8 +140,8 @@ namespace Personaleinsatzplaner.Berechnungen
         [TestMethod]
         public void RunTest()
         {
-            // Results are only collected and printed, never asserted, so a failing case never
-            // fails the test run and has to be read from the output.
+            // Results are collected first and asserted in order at the end; the message names the
+            // index of the first failing case.
             var Tests = new List<bool>();
 
             // eigene Zeiten - sollte geändert werden dürfen
@@ -186,6 +186,8 @@ namespace Personaleinsatzplaner.Berechnungen
             // With zero allowed days of later editing, even yesterday is outside the window, so
             // that rule must fail even though all employees may be edited.
             b.NachbearbeitungTage = 0;
+            // On the first of a month yesterday would also lie in the closed period.
+            m.PlusMinusKorrDatum = DateTime.Now.Date.AddDays(-2);
             b.EinteilungAlleMitarbeiterAendern = true;
             var e5 = new BerechtigungsCheck(pBenutzer, m, DateTime.Now.Date.AddDays(-1), s, f, true, einstEmpty, dz);
             Tests.Add(e5.PositivChecks.Count == 1);
@@ -259,7 +261,7 @@ namespace Personaleinsatzplaner.Berechnungen
 
             for (int i = 0; i < Tests.Count; i++)
             {
-                Console.WriteLine($"{i}: {Tests[i]}");
+                Assert.IsTrue(Tests[i], $"Fall {i}");
             }
             Console.WriteLine("done");
 
