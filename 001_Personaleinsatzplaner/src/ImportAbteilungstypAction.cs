@@ -48,7 +48,7 @@ namespace Personaleinsatzplaner
 
                     ImportReport.Add($"Versuche folgenden neuen Abteilungstyp hinzuzufügen: {bezeichnung}.", 50, LogType.Status);
                 }
-                else if (DataSource.Abteilungstypen.CountCache() == 1)
+                else if (DataSource.Abteilungstypen.Values.Count(x => x.ID == id) == 1)
                 {
                     current.Bezeichnung = bezeichnung;
                     current.DatenbankStatus = Tools.Database.BOStatus.geaendert;

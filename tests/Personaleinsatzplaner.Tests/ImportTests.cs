@@ -123,6 +123,35 @@ namespace Personaleinsatzplaner.Tests
                 (r[1].Service, r[1].CustomerName, r[1].CustomerEmail, r[1].StaffName, r[1].DurationMins, r[1].SignedUpAttendeesCount));
         }
 
+        private class Abteilungstypimport : ImportAbteilungstypAction
+        {
+            public Abteilungstypimport(DatenZentrum dz) : base(dz) { }
+            public override DataTable GetTable() => null;
+        }
+
+        [Fact]
+        public void AbteilungstypImportAktualisiertVorhandenenTypNebenAnderen()
+        {
+            DatenZentrum dz = Datenbank.Stamm;
+            int id = dz.Abteilungstypen.GetNextFreieIDInCache(700);
+            dz.Abteilungstypen.AddInklInDBNeuAnlegen(new BOAbteilungstyp { ID = id, Bezeichnung = "Alt", Aktiv = true });
+            dz.Abteilungstypen.AddInklInDBNeuAnlegen(new BOAbteilungstyp { ID = id + 1, Bezeichnung = "Anderer", Aktiv = true });
+            var tabelle = new DataTable();
+            tabelle.Columns.Add("ID", typeof(int));
+            tabelle.Columns.Add("Bezeichnung", typeof(string));
+            tabelle.Rows.Add(id, "Neu");
+
+            new Abteilungstypimport(dz).Import(tabelle);
+
+            using (var conn = new SqlConnection(Datenbank.ConnectionString))
+            {
+                conn.Open();
+                var cmd = new SqlCommand("SELECT Bezeichnung FROM tbl_stamm_abteilungstyp WHERE ID = @id", conn);
+                cmd.Parameters.AddWithValue("@id", id);
+                Assert.Equal("Neu", Convert.ToString(cmd.ExecuteScalar()).TrimEnd());
+            }
+        }
+
         [Fact]
         public void TableExportWritesTheTableAsCsvAndXml()
         {
