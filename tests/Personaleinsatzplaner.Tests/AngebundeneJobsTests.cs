@@ -191,6 +191,20 @@ namespace Personaleinsatzplaner.Tests
         }
 
         [Fact]
+        public void AustrittsanalyseNimmtBeiAktivemMitarbeiterDasEndeDerArbeitsvereinbarungNichtAlsAustritt()
+        {
+            dz.Normalstunden.Values.Single(x => x.Mitarbeiter == m).DatumStop = new DateTime(2030, 6, 30);
+            Parameter("ReportAustrittanalyse", "param", ("Mitarbeiter", new List<BOMitarbeiter> { m }), ("Startdatum", new DateTime(2019, 1, 1)), ("Stopdatum", new DateTime(2032, 7, 1)));
+            DateTime start = DateTime.Now.AddSeconds(-1);
+
+            using (Antworten(null, "Anwenden", "Druckvorschau", "OK"))
+                Aufrufen("Berechnungen.ReportAustrittanalyse", "GenerateReport");
+
+            // still active: no leave date, tenure up to the stop date (12.5 years), not to the agreement's end (10.5)
+            Assert.Matches($"<td[^>]*>{m.Bezeichnung}</td>.*<td[^>]*>12[,.]5</td>", Html(start, m.Bezeichnung).Replace("\r", "").Replace("\n", ""));
+        }
+
+        [Fact]
         public void WochenrueckblickZeigtDieTageMitStunden()
         {
             var tag = new DateTime(2032, 3, 5);

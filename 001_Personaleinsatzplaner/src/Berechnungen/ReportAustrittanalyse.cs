@@ -123,9 +123,9 @@ namespace Personaleinsatzplaner.Berechnungen
                             // entirely.
                             if (arbvvs.Any())
                             {
-                                // The latest of the agreement stop, the carry-over correction date
-                                // and the leave entitlement end is taken as the assumed leave
-                                // date.
+                                // For an inactive employee the latest of the agreement stop, the
+                                // carry-over correction date and the leave entitlement end is
+                                // taken as the assumed leave date.
                                 DateTime recentEndDate = new[]
                                 {
                                     arbvvs.Last().DatumStop,
@@ -133,16 +133,16 @@ namespace Personaleinsatzplaner.Berechnungen
                                     m.UrlaubsanspruchBis
                                 }.Max();
 
-                                // A date at or above the supported maximum counts as open-ended,
-                                // so no leave date is assumed.
-                                if (recentEndDate < statischeVariablen.SUPPORTED_DATETIME_MAX)
+                                // An active employee, or a date at or above the supported maximum
+                                // (open-ended), gets no assumed leave date.
+                                if (!m.Aktiv && recentEndDate < statischeVariablen.SUPPORTED_DATETIME_MAX)
                                 {
                                     austrittsdatum = recentEndDate;
                                 }
                                 else
                                 if (parameter.NurAusgetretene)
                                 {
-                                    // With an open-ended end date the employee is dropped only
+                                    // Without an assumed leave date the employee is dropped only
                                     // when the filter asks for leavers alone. Otherwise the
                                     // employee stays with no leave date.
                                     continue;
