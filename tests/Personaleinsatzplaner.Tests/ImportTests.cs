@@ -133,7 +133,7 @@ namespace Personaleinsatzplaner.Tests
         public void AbteilungstypImportAktualisiertVorhandenenTypNebenAnderen()
         {
             DatenZentrum dz = Datenbank.Stamm;
-            int id = dz.Abteilungstypen.GetNextFreieIDInCache(700);
+            int id = dz.Abteilungstypen.GetNextFreieIDInCache(300);
             dz.Abteilungstypen.AddInklInDBNeuAnlegen(new BOAbteilungstyp { ID = id, Bezeichnung = "Alt", Aktiv = true });
             dz.Abteilungstypen.AddInklInDBNeuAnlegen(new BOAbteilungstyp { ID = id + 1, Bezeichnung = "Anderer", Aktiv = true });
             var tabelle = new DataTable();
