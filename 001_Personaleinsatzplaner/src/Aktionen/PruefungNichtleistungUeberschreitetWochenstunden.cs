@@ -35,10 +35,9 @@ namespace Personaleinsatzplaner.Aktionen
             // 0, so no warning is raised unless Normalstunden is negative.
             AngerechneteNichtleistungsStunden = nichtleistungStunden + nichtleistungTage;
             // helfen, wenn 8 bei 7,6 Urlaub angerechnet wird & keine anderweitige Einteilung, weil die würde das 0,4 Minus rauswerfen
-            decimal stundenUeberNormalstundenDerTage = listTage.Where(x => x.StundenAngerechnet > x.Mitarbeiter.GetNormalStundenFuerTag(x.Datum)).Sum(x => x.StundenAngerechnet - x.Mitarbeiter.GetNormalStundenFuerTag(x.Datum));
             // Allows what each daily entry is credited above that day's normal hours. For
             // example, five days of 8 h against 7.6 normal hours give 2.0.
-            MaxRundungsfehlerZuIgnorieren = stundenUeberNormalstundenDerTage;
+            MaxRundungsfehlerZuIgnorieren = listTage.Sum(x => Math.Max(0M, x.StundenAngerechnet - x.Mitarbeiter.GetNormalStundenFuerTag(x.Datum)));
             // Strict comparison, so a credit exactly equal to normal hours plus tolerance is not
             // flagged. For example, with 38 normal hours and 2.0 tolerance, 40 passes and
             // 40.01 is flagged.
